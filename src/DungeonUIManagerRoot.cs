@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DungeonUIManagerRoot : MonoBehaviour
+{
+    public static GameObject go;
+
+    void Awake()
+    {
+        go = gameObject;
+    }
+}

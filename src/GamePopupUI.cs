@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GamePopupUI : UIContainer
+{
+	protected bool bPopupPopup;
+
+	private static Dictionary<string, int> tg;
+
+	public override void Init()
+	{
+		base.Init();
+		Transform transform = this.transform.FindChild("Asset/Dialbox/Label");
+		// The label is optional; without it Init skips shrink-to-fit and localization.
+		if (transform != null)
+		{
+			UILabel component = transform.GetComponent<UILabel>();
+			component.overflowMethod = UILabel.Overflow.ShrinkContent;
+			component.text = BiLocalization.Get(100889);
+		}
+	}
+
+	public override void OnClick(GameObject go)
+	{
+		switch (go.name)
+		{
+		case "Btn_Question":
+			BiSingleton<UIMgr>.Instance.OpenPopupPopup("HelpUI");
+			break;
+		case "Close":
+		case "Btn_Back":
+			// Selects which close call matches how this window was opened: a nested pop-up uses
+			// ClosePopUpPopUp, a top-level one uses ClosePopUp.
+			if (!this.bPopupPopup)
+			{
+				BiSingleton<UIMgr>.Instance.ClosePopUp(this);
+			}
+			else
+			{
+				BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(this);
+			}
+			break;
+		case "GemButton":
+			BiSingleton<UIMgr>.Instance.OpenPopUp("CubicShopUI", true);
+			break;
+		case "GoldButton":
+			BiSingleton<UIMgr>.Instance.OpenPopUp("ExChangeUI", true);
+			break;
+		}
+		// Runs after the switch for every button, including names not matched above.
+		base.OnClick(go);
+	}
+
+	public void SetPopupPopup(bool value)
+	{
+		this.bPopupPopup = value;
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[AddComponentMenu("NGUI/Examples/HUD Root")]
+public class HUDRoot : MonoBehaviour
+{
+	/// <summary>
+	/// Set in Awake, so it holds the last instance to wake and is not cleared when that object is
+	/// destroyed.
+	/// </summary>
+	public static GameObject go;
+	
+	void Awake()
+	{
+		go = this.gameObject;
+	}
+}

@@ -1,0 +1,39 @@
+namespace Net
+{
+  /// <summary>
+  /// Request for the raid boss list. It has no body.
+  /// </summary>
+  public class PacketRaidBossBossListReq : CProtocol
+    {
+      #region define
+      #endregion
+      #region property
+      #endregion
+      #region public
+
+      public PacketRaidBossBossListReq() : base(getid())
+      {
+      
+      }
+      /// <summary>
+      /// Shares id 3064 with PacketRaidBossBossListAns.
+      /// </summary>
+      public static short getid()
+      {
+        return 3064;
+      }
+      public override byte[] serialize(out int length)
+      {
+        PacketWriter w = new PacketWriter();	// 하나의 패킷을 만드는 instance 생성 
+        w.writeProtocol(getid());					// packet id 입력 
+
+        
+        return w.getFlushedBuffer(out length);
+      }
+      public override void deserialize(byte[] buff)
+      {
+        PacketReader r = new PacketReader(buff);	
+      }
+      #endregion
+    }
+}

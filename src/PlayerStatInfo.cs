@@ -1,0 +1,124 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class PlayerStatInfo
+{
+	public PlayerStatInfo()
+	{
+	}
+
+	/// <summary>
+	/// Builds stat values scaled by 100 for the local player from class data, level and inventory
+	/// bag 2.
+	/// </summary>
+	public static Net.PacketCharacterStatusAns GetCharacterStatus()
+	{
+		Net.PacketCharacterStatusAns result = new Net.PacketCharacterStatusAns();
+		
+		gamemanager.Job_Type type = gamemanager.Instance.localplayer.player;
+		
+		int level = gamemanager.Instance.localplayer.m_Level;
+		
+		CharStatusData cdata = DataLoader.m_CharStatusDataList.GetData((int)type);
+		
+		// Without inventory bag 2 all fields stay at their defaults, class stats included.
+		if ( NetDataManager.Instance.item.ContainsKey(2) == false )
+		{
+			return result;
+		}
+		
+		InventoryItemList ininventory = NetDataManager.Instance.item[2];
+		
+		for ( int j = 0; j < ininventory.items.Count; ++j )
+		{	
+            Net.InventoryItem inventory = ininventory.items[j];
+
+            if (inventory != null)
+            {
+                Item item = gamemanager.Instance.itemlist[inventory.code];
+
+                List<int> optionitems = new List<int>();
+
+                optionitems.Add(inventory.Option1);
+                optionitems.Add(inventory.Option2);
+                optionitems.Add(inventory.Option3);
+                optionitems.Add(inventory.Option4);
+
+                for (int q = 0; q < optionitems.Count; ++q)
+                {
+                    ItemOption optitem = DataLoader.m_ItemOptionList.GetData(optionitems[q]);
+                }
+
+
+                List<int> jemlist = new List<int>();
+
+                jemlist.Add(inventory.Socket1);
+                jemlist.Add(inventory.Socket2);
+                jemlist.Add(inventory.Socket3);
+
+                for (int k = 0; k < jemlist.Count; ++k)
+                {
+                    Item jem;
+
+                    if (gamemanager.Instance.itemlist.TryGetValue(jemlist[k], out jem) == false)
+                    {
+                        continue;
+                    }
+
+                    // Gem stats are fractional, stored ×100; a gem with Str 1.5 adds 150.
+                    result.Str += (int)(jem.Str * 100);
+                    result.Dex += (int)(jem.Dex * 100);
+                    result.Cri += (int)(jem.Cri * 100);
+                    result.Vit += (int)(jem.Vit * 100);
+                    result.MoveSpeed += (int)(jem.MoveSpeed * 100);
+                    result.Int += (int)(jem.Int * 100);
+                    result.Dodge += (int)(jem.Dod * 100);
+                    result.Def += (int)(jem.defence * 100);
+                    result.CriAtk += (int)(jem.CriAtk * 100);
+                    // Cri is added a second time for each gem.
+                    result.Cri += (int)(jem.Cri * 100);
+                    result.BossAtk += (int)(jem.BossAtk * 100);
+                    result.Atk += (int)(jem.attak * 100);
+                    result.AtkSpeed += (int)(jem.AttackSpeed * 100);
+                }
+
+                result.Atk += (int)item.attak;
+                result.Def += (int)item.defence;
+            }
+		}
+
+		
+
+		// Str, Dex, Vit and Int are assigned here, replacing any gem amounts added above; level 1
+		// yields the base Ability value alone.
+		result.Str = (int)(cdata.Ability[0] * 100) + (int)(cdata.StrengthIncPerLevel * (level-1) * 100);
+		result.Dex = (int)(cdata.Ability[1] * 100) + (int)(cdata.AgilityIncPerLevel * (level-1) * 100);
+		result.Vit = (int)(cdata.Ability[2] * 100) + (int)(cdata.VitalityIncPerLevel * (level-1) * 100);
+		result.Int = (int)(cdata.Ability[3] * 100) + (int)(cdata.IntelligencIncPerLevel * (level-1) * 100);
+		
+		
+		
+		result.Fre = (int)(cdata.Ability[10] * 100);
+		result.Ire = (int)(cdata.Ability[11] * 100);
+		result.Tre = (int)(cdata.Ability[12] * 100);
+		result.Pre = (int)(cdata.Ability[13] * 100);
+		result.Hre = (int)(cdata.Ability[14] * 100);
+		result.Dre = (int)(cdata.Ability[15] * 100);
+		result.KnockDist = (int)(cdata.Ability[4]*100);
+		result.DownPW = (int)(cdata.Ability[5]*100);
+		result.Wgt = (int)(cdata.Weight * 100);
+		result.BlowChance = cdata.BlowChance*100;
+		result.StunP = (int)(cdata.Ability[6]*100);
+		result.KnocP = (int)(cdata.Ability[7]*100);
+		result.PoisP = (int)(cdata.Ability[8]*100);
+		result.PearP = (int)(cdata.Ability[9]*100);
+		
+		// Atk and Def already hold gem amounts ×100; this multiplies the whole sum by 100 again.
+		result.Atk*=100;
+		result.Def*=100;
+		result.HP *=100;
+		
+		return result;
+	}
+
+};

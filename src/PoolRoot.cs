@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PoolRoot : MonoBehaviour
+{
+	public static GameObject go;
+
+	void Awake()
+	{
+		go = gameObject;
+	}
+}

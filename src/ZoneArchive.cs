@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ZoneArchive
+{
+	public int nType;
+	public int nValue;
+}
