@@ -5,8 +5,6 @@
 
 using UnityEngine;
 using System.Collections.Generic;
-using Prime31;
-using TileMapData;
 
 /// <summary>
 /// Pet whose skill01 can chain into skill011 and whose back tumble walks a short NavMesh path

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using calnotec;
 using System.Collections.Generic;
-using Modified.UnityEngine.UI;
 
 /// <summary>
 /// Wraps the child Animation component: keeps per-clip speed and wrap mode in _animData and tracks

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using calnotec;
 using System.Collections.Generic;
 using System.Xml;
 

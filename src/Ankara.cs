@@ -4,8 +4,6 @@
  */
 
 using UnityEngine;
-using Prime31;
-using TileMapData;
 
 public class Ankara : EnemyPet
 {

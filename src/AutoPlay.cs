@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-using cs;
 using UnityEngine;
 using LitJson;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using BaseSystem;
 using Net;
 using System.Text;
 using System.Collections.Generic;

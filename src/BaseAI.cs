@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using cs;
 using UnityEngine;
 using LitJson;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DQdefine;
 
 public class BiUI : UIContainer
 {

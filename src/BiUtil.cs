@@ -4,8 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi.SavedGame;
 using System;
 using System.Security.Cryptography;
 using ICSharpCode.SharpZipLib.Zip;

@@ -5,8 +5,6 @@
 
 using UnityEngine;
 using System.Collections.Generic;
-using Prime31;
-using TileMapData;
 
 /// <summary>
 /// Pet with two index-dispatched skills: an area hit around skillPosition, and a buff applied to

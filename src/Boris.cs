@@ -5,8 +5,6 @@
 
 using UnityEngine;
 using System.Collections;
-using Prime31;
-using TileMapData;
 using System.Collections.Generic;
 
 public class Boris : Pet

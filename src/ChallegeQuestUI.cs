@@ -1,5 +1,4 @@
 using UnityEngine;
-using BaseSystem;
 using Net;
 /// <summary>
 /// @file 	ChallegeQuestUI.cs

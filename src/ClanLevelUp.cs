@@ -1,5 +1,4 @@
 using System;
-using ClientCommon;
 
 /// <summary>
 /// Clan level-up message comparing the limits of the current level with those of the new one and

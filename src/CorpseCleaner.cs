@@ -1,5 +1,4 @@
 using UnityEngine;
-using RC;
 public class CorpseCleaner : Enemy
 {
     #region virtual amethod

@@ -1,6 +1,4 @@
 using UnityEngine;
-using calnotec;
-using Modified.UnityEngine.UI;
 
 public class CsSkipPro : MonoBehaviour
 {	

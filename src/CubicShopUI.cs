@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using UnityEngine;
-using Debug = BiDebug;
 
 class CubicShopUI : GamePopupUI
 {

@@ -1,4 +1,3 @@
-using PlayMakerAnimatorMove;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Net;
-using Global;
 using System.Text;
-using BestHTTP;
 
 /// <summary>
 /// Elite stage screen: each stage allows up to 3 tries, and extra sets of 3 can be bought from the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Define;
 using Net;
 
 class EnchentEquipUI : GamePopupUI

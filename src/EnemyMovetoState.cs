@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using UnityEngine;
-using Util;
 [ActionCategory("Weldato")]
 public class EnemyMovetoState : FsmStateAction
 {

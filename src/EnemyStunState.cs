@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
-using Util;
 [ActionCategory("Weldato")]
 public class EnemyStunState : FsmStateAction
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Language picker popup. Confirming stores the choice, reloads localized text and data, then tears

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DQdefine;
 
 /// <summary>
 /// Loading screen that shows a tip, a random background, a partner's name, grade and skills, and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataTable;
 
 /// <summary>
 /// Daily login reward calendar. Each slot shows the reward for a day, days before the user's

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Net;
 using System.Text;
-using Global;
-using BestHTTP;
 
 
 /// <summary>

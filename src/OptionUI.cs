@@ -1,9 +1,7 @@
 using System;
 using System.Text;
-using Partner;
 using Net;
 using UnityEngine;
-using Weldato.Network;
 
 class OptionUI : GamePopupUI
 {

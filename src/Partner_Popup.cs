@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Net;
 using System.Collections.Generic;
-using Get;
 
 /// <summary>
 /// Popup for one partner (pet). ReSetPartner fills it from the calling screen; the equipped-item

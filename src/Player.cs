@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Net;
 using UnityEngine;
-using MitaTix;
 
 public class Player : Actor
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using System.Collections;
-using UnityEngine.UI;
 using Net;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Net;
-using DJ;
 /// <summary>
 /// Popup that lists the available raid bosses as quest entries and hands them to the Raid_GameStart
 /// child when opened.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Net;
 using System.Text;
-using DJ;
 /// <summary>
 /// Plays back repeated raid runs one page per run, requesting each run's rewards from the server
 /// before showing them.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Ralsalia;
 
 /// <summary>
 /// Boss with a chase spin (skill02), a vanish-and-strike teleport (skill03) and an area attack

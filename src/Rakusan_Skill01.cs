@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralsalia;
 
 /// <summary>
 /// Projectile for Rakusan skill01. It gets its shooter from EffectShooter, flies forward and hits

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Net;
-using IOCP;
 
 public class Shop_Trade : BaseController {
 	public enum E_REQ_PACKET

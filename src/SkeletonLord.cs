@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Ralsalia;
 
 /// <summary>
 /// Melee boss whose skill01 can slide toward a locked target while the animation plays.

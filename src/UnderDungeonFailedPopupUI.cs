@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DigitalOpus.MB.Core;
-using ClientCommon;
 using Newtonsoft.Json;
 
 /// <summary>

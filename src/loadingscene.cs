@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using System.Diagnostics;
-using ZFrameWork.Debugging;
 
 using Debug = UnityEngine.Debug;
 
