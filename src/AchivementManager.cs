@@ -123,7 +123,7 @@ public class AchivementManager : MonoBehaviour
 	/// setValue replaces the count. Example: Value 10, current 9, setValue 0 gives 10, which queues
 	/// the notice once.
 	/// </summary>
-	public int CheckAchieveComplete(int index, int ValueType, int setValue)
+	public int CheckAchieveComplete(int index, int ValueType, int setValue = 0)
 	{							
 		AchievementData.Achievement achieve_data = DataLoader.m_Achievement.GetData(index);
 		int beforeValue = ValueType;
@@ -189,7 +189,7 @@ public class AchivementManager : MonoBehaviour
 	}
 	
 	//우리가 체크해야하는 인덱스가 넘어온다. 그리고 해당 인덱스는 무조건 최하급임. (예 : 업적에 영웅레벨70일 때, 리인포드 레벨 70이 넘어왔다.)
-	public int CheckGroupComplete(int index, int ValueType, int setValue)
+	public int CheckGroupComplete(int index, int ValueType, int setValue = 0)
 	{
 		int beforeValue = ValueType;
 		if (setValue == 0)

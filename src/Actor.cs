@@ -492,7 +492,7 @@ public abstract class Actor : MonoBehaviour
 	{
 	}
 
-	public virtual void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName, E_BUFF_POS eBuffPOs = E_BUFF_POS.None)
+	public virtual void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName = null, E_BUFF_POS eBuffPOs = E_BUFF_POS.None)
 	{
 		// If the same buff type from the same skill is already present, only its lifetime is
 		// refreshed. The new status object is dropped, so its value, effect and tick state are not
@@ -729,7 +729,7 @@ public abstract class Actor : MonoBehaviour
 	}
 
 	public virtual float GetDamageCalc(float fWeaponDamage, ref bool bCritical, E_DAMAGE_TYPE eDamageType, GameObject goAttacker
-	                                   , E_SKILL_EFFECT_TYPE[] eEffectType, float[] nEffectLifeTime, float[] nEffectValue)
+	                                   , E_SKILL_EFFECT_TYPE[] eEffectType = null, float[] nEffectLifeTime = null, float[] nEffectValue = null)
 	{ return 0; }
 
 	public virtual void OnDamage(float fDamage, bool bCritical, float fKockDist, float fKnockDown, Vector3 AttackerDir, GameObject goAttacker, bool bShowDamageHud = false)

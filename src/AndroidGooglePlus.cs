@@ -134,7 +134,7 @@ public class AndroidGooglePlus : MonoBehaviour
         
 
         PacketSend.Version = "2.0.4";
-        PacketSend.WeldatoCode = SystemPlugin.CreateUUID();
+        PacketSend.BicoreCode = SystemPlugin.CreateUUID();
         PacketSend.Plaform = BiDefine.GetPlaformID();
 
         Networker.Instance.mIOCPClient.send(PacketSend, false);

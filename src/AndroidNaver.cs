@@ -176,7 +176,7 @@ public class AndroidNaver : MonoBehaviour
         PacketSend.Name = Identity;
         PacketSend.Pass = "2.0.4";
         PacketSend.type = (int)AccountSystem.AccountType.AccountType_Naver;
-        PacketSend.WeldatoCode = SystemPlugin.CreateUUID();
+        PacketSend.BicoreCode = SystemPlugin.CreateUUID();
         PacketSend.Plaform = BiDefine.GetPlaformID();
 
         Networker.Instance.mIOCPClient.send(PacketSend, false);

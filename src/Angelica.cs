@@ -168,7 +168,7 @@ public class Angelica : Pet
 		
 		Res = BiSingleton<LoadingMgr>.Instance.LoadResource ("04.Models/", path) as GameObject;
 		
-        AssetBundleManager.Unload(path, E_ResourceType.E_ASSETBUNDLE_PET);
+        AssetBundleManager.Unload(path, E_ResourceType.E_ASSETBUNDLE_PET, false);
         
         Vector3 vPos = this.transform.position;
         GameObject Obj = (GameObject)GameObject.Instantiate(Res, new Vector3(vPos.x, vPos.y, vPos.z), Quaternion.identity);

@@ -350,7 +350,7 @@ public class Ani : Pet
                 return;
             }
             // Slot 2 is passed to ImmediatelyDamageSkill, and a missing table row skips it.
-            ImmediatelyDamageSkill(cPatnerActiveSkillData);
+            ImmediatelyDamageSkill(cPatnerActiveSkillData, 2);
         }
     }
 }

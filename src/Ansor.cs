@@ -40,7 +40,7 @@ public class Ansor : EnemyPet
                     if (distancllength <= skilldata.AtkArea)
                     {
                         bool isCritical = false;
-                        float finalDamage = item.GetDamageCalc(skillDamage, out isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
+                        float finalDamage = item.GetDamageCalc(skillDamage, ref isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
                         SkillDamageInfo cSkillDamageInfo = new SkillDamageInfo();
                         cSkillDamageInfo.Set(skilldata, gameObject, this.m_eTeam, finalDamage, gameObject.transform.forward);
                         item.OnSkillDameage(cSkillDamageInfo, true, true);

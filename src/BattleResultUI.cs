@@ -217,9 +217,9 @@ class BattleResultUI : UIContainer
 
 						AchivementManager.Instance.AddAchivementMessage(achive);
 
-						Net.PakcetAchieveCompleteReq _req = new Net.PakcetAchieveCompleteReq();
-						_req.CompleteCode = achive.Code;
-						Networker.Instance.mIOCPClient.send(_req, false);
+						Net.PakcetAchieveCompleteReq completeReq = new Net.PakcetAchieveCompleteReq();
+						completeReq.CompleteCode = achive.Code;
+						Networker.Instance.mIOCPClient.send(completeReq, false);
 						gamemanager.Instance.UnlockGoogleAchievement(achive.Index);
 					}
 					

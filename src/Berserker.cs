@@ -1061,7 +1061,7 @@ public class Berserker : Hero
 			Transform[] effectposition = GetComponent<EffectChild>().effectposition;
 			// A bolt is spawned only when the skill has an additional object effect. Its hit
 			// radius comes from AddObAttackRange.
-			if( m_SkillInfo.eAddObEffectType != E_ADDEFFET_TYPE.NONE )
+			if( m_SkillInfo.eAddObEffectType != E_SKILL_EFFECT_TYPE.NONE )
 			{
 				GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect("ThunderBolt", vPos, Quaternion.identity, true);
 				obj.layer = LayerMask.NameToLayer("GoInDungeon");

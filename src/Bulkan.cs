@@ -104,7 +104,7 @@ public class Bulkan : Pet
                     }
 
                     bool isCritical = false;
-                    float finalDamage = item.GetDamageCalc(damage, out isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
+                    float finalDamage = item.GetDamageCalc(damage, ref isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
                     item.OnDamage(finalDamage, isCritical, 0, 0, Vector3.zero, gameObject, false);
                 }
             }

@@ -79,7 +79,7 @@ public class Charlene : Pet
                         }
                     }
                     bool isCritical = false;
-                    float finalDamage = item.GetDamageCalc(damage, out isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
+                    float finalDamage = item.GetDamageCalc(damage, ref isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
                     item.OnDamage(finalDamage, isCritical, 0, 0, Vector3.zero, gameObject, false);
                 }
             }
@@ -155,7 +155,7 @@ public class Charlene : Pet
                 if (Vector3.Distance(transform.position + transform.forward, actor.transform.position) < skilldata.AtkArea)
                 {
                     bool isCritical = false;
-                    float skillDamage = actor.GetDamageCalc(damage, out isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
+                    float skillDamage = actor.GetDamageCalc(damage, ref isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
                     SkillDamageInfo cSkillDamageInfo = new SkillDamageInfo();
                     cSkillDamageInfo.Set(skilldata, gameObject, this.m_eTeam, skillDamage, gameObject.transform.forward);
                     actor.OnSkillDameage(cSkillDamageInfo, true, true);
@@ -189,9 +189,9 @@ public class Charlene : Pet
 
         GameObject Res = null;
         // The bundle is loaded only if not already present, then unloaded once the prefab is read.
-        if (AssetBundleManager.getAssetBundle(path) == null)
+        if (AssetBundleManager.getAssetBundle(path, 1) == null)
         {
-            yield return StartCoroutine(AssetBundleManager.loadassetbundle(path));
+            yield return StartCoroutine(AssetBundleManager.loadassetbundle(path, 1));
         }
         Res = BiSingleton<LoadingMgr>.Instance.LoadResource("04.Models/", path) as GameObject;
         AssetBundleManager.Unload(path, 1, false);

@@ -366,11 +366,11 @@ class ConsumableMixUI : GamePopupUI
 
 		if (firstMixItem != null && (int)firstMixItem.type == 0)
 		{
-			for (int i = 0; i < NetDataManager.Instance.item[(int)Item.ItemType.Equip].items.Count; ++i)
+			for (int i = 0; i < NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count; ++i)
 			{
-				if (NetDataManager.Instance.item[(int)Item.ItemType.Equip].items[i].code == firstMixItem.id)
+				if (NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items[i].code == firstMixItem.id)
 				{
-					mixItemIdx = NetDataManager.Instance.item[(int)Item.ItemType.Equip].items[i].id;
+					mixItemIdx = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items[i].id;
 					break;
 				}
 			}

@@ -6,6 +6,13 @@ using System.Text;
 public class DungeonManager
 {
     /// <summary>
+    /// The older names of the game state the enemy states compare m_eGameState with: past GAMECLEAR
+    /// (GAME_ING) the fight is over and monsters stop acting.
+    /// </summary>
+    public static class GAMESTATE { public const E_GAME_STATE GAMECLEAR = E_GAME_STATE.Ing; }
+    public static class DungeonGameState { public const E_GAME_STATE GAME_ING = E_GAME_STATE.Ing; }
+
+    /// <summary>
     /// Counts how many times the cubic monster escaped during this run. Entering Init always sets
     /// it back to zero.
     /// </summary>

@@ -336,16 +336,16 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		// Any job not listed leaves the sprite name empty.
 		switch (gamemanager.Instance.localplayer.player)
 		{
-		case Actor.Player.Mage:
+		case gamemanager.Job_Type.IS_JOB_GUARDIAN:
 			text = "Bg_Quest1";
 			break;
-		case Actor.Player.Warrior:
+		case gamemanager.Job_Type.IS_JOB_MAGE:
 			text = "Bg_Quest4";
 			break;
-		case Actor.Player.Archer:
+		case gamemanager.Job_Type.IS_JOB_BERSERKER:
 			text = "Bg_Quest3";
 			break;
-		case Actor.Player.Priest:
+		case gamemanager.Job_Type.IS_JOB_HUNTER:
 			text = "Bg_Quest2";
 			break;
 		}

@@ -73,7 +73,7 @@ public class Eliasa : EnemyPet
                     if (Vector3.Distance(vSourcePos, actor.transform.position) < 3.0f)
                     {
                         bool isCritical = false;
-                        float _skillDamage = actor.GetDamageCalc(skillDamage, out isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
+                        float _skillDamage = actor.GetDamageCalc(skillDamage, ref isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
                         SkillDamageInfo cSkillDamageInfo = new SkillDamageInfo();
                         cSkillDamageInfo.Set(skilldata, gameObject, this.m_eTeam, _skillDamage, vDir);
                         actor.OnSkillDameage(cSkillDamageInfo, true, true);

@@ -1850,7 +1850,7 @@ public class Enemy :	Actor
 		
 	}
 
-	public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName, E_BUFF_POS eBuffPOs = E_BUFF_POS.None)
+	public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName = null, E_BUFF_POS eBuffPOs = E_BUFF_POS.None)
 	{
 		base.SetBuffStatus(pBuffStatus, effName, eBuffPOs);
 		CalcAbility();

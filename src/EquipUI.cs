@@ -147,7 +147,7 @@ internal class EquipUI : GamePopupUI
             Item item = gamemanager.Instance.itemlist[eqItems[count].code];
 
             //--- 검투사만 예외처리 추가
-            if (NetDataManager.Instance.playCharacter.Job != (int)Job.GLADIATOR)
+            if (NetDataManager.Instance.playCharacter.Job != (int)gamemanager.Job_Type.IS_JOB_GUARDIAN)
             {
                 if (item.partstype == Item.Parts.RIGHTHANDWEAPON || item.partstype == Item.Parts.LEFTHANDWEAPON)
                 {
@@ -429,9 +429,9 @@ internal class EquipUI : GamePopupUI
         
         switch (item.type)
         {
-            case Item.ItemType.Equip:
+            case Item.ItemType.Equi:
                 itemEqPos = (byte)item.partstype;
-                ownerjob = item.ownerjob;
+                ownerjob = (int)item.ownerjob;
                 break;
         }
         
@@ -472,7 +472,7 @@ internal class EquipUI : GamePopupUI
 
         switch (item.type)
         {
-            case Item.ItemType.Equip:
+            case Item.ItemType.Equi:
                 itemEqPos = (byte)item.partstype;
                 break;
         }
@@ -874,7 +874,7 @@ internal class EquipUI : GamePopupUI
             }
 
             EQItemOBJ(index, item, itemCode);
-            if (NetDataManager.Instance.playCharacter.Job != (int)Job.GLADIATOR)
+            if (NetDataManager.Instance.playCharacter.Job != (int)gamemanager.Job_Type.IS_JOB_GUARDIAN)
             {
                 if (index == 6 || index == 7)
                 {

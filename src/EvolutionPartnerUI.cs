@@ -303,7 +303,7 @@ internal class EvolutionPartnerUI : GamePopupUI
         {
             PacketPartnerGetListReq reqmsg = new PacketPartnerGetListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
             return false;
         }
         if (!NetDataManager.Instance.item.ContainsKey(3))
@@ -311,7 +311,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 3;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
             return false;
         }
         return true;
@@ -347,7 +347,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             reqmsg.MainIDX = mSelectPartner.IDX;
             reqmsg.Code = mSelectPartner.Code;
             reqmsg.evoGemIDX = mSelectGem.IDX;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
         }
         else
         {
@@ -356,7 +356,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             reqmsg.MainIDX = mSelectPartner.IDX;
             reqmsg.Code = mSelectPartner.Code;
             reqmsg.evoGemIDX = mSelectGem.IDX;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
         }
     }
 
@@ -614,11 +614,11 @@ internal class EvolutionPartnerUI : GamePopupUI
             }
             PacketPartnerGetListReq reqmsg = new PacketPartnerGetListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
             PacketInventoryItemListReq reqmsg2 = new PacketInventoryItemListReq();
             reqmsg2.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg2.type = 3;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg2, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg2, false);
         }
     }
 
@@ -661,7 +661,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 3;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
 
             this.mSelectGem = null;
             this.DetachSocket(this.mGemSlotOBJ);
@@ -770,7 +770,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 1;
-            Networker.Instance.mIOCPClient.send((Packet)reqmsg, false);
+            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
         }
         else if (PacketItemRankUpAns.getid() == packet || PacketItemOverRankUpAns.getid() == packet)
         {

@@ -616,7 +616,7 @@ class GachaUI : GamePopupUI
 			itemUI.mCullLev = NetDataManager.Instance.playCharacter.LV;
 			// This relies on the equipment list refreshed after the draw; it needs the drawn id to
 			// be present there.
-			Net.InventoryItem findItem = NetDataManager.Instance.item[ (int)ItemBase.ITEMTYPE.EQUIP ].Find(item.id);
+			Net.InventoryItem findItem = NetDataManager.Instance.item[ (int)E_INVEN_REG_TYPE.Inven ].Find(item.id);
 			
 			Item CurItem = gamemanager.Instance.itemlist[findItem.code];
 
@@ -806,7 +806,7 @@ class GachaUI : GamePopupUI
 		if (mGachaData[index].gachaType == 1)
 		{
 			Net.GachaGetItem item = NetDataManager.Instance.gachaItemList[0];
-			Net.InventoryItem findItem = NetDataManager.Instance.item[ (int)ItemBase.ITEMTYPE.EQUIP ].Find(item.id);
+			Net.InventoryItem findItem = NetDataManager.Instance.item[ (int)E_INVEN_REG_TYPE.Inven ].Find(item.id);
 			Item CurItem = gamemanager.Instance.itemlist[findItem.code];
 			level = CurItem.grade;
 		}
@@ -935,7 +935,7 @@ class GachaUI : GamePopupUI
 	{
 		if (mGachaData[mSelectIndex].gachaType == 1)
 		{
-			if (NetDataManager.Instance.item[(int)ItemBase.ITEMTYPE.EQUIP].items.Count + mGachaData[mSelectIndex].Count > NetDataManager.Instance.userData.MaxInven)
+			if (NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count + mGachaData[mSelectIndex].Count > NetDataManager.Instance.userData.MaxInven)
 			{
 				waitforbGacha = false;
 				BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100418), null);
@@ -1010,7 +1010,7 @@ class GachaUI : GamePopupUI
 			{
 				Net.PacketInventoryItemListReq req = new Net.PacketInventoryItemListReq();
 				req.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-				req.type = (int)Net.ITEMLIST_MODE.EQUIP;
+				req.type = (int)E_INVEN_REG_TYPE.Inven;
 				Networker.Instance.mIOCPClient.send(req,false);
 
 				if (!mTouchStoneState)

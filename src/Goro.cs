@@ -25,7 +25,7 @@ public class Goro : EnemyPet
             Obj.transform.position = target.transform.position;
 
             bool isCritical = false;
-            damage = actor.GetDamageCalc(damage, out isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
+            damage = actor.GetDamageCalc(damage, ref isCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject, null, null, null);
             actor.OnDamage(damage, isCritical, 0, 0, Vector3.zero, gameObject);
         }
     }

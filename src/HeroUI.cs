@@ -888,7 +888,7 @@ internal class HeroUI : GamePopupUI
 		byte b = 0;
 		int ownerjob = 0;
 		Item.ItemType itemType = value.type;
-		if (itemType == Item.ItemType.Equip)
+		if (itemType == Item.ItemType.Equi)
 		{
 			b = (byte)value.partstype;
 			ownerjob = (int)value.ownerjob;
@@ -921,7 +921,7 @@ internal class HeroUI : GamePopupUI
 			byte b = 0;
 			Item value = gamemanager.Instance.itemlist[mSelectEQItem.code];
 			Item.ItemType itemType = value.type;
-			if (itemType == Item.ItemType.Equip)
+			if (itemType == Item.ItemType.Equi)
 			{
 				b = (byte)value.partstype;
 			}

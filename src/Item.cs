@@ -3,7 +3,13 @@ using UnityEngine;
 public class Item 
 {
 	public enum ItemType  { Equi = 0, Gem, Evo, Etc, Pot, Tok, TOTALTYPE }
-	public enum Parts { ARM = 0, HEAD,LEG,SHOULDER,LOWER, UPPER, LEFTHANDWEAPON, RIGHTHANDWEAPON, NECK, RING, TOTALPARTS }
+	public enum Parts { ARM = 0, HEAD,LEG,SHOULDER,LOWER, UPPER, LEFTHANDWEAPON, RIGHTHANDWEAPON, NECK, RING, TOTALPARTS,
+		// Slots this game has no costume for (Player.LoadParts leaves them empty): past TOTALPARTS.
+		BACK, ARROW }
+	/// <summary>The inventory an item sits in (E_INVEN_REG_TYPE's spelling for the evolution shop).</summary>
+	public enum ItemTab { Warehouse = (int)E_INVEN_REG_TYPE.Inven }
+	/// <summary>The item grade (the int Item.grade): 1 D .. 6 SS, as GetSpriteNameByGrade reads it.</summary>
+	public enum GradeType { None = 0, D, C, B, A, S, SS }
 
     public bool isCanMake = false;
 		

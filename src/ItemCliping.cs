@@ -6,6 +6,9 @@ public class ItemCliping : MonoBehaviour
     public delegate void delegateSelectedItem(GameObject obj, int selectindex);
     public delegateSelectedItem onSelectedItem = null;
 
+    /// <summary>What a draw is paid for; the name is GachaTempData.target ("인연" partner bond, "큐빅" cubic).</summary>
+    public enum CashItem { 인연, 큐빅 }
+
     public class ItemInfo
     {
         public string name;

@@ -330,25 +330,25 @@ public class ItemDetailUI : UIContainer
         // previously shown item.
         switch (item.grade)
         {
-            case (int)Ageha.Proto.Item._Grade.INVALID:
+            case (int)Item.GradeType.None:
                 bg.spriteName = string.Empty;
                 break;
-            case (int)Ageha.Proto.Item._Grade.D:
+            case (int)Item.GradeType.D:
                 bg.spriteName = "Bg_ClassD";
                 break;
-            case (int)Ageha.Proto.Item._Grade.C:
+            case (int)Item.GradeType.C:
                 bg.spriteName = "Bg_ClassC";
                 break;
-            case (int)Ageha.Proto.Item._Grade.B:
+            case (int)Item.GradeType.B:
                 bg.spriteName = "Bg_ClassB";
                 break;
-            case (int)Ageha.Proto.Item._Grade.A:
+            case (int)Item.GradeType.A:
                 bg.spriteName = "Bg_ClassA";
                 break;
-            case (int)Ageha.Proto.Item._Grade.S:
+            case (int)Item.GradeType.S:
                 bg.spriteName = "Bg_ClassS";
                 break;
-            case (int)Ageha.Proto.Item._Grade.SS:
+            case (int)Item.GradeType.SS:
                 bg.spriteName = "Bg_ClassSS";
                 break;
         }
@@ -440,7 +440,7 @@ public class ItemDetailUI : UIContainer
         status.FindChild("Lab_Status1").GetComponent<UILabel>().text = string.Empty;
 
         // if a weapon
-        if (item.type == (int)Ageha.Proto.Item._Type.EQUIP)
+        if (item.type == Item.ItemType.Equi)
         {
             // Only one headline stat is shown. Attack wins over defence when both are positive.
             if (item.attak > 0)
@@ -501,7 +501,7 @@ public class ItemDetailUI : UIContainer
         // shown consumable.
         transform.FindChild("Item/Lab_Count").GetComponent<UILabel>().text = string.Empty;
         // show count "x 2" if a consumable item
-        if (item.type != (int)Ageha.Proto.Item._Type.EQUIP)
+        if (item.type != Item.ItemType.Equi)
         {
             transform.FindChild("Item/Lab_Count").GetComponent<UILabel>().text = "x" + invenItem.Count;
         }
@@ -645,7 +645,7 @@ public class ItemDetailUI : UIContainer
         status.FindChild("Lab_StatusName1").GetComponent<UILabel>().text = string.Empty;
         status.FindChild("Lab_Status1").GetComponent<UILabel>().text = string.Empty;
         // if the selected item is a weapon
-        if (item.type == (int)Ageha.Proto.Item._Type.EQUIP)
+        if (item.type == Item.ItemType.Equi)
         {
             // In this overload, attack and defence and the stats are scaled by ItemLV, unlike the
             // unscaled values written by the base-data overload.
@@ -707,7 +707,7 @@ public class ItemDetailUI : UIContainer
             
 
         // if a weapon, show attached materials
-        if (item.type == (int)Ageha.Proto.Item._Type.EQUIP)
+        if (item.type == Item.ItemType.Equi)
         {
             // Socket values: -2 hides the slot, -1 shows it locked, 0 shows it empty, and any
             // other value is the item code of the attached item.
@@ -780,7 +780,7 @@ public class ItemDetailUI : UIContainer
     /// Shows a single inventory entry with the arrows hidden, so the popup cannot step to another
     /// item.
     /// </summary>
-    public void InitItem(Net.InventoryItem invenItem, ButtonInfo[] buttonInfo, string info = "")
+    public void InitItem(Net.InventoryItem invenItem, ButtonInfo[] buttonInfo = null, string info = "")
     {
         mBeforeButton.SetActive(false);
         mNextButton.SetActive(false);

@@ -237,9 +237,9 @@ public class ItemMixInventory : BaseInventory
             invItem.equip = string.Empty;
             invItem.backGround = string.Empty;
 
-            if ((int)item.type == (int)Item.ItemType.Equip_Use)
+            if ((int)item.type == (int)Item.ItemType.Equi)
             {
-                int lv = Net.NetDataManager.Instance.playCharacter.LV;
+                int lv = NetDataManager.Instance.playCharacter.LV;
                 // When the player level is 0, the level label stays empty. Otherwise a red level
                 // means the level is too low, and green means both the level and the materials are
                 // sufficient.

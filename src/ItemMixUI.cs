@@ -404,7 +404,7 @@ internal class ItemMixUI : GamePopupUI
             {
                 mMixEtcItemName.text = mSelectItem.name;
                 iteminfo.FindChild("Lab_Status/Status").GetComponent<UILabel>().text = mSelectItem.introduce;
-                if (mSelectItem.type == Item.ItemType.EQUIP)
+                if (mSelectItem.type == Item.ItemType.Equi)
                 {
                     iteminfo.FindChild("Lab_Status/Equip_Level").gameObject.SetActive(true);
                     iteminfo.FindChild("Lab_Status/Level").GetComponent<UILabel>().text = mSelectItem.limitlevel.ToString(); ;
@@ -462,7 +462,7 @@ internal class ItemMixUI : GamePopupUI
             return;
         }
 
-        if (item.type == Item.ItemType.EQUIP)
+        if (item.type == Item.ItemType.Equi)
         {
             iteminfo.FindChild("Lab_Status/Status").GetComponent<UILabel>().text = item.introduce;
             iteminfo.FindChild("Lab_Status/Equip_Level").gameObject.SetActive(true);
@@ -555,7 +555,7 @@ internal class ItemMixUI : GamePopupUI
             long EquipIDX = 0;
             if (item != null)
             {
-                if (item.type == Item.ItemType.EQUIP)
+                if (item.type == Item.ItemType.Equi)
                 {
                     for (int i = 0; i < NetDataManager.Instance.item[1].items.Count; ++i)
                     {

@@ -8,10 +8,10 @@ using Net;
 /// </summary>
 public class JewelyItemInventory : BaseInventory
 {
-    public delegate void delegateOnSelectItem(InventoryItem item);
+    public delegate void delegateOnSelectItem(Net.InventoryItem item);
     public delegateOnSelectItem onSelectedItem;
 
-    List<InventoryItem> mInventoryItem = new List<InventoryItem>();
+    List<Net.InventoryItem> mInventoryItem = new List<Net.InventoryItem>();
 
     /// <summary>
     /// Index 0 is the tab that Make opens. Index grade + 1 is the tab for each grade, so grades

@@ -381,7 +381,7 @@ public class JipsySaleItemInventory : BaseInventory
 
                     if (item != null)
                     {
-                        if ((int)item.type == (int)Item.ItemType.Equip_Use)
+                        if ((int)item.type == (int)Item.ItemType.Equi)
                         {
                             item_lvl.text = item.limitlevel.ToString();
 

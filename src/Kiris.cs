@@ -54,7 +54,7 @@ public class Kiris : EnemyPet
                     if (distancllength <= skilldata.skillrange)
                     {
                         bool isCritical = false;
-                        float finalDamage = item.GetDamageCalc(damage, out isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
+                        float finalDamage = item.GetDamageCalc(damage, ref isCritical, (E_DAMAGE_TYPE)skilldata.DamageType, gameObject, null, null, null);
                         SkillDamageInfo cSkillDamageInfo = new SkillDamageInfo();
                         cSkillDamageInfo.Set(skilldata, gameObject, this.m_eTeam, finalDamage, gameObject.transform.forward);
                         item.OnSkillDameage(cSkillDamageInfo, true, true);

@@ -122,6 +122,7 @@ public class LoginEvent
         none,
         Stemina,
         Item,
+        Gold = gold,
     }
     public int day;
     public E_TYPE eType;

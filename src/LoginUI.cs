@@ -18,6 +18,22 @@ internal class LoginUI : UIContainer
         MultiLogin,
     }
 
+    /// <summary>
+    /// The account type: NetDataManager.AccountType, the login packet's type byte and the saved
+    /// "AccountType". The login paths here set 1 id/password (AWS), 2 Facebook, 3 Google
+    /// (gamemanager unlocks Google achievements for 3), 5 Kakao and 7 guest. Every other spelling of
+    /// the account type (AccountTypes.cs) points here.
+    /// </summary>
+    public enum E_LoginType : int
+    {
+        AWS = 1,
+        Facebook = 2,
+        Google = 3,
+        Naver = 4,
+        Kakao = 5,
+        Guest = 7,
+    }
+
     private enum E_TERMS_ARGEE : int
     {
         service,
@@ -466,7 +482,7 @@ internal class LoginUI : UIContainer
         send.smsflag = 0;
         send.emailflag = 0;
         send.PhoneNum = string.Empty;
-        send.WeldatoCode = SystemPlugin.CreateUUID();
+        send.BicoreCode = SystemPlugin.CreateUUID();
         Networker.Instance.mIOCPClient.send(send);
 
     }
@@ -735,7 +751,7 @@ internal class LoginUI : UIContainer
         else if (PacketCharacterListAns.getid() == packet)
         {
             PacketCashEventReq send = new PacketCashEventReq();
-            send.Type = (short)1;
+            send.Type = (byte)1;
             send.ItemID = 4001;
             Networker.Instance.mIOCPClient.send(send);
         }

@@ -825,7 +825,7 @@ public class Mage : Hero {
             // is still considered.
             if (lstZoneActorParty[i].m_hp < 0)
                 continue;
-            if (lstZoneActorParty[i].IsActorState(Actor.E_ACTOR_STATE.Death))
+            if (lstZoneActorParty[i].IsActorState(E_ACTOR_STATE.Death))
                 continue;
             if (lstZoneActorParty[i].m_eTeam == m_eTeam)
                 continue;

@@ -11,6 +11,15 @@ using UnityEngine;
 
 public class NetWorkChat : NetWorkSocket<NetWorkChat>
 {
+	/// <summary>
+	/// The answers RaidBossMatch.RecieveOption gets from the chat server's raid-party options: 2 the
+	/// invite was accepted, 3 refused, 7 the friend cannot come (not in the village or no weapon).
+	/// </summary>
+	public static class NetChat
+	{
+		public enum RaidBossPartyState { ACCEPT = 2, REJECT = 3, ERROR = 7 }
+	}
+
 	//	==========	Client To Client Communication	==========	//
 	private const short PT_CHAT_LOGIN									= 10001;
 	private const short PT_CHAT_SET_CHAT								= 10002;

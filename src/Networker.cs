@@ -311,7 +311,7 @@ public class Networker : MonoBehaviour
         reqmsg.Pass = NetDataManager.Instance.userPass;
         reqmsg.Version = "2.0.4";
         reqmsg.type = (byte)loginType;
-        reqmsg.WeldatoCode = SystemPlugin.CreateUUID();
+        reqmsg.BicoreCode = SystemPlugin.CreateUUID();
         reqmsg.Plaform = BiDefine.GetPlaformID();
 
         //수시 계절 변경.
@@ -428,7 +428,7 @@ public class Networker : MonoBehaviour
 
         UnityEngine.Debug.Log("SendWorldLogin");
 
-        reqmsg.WeldatoCode = SystemPlugin.CreateUUID();
+        reqmsg.BicoreCode = SystemPlugin.CreateUUID();
         reqmsg.Plaform = BiDefine.GetPlaformID();
         reqmsg.UserID = userId;
         reqmsg.Country = "Kor";

@@ -13,7 +13,12 @@ public class OkPopupUI : UIContainer
 		Close,
         OK,  
         Cancle,
-        Wait
+        Wait,
+        // Other spellings of the same answers.
+        CLOSE = Close,
+        open = Close,
+        NO = Cancle,
+        Cancel = Cancle,
     }
 
     protected UILabel mText;

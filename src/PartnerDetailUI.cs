@@ -1170,7 +1170,7 @@ public class PartnerDetailUI : UIContainer
 	/// equipment answer, which arrives through OnRecivePacket; in tutorial mode that path is run at
 	/// once without a request.
 	/// </summary>
-	public void InitItem(PartnerInfo partner, ButtonInfo[] buttonInfo, string info="")
+	public void InitItem(PartnerInfo partner, ButtonInfo[] buttonInfo = null, string info="")
 	{
 		mPartener = partner;
 	    if ( mPartener == null )

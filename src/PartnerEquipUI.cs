@@ -849,7 +849,7 @@ internal class PartnerEquipUI : GamePopupUI
 		byte parts = (byte)UIBehaviour.maxInvenCount;
 		switch (selectItem.type)
 		{
-			case Item.ItemType.IT_EQUIP:
+			case Item.ItemType.Equi:
 				{
 					parts = (byte)selectItem.partstype;
 					ownerJob = (int)selectItem.ownerjob;

@@ -58,8 +58,8 @@ public class Pet : Player
     /// changes the result.
     /// </summary>
     public override float GetDamageCalc(float fWeaponDamage, ref bool bCritical,
-                    E_DAMAGE_TYPE eDamageType, GameObject goAttacker, E_SKILL_EFFECT_TYPE[] eEffectType,
-                    float[] nEffectLifeTime, float[] nEffectValue)
+                    E_DAMAGE_TYPE eDamageType, GameObject goAttacker, E_SKILL_EFFECT_TYPE[] eEffectType = null,
+                    float[] nEffectLifeTime = null, float[] nEffectValue = null)
     {
 
         bCritical = false;
@@ -255,7 +255,7 @@ public class Pet : Player
     /// <summary>
     /// Every buff change rebuilds stats, so buffs read in CalcAbility take effect right away.
     /// </summary>
-    public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName, E_BUFF_POS eBuffPOs = E_BUFF_POS.Head)
+    public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName = null, E_BUFF_POS eBuffPOs = E_BUFF_POS.Head)
     {
         base.SetBuffStatus(pBuffStatus, effName, eBuffPOs);
         CalcAbility();

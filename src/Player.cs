@@ -1870,7 +1870,7 @@ public class Player : Actor
     /// defences, armour and resistances, then damage buffs and passives. The result is never
     /// negative.
     /// </summary>
-    public override float GetDamageCalc(float fWeaponDamage, ref bool bCritical, E_DAMAGE_TYPE eDamageType, GameObject goAttacker, E_SKILL_EFFECT_TYPE[] eEffectType, float[] nEffectLifeTime, float[] nEffectValue)
+    public override float GetDamageCalc(float fWeaponDamage, ref bool bCritical, E_DAMAGE_TYPE eDamageType, GameObject goAttacker, E_SKILL_EFFECT_TYPE[] eEffectType = null, float[] nEffectLifeTime = null, float[] nEffectValue = null)
     {
         bCritical = false;
         if (goAttacker == null)
@@ -2014,7 +2014,7 @@ public class Player : Actor
     /// <summary>
     /// Every buff added or removed forces a full stat recalculation.
     /// </summary>
-    public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName, [Optional, DefaultParameterValue(E_BUFF_POS.Head)]E_BUFF_POS eBuffPOs)
+    public override void SetBuffStatus(BUFF_STATUS pBuffStatus, string effName = null, E_BUFF_POS eBuffPOs = E_BUFF_POS.Head)
     {
         base.SetBuffStatus(pBuffStatus, effName, eBuffPOs);
         CalcAbility();
@@ -2816,7 +2816,7 @@ public class Player : Actor
 
     }
     
-    public void CheckMyBuff(GameObject goAttacker, int skillid, int[] eEffectType, float[] nEffectLifeTime, float[] nEffectValue, float[] fEffectTic, int[] eTargetType, int _damageType, bool bPassive)
+    public void CheckMyBuff(GameObject goAttacker, int skillid, int[] eEffectType, float[] nEffectLifeTime, float[] nEffectValue, float[] fEffectTic, int[] eTargetType, int _damageType, bool bPassive = false)
     {
         for (int i = 0; i < skillinfo.MAX_SKILL_EFFECT; i++)
         {

@@ -56,7 +56,7 @@ public class Raid_GameStart : BaseController
 
 		questStartRequst = false;
 
-		Net.Networker.Instance.onResivePacket += OnResivePacket;
+		Networker.Instance.onResivePacket += OnResivePacket;
 		m_bIngWaitMatch = false;
     }
 
@@ -65,7 +65,7 @@ public class Raid_GameStart : BaseController
         questSelectState = 0;
         SelectImage.SetActive(true);
 
-		Net.Networker.Instance.onResivePacket -= this.OnResivePacket;
+		Networker.Instance.onResivePacket -= this.OnResivePacket;
     }
 
     void OnResivePacket(int packet)
@@ -112,7 +112,7 @@ public class Raid_GameStart : BaseController
             NetDataManager.Instance.characterStatusID = NetDataManager.Instance.playCharacter.CharacterIDX;
             PacketCharacterStatusReq sendPacket = new PacketCharacterStatusReq();
             sendPacket.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Net.Networker.Instance.mIOCPClient.send(sendPacket, false);
+            Networker.Instance.mIOCPClient.send(sendPacket, false);
             return;
         }
 
@@ -125,7 +125,7 @@ public class Raid_GameStart : BaseController
         {
             PacketPartnerGetListReq sendPacket = new PacketPartnerGetListReq();
             sendPacket.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Net.Networker.Instance.mIOCPClient.send(sendPacket, false);
+            Networker.Instance.mIOCPClient.send(sendPacket, false);
             return;
         }
 
@@ -134,7 +134,7 @@ public class Raid_GameStart : BaseController
             PacketInventoryItemListReq sendPacket = new PacketInventoryItemListReq();
             sendPacket.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             sendPacket.type = 1;
-            Net.Networker.Instance.mIOCPClient.send(sendPacket, false);
+            Networker.Instance.mIOCPClient.send(sendPacket, false);
             return;
         }
 
@@ -148,7 +148,7 @@ public class Raid_GameStart : BaseController
 			{
 				sendPacket.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
 				sendPacket.type = 2;
-				Net.Networker.Instance.mIOCPClient.send(sendPacket, false);
+				Networker.Instance.mIOCPClient.send(sendPacket, false);
 				return;
 			}
         }
@@ -158,12 +158,12 @@ public class Raid_GameStart : BaseController
             PacketInventoryItemListReq sendPacket = new PacketInventoryItemListReq();
             sendPacket.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             sendPacket.type = 3;
-            Net.Networker.Instance.mIOCPClient.send(sendPacket, false);
+            Networker.Instance.mIOCPClient.send(sendPacket, false);
             return;
         }
 
         PacketQuestListReq sendPacketQ = new PacketQuestListReq();
-        Net.Networker.Instance.mIOCPClient.send(sendPacketQ, false);
+        Networker.Instance.mIOCPClient.send(sendPacketQ, false);
     }
 
     /// <summary>
@@ -707,7 +707,7 @@ public class Raid_GameStart : BaseController
 		while(m_bIngWaitMatch)
 		{	// 1초 누적
 			Net.PacketRaidBossMatchInfoReq reqMsg = new PacketRaidBossMatchInfoReq() ;
-			Net.Networker.Instance.mIOCPClient.send(reqMsg ,false);	
+			Networker.Instance.mIOCPClient.send(reqMsg ,false);	
 			yield return new WaitForSeconds(1.0f);
 		}
 	}
@@ -805,7 +805,7 @@ public class Raid_GameStart : BaseController
         townInitPacket.TownZoneID = 100;
         townInitPacket.x = 0;
         townInitPacket.z = 0;
-        Net.Networker.Instance.mIOCPClient.send(townInitPacket, false);
+        Networker.Instance.mIOCPClient.send(townInitPacket, false);
     }
 
     /// <summary>

@@ -212,34 +212,34 @@ public class ReQuestChallengeUI : GamePopupUI
 		}
 		
 		//EquipSlot에 착용할 수 잇는 무기를 들고오는 패킷.
-		if(!NetDataManager.Instance.item.ContainsKey((int)ItemController.eItemType.Weapon))
+		if(!NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.Inven))
 		{
 			Net.PacketInventoryItemListReq p 			= new Net.PacketInventoryItemListReq();
 			p.CharacterIDX								= NetDataManager.Instance.playCharacter.CharacterIDX;
-			p.type										= (int)ItemController.eItemType.Weapon;
+			p.type										= (int)E_INVEN_REG_TYPE.Inven;
 			Networker.Instance.mIOCPClient.send(p, false);
 			return false;
 		}
 		
-		if(!NetDataManager.Instance.item.ContainsKey((int)ItemController.eItemType.Armor))
+		if(!NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.Equip))
 		{
 			Net.PacketInventoryItemListReq p 			= new Net.PacketInventoryItemListReq();
 			// The armor list is only requested when CheckNotHaveWeapon is false; otherwise the
 			// chain goes on to the amulet check without armor data.
 			if(!BaseController.CheckNotHaveWeapon()){
 				p.CharacterIDX							= NetDataManager.Instance.playCharacter.CharacterIDX;
-				p.type									= (int)ItemController.eItemType.Armor;
+				p.type									= (int)E_INVEN_REG_TYPE.Equip;
 				Networker.Instance.mIOCPClient.send(p, false);
 				return false;
 			}
 		}
 		
 		
-		if(!NetDataManager.Instance.item.ContainsKey((int)ItemController.eItemType.Amulet))
+		if(!NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.General))
 		{
 			Net.PacketInventoryItemListReq p 			= new Net.PacketInventoryItemListReq();
 			p.CharacterIDX								= NetDataManager.Instance.playCharacter.CharacterIDX;
-			p.type										= (int)ItemController.eItemType.Amulet;
+			p.type										= (int)E_INVEN_REG_TYPE.General;
 			Networker.Instance.mIOCPClient.send(p, false);
 			return false;
 		}

@@ -7,6 +7,9 @@ public enum E_PUBLISH_TYPE
     France,
     Nautilus_France,
     Nautilus_Germany,
+    Weme,
+    Cyronex,
+    Weldato,
 }
 
 public class DqGlobal 

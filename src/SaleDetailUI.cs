@@ -334,7 +334,7 @@ public class SaleDetailUI : UIContainer
 			Transform transform = base.transform.FindChild("Status");
 			// Only ARMOR items list stats; other item types clear the stat, socket and option
 			// labels.
-			if (item.type == GameData.eItemType.ARMOR)
+			if (item.type == Item.ItemType.Equi)
 			{
 				if (item.attak > 0f)
 				{

@@ -65,7 +65,7 @@ public class Tartos : Enemy
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(bossskill, base.gameObject, m_eTeam, damage, -distanceActors[i].transform.forward);
 					bool isCri = false;
-					skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(damage, out isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+					skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(damage, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 					distanceActors[i].OnSkillDameage(skillDamageInfo, true, true);
 				}
 				// Reset only after a pulse fires, so at 60 frames per second roughly every 30
@@ -116,7 +116,7 @@ public class Tartos : Enemy
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num2, -distanceActors[i].transform.forward);
 				bool isCri = false;
-				skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(num2, out isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+				skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(num2, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 				distanceActors[i].OnSkillDameage(skillDamageInfo, true, true);
 			}
 		}

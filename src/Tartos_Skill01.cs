@@ -72,7 +72,7 @@ public class Tartos_Skill01 : MonoBehaviour
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(m_MobSkillData, m_GoShooter, m_Enemy.m_eTeam, m_fDamage, m_GoShooter.transform.forward);
 					bool isCri = false;
-					skillDamageInfo.Damage = component.GetDamageCalc(m_fDamage, out isCri, skillDamageInfo.DamageType, m_GoShooter, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+					skillDamageInfo.Damage = component.GetDamageCalc(m_fDamage, ref isCri, skillDamageInfo.DamageType, m_GoShooter, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 					component.OnSkillDameage(skillDamageInfo, true, true);
 				}
 			}

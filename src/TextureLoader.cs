@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-public class TextureLoader : MonoBehaviour
+public class TextureLoader : UIBehaviour
 {
 	/// <summary>
 	/// 텍스쳐를 관리한다.(파일명이 키가 된다)

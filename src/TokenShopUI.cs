@@ -433,7 +433,7 @@ class TokenShopUI : GamePopupUI
 
 				// Weapons reload inventory type 1; other items reload type 3, and pets reload the
 				// partner list.
-				if( item.type == Item.Type.WEAPON )
+				if( item.type == Item.ItemType.Equi )
 				{
 					Net.PacketInventoryItemListReq req = new Net.PacketInventoryItemListReq();
 					req.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;	

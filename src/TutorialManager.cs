@@ -17,6 +17,25 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Steps that open a partner or challenge screen: GameUI opens PartnerUI in steps 4, 7 and 11,
+    /// the challenge menu in 13 and 14, and BattleResultUI finishes the battle step at 14.
+    /// </summary>
+    public enum eTUTORIALSTEP
+    {
+        TUTORIAL_STEP_EQUIPPARTNER = 4,
+        TUTORIAL_STEP_ENCHANT = 7,
+        TUTORIAL_STEP_PARTEVOLUTION = 11,
+        TUTORIAL_STP_RAIDSTART = 13,
+        TUTORIAL_STEP_BATTLE = 14,
+    }
+
+    /// <summary>Step compared uncast with Step: the first dungeon (step 3) may be failed.</summary>
+    public static class TT_STEP { public const int EnterCheck = 3; }
+
+    /// <summary>The skill step (SkillBase's step 5).</summary>
+    public enum eTutorialStep { TS_CHK5 = 5 }
+
+    /// <summary>
     /// 14 is the highest case handled in StepSetting. Steps 13 and 14 set up no demo data.
     /// </summary>
     [NonSerialized] public const int MaxTutorialStep = 14;
@@ -1210,10 +1229,10 @@ public class TutorialManager : MonoBehaviour
 
         // The partner list is refreshed after every step, because the step may have replaced
         // PartnerData or partnerInfo.
-        GameUI clone = BiSingleton<UIMgr>.Instance.currentUI as GameUI;
-        if (clone != null)
+        GameUI partnerUI = BiSingleton<UIMgr>.Instance.currentUI as GameUI;
+        if (partnerUI != null)
         {
-            clone.ResetPartnerList();
+            partnerUI.ResetPartnerList();
         }
 
         // Set last, once the demo data for this step is fully in place.

@@ -67,7 +67,7 @@ public class UIContainer : TextureLoader {
         return false;
     }
 
-    public void SetBtnOBJ(GameObject OBJ, string btnName , int EventCount)
+    public void SetBtnOBJ(GameObject OBJ, string btnName , int EventCount = 0)
     {
         OBJ.name = btnName;
         UIEventListenerSM.Get(OBJ).onClick = OnClick;

@@ -800,7 +800,7 @@ public class UIMgr : BiSingleton<UIMgr>
 		return Open(name, false);
 	}
 
-	public UIContainer OpenPopUp(string containerName, bool isFullUI = true)
+	public UIContainer OpenPopUp(string containerName, bool _Update = true)
 	{
 		UIContainer e_tartgetContainer = Find(containerName);
 		if (e_tartgetContainer == null)

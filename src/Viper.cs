@@ -61,7 +61,7 @@ public class Viper : Enemy
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
 					bool isCri = false;
-					skillDamageInfo.Damage = distanceActors[i].GetComponent<Actor>().GetDamageCalc(num, out isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+					skillDamageInfo.Damage = distanceActors[i].GetComponent<Actor>().GetDamageCalc(num, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 					distanceActors[i].GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 				}
 			}
@@ -84,7 +84,7 @@ public class Viper : Enemy
 					SkillDamageInfo skillDamageInfo2 = new SkillDamageInfo();
 					skillDamageInfo2.Set(skillAni2, base.gameObject, m_eTeam, num2, base.gameObject.transform.forward);
 					bool isCri2 = false;
-					skillDamageInfo2.Damage = distanceActors2[j].GetComponent<Actor>().GetDamageCalc(num2, out isCri2, skillDamageInfo2.DamageType, base.gameObject, skillDamageInfo2.eEffectType, skillDamageInfo2.nEffectLifeTime, skillDamageInfo2.nEffectValue);
+					skillDamageInfo2.Damage = distanceActors2[j].GetComponent<Actor>().GetDamageCalc(num2, ref isCri2, skillDamageInfo2.DamageType, base.gameObject, skillDamageInfo2.eEffectType, skillDamageInfo2.nEffectLifeTime, skillDamageInfo2.nEffectValue);
 					distanceActors2[j].GetComponent<Actor>().OnSkillDameage(skillDamageInfo2, true, true);
 				}
 			}

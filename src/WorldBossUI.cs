@@ -65,10 +65,10 @@ internal class WorldBossUI : GamePopupUI
         string iconname = string.Empty;
         switch (NetDataManager.Instance.playCharacter.Job)
         {
-            case (int)gamemanager.Job_Type.WARRIOR: iconname = "iconGuardian"; break;
-            case (int)gamemanager.Job_Type.WIZARD: iconname = "iconMage"; break;
-            case (int)gamemanager.Job_Type.FIGHTER: iconname = "iconBerserker"; break;
-            case (int)gamemanager.Job_Type.ARCHER: iconname = "iconHunter"; break;
+            case (int)gamemanager.Job_Type.IS_JOB_GUARDIAN: iconname = "iconGuardian"; break;
+            case (int)gamemanager.Job_Type.IS_JOB_MAGE: iconname = "iconMage"; break;
+            case (int)gamemanager.Job_Type.IS_JOB_BERSERKER: iconname = "iconBerserker"; break;
+            case (int)gamemanager.Job_Type.IS_JOB_HUNTER: iconname = "iconHunter"; break;
         }
         top0.transform.FindChild("Item1/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + iconname);
         top0.transform.FindChild("Item1/Grade").GetComponent<UISprite>().spriteName = string.Empty;
@@ -669,10 +669,10 @@ internal class WorldBossUI : GamePopupUI
             string iconname = string.Empty;
             switch (NetDataManager.Instance.characterList[(int)selectChar].Job)
             {
-                case (int)gamemanager.Job_Type.WARRIOR: iconname = "iconGuardian"; break;
-                case (int)gamemanager.Job_Type.WIZARD: iconname = "iconMage"; break;
-                case (int)gamemanager.Job_Type.FIGHTER: iconname = "iconBerserker"; break;
-                case (int)gamemanager.Job_Type.ARCHER: iconname = "iconHunter"; break;
+                case (int)gamemanager.Job_Type.IS_JOB_GUARDIAN: iconname = "iconGuardian"; break;
+                case (int)gamemanager.Job_Type.IS_JOB_MAGE: iconname = "iconMage"; break;
+                case (int)gamemanager.Job_Type.IS_JOB_BERSERKER: iconname = "iconBerserker"; break;
+                case (int)gamemanager.Job_Type.IS_JOB_HUNTER: iconname = "iconHunter"; break;
             }
             subCharBox.transform.FindChild("Item1/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + iconname);
             subCharBox.transform.FindChild("Item1/Grade").GetComponent<UISprite>().spriteName = string.Empty;

@@ -86,7 +86,7 @@ public class Wraith : Enemy
 			SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 			skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
 			bool isCri = false;
-			skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(num, out isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+			skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(num, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 			m_target.GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 			// The beam spawns only when the damage lands; without a target there is neither damage
 			// nor beam.

@@ -28,6 +28,26 @@ public class gamemanager : MonoBehaviour
 		IS_JOB_JOB_10
 	};
 
+	/// <summary>
+	/// A costume slot, the index of Player.changepartsarray: the same order as Item.Parts (the player
+	/// binary's custume[] is glove, head, shoes, shoulder, lower, upper, left and right weapon).
+	/// </summary>
+	public enum charactervisualenum
+	{
+		glove = (int)Item.Parts.ARM,
+		hat = (int)Item.Parts.HEAD,
+		shoes = (int)Item.Parts.LEG,
+		shoulder = (int)Item.Parts.SHOULDER,
+		lower = (int)Item.Parts.LOWER,
+		upper = (int)Item.Parts.UPPER,
+		lweapon = (int)Item.Parts.LEFTHANDWEAPON,
+		rweapon = (int)Item.Parts.RIGHTHANDWEAPON,
+	}
+
+	/// <summary>StatusUI's spellings of the worn-items inventory (E_INVEN_REG_TYPE.Equip).</summary>
+	public enum E_ItemEquipSlot { EIES_WEAPON = (int)E_INVEN_REG_TYPE.Equip }
+	public enum E_INVENTORY_TYPE { EIT_EQUIP = (int)E_INVEN_REG_TYPE.Equip }
+
 	public enum keyStatus
 	{
 		NonPress,
@@ -597,6 +617,12 @@ public class gamemanager : MonoBehaviour
 	/// <summary>
 	/// gameSpeed only multiplies the scale inside dungeons. TestManager can disable all changes.
 	/// </summary>
+	/// <summary>The time scale for where the player is now (a dungeon applies gameSpeed).</summary>
+	public void OnTimeScale(float timeScale)
+	{
+		OnTimeScale(timeScale, bInDungeon);
+	}
+
 	public void OnTimeScale(float timeScale, bool inDungeon)
 	{
 		if (TestManager.Instance.ignoreTimeScale)
@@ -2294,7 +2320,7 @@ public class gamemanager : MonoBehaviour
 		return code / 100000;
 	}
 
-	public void AddPetAI(GameObject gameObject, GameObject parent)
+	public void AddPetAI(GameObject gameObject, GameObject parent = null)
 	{
 		if (!gameObject)
 		{
@@ -2551,6 +2577,15 @@ public class gamemanager : MonoBehaviour
 	/// Any failure to find the label is logged and swallowed, so a missing child does not stop UI
 	/// setup.
 	/// </summary>
+	/// <summary>
+	/// The longer form BattleUI calls: the label settings after the key are the view's own, so only
+	/// the text is set.
+	/// </summary>
+	public void LocalizeTextSet(Transform trans, string objname, int key, int spacing, bool shrink, int fontSize, bool bold, string format)
+	{
+		LocalizeTextSet(trans, objname, key);
+	}
+
 	public void LocalizeTextSet(Transform trans, string objname, int key)
 	{
 		try

@@ -383,7 +383,7 @@ public class Guardian : Hero
 
         // Damage is first run through the target's own calculation, and the result overwrites the
         // splash effect's damage before it is applied to m_target[0] only.
-        go.GetComponent<SplashEffect>().cSkillDamageInfo.Damage = m_target[0].m_object.GetComponent<Actor>().GetDamageCalc((int)go.GetComponent<SplashEffect>().cSkillDamageInfo.Damage, out go.GetComponent<SplashEffect>().cSkillDamageInfo.bCritical, go.GetComponent<SplashEffect>().cSkillDamageInfo.DamageType, go.GetComponent<SplashEffect>().cSkillDamageInfo.goShotter, go.GetComponent<SplashEffect>().cSkillDamageInfo.eEffectType, go.GetComponent<SplashEffect>().cSkillDamageInfo.nEffectLifeTime, go.GetComponent<SplashEffect>().cSkillDamageInfo.nEffectValue);
+        go.GetComponent<SplashEffect>().cSkillDamageInfo.Damage = m_target[0].m_object.GetComponent<Actor>().GetDamageCalc((int)go.GetComponent<SplashEffect>().cSkillDamageInfo.Damage, ref go.GetComponent<SplashEffect>().cSkillDamageInfo.bCritical, go.GetComponent<SplashEffect>().cSkillDamageInfo.DamageType, go.GetComponent<SplashEffect>().cSkillDamageInfo.goShotter, go.GetComponent<SplashEffect>().cSkillDamageInfo.eEffectType, go.GetComponent<SplashEffect>().cSkillDamageInfo.nEffectLifeTime, go.GetComponent<SplashEffect>().cSkillDamageInfo.nEffectValue);
         m_target[0].m_object.GetComponent<Actor>().OnSkillDameage(go.GetComponent<SplashEffect>().cSkillDamageInfo, false, true);
 
         // Stun points are added to the target separately from the damage.
@@ -831,7 +831,7 @@ public class Guardian : Hero
         {
             currenttarget.m_object.GetComponent<Actor>().animationstoplimit = animationstoplimit;
             float origindmg = dmg;
-            dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out critical, E_DAMAGE_TYPE.Physical, gameObject, null, null, null);
+            dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref critical, E_DAMAGE_TYPE.Physical, gameObject, null, null, null);
 
             if ( m_bUsingHolySword == true )
                 currenttarget.m_object.GetComponent<Actor>().OnDamage(dmg, critical, 0f, 0f, Vector3.zero, gameObject, true );
@@ -843,7 +843,7 @@ public class Guardian : Hero
             {
                //추가로 스킬에 대한 추가 데미지 처리를 한다. 
                 dmg = dmg * GetBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack).fSkillVal * 0.01f; //몬스터 공격력에 스킬 발동값 곱하여 홀리 지속타격 데미지를 준다. 
-                dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out critical, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
+                dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref critical, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
                 currenttarget.m_object.GetComponent<Actor>().OnAddDamage(dmg, gameObject);
             }
 
@@ -852,7 +852,7 @@ public class Guardian : Hero
             {
                 //추가로 스킬에 대한 추가 데미지 처리를 한다. 
                 dmg = (currenttarget.m_object.GetComponent<Actor>().m_hp ) * GetBuff(E_BUFF_TYPE.AddDamagePerEnemyHpCaseBaseAttack).fSkillVal * 0.01f; //몬스터 hp를 가져와서 해당값것을 나눠준다.
-                dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out critical, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
+                dmg = currenttarget.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref critical, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
                 currenttarget.m_object.GetComponent<Actor>().OnAddDamage(dmg, gameObject);
             }
 
@@ -1060,7 +1060,7 @@ public class Guardian : Hero
                     }
                 }
                 float basedmg = dmg;
-                dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out temp, E_DAMAGE_TYPE.Physical, gameObject, null, null, null);
+                dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref temp, E_DAMAGE_TYPE.Physical, gameObject, null, null, null);
 
                 if (m_bUsingHolySword == true)
                     item.m_object.GetComponent<Actor>().OnDamage(dmg, temp, 0f, 0f, Vector3.zero, gameObject, true );
@@ -1075,7 +1075,7 @@ public class Guardian : Hero
                 {
                   //추가로 스킬에 대한 추가 데미지 처리를 한다. 
                     dmg = dmg * GetBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack).fSkillVal * 0.01f; //몬스터 공격력에 스킬 발동값 곱하여 홀리 지속타격 데미지를 준다. 
-                    dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out temp, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
+                    dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref temp, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
                     item.m_object.GetComponent<Actor>().OnDamage(dmg, temp, 0f, 0f, Vector3.zero, gameObject, true);
                 }
                 #endregion
@@ -1111,7 +1111,7 @@ public class Guardian : Hero
                     }
 
                     dmg = (maxhp) * GetBuff(E_BUFF_TYPE.AddDamagePerEnemyHpCaseBaseAttack).fSkillVal * 0.01f; //몬스터 hp를 가져와서 해당값것을 나눠준다.
-                    dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, out temp, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
+                    dmg = item.m_object.GetComponent<Actor>().GetDamageCalc(dmg, ref temp, E_DAMAGE_TYPE.Holy, gameObject, null, null, null);
                     item.m_object.GetComponent<Actor>().OnDamage(dmg, temp, 0f, 0f, Vector3.zero, gameObject, true);
 
                     //대상이 죽었을 경우 홀리가디안 효과 보상 쿨타임 감소

@@ -259,6 +259,7 @@ public class PacketPaymentReq : CProtocol
 	public byte SendType;
 
 	public PacketPaymentReq()
+		: base(getid())
 	{
 	}
 

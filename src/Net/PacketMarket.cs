@@ -56,7 +56,7 @@ namespace Net
 
         public override byte[] serialize(out int length)
         {
-            Net.PacketWriter writer = new Net.PacketWriter();
+            PacketWriter writer = new PacketWriter();
             writer.writeProtocol(getid());
             writer.Write(Type);
 
@@ -73,7 +73,7 @@ namespace Net
 
         public override void deserialize(byte[] buff)
         {
-            Net.PacketReader reader = new Net.PacketReader(buff);
+            PacketReader reader = new PacketReader(buff);
 
             reader.Read(out Type);
 

@@ -1,0 +1,285 @@
+// Stand-in for the game's servers: inventory, equipping, selling, enchanting, evolving, crafting,
+// sockets, item use and bag extension (game server ids).
+// Enchanting is decided here, plainly: success when World.Rng (seeded) rolls under 50% plus the
+// item's accrued rate; a failure adds 10 to that rate. Nothing else is random.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Net;
+
+namespace GameServer
+{
+    public static class Items
+    {
+        public static void Register(Dictionary<short, Handler> h)
+        {
+            h[3010] = InventoryList;
+            h[3011] = Equip;
+            h[3014] = Remove;
+            h[3016] = Enchant;
+            h[3099] = OverEnchant;
+            h[3017] = Craft;
+            h[3018] = InSocket;
+            h[3049] = RankUp;
+            h[3100] = OverRankUp;
+            h[3069] = ExtendInven;
+            h[3070] = (s, id, b) => new Ans(id);        // AutoEquipReq (never sent) -> AutoEquipAns (no fields)
+            h[3072] = GradeDel;
+            h[3106] = ItemUse;
+        }
+
+        // 3010 InventoryItemListReq {int CharacterIDX, byte type} -> {byte type, short n, n x item}; the
+        // item layout per type is OnProtocol.ResponseInventoryItemList's (Net.InventoryItem.serialize):
+        // 1 the bag, 2 what this hero wears (with EqPos), 3 the general items (with Count).
+        static Ans InventoryList(Session s, short id, byte[] body)
+        {
+            PacketInventoryItemListReq q = Framing.Req<PacketInventoryItemListReq>(body);
+            Hero hero = s.Acc.Hero(q.CharacterIDX);
+            List<ItemRec> list = s.Acc.Items.Where(r => r.Inv == q.type && r.PartnerIdx == 0 && (q.type != 2 || r.HeroIdx == hero.Idx)).ToList();
+            Ans a = new Ans(id).B(q.type).S(list.Count);
+            foreach (ItemRec r in list) Write(a, r, q.type);
+            return a;
+        }
+
+        public static InventoryItem ToNet(ItemRec r)
+        {
+            return new InventoryItem
+            {
+                id = r.Id, code = r.Code, ItemLV = r.LV, Option1 = r.Opt[0], Option2 = r.Opt[1], Option3 = r.Opt[2], Option4 = r.Opt[3],
+                Socket1 = r.Sock[0], Socket2 = r.Sock[1], Socket3 = r.Sock[2], AccrueSuccessRate = r.Rate, EqPos = r.EqPos, Count = r.Count
+            };
+        }
+
+        public static void Write(Ans a, ItemRec r, byte type)
+        {
+            ToNet(r).serialize(a, type);
+        }
+
+        // 3011 ItemEQUIPReq {int CharacterIDX, long itemIDX, int ItemCode, byte slotOnEquip} -> ItemMoveAns (no fields).
+        // With an item: it leaves the bag for the slot, and what the slot held goes back to the bag.
+        // Without one (itemIDX 0): the slot is emptied into the bag.
+        static Ans Equip(Session s, short id, byte[] body)
+        {
+            PacketItemEQUIPReq q = Framing.Req<PacketItemEQUIPReq>(body);
+            Account a = s.Acc;
+            Hero h = a.Hero(q.CharacterIDX);
+            ItemRec worn = a.Items.FirstOrDefault(r => r.Inv == 2 && r.HeroIdx == h.Idx && r.EqPos == q.slotOnEquip);
+            if (q.itemIDX != 0)
+            {
+                ItemRec it = a.Item(q.itemIDX);
+                if (it == null || it.Inv == 3) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+                if (it == worn) return new Ans(id);
+                if (worn != null) { worn.Inv = 1; worn.HeroIdx = 0; worn.EqPos = 0; }
+                if (it.Inv == 2 && it.HeroIdx != h.Idx) it.HeroIdx = h.Idx;
+                it.Inv = 2; it.HeroIdx = h.Idx; it.EqPos = q.slotOnEquip; it.PartnerIdx = 0;
+            }
+            else if (worn != null)
+            {
+                if (a.Items.Count(r => r.Inv == 1) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
+                worn.Inv = 1; worn.HeroIdx = 0; worn.EqPos = 0;
+            }
+            return new Ans(id);
+        }
+
+        // 3014 InventoryItemRemoveReq {int CharacterIDX, long itemIDX, byte ItemPos, byte DeleteType, short count} -> {int Gold}
+        // DeleteType 1 sells (the table price per piece), 2 uses up (a potion in the dungeon).
+        static Ans Remove(Session s, short id, byte[] body)
+        {
+            PacketInventoryItemRemoveReq q = Framing.Req<PacketInventoryItemRemoveReq>(body);
+            Account a = s.Acc;
+            ItemRec it = a.Item(q.itemIDX);
+            int n = Math.Max(1, (int)q.count);
+            if (it == null || (it.Inv == 3 && it.Count < n)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
+            if (q.DeleteType == 1) a.Gold += World.PriceOf(it.Code) * (it.Inv == 3 ? n : 1);
+            World.Take(a, it, n);
+            return new Ans(id).I(a.Gold);
+        }
+
+        static int EnchantCost(int lv) { return 100 * (lv + 1); }
+
+        // 3016 ItemInChantReq {int CharacterIDX, byte Type (1 item, 2 partner), long MainItemIDX, long InchentItemIDX}
+        //   -> {short MainItemLV, int gold, short AccrueSuccessRate}; the material is used up either way.
+        static Ans Enchant(Session s, short id, byte[] body)
+        {
+            PacketItemInChantReq q = Framing.Req<PacketItemInChantReq>(body);
+            Account a = s.Acc;
+            if (q.Type == 2) return PartnerEnchant(a, id, q.MainItemIDX, q.InchentItemIDX, true);
+            ItemRec main = a.Item(q.MainItemIDX), mat = a.Item(q.InchentItemIDX);
+            if (main == null || mat == null || main == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+            if (main.LV >= 15) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INCHANT_MAXLV);
+            int cost = EnchantCost(main.LV);
+            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            a.Gold -= cost;
+            World.Take(a, mat, 1);
+            if (World.Rng.Next(100) < 50 + main.Rate) { main.LV++; main.Rate = 0; }
+            else main.Rate = (short)Math.Min(50, main.Rate + 10);
+            return new Ans(id).S(main.LV).I(a.Gold).S(main.Rate);
+        }
+
+        // Partner enchant: the material partner is used up; the main partner's LV goes up on success.
+        static Ans PartnerEnchant(Account a, short id, long mainIdx, long matIdx, bool withRate)
+        {
+            PartnerRec main = a.Partner(mainIdx), mat = a.Partner(matIdx);
+            if (main == null || mat == null || main == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+            int cost = EnchantCost(main.LV);
+            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            a.Gold -= cost;
+            a.Partners.Remove(mat);
+            if (World.Rng.Next(100) < 50 + main.Rate) { main.LV++; main.Rate = 0; }
+            else main.Rate = (short)Math.Min(50, main.Rate + 10);
+            Ans r = new Ans(id).S(main.LV).I(a.Gold);
+            return withRate ? r.S(main.Rate) : r;
+        }
+
+        // 3099 ItemOverInchantReq {int CharacterIDX, long MainItemIDX, long InchentItemIDX} -> {short MainItemLV, int gold}
+        static Ans OverEnchant(Session s, short id, byte[] body)
+        {
+            PacketItemOverInchantReq q = Framing.Req<PacketItemOverInchantReq>(body);
+            return PartnerEnchant(s.Acc, id, q.MainItemIDX, q.InchentItemIDX, false);
+        }
+
+        // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns (no fields).
+        // The crafted code is granted and the given equipment (if any) used up; the cost is 1000 gold.
+        static Ans Craft(Session s, short id, byte[] body)
+        {
+            PacketCraftReq q = Framing.Req<PacketCraftReq>(body);
+            Account a = s.Acc;
+            if (q.CraftCode <= 0) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CODE_ERROR);
+            if (a.Gold < 1000) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            if (q.EquipIDX != 0)
+            {
+                ItemRec e = a.Item(q.EquipIDX);
+                if (e == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CRAFT_MATE_LACK);
+                World.Take(a, e, 1);
+            }
+            a.Gold -= 1000;
+            World.Grant(a, q.CraftCode, 1);
+            return new Ans(id);
+        }
+
+        // 3018 InSocketReq {int CharacterIDX, byte SocketPos (1-based), byte Type (1 open, 2 insert), long MainIIDX,
+        //   byte MainPosition, long GemIIDX} -> {int Gold}. A socket of -2 is closed, 0 open, else the gem's code.
+        static Ans InSocket(Session s, short id, byte[] body)
+        {
+            PacketInSocketReq q = Framing.Req<PacketInSocketReq>(body);
+            Account a = s.Acc;
+            ItemRec main = a.Item(q.MainIIDX);
+            int pos = Math.Max(0, Math.Min(2, q.SocketPos - 1));
+            if (main == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+            if (q.Type == 1)
+            {
+                if (a.Gold < 1000) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+                a.Gold -= 1000;
+                if (main.Sock[pos] < 0) main.Sock[pos] = 0;
+            }
+            else
+            {
+                ItemRec gem = a.Item(q.GemIIDX);
+                if (gem == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+                if (main.Sock[pos] < 0) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CLOSESOCKET);
+                main.Sock[pos] = gem.Code;
+                World.Take(a, gem, 1);
+            }
+            return new Ans(id).I(a.Gold);
+        }
+
+        // 3049 ItemRankUpReq {byte Type (1 item, 2 partner), long MainIDX, int Code, long evoGemIDX} -> {int ItemCode, int Gold}
+        // The main item (or partner) becomes Code; the gem is used up; the cost is 5000 gold.
+        static Ans RankUp(Session s, short id, byte[] body)
+        {
+            PacketItemRankUpReq q = Framing.Req<PacketItemRankUpReq>(body);
+            return Evolve(s.Acc, id, q.Type, q.MainIDX, q.Code, q.evoGemIDX);
+        }
+
+        // 3100 ItemOverRankUpReq {long MainIDX, int Code, long evoGemIDX} -> {int ItemCode, int Gold} (partners)
+        static Ans OverRankUp(Session s, short id, byte[] body)
+        {
+            PacketItemOverRankUpReq q = Framing.Req<PacketItemOverRankUpReq>(body);
+            return Evolve(s.Acc, id, 2, q.MainIDX, q.Code, q.evoGemIDX);
+        }
+
+        static Ans Evolve(Account a, short id, int type, long mainIdx, int code, long gemIdx)
+        {
+            if (a.Gold < 5000) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            int result;
+            if (type == 2)
+            {
+                PartnerRec p = a.Partner(mainIdx);
+                if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+                PartnerRec matp = a.Partner(gemIdx);
+                if (matp != null && matp != p) a.Partners.Remove(matp);
+                else { ItemRec g = a.Item(gemIdx); if (g != null) World.Take(a, g, 1); }
+                if (code > 0) p.Code = code;
+                result = p.Code;
+            }
+            else
+            {
+                ItemRec it = a.Item(mainIdx);
+                if (it == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+                ItemRec gem = a.Item(gemIdx);
+                if (gem != null && gem != it) World.Take(a, gem, 1);
+                if (code > 0) it.Code = code;
+                result = it.Code;
+            }
+            a.Gold -= 5000;
+            return new Ans(id).I(result).I(a.Gold);
+        }
+
+        // 3069 ExtendInvenReq {byte ExtendType (1 bag, 2 partners)} -> {short Max, int Cash}: 5 more for 100 cubic.
+        static Ans ExtendInven(Session s, short id, byte[] body)
+        {
+            PacketExtendInvenReq q = Framing.Req<PacketExtendInvenReq>(body);
+            Account a = s.Acc;
+            if (a.Cash < 100) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+            a.Cash -= 100;
+            short max;
+            if (q.ExtendType == 2) max = a.MaxPartner += 5; else max = a.MaxInven += 5;
+            return new Ans(id).S(max).I(a.Cash);
+        }
+
+        // 3072 ItemGradeDelReq {byte Type, byte Grade, byte DelType, byte JobType} -> {int Gold}:
+        // sells every bag item of that grade (the table's grade), at the table price.
+        static Ans GradeDel(Session s, short id, byte[] body)
+        {
+            PacketItemGradeDelReq q = Framing.Req<PacketItemGradeDelReq>(body);
+            Account a = s.Acc;
+            foreach (ItemRec r in a.Items.Where(x => x.Inv == 1 && World.GradeOf(x.Code) == q.Grade).ToList())
+            {
+                a.Gold += World.PriceOf(r.Code);
+                a.Items.Remove(r);
+            }
+            return new Ans(id).I(a.Gold);
+        }
+
+        // 3106 ItemUseReq {long itemIDX, long targetID, byte type (3 hero, 2 partner), short useCount}
+        //   -> {int ret1 level, int ret2 exp, int ret3 count left, long itemIDX, long targetIDX, byte targetType}
+        // Each piece gives 100 experience.
+        static Ans ItemUse(Session s, short id, byte[] body)
+        {
+            PacketItemUseReq q = Framing.Req<PacketItemUseReq>(body);
+            Account a = s.Acc;
+            ItemRec it = a.Item(q.itemIDX);
+            int n = Math.Max(1, (int)q.useCount);
+            if (it == null || it.Count < n) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
+            int lv, exp;
+            if (q.type == 2)
+            {
+                PartnerRec p = a.Partner(q.targetID);
+                if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+                p.AbilityExp += 100 * n;
+                while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }
+                lv = p.AbilityLV; exp = p.AbilityExp;
+            }
+            else
+            {
+                Hero h = a.Heroes.FirstOrDefault(x => x.Idx == q.targetID);
+                if (h == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CHARACTER_IDXERROR);
+                World.AddHeroExp(h, 100 * n);
+                lv = h.LV; exp = h.Exp;
+            }
+            int left = it.Count - n;
+            World.Take(a, it, n);
+            return new Ans(id).I(lv).I(exp).I(left).L(q.itemIDX).L(q.targetID).B(q.type);
+        }
+    }
+}

@@ -1,0 +1,156 @@
+// Stand-in for the game's servers: quest lists, helpers, accepting a stage, rewards, sweeps and the
+// daily-class quest (game server ids). The quests are the rows of the game's QuestData.csv
+// (World.Quests: code, gold, exp, AP cost, reward item). The client reports what it earned; this
+// stand-in caps it at the accepted quest's gold and experience and grants the accepted drops.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Net;
+
+namespace GameServer
+{
+    public static class Quests
+    {
+        public static void Register(Dictionary<short, Handler> h)
+        {
+            h[3019] = List;
+            h[3020] = Accept;
+            h[3021] = Reward;
+            h[3047] = PeerList;
+            h[3101] = AutoClear;
+            h[3104] = (s, id, b) =>                           // EliteQuestRefillReq -> {int TotalCubic}: 10 cubic
+            {
+                if (s.Acc.Cash < 10) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+                s.Acc.Cash -= 10;
+                return new Ans(id).I(s.Acc.Cash);
+            };
+            h[3117] = (s, id, b) => new Ans(id).S(0).S(0);    // DaliyQuestListReq -> {short n, short RunCount, n x DaliyQuest}: none (the entry is disabled)
+            h[3118] = (s, id, b) => new Ans(id);              // DaliyQuestAcceptReq -> (no fields)
+            h[3119] = DailyReward;
+        }
+
+        static int[] Quest(int code) { return World.Quests.FirstOrDefault(q => q[0] == code); }
+
+        static short Clears(Account a, int code) { short n; return a.QuestClears.TryGetValue(code, out n) ? n : (short)0; }
+
+        // 3019 QuestListReq -> {short n, n x Quest {int QuestCode, int Gold, int EXP, short APCost, short ClearCnt,
+        //   [byte ChargeCnt when code/1000 == 8]}, short ChallengerChance, byte ChallengerCharType}
+        static Ans List(Session s, short id, byte[] body)
+        {
+            Ans a = new Ans(id).S(World.Quests.Count);
+            foreach (int[] q in World.Quests)
+            {
+                a.I(q[0]).I(q[1]).I(q[2]).S(q[3]).S(Clears(s.Acc, q[0]));
+                if (q[0] / 1000 == 8) a.B(0);
+            }
+            return a.S(3).B(s.Hero.Job);
+        }
+
+        // 3020 QuestAcceptReq {int QuestCode, int LFriendAIdx}
+        //   -> {int ap, int APTimeSec, int bp, int bptime, byte UseSP, int sp, int MaxGold, int MaxEXP, int Relic,
+        //       short n, n x DropItem {int ItemCode}, int PartnerCode, int Rpoint}
+        // AP is spent; the drop queue is the quest's reward item.
+        static Ans Accept(Session s, short id, byte[] body)
+        {
+            PacketQuestAcceptReq q = Framing.Req<PacketQuestAcceptReq>(body);
+            Account a = s.Acc;
+            int[] quest = Quest(q.QuestCode);
+            if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
+            if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
+            a.AP -= quest[3];
+            a.CurrentQuest = quest[0];
+            Ans r = new Ans(id).I(a.AP).I(a.AP < a.MaxAP ? 300 : 0).I(a.BP).I(0).B(0).I(a.SP)
+                .I(quest[1] * 2).I(quest[2] * 2).I(0);
+            if (quest[4] > 0) r.S(1).I(quest[4]); else r.S(0);
+            return r.I(0).I(0);
+        }
+
+        // 3021 RewardReq {int CharacterIDX, byte ClearGrade, int TotalGold, int TotalExp, 4 x int TotalPetExp,
+        //   byte IsGainRelic, short TotalGainItem, byte PetCorps}
+        //   -> {int RewardExp, int RewardGold, int BonusGold, int CharGold, short AccountLevel, int AccountExp,
+        //       int AccountAp, int AccountMaxAp, int AccountTime, short CharLevel, int CharExp,
+        //       4 x {short PetAbilityLv, short PetLv, int PetExp}, 5 x int RewardItem}
+        static Ans Reward(Session s, short id, byte[] body)
+        {
+            PacketRewardReq q = Framing.Req<PacketRewardReq>(body);
+            Account a = s.Acc;
+            Hero h = a.Hero(q.CharacterIDX);
+            int[] quest = Quest(a.CurrentQuest);
+            if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
+            int gold = Math.Max(0, Math.Min(q.TotalGold, quest[1] * 2));
+            int exp = Math.Max(0, Math.Min(q.TotalExp, quest[2] * 2));
+            a.Gold += gold;
+            World.AddHeroExp(h, exp);
+            World.AddClanExp(a, exp / 2);
+            short n = Clears(a, quest[0]);
+            a.QuestClears[quest[0]] = (short)(n + 1);
+            int[] items = new int[5];
+            if (q.TotalGainItem > 0 && quest[4] > 0) { items[0] = quest[4]; World.Grant(a, quest[4], 1); }
+            a.CurrentQuest = 0;
+            Ans r = new Ans(id).I(exp).I(gold).I(0).I(a.Gold).S(a.ClanLV).I(a.ClanExp).I(a.AP).I(a.MaxAP).I(a.AP < a.MaxAP ? 300 : 0)
+                .S(h.LV).I(h.Exp);
+            int[] petExp = { q.TotalPetExp1, q.TotalPetExp2, q.TotalPetExp3, q.TotalPetExp4 };
+            for (int i = 0; i < 4; i++)
+            {
+                PartnerRec p = a.Partners.FirstOrDefault(x => x.EqPos == q.PetCorps * 4 + i + 1);
+                if (p == null) { r.S(0).S(0).I(0); continue; }
+                p.AbilityExp += Math.Max(0, Math.Min(petExp[i], quest[2] * 2));
+                while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }
+                r.S(p.AbilityLV).S(p.LV).I(p.AbilityExp);
+            }
+            foreach (int c in items) r.I(c);
+            return r;
+        }
+
+        // QuestPeerUserList {int AccountIDX, string NickName, short AccLV, int CharacterIDX, byte CharacterJob,
+        //   short CharacterLV, byte[150] buff, int RPointValue}
+        static void Peer(Ans r, Account o)
+        {
+            Hero h = o.Hero(o.SelectedHero);
+            r.I(o.Idx).Str(o.Nick).S(o.ClanLV).I(h.Idx).B(h.Job).S(h.LV).Raw(o.PlayerBin, 150).I(10);
+        }
+
+        // 3047 QuestGetPeerListReq -> {short n, n x (QuestPeerUserList + int CoolTime) friends, short m, m x QuestPeerUserList others}
+        static Ans PeerList(Session s, short id, byte[] body)
+        {
+            Account a = s.Acc;
+            List<Account> friends = a.Friends.Select(x => World.Find(x)).Where(x => x != null && x.Nick.Length > 0).ToList();
+            List<Account> others = World.ByIdx.Values.Where(x => x != a && x.Nick.Length > 0 && !a.Friends.Contains(x.Idx)).Take(10).ToList();
+            Ans r = new Ans(id).S(friends.Count);
+            foreach (Account f in friends) { Peer(r, f); r.I(0); }
+            r.S(others.Count);
+            foreach (Account o in others) Peer(r, o);
+            return r;
+        }
+
+        // 3101 QuestAutoClearReq (no fields) -> {short ClanLV, int ClanExp, int Gold, int AP, int MaxAP, int APTime,
+        //   6 x int itemCode, byte expPosionCnt}: one sweep of the last accepted (else the last cleared) quest.
+        static Ans AutoClear(Session s, short id, byte[] body)
+        {
+            Account a = s.Acc;
+            int code = a.CurrentQuest != 0 ? a.CurrentQuest : a.QuestClears.Keys.DefaultIfEmpty(0).Max();
+            int[] quest = Quest(code);
+            if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
+            if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
+            a.AP -= quest[3];
+            a.Gold += quest[1];
+            World.AddHeroExp(a.Hero(a.SelectedHero), quest[2]);
+            World.AddClanExp(a, quest[2] / 2);
+            a.QuestClears[quest[0]] = (short)(Clears(a, quest[0]) + 1);
+            if (quest[4] > 0) World.Grant(a, quest[4], 1);
+            Ans r = new Ans(id).S(a.ClanLV).I(a.ClanExp).I(a.Gold).I(a.AP).I(a.MaxAP).I(a.AP < a.MaxAP ? 300 : 0);
+            r.I(quest[4]);
+            for (int i = 1; i < 6; i++) r.I(0);
+            return r.B(0);
+        }
+
+        // 3119 DaliyQuestRewardReq -> {int Exp, int Gold, short ClanLv, int ClanExp, 4 x {int Reward, short RewardCnt}}
+        static Ans DailyReward(Session s, short id, byte[] body)
+        {
+            Account a = s.Acc;
+            Ans r = new Ans(id).I(0).I(a.Gold).S(a.ClanLV).I(a.ClanExp);
+            for (int i = 0; i < 4; i++) r.I(0).S(0);
+            return r;
+        }
+    }
+}

@@ -1,0 +1,203 @@
+// A plain stand-in for the game's servers (gateway, game server, chat server, and the web/patch
+// server), listening on 127.0.0.1 only. It is not the game's server and keeps none of its rules:
+// it speaks the client's framing (Framing.cs), answers every request id the client sends with
+// exactly one frame (same id, or -id with an int16 error code), and writes each answer field by
+// field in the order the client's Ans deserialize / OnProtocol reader reads it, from a small state
+// per account kept in memory (State.cs).
+//
+// Where the client leaves a decision to the server (enchant success, gacha pick, battle match,
+// drops), this stand-in decides plainly with one seeded System.Random (World.Rng, --seed), so a
+// run with the same seed and the same requests gets the same answers. Store purchases are never
+// paid: PaymentReq (3900) always gets the game's error answer.
+//
+// Ports (defaults; each overridable):
+//   --gateway 12001   gateway (BiDefine.PORT): login, world list, nick, account creation
+//   --game 12002      the one game server named in the world list
+//   --chat 12003      the chat server named in the world list
+//   --http 12080      version file, patch list and files, terms texts, web pages, .asp posts
+//   --host 127.0.0.1  the address given out in the world list (ServerIP, ChatIP)
+//   --files DIR       folder served over HTTP by URL path (patch lists and files, pages)
+//   --data DIR        the game's tables (default: src/Resources/Data found from here)
+//   --seed N          seed of the one Random (default 12345)
+//   --tutorial-step N tutorial step of new accounts (default 14: done; 0 starts the Opening scene)
+//   --log             print every request and answer id
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace GameServer
+{
+    public delegate Ans Handler(Session s, short id, byte[] body);
+
+    /// <summary>One client connection (gateway or game server), with the account it logged in as.</summary>
+    public sealed class Session
+    {
+        public Account Acc;
+        public int Port;
+        public bool InTown;
+        public byte TownZone;
+        public short X, Z;
+        public float Angle;
+        public byte Action;
+        public readonly List<int> SeenInTown = new List<int>();
+        public Hero Hero { get { return Acc == null ? null : Acc.Hero(Acc.SelectedHero); } }
+    }
+
+    public static class Server
+    {
+        public static int GatewayPort = 12001, GamePort = 12002, ChatPort = 12003, HttpPort = 12080;
+        public static string Host = "127.0.0.1";
+        public static string FilesDir, DataDir;
+        public static bool Log;
+        public static readonly Dictionary<short, Handler> Handlers = new Dictionary<short, Handler>();
+        public static readonly List<Session> Sessions = new List<Session>();
+
+        public static int Main(string[] args)
+        {
+            for (int i = 0; i < args.Length; i++)
+            {
+                string a = args[i];
+                if (a == "--log") { Log = true; continue; }
+                if (i + 1 >= args.Length) { Console.Error.WriteLine("missing value for " + a); return 2; }
+                string v = args[++i];
+                switch (a)
+                {
+                    case "--gateway": GatewayPort = int.Parse(v); break;
+                    case "--game": GamePort = int.Parse(v); break;
+                    case "--chat": ChatPort = int.Parse(v); break;
+                    case "--http": HttpPort = int.Parse(v); break;
+                    case "--host": Host = v; break;
+                    case "--files": FilesDir = v; break;
+                    case "--data": DataDir = v; break;
+                    case "--seed": World.Rng = new Random(int.Parse(v)); break;
+                    case "--tutorial-step": World.DefaultTutorialStep = byte.Parse(v); break;
+                    default: Console.Error.WriteLine("unknown argument " + a); return 2;
+                }
+            }
+            World.LoadTables(DataDir ?? FindDataDir());
+            Start();
+            Console.WriteLine("[server] gateway {0}, game {1}, chat {2}, http {3} on 127.0.0.1 (Ctrl+C to stop)", GatewayPort, GamePort, ChatPort, HttpPort);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+
+        static string FindDataDir()
+        {
+            string d = AppContext.BaseDirectory;
+            for (int i = 0; i < 8 && d != null; i++)
+            {
+                string c = Path.Combine(d, "src", "Resources", "Data");
+                if (Directory.Exists(c)) return c;
+                c = Path.Combine(d, "Resources", "Data");
+                if (Directory.Exists(c)) return c;
+                d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources", "Data");
+        }
+
+        /// <summary>Starts all listeners on background threads (used by Main, and by tests in-process).</summary>
+        public static void Start()
+        {
+            Register();
+            Listen(GatewayPort, ServeGame);
+            Listen(GamePort, ServeGame);
+            Listen(ChatPort, Chat.Serve);
+            Http.Start(HttpPort);
+        }
+
+        static void Register()
+        {
+            if (Handlers.Count > 0) return;
+            Gateway.Register(Handlers);
+            AccountHero.Register(Handlers);
+            Items.Register(Handlers);
+            Partners.Register(Handlers);
+            Quests.Register(Handlers);
+            Shops.Register(Handlers);
+            Social.Register(Handlers);
+            Battles.Register(Handlers);
+        }
+
+        static void Listen(int port, Action<TcpClient, int> serve)
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, port);
+            l.Start();
+            Thread t = new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient c = l.AcceptTcpClient();
+                    c.NoDelay = true;
+                    Thread w = new Thread(() => serve(c, port)) { IsBackground = true };
+                    w.Start();
+                }
+            }) { IsBackground = true, Name = "listen " + port };
+            t.Start();
+        }
+
+        /// <summary>Gateway and game server: read one request, write exactly one answer, in lock-step.</summary>
+        static void ServeGame(TcpClient c, int port)
+        {
+            Session s = new Session { Port = port };
+            lock (Sessions) Sessions.Add(s);
+            try
+            {
+                NetworkStream ns = c.GetStream();
+                while (true)
+                {
+                    byte[] plain = Framing.ReadPlain(ns);
+                    if (plain == null || plain.Length < 2) break;
+                    short id = BitConverter.ToInt16(plain, 0);
+                    Ans a = Dispatch(s, id, Framing.Body(plain));
+                    if (Log) Console.WriteLine("[server] {0} {1} -> {2} ({3} bytes)", port, id, a.Id, a.Fields().Length);
+                    Framing.Send(ns, a);
+                }
+            }
+            catch (Exception e)
+            {
+                if (Log) Console.WriteLine("[server] connection closed: " + e.Message);
+            }
+            finally
+            {
+                lock (Sessions) Sessions.Remove(s);
+                c.Close();
+            }
+        }
+
+        /// <summary>Runs the handler of an id under the world lock; an unknown id or a handler fault gets -id with IS_GE_ERROR.</summary>
+        public static Ans Dispatch(Session s, short id, byte[] body)
+        {
+            Handler h;
+            if (!Handlers.TryGetValue(id, out h))
+            {
+                Console.WriteLine("[server] no handler for id {0}", id);
+                return Ans.Error(id, -1);
+            }
+            try
+            {
+                lock (World.Sync)
+                {
+                    if (s.Acc == null && id >= 3000 && id != 3001 && id < 10000)
+                        return Ans.Error(id, (int)Networker.ErrorType.IS_GE_IDX_ERROR);
+                    return h(s, id, body);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[server] id {0} failed: {1}", id, e);
+                return Ans.Error(id, -1);
+            }
+        }
+
+        public static IEnumerable<Session> Others(Session me)
+        {
+            List<Session> l;
+            lock (Sessions) l = new List<Session>(Sessions);
+            foreach (Session o in l)
+                if (o != me && o.Acc != null && o.Port == GamePort) yield return o;
+        }
+    }
+}

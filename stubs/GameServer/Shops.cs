@@ -1,0 +1,218 @@
+// Stand-in for the game's servers: markets, the gypsy and token shops, gacha and the Hollow's
+// monster cards (game server ids). The goods are the game's own item and partner tables, priced
+// plainly (no store prices exist here). Gacha picks come from World.Rng (seeded): a partner for
+// gacha type 1, an equipment item for type 2; an odd Opt draws 1, an even Opt draws 10; Opt 1-2
+// pay 100 R points a draw, higher Opts 30 cubic a draw.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Net;
+
+namespace GameServer
+{
+    public static class Shops
+    {
+        public static void Register(Dictionary<short, Handler> h)
+        {
+            h[3012] = MarketList;
+            h[3013] = MarketBuy;
+            h[3015] = Gacha;
+            h[3102] = JipsyList;
+            h[3103] = JipsyRefresh;
+            h[3113] = JipsyBuy;
+            h[3054] = CardList;
+            h[3055] = CardEQList;
+            h[3056] = CardEquip;
+            h[3057] = CardReward;
+        }
+
+        sealed class Offer { public int Market, Item, EA, Price; }
+
+        // Market type 1 partners, 2 equipment, 3 other items (all for gold), 5 the cubic shop (none to sell here).
+        static List<Offer> Catalog(int type)
+        {
+            List<Offer> l = new List<Offer>();
+            if (type == 1)
+                foreach (int p in World.PartnerCodes) l.Add(new Offer { Item = p, EA = 1, Price = 1000 });
+            else if (type == 2 || type == 3)
+                foreach (KeyValuePair<int, string[]> kv in World.ItemTable.OrderBy(x => x.Key))
+                    if ((kv.Value[0] == "Equi") == (type == 2))
+                        l.Add(new Offer { Item = kv.Key, EA = 1, Price = World.PriceOf(kv.Key) * 2 });
+            for (int i = 0; i < l.Count; i++) l[i].Market = type * 100000 + i + 1;
+            return l;
+        }
+
+        // 3012 MarketListReq {byte Type} -> {byte Type, short n, n x SaleList {int MarketCode, int ItemCode, int ItemEA, int Price, bool bVisible}}
+        static Ans MarketList(Session s, short id, byte[] body)
+        {
+            PacketMarketListReq q = Framing.Req<PacketMarketListReq>(body);
+            List<Offer> l = Catalog(q.Type);
+            Ans a = new Ans(id).B(q.Type).S(l.Count);
+            foreach (Offer o in l) a.I(o.Market).I(o.Item).I(o.EA).I(o.Price).Bool(true);
+            return a;
+        }
+
+        // 3013 MarketBuyItemReq {int MarketCode, short count} -> {int Gold, int Cash}
+        static Ans MarketBuy(Session s, short id, byte[] body)
+        {
+            PacketMarketBuyItemReq q = Framing.Req<PacketMarketBuyItemReq>(body);
+            Account a = s.Acc;
+            Offer o = Catalog(q.MarketCode / 100000).FirstOrDefault(x => x.Market == q.MarketCode);
+            if (o == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_MARKET_CODE_ERR);
+            int n = Math.Max(1, (int)q.count);
+            if (a.Gold < o.Price * n) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            a.Gold -= o.Price * n;
+            for (int i = 0; i < n; i++)
+            {
+                if (q.MarketCode / 100000 == 1) a.Partners.Add(new PartnerRec { Id = World.NewId(), Code = o.Item });
+                else World.Grant(a, o.Item, o.EA);
+            }
+            return new Ans(id).I(a.Gold).I(a.Cash);
+        }
+
+        // 3015 ItemGachaReq {int CharacterIDX, byte Type, byte Opt, byte ReBuy}
+        //   -> {int Rpoint, int Cash, int Ppoint, short n, n x GachaGetItem {long id, int Code}, byte bFitstBuy}
+        static Ans Gacha(Session s, short id, byte[] body)
+        {
+            PacketItemGachaReq q = Framing.Req<PacketItemGachaReq>(body);
+            Account a = s.Acc;
+            int draws = q.Opt % 2 == 1 ? 1 : 10;
+            bool rpoint = q.Opt <= 2;
+            int cost = (rpoint ? 100 : 30) * draws;
+            if (rpoint && a.RPoint < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_RPOINT_LACK);
+            if (!rpoint && a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+            if (rpoint) a.RPoint -= cost; else a.Cash -= cost;
+            List<int> equips = World.ItemTable.Where(kv => kv.Value[0] == "Equi").Select(kv => kv.Key).OrderBy(x => x).ToList();
+            Ans r = new Ans(id).I(a.RPoint).I(a.Cash).I(a.PPoint).S(draws);
+            for (int i = 0; i < draws; i++)
+            {
+                if (q.Type == 1 || equips.Count == 0)
+                {
+                    PartnerRec p = new PartnerRec { Id = World.NewId(), Code = World.PartnerCodes[World.Rng.Next(World.PartnerCodes.Count)] };
+                    a.Partners.Add(p);
+                    r.L(p.Id).I(p.Code);
+                }
+                else
+                {
+                    ItemRec it = World.Grant(a, equips[World.Rng.Next(equips.Count)], 1);
+                    r.L(it.Id).I(it.Code);
+                }
+            }
+            return r.B(0);
+        }
+
+        // Gypsy and token shops: type 1 partners, 2 equipment, 3 other items (gold); 4 arena points,
+        // 5 under-dungeon points, others world boss points. Six goods from the catalog.
+        static int JipsyCurrency(int type) { return type <= 3 ? 1 : type == 4 ? 3 : type == 5 ? 4 : 5; }
+
+        static List<Offer> JipsyGoods(int type)
+        {
+            List<Offer> l = Catalog(type <= 3 ? type : 2).Take(6).ToList();
+            if (type > 3) foreach (Offer o in l) o.Price = 10;
+            return l;
+        }
+
+        static readonly Dictionary<int, HashSet<string>> s_sold = new Dictionary<int, HashSet<string>>();
+
+        static HashSet<string> Sold(Account a)
+        {
+            HashSet<string> h;
+            if (!s_sold.TryGetValue(a.Idx, out h)) s_sold[a.Idx] = h = new HashSet<string>();
+            return h;
+        }
+
+        // 3102 JipsyMarketListReq {byte Type} -> {short n, n x JipsySaleList {int ItemCode, int ItemEA, int Price,
+        //   byte BuyType, byte SoldOut, int SoulItemCode, string ItemName}, byte RefreshCount, byte Type}
+        static Ans JipsyList(Session s, short id, byte[] body)
+        {
+            PacketJipsyMarketListReq q = Framing.Req<PacketJipsyMarketListReq>(body);
+            List<Offer> l = JipsyGoods(q.Type);
+            HashSet<string> sold = Sold(s.Acc);
+            Ans a = new Ans(id).S(l.Count);
+            foreach (Offer o in l)
+                a.I(o.Item).I(o.EA).I(o.Price).B(JipsyCurrency(q.Type)).B(sold.Contains(q.Type + ":" + o.Item) ? 1 : 0).I(0).Str(string.Empty);
+            return a.B(s.Acc.JipsyRefresh).B(q.Type);
+        }
+
+        // 3103 JipsyMarketRefreshReq {byte Type, int CostCubic} -> {byte Type, int RemainCubic}: the sold-out marks are cleared.
+        static Ans JipsyRefresh(Session s, short id, byte[] body)
+        {
+            PacketJipsyMarketRefreshReq q = Framing.Req<PacketJipsyMarketRefreshReq>(body);
+            Account a = s.Acc;
+            int cost = Math.Max(0, q.CostCubic);
+            if (a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+            a.Cash -= cost;
+            a.JipsyRefresh++;
+            Sold(a).RemoveWhere(x => x.StartsWith(q.Type + ":"));
+            return new Ans(id).B(q.Type).I(a.Cash);
+        }
+
+        // 3113 JipsyMarketBuyItemReq {byte Type, int ItemCode}
+        //   -> {int RemainGold, int RemainCubic, int RemainArenaP, int RemainCrusaderP, int RemainWorldBossP, byte Type, byte bFitstBuy}
+        static Ans JipsyBuy(Session s, short id, byte[] body)
+        {
+            PacketJipsyMarketBuyItemReq q = Framing.Req<PacketJipsyMarketBuyItemReq>(body);
+            Account a = s.Acc;
+            Offer o = JipsyGoods(q.Type).FirstOrDefault(x => x.Item == q.ItemCode);
+            string key = q.Type + ":" + q.ItemCode;
+            if (o == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_MARKET_CODE_ERR);
+            if (Sold(a).Contains(key)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_MARKET_COUNT_ERR);
+            switch (JipsyCurrency(q.Type))
+            {
+                case 1: if (a.Gold < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK); a.Gold -= o.Price; break;
+                case 3: if (a.APoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.APoint -= o.Price; break;
+                case 4: if (a.DPoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.DPoint -= o.Price; break;
+                default: if (a.PPoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.PPoint -= o.Price; break;
+            }
+            Sold(a).Add(key);
+            if (q.Type == 1) a.Partners.Add(new PartnerRec { Id = World.NewId(), Code = o.Item });
+            else World.Grant(a, o.Item, o.EA);
+            return new Ans(id).I(a.Gold).I(a.Cash).I(a.APoint).I(a.DPoint).I(a.PPoint).B(q.Type).B(0);
+        }
+
+        // 3054 MoncardGetListReq -> {short MaxSlot, short n, n x MoncardGetUserList {long CardIDX, int CardCode, int CardCount}}
+        static Ans CardList(Session s, short id, byte[] body)
+        {
+            List<CardRec> l = s.Acc.Cards.Where(c => c.Slot == 0).ToList();
+            Ans a = new Ans(id).S(3).S(l.Count);
+            foreach (CardRec c in l) a.L(c.Idx).I(c.Code).I(c.Count);
+            return a;
+        }
+
+        // 3055 MoncardEQListReq -> {short n, n x MoncardEQList {int EQCardIDX, int CardCode, byte Slot, int CoolTimeSec}}
+        // A placed card is ready an hour after it was placed.
+        static Ans CardEQList(Session s, short id, byte[] body)
+        {
+            List<CardRec> l = s.Acc.Cards.Where(c => c.Slot != 0).ToList();
+            Ans a = new Ans(id).S(l.Count);
+            foreach (CardRec c in l)
+                a.I((int)c.Idx).I(c.Code).B(c.Slot).I(Math.Max(0, 3600 - (int)(DateTime.UtcNow - c.Placed).TotalSeconds));
+            return a;
+        }
+
+        // 3056 MoncardEQUIPReq {long CardIDX, byte Slot} -> MoncardEQUIPtAns (no fields)
+        static Ans CardEquip(Session s, short id, byte[] body)
+        {
+            PacketMoncardEQUIPReq q = Framing.Req<PacketMoncardEQUIPReq>(body);
+            Account a = s.Acc;
+            CardRec c = a.Cards.FirstOrDefault(x => x.Idx == q.CardIDX && x.Slot == 0);
+            if (c == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+            if (a.Cards.Any(x => x.Slot == q.Slot)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_MONCARD_EQ_OVER);
+            if (c.Count > 1) { c.Count--; c = new CardRec { Idx = World.NewId(), Code = c.Code }; a.Cards.Add(c); }
+            c.Slot = q.Slot; c.Placed = DateTime.UtcNow;
+            return new Ans(id);
+        }
+
+        // 3057 MoncardGetRewardReq {int EQCardIDX} -> {int RewardType, int RewardValue}: 1000 gold (type 2) per card.
+        static Ans CardReward(Session s, short id, byte[] body)
+        {
+            PacketMoncardGetRewardReq q = Framing.Req<PacketMoncardGetRewardReq>(body);
+            Account a = s.Acc;
+            CardRec c = a.Cards.FirstOrDefault(x => (int)x.Idx == q.EQCardIDX && x.Slot != 0);
+            if (c == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+            a.Cards.Remove(c);
+            a.Gold += 1000;
+            return new Ans(id).I(2).I(1000);
+        }
+    }
+}
