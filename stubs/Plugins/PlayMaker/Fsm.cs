@@ -31,13 +31,14 @@
 // Runtime (as PlayMaker does it): at build every action is created, its Reset() runs (as when added in
 // the editor), Fsm* fields it left null get a fresh variable (FsmEvent fields stay null), the `set`
 // lines apply, then Awake() runs for every action. The start state is entered in Start (or at the first
-// event, if one comes earlier). Entering a state runs each action's OnEnter in order; Update runs
-// OnUpdate of the unfinished actions; when every action of the state has called Finish() (or it has
-// none) the FSM gets FINISHED. Fsm.Event / PlayMakerFSM.SendEvent switch at once: the old state's
-// actions get OnExit, the new state's OnEnter; an action that sends an event stops the rest of its
-// state's pass. Events with no transition from the active state are dropped. OnTriggerEnter/Stay/Exit
-// go to the active state's unfinished actions' DoTriggerEnter/Stay/Exit when the action set
-// Fsm.HandleTriggerEnter/Stay/Exit.
+// event, if one comes between Awake and Start; an FSM whose object was never active takes no events).
+// Entering a state runs each action's OnEnter in order; Update runs OnUpdate of the unfinished actions;
+// when every action of the state has called Finish() (or it has none) the FSM gets FINISHED.
+// Fsm.Event / PlayMakerFSM.SendEvent switch at once: the old state's actions get OnExit, the new
+// state's OnEnter; an action that sends an event stops the rest of its state's pass, and what an action
+// throws goes to whoever sent the event. Events with no transition from the active state are dropped.
+// OnTriggerEnter/Stay/Exit go to the active state's unfinished actions' DoTriggerEnter/Stay/Exit when
+// an action set Fsm.HandleTriggerEnter/Stay/Exit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -52,6 +53,10 @@ public class PlayMakerFSM : MonoBehaviour
     public string graph;
 
     [NonSerialized] private Fsm m_Fsm;
+    [NonSerialized] private bool m_Awake;
+
+    /// <summary>Awake has run: an FSM on an object that was never active takes no events (as in Unity).</summary>
+    internal bool IsAwake { get { return m_Awake; } }
 
     public Fsm Fsm { get { EnsureFsm(); return m_Fsm; } }
 
@@ -66,7 +71,7 @@ public class PlayMakerFSM : MonoBehaviour
         m_Fsm.Build(graph);
     }
 
-    private void Awake() { EnsureFsm(); }
+    private void Awake() { m_Awake = true; EnsureFsm(); }
 
     private void Start() { Fsm.Start(); }
 
@@ -102,7 +107,7 @@ namespace HutongGames.PlayMaker
         private FsmState m_Start;
         private int m_Depth;
 
-        public Fsm(PlayMakerFSM owner) { m_Owner = owner; RestartOnEnable = true; Name = "FSM"; }
+        internal Fsm(PlayMakerFSM owner) { m_Owner = owner; RestartOnEnable = true; Name = "FSM"; }
 
         internal string Name { get; set; }
         internal PlayMakerFSM Owner { get { return m_Owner; } }
@@ -144,7 +149,7 @@ namespace HutongGames.PlayMaker
 
         public void Event(string eventName)
         {
-            if (string.IsNullOrEmpty(eventName) || Stopped) return;
+            if (string.IsNullOrEmpty(eventName) || Stopped || (m_Owner != null && !m_Owner.IsAwake)) return;
             if (!Started) Start();
             FsmState target = null;
             foreach (var t in m_Global) if (t.EventName == eventName) { target = t.ToFsmState; break; }

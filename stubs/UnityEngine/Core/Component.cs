@@ -99,10 +99,11 @@ namespace UnityEngine
             }
         }
 
-        // Calls Update/LateUpdate/FixedUpdate on every started, enabled behaviour.
+        // Calls Update/LateUpdate/FixedUpdate on every started, enabled behaviour (Start runs first for new ones before
+        // Update; ones made later in the frame start on the next frame).
         internal static void RunAll(string method)
         {
-            RunPendingStarts();
+            if (method == "Update") RunPendingStarts();
             foreach (var mb in s_Awake.ToArray())
             {
                 if (!mb.m_EnabledState || !mb.m_Started || mb.m_Destroyed) continue;

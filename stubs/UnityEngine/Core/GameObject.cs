@@ -103,7 +103,12 @@ namespace UnityEngine
             if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
             { Player.Log("AddComponent: can't add " + type.Name + " (abstract or not a component)"); return null; }
             try { c = (Component)Activator.CreateInstance(type, true); }
-            catch (MissingMethodException) { c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
+            catch (MissingMethodException)
+            {
+                c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                c.m_InstanceID = NextId();
+                if (c is Behaviour b) b.m_Enabled = true;
+            }
             catch (System.Reflection.TargetInvocationException e) { Reflect.Report(type.Name + " constructor", e.InnerException ?? e); return null; }
             c.m_GameObject = this;
             m_Components.Add(c);

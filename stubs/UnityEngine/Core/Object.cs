@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         static int s_NextId;
         internal int m_InstanceID = ++s_NextId;
+        internal static int NextId() { return ++s_NextId; }
         internal bool m_Destroyed;
         string m_Name;
 
@@ -42,7 +43,7 @@ namespace UnityEngine
                 return map.TryGetValue(c, out var copy) ? copy : null;
             }
             var clone = (Object)original.MemberwiseClone();
-            clone.m_InstanceID = ++s_NextId;
+            clone.m_InstanceID = NextId();
             clone.name = original.name + "(Clone)";
             return clone;
         }

@@ -47,9 +47,24 @@ namespace UnityEngine
             return Placeholder(path, type);
         }
 
+        // Views (UI prefabs the game's code looks into) that have no file answer null, as in Unity: UIMgr tries
+        // "UIRenewal/P_X_Eng" and falls back to "UIRenewal/P_X" on null.
+        static readonly string[] s_ViewFolders = { "UIRenewal/", "UIItem/", "Prefabs/" };
+
+        static bool IsView(string path)
+        {
+            foreach (var f in s_ViewFolders) if (path.StartsWith(f, StringComparison.OrdinalIgnoreCase)) return true;
+            return LastPart(path).StartsWith("P_", StringComparison.Ordinal);
+        }
+
         // Missing art: a blank object of the asked type (a bare named GameObject when the type is not known).
         static Object Placeholder(string path, Type type)
         {
+            if ((type == null || type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && IsView(path))
+            {
+                if (s_Logged.Add(path)) Player.Log("[Resources] no view file for '" + path + "': null");
+                return null;
+            }
             if (type == null || type == typeof(Object)) type = GuessType(path);
             Object o;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -88,7 +103,7 @@ namespace UnityEngine
             catch (MissingMethodException)
             {
                 var o = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
-                o.m_InstanceID = new Object().m_InstanceID;
+                o.m_InstanceID = Object.NextId();
                 return o;
             }
         }

@@ -121,6 +121,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
+        public Animation() { Registry<Animation>.Add(this); }
+
         /// <summary>The clips this object has, by name (a view file lists them: `Animation.clipNames = [idle01, run01:0.8]`,
         /// a clip lasting 1 s unless ":seconds" follows its name). The first is the default clip.</summary>
         public string[] clipNames = new string[0];
@@ -131,7 +133,7 @@ namespace UnityEngine
         [NonSerialized] readonly List<AnimationState> m_States = new List<AnimationState>();
         [NonSerialized] readonly List<string> m_Queued = new List<string>();
         [NonSerialized] string[] m_LoadedNames;
-        [NonSerialized] AnimationClip m_Clip;
+        AnimationClip m_Clip;
         [NonSerialized] ActivationWatch m_Watch;
 
         // Unity plays the default clip when the object becomes active (playAutomatically); here that is noticed the
@@ -316,7 +318,6 @@ namespace UnityEngine
             m_Queued.Remove(name);
         }
 
-
         public IEnumerator GetEnumerator()
         {
             Sync();
@@ -354,6 +355,8 @@ namespace UnityEngine
     /// 1 second and holds its last frame.</summary>
     public class Animator : Behaviour
     {
+        public Animator() { Registry<Animator>.Add(this); }
+
         public float speed = 1f;
         [NonSerialized] string m_State;
         [NonSerialized] float m_Time;
@@ -389,26 +392,10 @@ namespace UnityEngine
         internal static void Tick()
         {
             float dt = Time.deltaTime;
-            foreach (Object o in Object.FindObjectsOfType(typeof(Animation)))
-            {
-                Animation a = o as Animation;
-                if (a != null && a.enabled) a.Advance(dt);
-            }
-            foreach (Object o in Object.FindObjectsOfType(typeof(Animator)))
-            {
-                Animator a = o as Animator;
-                if (a != null && a.enabled) a.Advance(dt);
-            }
-            foreach (Object o in Object.FindObjectsOfType(typeof(ParticleSystem)))
-            {
-                ParticleSystem p = o as ParticleSystem;
-                if (p != null) p.Advance(dt);
-            }
-            foreach (Object o in Object.FindObjectsOfType(typeof(AudioSource)))
-            {
-                AudioSource s = o as AudioSource;
-                if (s != null && s.enabled) s.Advance(dt);
-            }
+            foreach (Animation a in Registry<Animation>.Live()) if (a.enabled) a.Advance(dt);
+            foreach (Animator a in Registry<Animator>.Live()) if (a.enabled) a.Advance(dt);
+            foreach (ParticleSystem p in Registry<ParticleSystem>.Live()) p.Advance(dt);
+            foreach (AudioSource s in Registry<AudioSource>.Live()) if (s.enabled) s.Advance(dt);
         }
     }
 }

@@ -11,6 +11,8 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
+        public AudioSource() { Registry<AudioSource>.Add(this); }
+
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;

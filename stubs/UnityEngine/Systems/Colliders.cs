@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         bool m_Enabled = true;
 
+        internal Collider() { Registry<Collider>.Add(this); }
+
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger;
 
@@ -29,7 +31,7 @@ namespace UnityEngine
         /// <summary>The world-space axis-aligned box around the shape.</summary>
         public Bounds bounds { get { return Shape().Bounds(); } }
 
-        internal bool IsLive { get { return m_Enabled && this != null && gameObject.activeInHierarchy; } }
+        internal bool IsLive { get { return m_Enabled && this != null && gameObject.IsLive; } }
 
         internal virtual PhysicsShape Shape() { return PhysicsShape.Sphere(transform.position, 0f); }
 
@@ -123,9 +125,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves by motion. Sideways (and upward) motion is undone when it would run into a solid
-        /// (non-trigger) collider on a colliding layer that it was not already touching. Downward motion lands on the solid collider
-        /// below; where nothing solid is below (the level's floor art is not here), the floor is the
-        /// height the controller stands at, so it counts as grounded and keeps its height.
+        /// (non-trigger) collider on a colliding layer that it was not already touching. Downward motion
+        /// lands on the solid collider below; where nothing solid is below (the level's floor art is not
+        /// here), the floor is the height the controller stands at, so it counts as grounded.
         /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
@@ -184,14 +186,17 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
+        public Rigidbody() { Registry<Rigidbody>.Add(this); }
+
         public Vector3 velocity;
         public float mass = 1f;
         public bool useGravity = true;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
 
-        [NonSerialized] internal bool m_HasFloor;
-        [NonSerialized] internal float m_Floor;
+        [NonSerialized] ActivationWatch m_Watch;
+        [NonSerialized] float m_Floor;
+        [NonSerialized] Vector3 m_LeftAt;
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -207,20 +212,20 @@ namespace UnityEngine
             }
         }
 
-
         /// <summary>One fixed step: gravity, frozen axes, then the move; a body lands on the solid
-        /// collider below it or, with none below (no level art here), at the height it started at.</summary>
+        /// collider below it or, with none below (no level art here), at the height it was put at (when its
+        /// object became active, or when something else last moved it).</summary>
         internal void Step(float dt)
         {
             if (isKinematic || this == null || !gameObject.activeInHierarchy) return;
             Transform t = transform;
             Vector3 pos = t.position;
-            if (!m_HasFloor) { m_HasFloor = true; m_Floor = pos.y; }
+            if (m_Watch.Activated(gameObject) || (pos - m_LeftAt).sqrMagnitude > 1E-08f) m_Floor = pos.y;
             if (useGravity) velocity += Physics.gravity * dt;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
-            if (velocity.sqrMagnitude == 0f) return;
+            if (velocity.sqrMagnitude == 0f) { m_LeftAt = pos; return; }
             Vector3 next = pos + velocity * dt;
             if (velocity.y < 0f)
             {
@@ -235,20 +240,16 @@ namespace UnityEngine
                 if (next.y < floor) { next.y = floor; velocity.y = 0f; }
             }
             t.position = next;
+            m_LeftAt = t.position;
         }
     }
 
+    /// <summary>What OnCollisionEnter is told: the other collider.</summary>
     public class Collision
     {
-        internal Collision(Collider self, Collider other, Vector3 relativeVelocity)
-        {
-            collider = other;
-            this.relativeVelocity = relativeVelocity;
-        }
+        internal Collision(Collider other) { collider = other; }
 
         public Collider collider { get; private set; }
-        public Vector3 relativeVelocity { get; private set; }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }

@@ -90,8 +90,6 @@ namespace UnityEngine
             return m_Entries.ContainsKey(name) ? name : m_Alias.TryGetValue(name, out key) ? key : null;
         }
 
-        public bool Contains(string name) { return !m_Unloaded && Key(name) != null; }
-
         public Object Load(string name) { return Load(name, typeof(Object)); }
 
         public Object Load(string name, Type type)
@@ -155,13 +153,10 @@ namespace UnityEngine
         byte[] m_Bytes;
         long m_Received, m_Total = -1;
         AssetBundle m_AssetBundle;
-        bool m_Disposed;
-
-        public string url { get; private set; }
+        volatile bool m_Disposed;
 
         public WWW(string url)
         {
-            this.url = url;
             if (url == null) { Finish(null, "URL is null"); return; }
             Uri uri;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || !Uri.TryCreate(url, UriKind.Absolute, out uri)

@@ -6,6 +6,8 @@ namespace UnityEngine
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
+        public ParticleSystem() { Registry<ParticleSystem>.Add(this); }
+
         public float duration = 5f;
         public bool loop = true;
         public bool playOnAwake = true;

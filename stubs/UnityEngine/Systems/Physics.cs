@@ -47,12 +47,8 @@ namespace UnityEngine
 
         static List<Collider> LiveColliders()
         {
-            var list = new List<Collider>();
-            foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
-            {
-                Collider c = o as Collider;
-                if (c != null && c.IsLive) list.Add(c);
-            }
+            List<Collider> list = Registry<Collider>.Live();
+            list.RemoveAll(c => !c.enabled);
             return list;
         }
 
@@ -81,11 +77,14 @@ namespace UnityEngine
             direction = direction.normalized;
             RaycastHit best = default(RaycastHit);
             bool found = false;
-            foreach (Collider c in LiveColliders())
+            // The layer test comes before the (dearer) test that the object is in the scene and active.
+            foreach (Collider c in Registry<Collider>.All())
             {
-                if ((!hitTriggers && c.isTrigger) || (ignoreTree != null && Under(c.transform, ignoreTree))) continue;
-                int layer = c.gameObject.layer;
+                GameObject go = c.gameObject;
+                if (go == null || !c.enabled || (!hitTriggers && c.isTrigger)) continue;
+                int layer = go.layer;
                 if (layer < 0 || layer > 31 || (layerMask & (1 << layer)) == 0) continue;
+                if (!go.IsLive || (ignoreTree != null && Under(c.transform, ignoreTree))) continue;
                 RaycastHit h;
                 if (!RayShape(c, c.Shape(), origin, direction, maxDistance, out h)) continue;
                 if (all) hits.Add(h);
@@ -196,11 +195,7 @@ namespace UnityEngine
         internal static void Simulate()
         {
             float dt = Time.fixedDeltaTime;
-            foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody)))
-            {
-                Rigidbody rb = o as Rigidbody;
-                if (rb != null) rb.Step(dt);
-            }
+            foreach (Rigidbody rb in Registry<Rigidbody>.Live()) rb.Step(dt);
 
             List<Collider> cols = LiveColliders();
             int n = cols.Count;
@@ -263,13 +258,10 @@ namespace UnityEngine
                     case 0: Both(a, b, "OnTriggerEnter"); break;
                     case 1: Both(a, b, "OnTriggerStay"); break;
                     case 2:
-                        {
-                            Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero;
-                            Vector3 vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
-                            Send(a, "OnCollisionEnter", new Collision(a, b, va - vb));
-                            if (b.IsLive && a.IsLive) Send(b, "OnCollisionEnter", new Collision(b, a, vb - va));
-                            break;
-                        }
+                        if (!a.IsLive || !b.IsLive) break;
+                        Send(a, "OnCollisionEnter", new Collision(b));
+                        if (b.IsLive && a.IsLive) Send(b, "OnCollisionEnter", new Collision(a));
+                        break;
                 }
             }
             foreach (Pair p in exits) Both(p.A, p.B, "OnTriggerExit");

@@ -24,12 +24,19 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        [NonSerialized] readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
+        [NonSerialized] Dictionary<string, object> m_Props = new Dictionary<string, object>();
         Shader m_Shader;
         int m_RenderQueue = -1;
 
         public Material(Shader shader) { m_Shader = shader; name = ""; }
         internal Material() : this(Shader.Find("Diffuse")) { }
+        internal Material(Material source)
+        {
+            m_Shader = source.m_Shader;
+            m_RenderQueue = source.m_RenderQueue;
+            m_Props = new Dictionary<string, object>(source.m_Props);
+            name = source.name + " (Instance)";
+        }
 
         public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         /// <summary>The queue set, else the geometry queue (2000) every shader here has.</summary>
@@ -137,17 +144,26 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool m_Enabled = true;
-        [NonSerialized] Material[] m_Materials;
+        Material[] m_Materials;             // shared with the copies Instantiate makes, as Unity's sharedMaterials
+        [NonSerialized] bool m_OwnMaterials;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool useLightProbes;
 
-        // One material until told otherwise (the art's materials are not here).
+        // One material until told otherwise (the art's materials are not here). As in Unity, reading material(s)
+        // gives this renderer its own copies first, so changing them leaves other copies of the object alone.
         Material[] Mats
         {
             get
             {
-                if (m_Materials == null) m_Materials = new[] { new Material() };
+                if (m_Materials == null) { m_Materials = new[] { new Material() }; m_OwnMaterials = true; }
+                if (!m_OwnMaterials)
+                {
+                    var own = new Material[m_Materials.Length];
+                    for (int i = 0; i < own.Length; i++) own[i] = m_Materials[i] != null ? new Material(m_Materials[i]) : null;
+                    m_Materials = own;
+                    m_OwnMaterials = true;
+                }
                 for (int i = 0; i < m_Materials.Length; i++) if (m_Materials[i] == null) m_Materials[i] = new Material();
                 return m_Materials;
             }
@@ -156,13 +172,13 @@ namespace UnityEngine
         public Material material
         {
             get { Material[] m = Mats; return m.Length > 0 ? m[0] : null; }
-            set { Material[] m = Mats; if (m.Length == 0) m_Materials = new[] { value }; else m[0] = value; }
+            set { Material[] m = Mats; if (m.Length == 0) m_Materials = new[] { value }; else m[0] = value; m_OwnMaterials = true; }
         }
 
         public Material[] materials
         {
             get { return (Material[])Mats.Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); m_OwnMaterials = true; }
         }
 
         /// <summary>A unit box around the object (no mesh geometry is here), scaled with it.</summary>
