@@ -4,6 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The patch step of the "newAppStart" scene (DownLoadApk loads it once the version check passes):
+/// starts the trackers (Tracking.Init, PatchStart/PatchEnd),
 /// brings the table and map bundles up to the server's patch list under persistentDataPath, showing
 /// PatchMgr's progress on the current screen, loads the tables (as OnPlaySound does) and the map
 /// data, then opens LoginUI and loads the title scene (as GoTitle does).
@@ -15,6 +16,8 @@ public class AppStart : MonoBehaviour
 
 	IEnumerator Start()
 	{
+		Tracking.Init();
+
 		PatchMgr patch = BiSingleton<PatchMgr>.Instance;
 		patch.mainPath = Application.persistentDataPath;
 		patch.m_onDownLoadError = OnDownLoadError;
@@ -23,6 +26,7 @@ public class AppStart : MonoBehaviour
 
 		yield return StartCoroutine(patch.LoadDownLoadList(listName));
 
+		Tracking.PatchStart();
 		bool done = false;
 		StartCoroutine(Run(patch.Load(), () => done = true));
 		while (!done)
@@ -31,6 +35,7 @@ public class AppStart : MonoBehaviour
 			yield return null;
 		}
 		ShowProgress(ui, patch);
+		Tracking.PatchEnd();
 
 		gamemanager.Instance.FtpServerTableVersion = ListVersion(patch.mainPath, "Table.unity3d");
 

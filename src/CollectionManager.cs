@@ -16,6 +16,13 @@ public class CollectionManager : BiSingleton<CollectionManager>
 	CollectBinaryInfo mCollect = new CollectBinaryInfo();
 	bool mLoaded;
 
+	// Kept across scene loads, as the other managers are: the collection answer arrives while the lobby loads.
+	public override void Init()
+	{
+		DontDestroyOnLoad(gameObject);
+		base.Init();
+	}
+
 	/// <summary>
 	/// True when the device holds a record, so it is sent to the server rather than fetched.
 	/// </summary>

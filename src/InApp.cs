@@ -25,6 +25,13 @@ public class InApp : BiSingleton<InApp>
 	PurchaseItem mPurchaseItem;
 	bool mLinked;
 
+	// Kept across scene loads, as the other managers are: the lobby and the town both ask for it.
+	public override void Init()
+	{
+		DontDestroyOnLoad(gameObject);
+		base.Init();
+	}
+
 	void OnEnable()
 	{
 		Link();

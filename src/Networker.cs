@@ -232,7 +232,7 @@ public class Networker : MonoBehaviour
         collectData.Type = 1;
         collectData.Collectbuffer = buff;
 
-        Instance.mIOCPClient.send(collectData);
+        Instance.mIOCPClient.send(collectData, true);
 
 
         Net.PacketWorldLogoutReq packet = new Net.PacketWorldLogoutReq();

@@ -1,7 +1,7 @@
 // The start: does the Unity player's part and no more (folders, settings, first scene, frames and the console).
 // Everything else happens through the game's own classes, from the first scene's components on.
 //
-//   dotnet run --project src -- --server 127.0.0.1 [--http 12080] [--port 12001] [--data DIR] [--script FILE] [--fast]
+//   dotnet run --project src -- --server 127.0.0.1 [--http 12080] [--port 12001] [--data DIR] [--script FILE]
 //
 //   --server ADDR   the machine the game talks to: BiDefine.IP (the gateway) and DqGlobal.FtpRoot
 //                   (version file and patches) = http://ADDR:HTTP. Without it the game keeps the addresses in its code.
@@ -9,8 +9,6 @@
 //   --port PORT     the gateway port (default BiDefine.PORT).
 //   --data DIR      the device's own folder: persistentDataPath and PlayerPrefs live under it (default ./PlayerData).
 //   --script FILE   console commands from a file (else standard input); the run ends with the file.
-//   --scene NAME    the first scene (default Start, scene 0).
-//   --fast          run frames as fast as they go instead of paced to the clock.
 using System;
 using System.Globalization;
 using System.IO;
@@ -28,12 +26,16 @@ public static class Program
 		if (error != null)
 		{
 			Console.Error.WriteLine(error);
-			Console.Error.WriteLine("usage: Game [--server ADDR] [--http PORT] [--port PORT] [--data DIR] [--script FILE] [--scene NAME] [--fast]");
+			Console.Error.WriteLine("usage: Game [--server ADDR] [--http PORT] [--port PORT] [--data DIR] [--script FILE]");
 			return 2;
 		}
 		Apply(s);
 		TextReader commands = s.Script != null ? new StreamReader(s.Script) : Console.In;
-		return UnityEngine.Player.Run(s.Scene, commands, !s.Fast);
+		// Frames are paced to the clock, as on the device: the game's sockets and web requests run in real time.
+		int code = UnityEngine.Player.Run(FirstScene, commands, true);
+		// As the player does on quit: the game's socket threads end with the process.
+		Environment.Exit(code);
+		return code;
 	}
 
 	/// <summary>The settings of one run, as the command line gives them.</summary>
@@ -44,8 +46,6 @@ public static class Program
 		public int GatewayPort = -1;
 		public string Data = Path.Combine(Directory.GetCurrentDirectory(), "PlayerData");
 		public string Script;
-		public string Scene = FirstScene;
-		public bool Fast;
 
 		public static string Parse(string[] args, out Settings s)
 		{
@@ -53,7 +53,6 @@ public static class Program
 			for (int i = 0; i < args.Length; i++)
 			{
 				string a = args[i];
-				if (a == "--fast") { s.Fast = true; continue; }
 				if (i + 1 >= args.Length) return "missing value for " + a;
 				string v = args[++i];
 				switch (a)
@@ -63,7 +62,6 @@ public static class Program
 					case "--port": if (!int.TryParse(v, out s.GatewayPort)) return "bad port " + v; break;
 					case "--data": s.Data = Path.GetFullPath(v); break;
 					case "--script": s.Script = v; break;
-					case "--scene": s.Scene = v; break;
 					default: return "unknown argument " + a;
 				}
 			}

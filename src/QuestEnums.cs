@@ -61,15 +61,17 @@ public static class E_DUNGEON_GAME_STATE
 }
 
 /// <summary>
-/// Which quest list a QuestUI subclass shows.
+/// Which quest list a QuestUI subclass shows: the key of NetDataManager.m_DicModeQuestList it reads
+/// (OnProtocol.onQuestList files codes 1xxx under 1, 8xxx under 2, 9xxx under 3; onRaidBossList
+/// fills 4, the daily list 5; SelectQuestUI unlocks Elite, Challenge and Daily by keys 2, 3, 5).
 /// </summary>
 public enum E_QUEST_LIST
 {
-	Normal,
-	Baron,
-	Challege,
-	Elite,
-	Daily,
+	Normal = 1,
+	Elite = 2,
+	Challege = 3,
+	Baron = 4,
+	Daily = 5,
 }
 
 /// <summary>

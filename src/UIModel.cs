@@ -108,7 +108,7 @@ public class UIModel : MonoBehaviour
 		}
 		else
 		{
-			Complete();
+			StartCoroutine(WaitParts(null));
 		}
 	}
 
@@ -272,6 +272,8 @@ public class UIModel : MonoBehaviour
 
 	IEnumerator WaitParts(Player player)
 	{
+		// One frame first: the screens set onComplete right after Make* (HeroUI, SkillInfoUI), as for a load that ends later.
+		yield return null;
 		while (player != null && !player.bPartLoadEnd)
 			yield return null;
 		Complete();

@@ -696,7 +696,7 @@ namespace Net
 	
 	public class PackeChargeCostListReq : CProtocol
 	{
-		public PackeChargeCostListReq()
+		public PackeChargeCostListReq() : base(getid())
 		{
 		}
 
@@ -752,7 +752,7 @@ namespace Net
 	{
 	public int QuestCode;
 		
-		public PackeEliteQuestRefillReq()
+		public PackeEliteQuestRefillReq() : base(getid())
 		{
 		}
 		
@@ -828,7 +828,7 @@ namespace Net
 
     public class PackeOneDayUserDataReq : CProtocol
     {
-        public PackeOneDayUserDataReq()
+        public PackeOneDayUserDataReq() : base(getid())
         {
         }
 
@@ -910,7 +910,7 @@ namespace Net
 		public int QuestCode;
 		public byte byRunCnt;
 
-		public PackeQuestAutoClearReq()
+		public PackeQuestAutoClearReq() : base(getid())
 		{
 		}
 
@@ -978,7 +978,7 @@ namespace Net
     public class PacketAccounGetBINReq : CProtocol
     {
         public int Aidx;
-        public PacketAccounGetBINReq()
+        public PacketAccounGetBINReq() : base(getid())
         {
         }
 
@@ -1117,7 +1117,7 @@ namespace Net
         public byte AccountType;
         public string UserID;
 
-        public PacketAccountGuestChangeReq()
+        public PacketAccountGuestChangeReq() : base(getid())
         {
         }
 
@@ -1308,6 +1308,7 @@ namespace Net
     public class PacketAchieveGetBINReq : CProtocol
     {
         public PacketAchieveGetBINReq()
+            : base(getid())
         {
         }
 

@@ -14,7 +14,7 @@ namespace Net
 	    public Byte		toInvenOrChestOrEquip;
 	    public Byte		slotOnEquip;
 	    public Int16		count;
-        public PacketItemMoveReq() { }
+        public PacketItemMoveReq() : base(getid()) { }
         public static Int16 getid() { return 3011; }
           
 	    /// <summary>

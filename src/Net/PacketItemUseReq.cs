@@ -12,7 +12,7 @@ namespace Net
 	    public Int64		targetID;
 	    public Byte		type;
 	    public Int16		useCount;
-        public PacketItemUseReq() { }
+        public PacketItemUseReq() : base(getid()) { }
         public static Int16 getid() { return 3106; }
           
 	    /// <summary>

@@ -12,7 +12,7 @@ namespace Net
         public int CharacterIDX;
 
         //constructor
-        public PacketTutorialNextStepReq() { }
+        public PacketTutorialNextStepReq() : base(getid()) { }
 
         //Getter
         public static short getid() { return 3032; }

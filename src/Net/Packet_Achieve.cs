@@ -136,8 +136,7 @@ namespace Net
         public byte[] Achievebuffer = new byte[300];
 
 
-        public PacketAchieveSetBINReq()
-            : base()
+        public PacketAchieveSetBINReq() : base(getid())
         {
         }
 

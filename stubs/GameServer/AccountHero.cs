@@ -36,16 +36,20 @@ namespace GameServer
             h[3093] = (s, id, b) => new Ans(id).Raw(s.Acc.Collect, 400);   // CollectGetAns {byte[400]}
             h[3094] = (s, id, b) => new Ans(id).B(0);                       // EventCheckAns {byte WorldBossChk}
             h[3095] = KakaoRemoveAccount;
-            h[3116] = (s, id, b) => new Ans(id);                            // AccountGuestChangeAns (no fields)
+            h[3116] = GuestChange;
             h[3999] = GiveMeCubic;
             h[3076] = AchieveRewardList;
             h[3077] = AchieveComplete;
             h[3078] = (s, id, b) => new Ans(id);                            // AchieveGetRewardAns (no fields, no handler)
             h[3079] = AchieveSetBIN;
-            h[3080] = (s, id, b) => new Ans(id).S(0);                       // AchieveGetBINAns {short n, n x byte}
-            h[3089] = (s, id, b) => { s.Acc.Cash += 10; return new Ans(id).I(s.Acc.Cash); };   // CommnetRewardAns {int Cash}
+            h[3080] = (s, id, b) => new Ans(id).S(300).Raw(s.Acc.Achieve, 300);   // AchieveGetBINAns {short n, n x byte}: the stored record
+            h[3089] = (s, id, b) =>                                         // CommnetRewardAns {int Cash}: 10 cubic, once
+            {
+                if (!s.Acc.Commented) { s.Acc.Commented = true; s.Acc.Cash += 10; }
+                return new Ans(id).I(s.Acc.Cash);
+            };
             h[3900] = Payment;
-            h[3901] = (s, id, b) => new Ans(id).I(0).I(s.Acc.Cash).B(0);  // PaymentRecvAns {int Ret, int Cubic, byte FirstBuy}: nothing paid
+            h[3901] = (s, id, b) => new Ans(id).I(1).I(s.Acc.Cash).B(0);  // PaymentRecvAns {int Ret, int Cubic, byte FirstBuy}: Ret 1, nothing paid
             h[3008] = TownInit;
             h[3009] = TownStatus;
         }
@@ -73,13 +77,15 @@ namespace GameServer
             return new Ans(id).B(h.Job).S(h.LV).I(h.Exp);
         }
 
-        /// <summary>The 47 ints of CharacterStatusAns / PartnerInfoAns: plain numbers grown with the level and the worn items.</summary>
+        /// <summary>The 47 ints of CharacterStatusAns / PartnerInfoAns: plain numbers grown with the level and the worn items,
+        /// in the hundredths the client divides them by (Player.CalcAbility).</summary>
         public static Ans Stats(Ans r, int lv, int items)
         {
-            int atk = 20 + lv * 5 + items * 5, def = 10 + lv * 3 + items * 3, stat = 10 + lv;
+            int atk = (20 + lv * 5 + items * 5) * 100, def = (10 + lv * 3 + items * 3) * 100, stat = (10 + lv) * 100;
             int[] v = new int[47];
             v[0] = atk; v[1] = def; v[2] = stat; v[3] = stat; v[4] = stat; v[5] = stat;   // Atk Def Str Dex Vit Int
-            v[32] = 500 + lv * 50;                                                         // HP
+            v[31] = 500;                                                                   // KnocP
+            v[32] = (500 + lv * 50) * 100;                                                 // HP
             foreach (int x in v) r.I(x);
             return r;
         }
@@ -122,7 +128,7 @@ namespace GameServer
         static Ans SkillOwnList(Session s, short id, byte[] body)
         {
             PacketSkillOwnListReq q = Framing.Req<PacketSkillOwnListReq>(body);
-            Hero h = s.Acc.Hero(q.mCharacterIDX);
+            Hero h = s.Acc.Hero(q.CharacterIDX);
             Ans r = new Ans(id);
             for (int i = 0; i < 4; i++) r.I(h.ActiveSkill[i]).S(h.ActiveLV[i]);
             for (int i = 0; i < 5; i++) r.I(h.PassiveSkill[i]).S(h.PassiveLV[i]);
@@ -163,9 +169,16 @@ namespace GameServer
 
         // 3032 TutorialClearReq {int CharacterIDX, byte bSkip, byte SetNextStep}
         //   -> {short AccLV, int AccExp, short CharLV, int CharExp, int Gold, int Cubic, byte ServerKnowStep}
+        // TutorialNextStepReq {int CharacterIDX} shares the id (never sent): it moves one step on.
         static Ans TutorialClear(Session s, short id, byte[] body)
         {
-            PacketTutorialClearReq q = Framing.Req<PacketTutorialClearReq>(body);
+            PacketTutorialClearReq q;
+            if (body.Length < 7)
+            {
+                PacketTutorialNextStepReq n = Framing.Req<PacketTutorialNextStepReq>(body);
+                q = new PacketTutorialClearReq { CharacterIDX = n.CharacterIDX, SetNextStep = (byte)(s.Acc.TutorialStep + 1) };
+            }
+            else q = Framing.Req<PacketTutorialClearReq>(body);
             Account a = s.Acc;
             Hero h = a.Hero(q.CharacterIDX);
             if (q.SetNextStep > a.TutorialStep) { a.TutorialStep = q.SetNextStep; World.AddClanExp(a, 20); World.AddHeroExp(h, 20); a.Gold += 100; }
@@ -200,13 +213,14 @@ namespace GameServer
         }
 
         // 3111 ChargeCostListReq -> {short n, n x ChargeCost {byte Type, int FillCount, int Consume, int Charge}}
-        // Types 1 AP, 2 BP, 3 SP, 4 gold; the nth purchase of a day costs 10 x n cubic.
+        // Types (E_CHARGE_COST_TYPE) 1 AP, 2 BP, 3 SP, 4 gold, 5 elite tries, 6 shop refresh; the nth
+        // purchase costs World.ChargeCost(n) cubic, and the other handlers charge the same.
         static Ans ChargeCostList(Session s, short id, byte[] body)
         {
-            Ans r = new Ans(id).S(4 * 10);
-            for (int t = 1; t <= 4; t++)
+            Ans r = new Ans(id).S(6 * 10);
+            for (int t = 1; t <= 6; t++)
                 for (int n = 1; n <= 10; n++)
-                    r.B(t).I(n).I(10 * n).I(t == 1 ? s.Acc.MaxAP : t == 2 ? s.Acc.MaxBP : t == 3 ? 10 : 10000);
+                    r.B(t).I(n).I(World.ChargeCost(n)).I(t == 1 ? s.Acc.MaxAP : t == 2 ? s.Acc.MaxBP : t == 3 ? 10 : t == 4 ? 10000 : t == 5 ? 3 : 0);
             return r;
         }
 
@@ -215,10 +229,11 @@ namespace GameServer
         {
             PacketChargeStaminaReq q = Framing.Req<PacketChargeStaminaReq>(body);
             Account a = s.Acc;
-            int cost = 10 * Math.Min(10, a.ChargeCount + 1);
+            int kind = Math.Max(1, Math.Min(4, (int)q.ChargeType));
+            int cost = World.ChargeCost(a.ChargeCount[kind] + 1);
             if (a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
             a.Cash -= cost;
-            a.ChargeCount++;
+            a.ChargeCount[kind]++;
             int value, mul = 1, got = 0;
             switch (q.ChargeType)
             {
@@ -233,10 +248,12 @@ namespace GameServer
         }
 
         // 3098 OneDayUserDataReq -> {short APCnt, int cost, short BPCnt, int cost, short SPCnt, int cost, short GoldCnt, int cost, int TotalJackPotScore}
+        // (the purchases so far of each kind and what the next one costs)
         static Ans OneDayUserData(Session s, short id, byte[] body)
         {
-            int n = s.Acc.ChargeCount, c = 10 * Math.Min(10, n + 1);
-            return new Ans(id).S(n).I(c).S(n).I(c).S(n).I(c).S(n).I(c).I(s.Acc.JackPotScore);
+            Ans r = new Ans(id);
+            for (int t = 1; t <= 4; t++) r.S(s.Acc.ChargeCount[t]).I(World.ChargeCost(s.Acc.ChargeCount[t] + 1));
+            return r.I(s.Acc.JackPotScore);
         }
 
         // 3081 AccountRevivalReq -> {int Cubic}: costs 10 cubic.
@@ -253,7 +270,8 @@ namespace GameServer
         static Ans CashEvent(Session s, short id, byte[] body)
         {
             PacketCashEventReq q = Framing.Req<PacketCashEventReq>(body);
-            return new Ans(id).S(0).I(0).B(0).B(0).B(0).I(q.ItemID).I(q.ItemID);
+            // (issue 19) One package on offer (the shop's first-purchase pack 5001): SaleEventUI shows its page once.
+            return new Ans(id).S(1).I(5001).I(0).B(0).B(0).B(0).I(q.ItemID).I(q.ItemID);
         }
 
         // 3091 DailyCubicRewardReq -> (no fields): nothing was bought, so nothing is given.
@@ -270,11 +288,28 @@ namespace GameServer
             return new Ans(id);
         }
 
-        // 3095 KakaoRemoveAccountReq -> the functor (registered under the Req id) reads nothing: an empty answer. The account is gone.
+        // 3095 KakaoRemoveAccountReq -> KakaoRemoveAccountAns {int iRet} (the functor reads nothing). The account is gone.
         static Ans KakaoRemoveAccount(Session s, short id, byte[] body)
         {
             World.ByLogin.Remove(s.Acc.Login);
             World.ByIdx.Remove(s.Acc.Idx);
+            return new Ans(id).I(1);
+        }
+
+        // 3116 AccountGuestChangeReq {byte AccountType, string UserID} (its deserialize reads neither: read here)
+        //   -> (no fields): the guest account now signs in as that kind and id.
+        static Ans GuestChange(Session s, short id, byte[] body)
+        {
+            PacketReader r = new PacketReader(body);
+            byte type = r.readByte();
+            string user = r.readString();
+            Account a = s.Acc;
+            string key = type + ":" + user;
+            Account other = World.Find(key);
+            if (other != null && other != a) return Ans.Error(id, (int)Networker.ErrorType.IS_GE_REGID_OVERLAP);
+            World.ByLogin.Remove(a.Login);
+            a.Login = key; a.Type = type; a.Name = user;
+            World.ByLogin[key] = a;
             return new Ans(id);
         }
 
@@ -288,21 +323,57 @@ namespace GameServer
 
         // 3076 AchieveRewardListReq -> {short n, n x AchieveRewardList {int Code, byte Achievetype, byte AlreadyRecive,
         // int MaxValue, byte RewardType, int RewardValue, int RewardExp}}: the achievements claimed so far.
+        // Issue 20: every row of the achievement table, AlreadyRecive 1 for the claimed ones (AchieveUI marks a claim in
+        // this list, so a row missing from it would stay claimable), else the claimed codes alone.
         static Ans AchieveRewardList(Session s, short id, byte[] body)
         {
-            Ans r = new Ans(id).S(s.Acc.AchieveDone.Count);
-            foreach (int c in s.Acc.AchieveDone.OrderBy(x => x)) r.I(c).B(0).B(1).I(0).B(0).I(0).I(0);
+            List<int[]> t = AchieveTable();
+            if (t.Count == 0)
+            {
+                Ans r0 = new Ans(id).S(s.Acc.AchieveDone.Count);
+                foreach (int c in s.Acc.AchieveDone.OrderBy(x => x)) r0.I(c).B(0).B(1).I(0).B(0).I(0).I(0);
+                return r0;
+            }
+            Ans r = new Ans(id).S(t.Count);
+            foreach (int[] a in t) r.I(a[0]).B((byte)a[1]).B((byte)(s.Acc.AchieveDone.Contains(a[0]) ? 1 : 0)).I(a[2]).B((byte)a[3]).I(a[4]).I(a[5]);
             return r;
         }
 
+        static List<int[]> s_achieve;
+        /// <summary>Achievement.csv rows as {Code, Type, Value, RewardType, Reward, ClanExp} (empty without the table).</summary>
+        static List<int[]> AchieveTable()
+        {
+            if (s_achieve != null) return s_achieve;
+            List<int[]> l = new List<int[]>();
+            string f = System.IO.Path.Combine(World.TablesDir ?? ".", "Achievement.csv");
+            if (System.IO.File.Exists(f))
+            {
+                string[] lines = System.IO.File.ReadAllLines(f);
+                List<string> h = lines[0].Split(',').ToList();
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    string[] c = lines[i].Split(',');
+                    if (c.Length < h.Count) continue;
+                    Func<string, int> n = k => int.Parse(c[h.IndexOf(k)]);
+                    l.Add(new[] { n("Code"), n("Type"), n("Value"), n("RewardType"), n("Reward"), n("ClanExp") });
+                }
+            }
+            return s_achieve = l;
+        }
+
         // 3077 AchieveCompleteReq {int CompleteCode} -> {short ClanLev, int ClanExp, int ap, int Maxap, int APTimeSec, int bp, int Maxbp, int BPTimeSec}
-        // Each achievement is claimed once and gives 50 clan experience.
+        // Each achievement is claimed once and gives its table clan experience (50 without the table); its reward comes
+        // by mail (the client asks for the mail list after this answer): RewardType 1 item, 2 gold, 3 cubic, 6 BP.
         static Ans AchieveComplete(Session s, short id, byte[] body)
         {
             PakcetAchieveCompleteReq q = Framing.Req<PakcetAchieveCompleteReq>(body);
             Account a = s.Acc;
+            int[] row = AchieveTable().FirstOrDefault(x => x[0] == q.CompleteCode);
+            if (row == null && AchieveTable().Count > 0) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVALID_PARAMETER);
             if (!a.AchieveDone.Add(q.CompleteCode)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_PROINT_SENT);
-            World.AddClanExp(a, 50);
+            World.AddClanExp(a, row == null ? 50 : row[5]);
+            int mail = row == null ? 0 : row[3] == 1 ? 1 : row[3] == 2 ? 2 : row[3] == 3 ? 3 : row[3] == 6 ? 9 : 0;
+            if (mail != 0) Social.Send(a, mail, "Achievement reward.", row[4]);
             return new Ans(id).S(a.ClanLV).I(a.ClanExp).I(a.AP).I(a.MaxAP).I(0).I(a.BP).I(a.MaxBP).I(0);
         }
 
@@ -326,20 +397,18 @@ namespace GameServer
 
         // 3008 TownInitReq {byte TownZoneID, short x, short z, float angle}
         //   -> {short n, n x TownInitCharacterInfo {int id, string Nick, byte job, short x, short z, float angle, byte action, 8 x int worn}}
-        // The others in the same town, as their last TownInit/TownGetStatus left them.
+        // The others in the same town (heard from in the last 5 s), as their last TownInit/TownGetStatus left them.
         static Ans TownInit(Session s, short id, byte[] body)
         {
             PacketTownInitReq q = Framing.Req<PacketTownInitReq>(body);
-            s.InTown = true; s.TownZone = q.TownZoneID; s.X = q.x; s.Z = q.z; s.Angle = q.angle; s.Action = 0;
-            List<Session> others = Server.Others(s).Where(o => o.InTown && o.TownZone == s.TownZone).ToList();
-            s.SeenInTown.Clear();
+            s.InTown = true; s.TownZone = q.TownZoneID; s.X = q.x; s.Z = q.z; s.Angle = q.angle; s.Action = 0; s.LastTown = DateTime.UtcNow;
+            List<Session> others = Server.InTown(s);
             Ans r = new Ans(id).S(others.Count);
             foreach (Session o in others)
             {
                 Hero h = o.Hero;
                 r.I(h.Idx).Str(o.Acc.Nick).B(h.Job).S(o.X).S(o.Z).F(o.Angle).B(o.Action);
                 foreach (int c in World.Worn(o.Acc, h)) r.I(c);
-                s.SeenInTown.Add(h.Idx);
             }
             return r;
         }
@@ -349,8 +418,8 @@ namespace GameServer
         static Ans TownStatus(Session s, short id, byte[] body)
         {
             PacketTownGetStatusReq q = Framing.Req<PacketTownGetStatusReq>(body);
-            s.X = q.x; s.Z = q.z; s.Angle = q.angles; s.Action = q.action;
-            List<Session> others = Server.Others(s).Where(o => o.InTown && o.TownZone == s.TownZone).ToList();
+            s.X = q.x; s.Z = q.z; s.Angle = q.angles; s.Action = q.action; s.LastTown = DateTime.UtcNow;
+            List<Session> others = Server.InTown(s);
             Ans r = new Ans(id).S(others.Count);
             foreach (Session o in others) r.I(o.Hero.Idx).S(o.X).S(o.Z).F(o.Angle).B(o.Action);
             return r;

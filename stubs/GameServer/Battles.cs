@@ -17,7 +17,8 @@ namespace GameServer
         static readonly Dictionary<int, Raid> s_raids = new Dictionary<int, Raid>();
         static readonly Dictionary<int, Prison> s_prisons = new Dictionary<int, Prison>();
         static int s_match;
-        const int RaidBossCode = 109001, WorldBossIdx = 1, WorldBossCode = 109001;
+        const int RaidBossCode = 109001, WorldBossIdx = 1, WorldBossCode = 109101;   // MonsterData 109101, QuestData 99001 (map WorldBoss01)
+        const int PrisonTeam = 9001;   // DungeonTeam.csv: the enemy team (five partner codes, map Prison01) of every floor
 
         public static void Register(Dictionary<short, Handler> h)
         {
@@ -52,7 +53,8 @@ namespace GameServer
         {
             Account a = s.Acc;
             if (a.BP < 1) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_BP_LACK);
-            List<Account> l = World.ByIdx.Values.Where(x => x != a && x.Nick.Length > 0).OrderBy(x => x.Idx).ToList();
+            // Only accounts whose hero record was saved (AccounSetBINReq; PlayerBinaryData: int ver, byte job): a zero record has no job.
+            List<Account> l = World.ByIdx.Values.Where(x => x != a && x.Nick.Length > 0 && x.PlayerBin[4] != 0).OrderBy(x => x.Idx).ToList();
             Account o = l.Count > 0 ? l[World.Rng.Next(l.Count)] : a;
             a.BP--;
             Hero h = o.Hero(o.SelectedHero);
@@ -194,11 +196,13 @@ namespace GameServer
             Ans a = new Ans(id).S(10);
             for (int f = 0; f < 10; f++)
             {
-                a.B(f + 1).B(p.Cleared[f]).I(RaidBossCode).S(5 + f * 5);
+                a.B(f + 1).B(p.Cleared[f]).I(PrisonTeam).S(5 + f * 5);
                 foreach (byte hp in p.EnemyHP[f]) a.B(hp);
-                for (int k = 0; k < 5; k++) a.I(0).B(0);
+                a.I(14).B((byte)(5 + f)).I(46).B(10);   // team buffs (DungeonTeamBuff.csv): enemy Defence +5..14, own clan buff 10
+                for (int k = 2; k < 5; k++) a.I(0).B(0);
             }
-            return a.B(p.Refresh == 0 ? 1 : 0);
+            // RefreshFlag as UnderDungeonUI reads it: 0 a free refresh, 1 a paid one (100 cubic), 2 none left.
+            return a.B(p.Refresh == 0 ? 0 : 1);
         }
 
         // 3107 PrisonRefreshReq {byte Refreashflag, int iCostCubic} -> {int Cubic, int RefreshFlag}: a fresh ten floors.
@@ -212,7 +216,7 @@ namespace GameServer
             a.Cash -= cost;
             Reset(p);
             p.Refresh++;
-            return new Ans(id).I(a.Cash).I(0);
+            return new Ans(id).I(a.Cash).I(1);   // the next refresh is paid
         }
 
         // 3109 PrisonPartnerGetListReq -> {short n, n x {long PartnerIDX, int PartnerCode, byte PartnerHP}}

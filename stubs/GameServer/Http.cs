@@ -8,9 +8,12 @@
 //   .../Term/*.txt                                    the terms texts (GlobalKakao)
 //   *.asp                                             200 for the fire-and-forget posts and pages
 //   anything else                                     a small HTML page naming the path (web views)
-// With --files DIR, a file at DIR/<url path> is served as it is, before any of the above.
+// With --files DIR (default: the repo's patch/ folder), a file at DIR/<url path> is served as it is,
+// and a folder there whose name ends in ".unity3d" is served as a zip of its files (entry = file
+// name, built at request time: the asset bundle stand-in is a zip of named assets), before any of the above.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -47,13 +50,19 @@ namespace GameServer
                 string type = "text/plain; charset=utf-8";
                 string local = Server.FilesDir == null ? null : Path.GetFullPath(Path.Combine(Server.FilesDir, path.TrimStart('/')));
                 string name = Path.GetFileName(path);
-                if (local != null && local.StartsWith(Path.GetFullPath(Server.FilesDir)) && File.Exists(local))
+                bool inside = local != null && local.StartsWith(Path.GetFullPath(Server.FilesDir));
+                if (inside && File.Exists(local))
                 {
                     data = File.ReadAllBytes(local);
                     type = "application/octet-stream";
                 }
+                else if (inside && Directory.Exists(local) && local.EndsWith(".unity3d"))
+                {
+                    data = Zip(local);
+                    type = "application/zip";
+                }
                 else if (name.StartsWith("version_") && name.EndsWith(".txt"))
-                    data = Text("0\nhttp://127.0.0.1:" + Server.HttpPort + "/market\n");
+                    data = Text(Server.RequiredVersion + "\nhttp://127.0.0.1:" + Server.HttpPort + "/market\n");
                 else if (path.Contains("/Term/") && name.EndsWith(".txt"))
                     data = Text("Terms of the stand-in server: nothing is sold, nothing is kept after it stops.\n");
                 else if (path.Contains("/Data/Release/"))
@@ -81,6 +90,19 @@ namespace GameServer
             {
                 Console.WriteLine("[server] http: " + e.Message);
                 try { c.Response.Abort(); } catch (Exception) { }
+            }
+        }
+
+        static byte[] Zip(string dir)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (System.IO.Compression.ZipArchive z = new System.IO.Compression.ZipArchive(ms, System.IO.Compression.ZipArchiveMode.Create, true))
+                    foreach (string f in Directory.GetFiles(dir).OrderBy(x => x, StringComparer.Ordinal))
+                        using (Stream e = z.CreateEntry(Path.GetFileName(f)).Open())
+                        using (FileStream fs = File.OpenRead(f))
+                            fs.CopyTo(e);
+                return ms.ToArray();
             }
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: inventory, equipping, selling, enchanting, evolving, crafting,
 // sockets, item use and bag extension (game server ids).
-// Enchanting is decided here, plainly: success when World.Rng (seeded) rolls under 50% plus the
-// item's accrued rate; a failure adds 10 to that rate. Nothing else is random.
+// Item enchanting is decided here, plainly: success when World.Rng (seeded) rolls under 50% plus the
+// item's accrued rate (hundredths of a percent, as the client shows it); a failure adds 10% (1000) to that rate
+// (partners: Partners.Enchant). Nothing else is random.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +71,6 @@ namespace GameServer
                 if (it == null || it.Inv == 3) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
                 if (it == worn) return new Ans(id);
                 if (worn != null) { worn.Inv = 1; worn.HeroIdx = 0; worn.EqPos = 0; }
-                if (it.Inv == 2 && it.HeroIdx != h.Idx) it.HeroIdx = h.Idx;
                 it.Inv = 2; it.HeroIdx = h.Idx; it.EqPos = q.slotOnEquip; it.PartnerIdx = 0;
             }
             else if (worn != null)
@@ -97,64 +97,83 @@ namespace GameServer
 
         static int EnchantCost(int lv) { return 100 * (lv + 1); }
 
+        // An item's enchant costs what EnchentEquipUI shows and checks (event ratio 1: no live discount here):
+        // (grade^2 * 100 + 50 * grade * (LV + 1) + 400) * (LV + 1), truncated as the client's label is.
+        static int ItemEnchantCost(int code, int lv) { int g = World.GradeOf(code); return (g * g * 100 + 50 * g * (lv + 1) + 400) * (lv + 1); }
+
         // 3016 ItemInChantReq {int CharacterIDX, byte Type (1 item, 2 partner), long MainItemIDX, long InchentItemIDX}
         //   -> {short MainItemLV, int gold, short AccrueSuccessRate}; the material is used up either way.
         static Ans Enchant(Session s, short id, byte[] body)
         {
             PacketItemInChantReq q = Framing.Req<PacketItemInChantReq>(body);
             Account a = s.Acc;
-            if (q.Type == 2) return PartnerEnchant(a, id, q.MainItemIDX, q.InchentItemIDX, true);
+            if (q.Type == 2) return Partners.Enchant(a, id, q.MainItemIDX, q.InchentItemIDX, false);
             ItemRec main = a.Item(q.MainItemIDX), mat = a.Item(q.InchentItemIDX);
             if (main == null || mat == null || main == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
             if (main.LV >= 15) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INCHANT_MAXLV);
-            int cost = EnchantCost(main.LV);
+            int cost = ItemEnchantCost(main.Code, main.LV);
             if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
             a.Gold -= cost;
             World.Take(a, mat, 1);
-            if (World.Rng.Next(100) < 50 + main.Rate) { main.LV++; main.Rate = 0; }
-            else main.Rate = (short)Math.Min(50, main.Rate + 10);
+            // The accrued rate is in hundredths of a percent (EnchentEquipUI shows AccrueSuccessRate * 0.01): +10% a failure.
+            if (World.Rng.Next(100) < 50 + main.Rate / 100) { main.LV++; main.Rate = 0; }
+            else main.Rate = (short)Math.Min(5000, main.Rate + 1000);
             return new Ans(id).S(main.LV).I(a.Gold).S(main.Rate);
-        }
-
-        // Partner enchant: the material partner is used up; the main partner's LV goes up on success.
-        static Ans PartnerEnchant(Account a, short id, long mainIdx, long matIdx, bool withRate)
-        {
-            PartnerRec main = a.Partner(mainIdx), mat = a.Partner(matIdx);
-            if (main == null || mat == null || main == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
-            int cost = EnchantCost(main.LV);
-            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
-            a.Gold -= cost;
-            a.Partners.Remove(mat);
-            if (World.Rng.Next(100) < 50 + main.Rate) { main.LV++; main.Rate = 0; }
-            else main.Rate = (short)Math.Min(50, main.Rate + 10);
-            Ans r = new Ans(id).S(main.LV).I(a.Gold);
-            return withRate ? r.S(main.Rate) : r;
         }
 
         // 3099 ItemOverInchantReq {int CharacterIDX, long MainItemIDX, long InchentItemIDX} -> {short MainItemLV, int gold}
         static Ans OverEnchant(Session s, short id, byte[] body)
         {
             PacketItemOverInchantReq q = Framing.Req<PacketItemOverInchantReq>(body);
-            return PartnerEnchant(s.Acc, id, q.MainItemIDX, q.InchentItemIDX, false);
+            return Partners.Enchant(s.Acc, id, q.MainItemIDX, q.InchentItemIDX, true);
         }
 
         // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns (no fields).
-        // The crafted code is granted and the given equipment (if any) used up; the cost is 1000 gold.
+        // With a row for CraftCode in the game's MixItemData.csv (read with the game's own MixItemDataList): its
+        // materials are used up (the equipment one is EquipIDX) and its Price taken; without one, the given
+        // equipment (if any) is used up and the cost is 1000 gold. The crafted code is granted.
         static Ans Craft(Session s, short id, byte[] body)
         {
             PacketCraftReq q = Framing.Req<PacketCraftReq>(body);
             Account a = s.Acc;
             if (q.CraftCode <= 0) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CODE_ERROR);
-            if (a.Gold < 1000) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
-            if (q.EquipIDX != 0)
+            MixItemData recipe = Recipe(q.CraftCode);
+            int price = recipe != null ? recipe.Price : 1000;
+            if (a.Gold < price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            List<KeyValuePair<ItemRec, int>> use = new List<KeyValuePair<ItemRec, int>>();
+            for (int i = 0; recipe != null && i < recipe.metCode.Length; i++)
+            {
+                int code = recipe.metCode[i], n = recipe.metCount[i];
+                if (code == 0 || n <= 0) continue;
+                ItemRec m = World.InvOf(code) == 1 ? (q.EquipIDX != 0 && a.Item(q.EquipIDX) != null && a.Item(q.EquipIDX).Code == code ? a.Item(q.EquipIDX) : a.Items.FirstOrDefault(r => r.Inv == 1 && r.Code == code))
+                                                   : a.Items.FirstOrDefault(r => r.Inv == 3 && r.Code == code && r.Count >= n);
+                if (m == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CRAFT_MATE_LACK);
+                use.Add(new KeyValuePair<ItemRec, int>(m, n));
+            }
+            if (recipe == null && q.EquipIDX != 0)
             {
                 ItemRec e = a.Item(q.EquipIDX);
                 if (e == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CRAFT_MATE_LACK);
-                World.Take(a, e, 1);
+                use.Add(new KeyValuePair<ItemRec, int>(e, 1));
             }
-            a.Gold -= 1000;
+            foreach (KeyValuePair<ItemRec, int> u in use) World.Take(a, u.Key, u.Value);
+            a.Gold -= price;
             World.Grant(a, q.CraftCode, 1);
             return new Ans(id);
+        }
+
+        static Dictionary<int, MixItemData> s_Recipes;
+        static MixItemData Recipe(int code)
+        {
+            if (s_Recipes == null)
+            {
+                MixItemDataList list = new MixItemDataList("MixItemData");
+                string f = World.TablesDir == null ? null : System.IO.Path.Combine(World.TablesDir, "MixItemData.csv");
+                if (f != null && System.IO.File.Exists(f)) list.Load(System.IO.File.ReadAllBytes(f));
+                s_Recipes = list.MixItemData;
+            }
+            MixItemData r;
+            return s_Recipes.TryGetValue(code, out r) ? r : null;
         }
 
         // 3018 InSocketReq {int CharacterIDX, byte SocketPos (1-based), byte Type (1 open, 2 insert), long MainIIDX,
@@ -188,6 +207,7 @@ namespace GameServer
         static Ans RankUp(Session s, short id, byte[] body)
         {
             PacketItemRankUpReq q = Framing.Req<PacketItemRankUpReq>(body);
+            if (q.Type == 2) return Partners.Evolve(s.Acc, id, q.MainIDX, q.evoGemIDX);
             return Evolve(s.Acc, id, q.Type, q.MainIDX, q.Code, q.evoGemIDX);
         }
 
@@ -195,7 +215,7 @@ namespace GameServer
         static Ans OverRankUp(Session s, short id, byte[] body)
         {
             PacketItemOverRankUpReq q = Framing.Req<PacketItemOverRankUpReq>(body);
-            return Evolve(s.Acc, id, 2, q.MainIDX, q.Code, q.evoGemIDX);
+            return Partners.Evolve(s.Acc, id, q.MainIDX, q.evoGemIDX);
         }
 
         static Ans Evolve(Account a, short id, int type, long mainIdx, int code, long gemIdx)
@@ -218,8 +238,12 @@ namespace GameServer
                 if (it == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
                 ItemRec gem = a.Item(gemIdx);
                 if (gem != null && gem != it) World.Take(a, gem, 1);
-                if (code > 0) it.Code = code;
-                result = it.Code;
+                // The client sends the item's own code: it becomes the table item of the same job and part
+                // (same code / 1000) one grade higher; none such, the answer's code 0 is the client's failure.
+                int g = World.GradeOf(it.Code);
+                int next = World.ItemTable.Keys.Where(c => c / 1000 == it.Code / 1000 && World.GradeOf(c) == g + 1).DefaultIfEmpty(0).First();
+                if (next > 0) { it.Code = next; it.LV = 0; }
+                result = next;
             }
             a.Gold -= 5000;
             return new Ans(id).I(result).I(a.Gold);
@@ -253,7 +277,7 @@ namespace GameServer
 
         // 3106 ItemUseReq {long itemIDX, long targetID, byte type (3 hero, 2 partner), short useCount}
         //   -> {int ret1 level, int ret2 exp, int ret3 count left, long itemIDX, long targetIDX, byte targetType}
-        // Each piece gives 100 experience.
+        // Each piece gives the table's attack column as experience (LevelTraining's reading), or 100.
         static Ans ItemUse(Session s, short id, byte[] body)
         {
             PacketItemUseReq q = Framing.Req<PacketItemUseReq>(body);
@@ -261,12 +285,12 @@ namespace GameServer
             ItemRec it = a.Item(q.itemIDX);
             int n = Math.Max(1, (int)q.useCount);
             if (it == null || it.Count < n) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
-            int lv, exp;
+            int lv, exp, each = World.AttackOf(it.Code) > 0 ? World.AttackOf(it.Code) : 100;
             if (q.type == 2)
             {
                 PartnerRec p = a.Partner(q.targetID);
                 if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
-                p.AbilityExp += 100 * n;
+                p.AbilityExp += each * n;
                 while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }
                 lv = p.AbilityLV; exp = p.AbilityExp;
             }
@@ -274,7 +298,7 @@ namespace GameServer
             {
                 Hero h = a.Heroes.FirstOrDefault(x => x.Idx == q.targetID);
                 if (h == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CHARACTER_IDXERROR);
-                World.AddHeroExp(h, 100 * n);
+                World.AddHeroExp(h, each * n);
                 lv = h.LV; exp = h.Exp;
             }
             int left = it.Count - n;

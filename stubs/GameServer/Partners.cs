@@ -1,5 +1,6 @@
-// Stand-in for the game's servers: partners (pets) - list, info, deck slots, release, gear and
-// skill levels (game server ids).
+// Stand-in for the game's servers: partners (pets) - list, info, deck slots, release, gear, skill
+// levels, enchanting and evolving (game server ids). Partner enchanting is decided with World.Rng
+// (seeded), at the odds the screen shows for the grade gap (Enchant below).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,98 @@ namespace GameServer
             h[3074] = EquipList;
             h[3114] = SkillLvUp;
             h[3115] = (s, id, b) => new Ans(id).B(0);      // PartnerDeckInforeq (never sent) -> {byte type}: 0, no deck
+        }
+
+        // The partner table columns the partner screens show numbers from (PartnerData.csv Grade, MaxLevel) and the
+        // evolution tree (PartnerEvol.csv Code -> NextCode); read by World.LoadTables.
+        public static readonly Dictionary<int, int[]> Table = new Dictionary<int, int[]>();   // code -> {grade, maxLevel}
+        public static readonly Dictionary<int, int> NextCode = new Dictionary<int, int>();
+        public static readonly Dictionary<int, int[]> Skills = new Dictionary<int, int[]>();    // code -> Skill1Id..Skill3Id
+        public static readonly Dictionary<int, int[]> SkillPrice = new Dictionary<int, int[]>(); // skill -> {Price, UpPrice}
+
+        public static void LoadTables(string dataDir)
+        {
+            string f = System.IO.Path.Combine(dataDir ?? ".", "PartnerData.csv");
+            if (System.IO.File.Exists(f))
+            {
+                string[] lines = System.IO.File.ReadAllLines(f);
+                string[] head = lines[0].Split(',');
+                int g = Array.IndexOf(head, "Grade"), m = Array.IndexOf(head, "MaxLevel");
+                foreach (string line in lines.Skip(1))
+                {
+                    string[] w = line.Split(',');
+                    int code, grade, max;
+                    if (int.TryParse(w[0], out code))
+                        Skills[code] = Enumerable.Range(1, 3).Select(k => Array.IndexOf(head, "Skill" + k + "Id"))
+                            .Select(c => c > 0 && c < w.Length && int.TryParse(w[c], out max) ? max : 0).ToArray();
+                    if (g > 0 && m > 0 && w.Length > Math.Max(g, m) && int.TryParse(w[0], out code)
+                        && int.TryParse(w[g], out grade) && int.TryParse(w[m], out max)) Table[code] = new[] { grade, max };
+                }
+            }
+            f = System.IO.Path.Combine(dataDir ?? ".", "PatnerSkill.csv");
+            if (System.IO.File.Exists(f))
+            {
+                string[] lines = System.IO.File.ReadAllLines(f);
+                string[] head = lines[0].Split(',');
+                int pc = Array.IndexOf(head, "Price"), uc = Array.IndexOf(head, "UpPrice");
+                foreach (string line in lines.Skip(1))
+                {
+                    string[] w = line.Split(',');
+                    int code, price, up;
+                    if (pc > 0 && uc > 0 && w.Length > Math.Max(pc, uc) && int.TryParse(w[0], out code)
+                        && int.TryParse(w[pc], out price) && int.TryParse(w[uc], out up)) SkillPrice[code] = new[] { price, up };
+                }
+            }
+            f = System.IO.Path.Combine(dataDir ?? ".", "PartnerEvol.csv");
+            if (System.IO.File.Exists(f))
+                foreach (string line in System.IO.File.ReadAllLines(f).Skip(1))
+                {
+                    string[] w = line.Split(',');
+                    int code, next;
+                    if (w.Length > 1 && int.TryParse(w[0], out code) && int.TryParse(w[1], out next)) NextCode[code] = next;
+                }
+        }
+
+        static int Grade(int code) { int[] t; return Table.TryGetValue(code, out t) ? t[0] : 1; }
+
+        // 3016 ItemInChantReq with Type 2 and 3099 ItemOverInchantReq: enchant a partner with a material partner (used up).
+        // The gold is what EnchentPartnerUI shows: (grade^2 x 100 + 50 x grade x (LV+1) + 400) x (LV+1), x grade when
+        // over-enchanting (LV at or past MaxLevel). Success as the screen shows it by how many grades the material is
+        // below (0: 100%, 1: 50%, 2: 25%, 3: 10%, 4: 1%, more: 0%) plus the accrued rate (hundredths of a percent, +500
+        // a failure). -> {short LV, int gold, short AccrueSuccessRate} (over-enchant: no rate).
+        public static Ans Enchant(Account a, short id, long mainIdx, long matIdx, bool over)
+        {
+            PartnerRec main = a.Partner(mainIdx), mat = a.Partner(matIdx);
+            if (main == null || mat == null || main == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+            int g = Grade(main.Code), lv = main.LV;
+            int cost = (g * g * 100 + 50 * g * (lv + 1) + 400) * (lv + 1) * (over ? g : 1);
+            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            a.Gold -= cost;
+            a.Partners.Remove(mat);
+            int gap = g - Grade(mat.Code);
+            int chance = gap <= 0 ? 10000 : gap == 1 ? 5000 : gap == 2 ? 2500 : gap == 3 ? 1000 : gap == 4 ? 100 : 0;
+            if (World.Rng.Next(10000) < chance + main.Rate) { main.LV++; main.Rate = 0; }
+            else main.Rate = (short)Math.Min(10000, main.Rate + 500);
+            Ans r = new Ans(id).S(main.LV).I(a.Gold);
+            return over ? r : r.S(main.Rate);
+        }
+
+        // 3049 ItemRankUpReq with Type 2 and 3100 ItemOverRankUpReq: the partner becomes the next of its code in the
+        // evolution tree (the material partner is used up) for the gold EvolutionPartnerUI shows: 2500 x grade.
+        // An evolution starts again at level 1 (over-evolution, two of the same code, keeps the level).
+        // No next code: {ItemCode 0} (the screen's failure), nothing taken. -> {int ItemCode, int Gold}
+        public static Ans Evolve(Account a, short id, long mainIdx, long matIdx)
+        {
+            PartnerRec p = a.Partner(mainIdx), mat = a.Partner(matIdx);
+            if (p == null || mat == null || p == mat) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
+            int cost = 2500 * Grade(p.Code), next;
+            if (!NextCode.TryGetValue(p.Code, out next)) return new Ans(id).I(0).I(a.Gold);
+            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            a.Gold -= cost;
+            a.Partners.Remove(mat);
+            if (mat.Code != p.Code) { p.AbilityLV = 1; p.AbilityExp = 0; }
+            p.Code = next; p.LV = 0; p.Rate = 0;
+            return new Ans(id).I(p.Code).I(a.Gold);
         }
 
         // PartnerInfo {long IDX, int Code, short LV, short AbilityLV, int AbilityExp, short AccrueSuccessRate, 3 x short SkillLV, byte EQPosition}
@@ -100,7 +193,7 @@ namespace GameServer
         }
 
         // 3114 PartnerSkillLvUpReq {long PartnerIDX, byte SkillPosition} -> {long PartnerIDX, byte SkillPosition, short SkillLV, int Gold}
-        // 1000 gold a level, up to 10.
+        // The gold PartnerDetailUI shows: the skill's Price + (level - 1) x UpPrice (PatnerSkill.csv; else 1000 a level), up to 10.
         static Ans SkillLvUp(Session s, short id, byte[] body)
         {
             PacketPartnerSkillLvUpReq q = Framing.Req<PacketPartnerSkillLvUpReq>(body);
@@ -109,6 +202,8 @@ namespace GameServer
             if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
             int i = Math.Max(0, Math.Min(2, q.SkillPosition >= 1 ? q.SkillPosition - 1 : 0));
             int cost = 1000 * p.SkillLV[i];
+            int[] ids, pr;
+            if (Skills.TryGetValue(p.Code, out ids) && SkillPrice.TryGetValue(ids[i], out pr)) cost = pr[0] + (p.SkillLV[i] - 1) * pr[1];
             if (p.SkillLV[i] >= 10) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_LIMIT_MAX);
             if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
             a.Gold -= cost;

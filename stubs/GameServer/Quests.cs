@@ -18,12 +18,7 @@ namespace GameServer
             h[3021] = Reward;
             h[3047] = PeerList;
             h[3101] = AutoClear;
-            h[3104] = (s, id, b) =>                           // EliteQuestRefillReq -> {int TotalCubic}: 10 cubic
-            {
-                if (s.Acc.Cash < 10) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
-                s.Acc.Cash -= 10;
-                return new Ans(id).I(s.Acc.Cash);
-            };
+            h[3104] = EliteRefill;
             h[3117] = (s, id, b) => new Ans(id).S(0).S(0);    // DaliyQuestListReq -> {short n, short RunCount, n x DaliyQuest}: none (the entry is disabled)
             h[3118] = (s, id, b) => new Ans(id);              // DaliyQuestAcceptReq -> (no fields)
             h[3119] = DailyReward;
@@ -35,15 +30,49 @@ namespace GameServer
 
         // 3019 QuestListReq -> {short n, n x Quest {int QuestCode, int Gold, int EXP, short APCost, short ClearCnt,
         //   [byte ChargeCnt when code/1000 == 8]}, short ChallengerChance, byte ChallengerCharType}
+        // Only the open stages are listed (the client shows every listed stage unlocked and picks the last one): the
+        // first of each chain, and a stage whose previous one (the row whose LastQuest names it) is cleared, if its
+        // grade is open at the account's clan level (QuestRankName.csv OpenLv of type 1, normal). Elite ClearCnt is
+        // the tries left as EliteQuestUI reads it: 4 = never cleared, then 3 per clear day plus 3 per refill, less
+        // the runs after the first clear. The challenge of the day is always the Mage's (ChallengerCharType 2).
         static Ans List(Session s, short id, byte[] body)
         {
-            Ans a = new Ans(id).S(World.Quests.Count);
-            foreach (int[] q in World.Quests)
+            List<int[]> open = World.Quests.Where(q => IsOpen(s.Acc, q)).ToList();
+            Ans a = new Ans(id).S(open.Count);
+            foreach (int[] q in open)
             {
-                a.I(q[0]).I(q[1]).I(q[2]).S(q[3]).S(Clears(s.Acc, q[0]));
-                if (q[0] / 1000 == 8) a.B(0);
+                short clears = Clears(s.Acc, q[0]);
+                byte charges;
+                s.Acc.EliteCharges.TryGetValue(q[0], out charges);
+                if (q[0] / 1000 == 8) clears = clears == 0 ? (short)4 : (short)Math.Max(0, 3 * (charges + 1) - (clears - 1));
+                a.I(q[0]).I(q[1]).I(q[2]).S(q[3]).S(clears);
+                if (q[0] / 1000 == 8) a.B(charges);
             }
-            return a.S(3).B(s.Hero.Job);
+            return a.S(3).B(2);
+        }
+
+        static Dictionary<int, int> s_openLv;
+        static bool IsOpen(Account a, int[] q)
+        {
+            if (s_openLv == null)
+            {
+                Dictionary<int, int> d = new Dictionary<int, int>();
+                string f = System.IO.Path.Combine(World.TablesDir ?? ".", "QuestRankName.csv");
+                if (System.IO.File.Exists(f))
+                    foreach (string line in System.IO.File.ReadAllLines(f).Skip(1))
+                    {
+                        string[] w = line.Split(','); int type, rank, lv;
+                        if (w.Length > 2 && int.TryParse(w[0], out type) && int.TryParse(w[1], out rank) && int.TryParse(w[2], out lv) && type == 1) d[rank] = lv;
+                    }
+                s_openLv = d;
+            }
+            // Stage codes are below 10000 (QuestSuccessPopupUI: < 2000 normal, < 9000 elite, < 10000 challenge); other
+            // QuestData rows (the world boss's 99xxx) are no stages of these lists (onQuestList would file them as normal).
+            if (q[0] >= 10000) return false;
+            int need;
+            if (q.Length > 5 && q[0] / 1000 < 8 && s_openLv.TryGetValue(q[5], out need) && a.ClanLV < need) return false;
+            int[] prev = World.Quests.FirstOrDefault(p => p.Length > 6 && p[6] == q[0]);
+            return prev == null || Clears(a, prev[0]) > 0;
         }
 
         // 3020 QuestAcceptReq {int QuestCode, int LFriendAIdx}
@@ -56,6 +85,10 @@ namespace GameServer
             Account a = s.Acc;
             int[] quest = Quest(q.QuestCode);
             if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
+            // A stage may drop equipment and partners: a full bag or partner list refuses it (QuestSuccessPopupUI's
+            // retry/next and Networker.OnErrorDetail offer the shops on these answers).
+            if (a.Items.Count(r => r.Inv == 1) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
+            if (a.Partners.Count >= a.MaxPartner) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_PARTNER_FULL);
             if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
             a.AP -= quest[3];
             a.CurrentQuest = quest[0];
@@ -115,7 +148,9 @@ namespace GameServer
         {
             Account a = s.Acc;
             List<Account> friends = a.Friends.Select(x => World.Find(x)).Where(x => x != null && x.Nick.Length > 0).ToList();
-            List<Account> others = World.ByIdx.Values.Where(x => x != a && x.Nick.Length > 0 && !a.Friends.Contains(x.Idx)).Take(10).ToList();
+            // Strangers: accounts whose hero record was saved (AccounSetBINReq; PlayerBinaryData: int ver, byte job), as the
+            // arena list takes them: the helper list shows and summons that record, and refuses a helper without a weapon.
+            List<Account> others = World.ByIdx.Values.Where(x => x != a && x.Nick.Length > 0 && !a.Friends.Contains(x.Idx) && x.PlayerBin[4] != 0).Take(10).ToList();
             Ans r = new Ans(id).S(friends.Count);
             foreach (Account f in friends) { Peer(r, f); r.I(0); }
             r.S(others.Count);
@@ -123,12 +158,14 @@ namespace GameServer
             return r;
         }
 
-        // 3101 QuestAutoClearReq (no fields) -> {short ClanLV, int ClanExp, int Gold, int AP, int MaxAP, int APTime,
-        //   6 x int itemCode, byte expPosionCnt}: one sweep of the last accepted (else the last cleared) quest.
+        // 3101 QuestAutoClearReq {int QuestCode, byte byRunCnt} (its deserialize reads neither: read here)
+        //   -> {short ClanLV, int ClanExp, int Gold, int AP, int MaxAP, int APTime, 6 x int itemCode, byte expPosionCnt}
+        // One sweep of that quest.
         static Ans AutoClear(Session s, short id, byte[] body)
         {
             Account a = s.Acc;
-            int code = a.CurrentQuest != 0 ? a.CurrentQuest : a.QuestClears.Keys.DefaultIfEmpty(0).Max();
+            int code = body.Length >= 4 ? new PacketReader(body).readInteger() : 0;
+            if (Quest(code) == null) code = a.CurrentQuest != 0 ? a.CurrentQuest : a.QuestClears.Keys.DefaultIfEmpty(0).Max();
             int[] quest = Quest(code);
             if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
             if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
@@ -142,6 +179,21 @@ namespace GameServer
             r.I(quest[4]);
             for (int i = 1; i < 6; i++) r.I(0);
             return r.B(0);
+        }
+
+        // 3104 EliteQuestRefillReq {int QuestCode} (its deserialize reads nothing: read here) -> {int TotalCubic}
+        // The quest's tries are bought back for World.ChargeCost(charges + 1) cubic (ChargeCostList type 5).
+        static Ans EliteRefill(Session s, short id, byte[] body)
+        {
+            Account a = s.Acc;
+            int code = body.Length >= 4 ? new PacketReader(body).readInteger() : 0;
+            byte n;
+            a.EliteCharges.TryGetValue(code, out n);
+            int cost = World.ChargeCost(n + 1);
+            if (a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+            a.Cash -= cost;
+            a.EliteCharges[code] = (byte)Math.Min(255, n + 1);
+            return new Ans(id).I(a.Cash);
         }
 
         // 3119 DaliyQuestRewardReq -> {int Exp, int Gold, short ClanLv, int ClanExp, 4 x {int Reward, short RewardCnt}}

@@ -16,14 +16,18 @@
 //   --chat 12003      the chat server named in the world list
 //   --http 12080      version file, patch list and files, terms texts, web pages, .asp posts
 //   --host 127.0.0.1  the address given out in the world list (ServerIP, ChatIP)
-//   --files DIR       folder served over HTTP by URL path (patch lists and files, pages)
-//   --data DIR        the game's tables (default: src/Resources/Data found from here)
+//   --files DIR       folder served over HTTP by URL path (patch lists and files, pages; default: the repo's patch/)
+//   --data DIR        the game's tables (default: the repo's src/Resources/Data, found from here)
 //   --seed N          seed of the one Random (default 12345)
 //   --tutorial-step N tutorial step of new accounts (default 14: done; 0 starts the Opening scene)
+//   --required-version N  the version version_*.txt asks for (default 0; above the client's, DownLoadApk shows the update popup)
+//   --clan-level N    clan level of new accounts (default 1; the challenge hub opens its modes at 16, 20, 30, 35)
 //   --log             print every request and answer id
+//   --selfcheck       start, run SelfCheck.cs's client session against the game's own classes, exit
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -42,7 +46,7 @@ namespace GameServer
         public short X, Z;
         public float Angle;
         public byte Action;
-        public readonly List<int> SeenInTown = new List<int>();
+        public DateTime LastTown;
         public Hero Hero { get { return Acc == null ? null : Acc.Hero(Acc.SelectedHero); } }
     }
 
@@ -52,15 +56,19 @@ namespace GameServer
         public static string Host = "127.0.0.1";
         public static string FilesDir, DataDir;
         public static bool Log;
+        public static int RequiredVersion;   // --required-version: line 1 of version_*.txt (DownLoadApk)
         public static readonly Dictionary<short, Handler> Handlers = new Dictionary<short, Handler>();
         public static readonly List<Session> Sessions = new List<Session>();
 
         public static int Main(string[] args)
         {
+            bool selfcheck = false;
+            string visitor = null;
             for (int i = 0; i < args.Length; i++)
             {
                 string a = args[i];
                 if (a == "--log") { Log = true; continue; }
+                if (a == "--selfcheck") { selfcheck = true; continue; }
                 if (i + 1 >= args.Length) { Console.Error.WriteLine("missing value for " + a); return 2; }
                 string v = args[++i];
                 switch (a)
@@ -74,38 +82,53 @@ namespace GameServer
                     case "--data": DataDir = v; break;
                     case "--seed": World.Rng = new Random(int.Parse(v)); break;
                     case "--tutorial-step": World.DefaultTutorialStep = byte.Parse(v); break;
+                    case "--required-version": RequiredVersion = int.Parse(v); break;
+                    case "--clan-level": World.DefaultClanLevel = short.Parse(v); break;
+                    case "--visitor": visitor = v; break;
                     default: Console.Error.WriteLine("unknown argument " + a); return 2;
                 }
             }
-            World.LoadTables(DataDir ?? FindDataDir());
+            if (selfcheck) return SelfCheck.Run();
             Start();
+            if (visitor != null) SelfCheck.Visitor(visitor, 0, 0);
             Console.WriteLine("[server] gateway {0}, game {1}, chat {2}, http {3} on 127.0.0.1 (Ctrl+C to stop)", GatewayPort, GamePort, ChatPort, HttpPort);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
 
-        static string FindDataDir()
+        /// <summary>A folder of the repo (e.g. src/Resources/Data, patch), looked for from the current folder and the program's up.</summary>
+        static string FindDir(string rel)
         {
-            string d = AppContext.BaseDirectory;
-            for (int i = 0; i < 8 && d != null; i++)
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
             {
-                string c = Path.Combine(d, "src", "Resources", "Data");
-                if (Directory.Exists(c)) return c;
-                c = Path.Combine(d, "Resources", "Data");
-                if (Directory.Exists(c)) return c;
-                d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+                string d = start;
+                for (int i = 0; i < 8 && !string.IsNullOrEmpty(d); i++)
+                {
+                    string c = Path.Combine(d, rel);
+                    if (Directory.Exists(c)) return c;
+                    d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+                }
             }
-            return Path.Combine(Directory.GetCurrentDirectory(), "src", "Resources", "Data");
+            return null;
         }
 
-        /// <summary>Starts all listeners on background threads (used by Main, and by tests in-process).</summary>
+        static readonly HashSet<int> s_listening = new HashSet<int>();
+
+        /// <summary>Starts the listeners of the current port fields on background threads (used by Main, and
+        /// by tests in-process: set the port fields, and DataDir/FilesDir or World.LoadTables, first). Ports
+        /// already listened on are left as they are, so a second call with new ports adds those.</summary>
         public static void Start()
         {
+            if (!World.TablesLoaded) World.LoadTables(DataDir ?? FindDir(Path.Combine("src", "Resources", "Data")));
+            if (FilesDir == null) FilesDir = FindDir("patch");
             Register();
-            Listen(GatewayPort, ServeGame);
-            Listen(GamePort, ServeGame);
-            Listen(ChatPort, Chat.Serve);
-            Http.Start(HttpPort);
+            lock (s_listening)
+            {
+                if (s_listening.Add(GatewayPort)) Listen(GatewayPort, ServeGame);
+                if (s_listening.Add(GamePort)) Listen(GamePort, ServeGame);
+                if (s_listening.Add(ChatPort)) Listen(ChatPort, Chat.Serve);
+                if (s_listening.Add(HttpPort)) Http.Start(HttpPort);
+            }
         }
 
         static void Register()
@@ -190,6 +213,13 @@ namespace GameServer
                 Console.WriteLine("[server] id {0} failed: {1}", id, e);
                 return Ans.Error(id, -1);
             }
+        }
+
+        /// <summary>The others in the same town who reported in the last 5 seconds (the client sends TownGetStatus every 1.5 s while there).</summary>
+        public static List<Session> InTown(Session me)
+        {
+            DateTime now = DateTime.UtcNow;
+            return Others(me).Where(o => o.InTown && o.TownZone == me.TownZone && (now - o.LastTown).TotalSeconds < 5).ToList();
         }
 
         public static IEnumerable<Session> Others(Session me)

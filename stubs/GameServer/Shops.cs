@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: markets, the gypsy and token shops, gacha and the Hollow's
 // monster cards (game server ids). The goods are the game's own item and partner tables, priced
 // plainly (no store prices exist here). Gacha picks come from World.Rng (seeded): a partner for
-// gacha type 1, an equipment item for type 2; an odd Opt draws 1, an even Opt draws 10; Opt 1-2
-// pay 100 R points a draw, higher Opts 30 cubic a draw.
+// gacha type 2, an equipment item for type 1 (as GachaUI shows them); draws and price from the box's
+// GachaProduct.csv row, else an odd Opt draws 1, an even Opt draws 10; Opt 1-2 pay 100 R points a
+// draw, higher Opts 30 cubic a draw.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,10 +29,21 @@ namespace GameServer
 
         sealed class Offer { public int Market, Item, EA, Price; }
 
-        // Market type 1 partners, 2 equipment, 3 other items (all for gold), 5 the cubic shop (none to sell here).
+        // Market type 1 partners, 2 equipment, 3 other items (all for gold), 5 the cubic shop: store products
+        // (price in cents, ItemEA cubic) as CubicShopUI lists them - 4001/4002 the day packages, 2001-2005
+        // cubic packs, 5001 a first-purchase pack. They are bought through the store (PaymentReq), which is
+        // never paid here; MarketBuyItemReq does not sell them.
+        static readonly int[,] s_cubicShop = { { 4001, 0, 499 }, { 4002, 0, 999 }, { 2001, 60, 99 }, { 2002, 320, 499 }, { 2003, 700, 999 }, { 2004, 1500, 1999 }, { 2005, 4000, 4999 }, { 5001, 300, 199 } };
+
         static List<Offer> Catalog(int type)
         {
             List<Offer> l = new List<Offer>();
+            if (type == 5)
+            {
+                for (int i = 0; i < s_cubicShop.GetLength(0); i++)
+                    l.Add(new Offer { Market = s_cubicShop[i, 0], Item = s_cubicShop[i, 0], EA = s_cubicShop[i, 1], Price = s_cubicShop[i, 2] });
+                return l;
+            }
             if (type == 1)
                 foreach (int p in World.PartnerCodes) l.Add(new Offer { Item = p, EA = 1, Price = 1000 });
             else if (type == 2 || type == 3)
@@ -57,7 +69,7 @@ namespace GameServer
         {
             PacketMarketBuyItemReq q = Framing.Req<PacketMarketBuyItemReq>(body);
             Account a = s.Acc;
-            Offer o = Catalog(q.MarketCode / 100000).FirstOrDefault(x => x.Market == q.MarketCode);
+            Offer o = q.MarketCode < 100000 ? null : Catalog(q.MarketCode / 100000).FirstOrDefault(x => x.Market == q.MarketCode);
             if (o == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_MARKET_CODE_ERR);
             int n = Math.Max(1, (int)q.count);
             if (a.Gold < o.Price * n) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
@@ -76,17 +88,22 @@ namespace GameServer
         {
             PacketItemGachaReq q = Framing.Req<PacketItemGachaReq>(body);
             Account a = s.Acc;
-            int draws = q.Opt % 2 == 1 ? 1 : 10;
-            bool rpoint = q.Opt <= 2;
-            int cost = (rpoint ? 100 : 30) * draws;
+            // (issue 19) The box's row of GachaProduct.csv (gachatype, gachaoption) gives the draws and the price, and
+            // the option the currency as GachaUI checks it: 1 R points, 2 cubic, 3 P points (others cubic).
+            int[] row = GachaRow(q.Type, q.Opt);
+            int draws = row != null ? row[0] : q.Opt % 2 == 1 ? 1 : 10;
+            bool rpoint = row != null ? q.Opt == 1 : q.Opt <= 2;
+            bool ppoint = row != null && q.Opt == 3;
+            int cost = row != null ? row[1] : (rpoint ? 100 : 30) * draws;
             if (rpoint && a.RPoint < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_RPOINT_LACK);
-            if (!rpoint && a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
-            if (rpoint) a.RPoint -= cost; else a.Cash -= cost;
+            if (ppoint && a.PPoint < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK);
+            if (!rpoint && !ppoint && a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
+            if (rpoint) a.RPoint -= cost; else if (ppoint) a.PPoint -= cost; else a.Cash -= cost;
             List<int> equips = World.ItemTable.Where(kv => kv.Value[0] == "Equi").Select(kv => kv.Key).OrderBy(x => x).ToList();
             Ans r = new Ans(id).I(a.RPoint).I(a.Cash).I(a.PPoint).S(draws);
             for (int i = 0; i < draws; i++)
             {
-                if (q.Type == 1 || equips.Count == 0)
+                if (q.Type == 2 || equips.Count == 0)        // GachaUI: type 2 partner boxes, type 1 equipment (issue 19)
                 {
                     PartnerRec p = new PartnerRec { Id = World.NewId(), Code = World.PartnerCodes[World.Rng.Next(World.PartnerCodes.Count)] };
                     a.Partners.Add(p);
@@ -101,9 +118,26 @@ namespace GameServer
             return r.B(0);
         }
 
+        // {count, price} of the GachaProduct.csv row (index,productname,count,price,gachatype,gachaoption), or null.
+        static int[] GachaRow(int type, int opt)
+        {
+            string f = World.TablesDir == null ? null : System.IO.Path.Combine(World.TablesDir, "GachaProduct.csv");
+            if (f == null || !System.IO.File.Exists(f)) return null;
+            foreach (string line in System.IO.File.ReadAllLines(f).Skip(1))
+            {
+                string[] w = line.Split(',');
+                int n, price, t, o;
+                if (w.Length > 5 && int.TryParse(w[2], out n) && int.TryParse(w[3], out price) && int.TryParse(w[4], out t)
+                    && int.TryParse(w[5], out o) && t == type && o == opt) return new[] { n, price };
+            }
+            return null;
+        }
+
         // Gypsy and token shops: type 1 partners, 2 equipment, 3 other items (gold); 4 arena points,
         // 5 under-dungeon points, others world boss points. Six goods from the catalog.
-        static int JipsyCurrency(int type) { return type <= 3 ? 1 : type == 4 ? 3 : type == 5 ? 4 : 5; }
+        // BuyType as SaleDetailUI.CheckBuyItem reads it: 1 gold, 2 cubic, 3 soul items, 4 A (arena), 5 D (under-dungeon),
+        // 6 P (world boss) points (issue 19: was 3/4/5, which the client read as soul items / A / D).
+        static int JipsyCurrency(int type) { return type <= 3 ? 1 : type == 4 ? 4 : type == 5 ? 5 : 6; }
 
         static List<Offer> JipsyGoods(int type)
         {
@@ -134,12 +168,14 @@ namespace GameServer
             return a.B(s.Acc.JipsyRefresh).B(q.Type);
         }
 
-        // 3103 JipsyMarketRefreshReq {byte Type, int CostCubic} -> {byte Type, int RemainCubic}: the sold-out marks are cleared.
+        // 3103 JipsyMarketRefreshReq {byte Type, int CostCubic} -> {byte Type, int RemainCubic}: the sold-out marks are
+        // cleared. The cost is this server's (World.ChargeCost of the next refresh, as the ChargeCostList told the
+        // client), not the one the request names.
         static Ans JipsyRefresh(Session s, short id, byte[] body)
         {
             PacketJipsyMarketRefreshReq q = Framing.Req<PacketJipsyMarketRefreshReq>(body);
             Account a = s.Acc;
-            int cost = Math.Max(0, q.CostCubic);
+            int cost = World.ChargeCost(a.JipsyRefresh + 1);
             if (a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
             a.Cash -= cost;
             a.JipsyRefresh++;
@@ -160,8 +196,8 @@ namespace GameServer
             switch (JipsyCurrency(q.Type))
             {
                 case 1: if (a.Gold < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK); a.Gold -= o.Price; break;
-                case 3: if (a.APoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.APoint -= o.Price; break;
-                case 4: if (a.DPoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.DPoint -= o.Price; break;
+                case 4: if (a.APoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.APoint -= o.Price; break;
+                case 5: if (a.DPoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.DPoint -= o.Price; break;
                 default: if (a.PPoint < o.Price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK); a.PPoint -= o.Price; break;
             }
             Sold(a).Add(key);

@@ -50,6 +50,13 @@ namespace GameServer
                 a.Welcomed = true;                                // the welcome mail goes out once
                 Send(a, 13, "Welcome to the stand-in server.", 0);
                 Send(a, 2, "A gift of gold.", 1000);
+                Send(a, 1, "A weapon for the road.", 117101);      // issue 20: one mail of each kind the mailbox takes
+                Send(a, 8, "Some AP.", 5);
+                Send(a, 9, "Some BP.", 2);
+                Send(a, 10, "Some SP.", 3);
+                Send(a, 6, "Friend points.", 100);
+                Send(a, 14, "Arena points.", 20);
+                Send(a, 15, "Dungeon points.", 30);
             }
             Ans r = new Ans(id).S(a.Mails.Count);
             foreach (MailRec m in a.Mails)
@@ -58,7 +65,8 @@ namespace GameServer
         }
 
         // 3038 ReadMailReq {int MailIDX, byte bYes} -> {int Type, int AttachValue, int Gold, int Cash, int Ppoint, int RPoint}
-        // The mail is taken and its gift given; for AP/BP/SP the AttachValue answered is the new total (ResponseReadMail sets it).
+        // The mail is taken and its gift given; for AP/BP/SP the AttachValue answered is the new total (ResponseReadMail sets it),
+        // for an item the new item's id (MailUI finds it in the inventory it asks for next). bYes 0 deletes the mail, no gift.
         static Ans ReadMail(Session s, short id, byte[] body)
         {
             PacketReadMailReq q = Framing.Req<PacketReadMailReq>(body);
@@ -66,11 +74,13 @@ namespace GameServer
             MailRec m = a.Mails.FirstOrDefault(x => x.Idx == q.MailIDX);
             if (m == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
             a.Mails.Remove(m);
+            if (q.bYes == 0) return new Ans(id).I(13).I(0).I(a.Gold).I(a.Cash).I(a.PPoint).I(a.RPoint);
             int value = m.Attach;
             switch (m.Type)
             {
-                case 1: World.Grant(a, m.Attach, 1); break;
-                case 2: a.Gold += m.Attach; break;
+                case 1: case 11: case 16: { ItemRec it = World.Grant(a, m.Attach, 1); value = it == null ? 0 : (int)it.Id; break; }
+                case 0: case 2: case 7: a.Gold += m.Attach; break;
+                case 6: a.RPoint = Math.Min(2000, a.RPoint + m.Attach); break;
                 case 3: a.Cash += m.Attach; break;
                 case 4: a.PPoint += m.Attach; break;
                 case 8: a.AP += m.Attach; value = a.AP; break;
@@ -100,7 +110,7 @@ namespace GameServer
                 DateTime sent;
                 int wait = a.StaminaSent.TryGetValue(f.Idx, out sent) ? Math.Max(0, 3600 - (int)(DateTime.UtcNow - sent).TotalSeconds) : 0;
                 User(r, f);
-                r.I(wait).I(0).I(0);
+                r.I(wait).I(Gifts(a).Contains(f.Idx) ? 1 : 0).I(0);
             }
             return r;
         }
@@ -118,17 +128,32 @@ namespace GameServer
         }
 
         // 3035 SendStaminaReq {byte Type, int CharacterIDX, int RecvAIDX} -> {int Rpoint}
-        // The friend gets a mail of 1 AP, the sender 10 R points; once an hour per friend.
+        // Type 1 sends: the friend's row shows a gift to collect (bRecvRPoint 1), the sender gets 10 R points; once an hour
+        // per friend. Type 2 collects the gift that friend sent: 10 R points. R points stop at 2000 (issue 20).
+        static readonly Dictionary<int, HashSet<int>> s_gifts = new Dictionary<int, HashSet<int>>();
+        public static HashSet<int> Gifts(Account to)
+        {
+            HashSet<int> g;
+            if (!s_gifts.TryGetValue(to.Idx, out g)) s_gifts[to.Idx] = g = new HashSet<int>();
+            return g;
+        }
+
         static Ans SendStamina(Session s, short id, byte[] body)
         {
             PacketSendStaminaReq q = Framing.Req<PacketSendStaminaReq>(body);
             Account a = s.Acc, f = World.Find(q.RecvAIDX);
             if (f == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_FRIEND_GETERROR);
+            if (q.Type == 2)
+            {
+                if (!Gifts(a).Remove(f.Idx)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_FRIEND_GETERROR);
+                a.RPoint = Math.Min(2000, a.RPoint + 10);
+                return new Ans(id).I(a.RPoint);
+            }
             DateTime sent;
             if (a.StaminaSent.TryGetValue(f.Idx, out sent) && (DateTime.UtcNow - sent).TotalSeconds < 3600)
                 return Ans.Error(id, (int)Networker.ErrorType.IS_CE_PROINT_SENT);
             a.StaminaSent[f.Idx] = DateTime.UtcNow;
-            Send(f, 8, a.Nick + " sent you AP.", 1);
+            Gifts(f).Add(a.Idx);
             a.RPoint = Math.Min(2000, a.RPoint + 10);
             return new Ans(id).I(a.RPoint);
         }
@@ -170,13 +195,13 @@ namespace GameServer
             return r;
         }
 
-        // 3922 FreindsREQAcceptReq {int FIDX, byte Accept} -> (no fields)
+        // 3922 FreindsREQAcceptReq {int FIDX, byte Accept} -> (no fields); Accept 0 accepts, 1 refuses (MessengerUI.InviteAnswer).
         static Ans FriendReqAccept(Session s, short id, byte[] body)
         {
             PacketFreindsREQAcceptReq q = Framing.Req<PacketFreindsREQAcceptReq>(body);
             Account a = s.Acc, f = World.Find(q.FIDX);
             if (!a.FriendReqs.Remove(q.FIDX) || f == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_FRIEND_REQLIST_NOT_MATCH);
-            if (q.Accept == 1)
+            if (q.Accept == 0)
             {
                 if (a.Friends.Count >= 50) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_FRIEND_REQ_ACCEPT_FRFULL);
                 a.Friends.Add(f.Idx);

@@ -39,8 +39,8 @@ namespace GameServer
     {
         public long Id;
         public int Code;
-        public short LV = 1;
-        public short AbilityLV;
+        public short LV;            // the enchant level (EnchentPartnerUI raises it; "+LV" on the partner screens): 0 when new
+        public short AbilityLV = 1;  // the partner's level (PartnerEquipUI reads the level table row of it; there is no row 0)
         public int AbilityExp;
         public short Rate;
         public short[] SkillLV = new short[] { 1, 1, 1 };
@@ -97,12 +97,13 @@ namespace GameServer
         public int CashEventDays; public DateTime CashEventLast = DateTime.MinValue;
         public byte JipsyRefresh;
         public byte PrisonFloor;
-        public int ChargeCount;
+        public int[] ChargeCount = new int[7];                   // purchases so far, by E_CHARGE_COST_TYPE (1 AP .. 4 gold, 6 shop refresh)
+        public Dictionary<int, byte> EliteCharges = new Dictionary<int, byte>();
         public int JackPotScore;
         public int CurrentQuest;
         public int SelectedHero;
         public bool FirstLoginToday = true;
-        public bool Welcomed;
+        public bool Welcomed, Commented;
 
         public Hero Hero(int idx)
         {
@@ -122,15 +123,16 @@ namespace GameServer
         public static readonly Dictionary<int, Account> ByIdx = new Dictionary<int, Account>();
         public static Random Rng = new Random(12345);
         public static byte DefaultTutorialStep = 14;
+        public static short DefaultClanLevel = 1;   // --clan-level (issue 21: the challenge modes open at clan level 16-35)
         static int s_nextAccount = 1;
         static long s_nextId = 1000;
 
         public static long NewId() { return ++s_nextId; }
 
-        /// <summary>Item code -> {type name, parts index, price} from the game's item table (Resources/Data/item.txt).</summary>
+        /// <summary>Item code -> {type name, parts index, price, grade, attack} from the game's item table (Resources/Data/item.txt).</summary>
         public static readonly Dictionary<int, string[]> ItemTable = new Dictionary<int, string[]>();
         public static readonly List<int> PartnerCodes = new List<int>();
-        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1
+        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest)
 
         static readonly string[] s_parts = { "ARM", "HEAD", "LEG", "SHOULDER", "LOWER", "UPPER", "LEFTHANDWEAPON", "RIGHTHANDWEAPON", "NECK", "RING" };
 
@@ -145,9 +147,17 @@ namespace GameServer
         // The base skills of each job (CharacterSkill.csv: job*10000 + n*100) and the passive (job*10000 + 9001).
         public static int BaseSkill(int job, int n) { return job * 10000 + n * 100; }
 
-        /// <summary>Reads item.txt, PartnerData.csv and QuestData.csv from the game's data folder, if found.</summary>
+        public static bool TablesLoaded;
+        public static string TablesDir;   // the folder LoadTables read (Quests.cs reads QuestRankName.csv there)
+
+        /// <summary>(Re)reads item.txt, PartnerData.csv and QuestData.csv from the game's data folder, if found
+        /// (Server.Start does it when nothing was read yet).</summary>
         public static void LoadTables(string dataDir)
         {
+            TablesLoaded = true;
+            ItemTable.Clear(); PartnerCodes.Clear(); Quests.Clear();
+            if (dataDir == null) { Console.WriteLine("[server] no table folder found: built-in quests and partners"); dataDir = "."; }
+            TablesDir = dataDir;
             try
             {
                 string f = System.IO.Path.Combine(dataDir, "item.txt");
@@ -159,7 +169,7 @@ namespace GameServer
                         string[] w = lines[i].Split(',');
                         int code;
                         if (w.Length < 5 || !int.TryParse(w[2], out code)) continue;
-                        ItemTable[code] = new[] { w[1], Array.IndexOf(s_parts, w[4]).ToString(), w.Length > 7 ? w[7] : "0", w.Length > 25 ? w[25] : "0" };
+                        ItemTable[code] = new[] { w[1], Array.IndexOf(s_parts, w[4]).ToString(), w.Length > 7 ? w[7] : "0", w.Length > 25 ? w[25] : "0", w.Length > 8 ? w[8] : "0" };
                     }
                 }
                 f = System.IO.Path.Combine(dataDir, "PartnerData.csv");
@@ -176,17 +186,24 @@ namespace GameServer
                         // Code,Name,Txt,Grade,Type,LastQuest,MobLevel,ApCost,BossId,RewardExp,RewardGold,Reward1
                         string[] w = line.Split(',');
                         int code, ap, exp, gold, r1;
-                        if (w.Length > 11 && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
+                        // Type 4 (a boss stage: the world boss quest 99001) is played from its own screen, never listed.
+                        if (w.Length > 11 && w[4] != "4" && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
                             && int.TryParse(w[9], out exp) && int.TryParse(w[10], out gold) && int.TryParse(w[11], out r1))
-                            Quests.Add(new[] { code, gold, exp, ap, r1 });
+                        {
+                            int grade, next;
+                            int.TryParse(w[3], out grade); int.TryParse(w[5], out next);
+                            Quests.Add(new[] { code, gold, exp, ap, r1, grade, next });
+                        }
                     }
             }
             catch (Exception e)
             {
                 Console.WriteLine("[server] tables: " + e.Message);
             }
+            Partners.LoadTables(dataDir);
             if (PartnerCodes.Count == 0) PartnerCodes.AddRange(new[] { 1031001, 1133001, 1151001, 1143001, 1183001, 1062001 });
-            if (Quests.Count == 0) { Quests.Add(new[] { 1001, 200, 100, 5, 117101 }); Quests.Add(new[] { 1002, 300, 150, 6, 137101 }); }
+            if (Quests.Count == 0) { Quests.Add(new[] { 1001, 200, 100, 5, 117101, 1, 1002 }); Quests.Add(new[] { 1002, 300, 150, 6, 137101, 1, 0 }); }
+            Console.WriteLine("[server] tables from {0}: {1} items, {2} partners, {3} quests", dataDir, ItemTable.Count, PartnerCodes.Count, Quests.Count);
         }
 
         /// <summary>Inventory an item code goes to when granted: equipment to 1, everything else to 3.</summary>
@@ -208,6 +225,13 @@ namespace GameServer
         {
             string[] t; int g;
             return ItemTable.TryGetValue(code, out t) && int.TryParse(t[3], out g) ? g : 0;
+        }
+
+        /// <summary>The table's attack column (a potion's experience, as LevelTraining reads it), else 0.</summary>
+        public static int AttackOf(int code)
+        {
+            string[] t; int v;
+            return ItemTable.TryGetValue(code, out t) && int.TryParse(t[4], out v) ? v : 0;
         }
 
         /// <summary>The table's price (what selling gives back), else 100.</summary>
@@ -242,6 +266,7 @@ namespace GameServer
             a.Idx = s_nextAccount++;
             a.Login = login; a.Name = name; a.Pass = pass; a.Type = type;
             a.TutorialStep = DefaultTutorialStep;
+            a.ClanLV = DefaultClanLevel;
             for (byte job = 1; job <= 4; job++)
             {
                 Hero h = new Hero { Idx = a.Idx * 10 + job, Job = job, Slot = (byte)(job - 1) };
@@ -256,6 +281,7 @@ namespace GameServer
             }
             a.SelectedHero = a.Heroes[0].Idx;
             a.Partners.Add(new PartnerRec { Id = NewId(), Code = PartnerCodes[0], EqPos = 1 });
+            a.Collect[0] = 1;   // the partner book (a byte per PartnerData row, in order) holds that first partner
             a.Items.Add(new ItemRec { Id = NewId(), Code = 117101, Inv = 1 });
             ByLogin[login] = a;
             ByIdx[a.Idx] = a;
@@ -290,6 +316,9 @@ namespace GameServer
             a.Items.Remove(r);
             return true;
         }
+
+        /// <summary>What the nth purchase of a kind costs in cubic, as the ChargeCostList answer tells the client: 10 x n, at most 100.</summary>
+        public static int ChargeCost(int n) { return 10 * Math.Max(1, Math.Min(10, n)); }
 
         /// <summary>Clan (account) experience: 100 per level, plainly.</summary>
         public static void AddClanExp(Account a, int exp)

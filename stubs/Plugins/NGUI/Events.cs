@@ -210,3 +210,26 @@ public class UICamera : MonoBehaviour
 		sb.Append(s);
 	}
 }
+
+/// <summary>NGUI's Button Message: a view wires a button to a method of another object by name (the click calls
+/// target.functionName(gameObject), or the method without the argument; target null = this object).</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+
+	public GameObject target;
+	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+
+	void OnClick()
+	{
+		if (trigger == Trigger.OnClick) Send();
+	}
+
+	void Send()
+	{
+		if (string.IsNullOrEmpty(functionName)) return;
+		GameObject t = target != null ? target : gameObject;
+		t.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+	}
+}

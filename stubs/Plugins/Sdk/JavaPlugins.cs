@@ -95,12 +95,13 @@ public static class JavaPlugins
     /// <summary>com.weldato.task.System (static methods): facts about this machine.</summary>
     public static class WeldatoTaskSystem
     {
-        /// <summary>A device id that stays the same on this machine: a GUID made from the machine and user name.</summary>
+        /// <summary>A device id that stays the same for this device: a GUID made from the machine, the user name and the
+        /// device's data folder (Application.persistentDataPath), so each --data folder is a device of its own.</summary>
         public static string CreateUUID()
         {
             using (var md5 = MD5.Create())
             {
-                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + UnityEngine.Application.persistentDataPath));
                 return new Guid(hash).ToString();
             }
         }

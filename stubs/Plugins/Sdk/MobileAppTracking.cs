@@ -6,7 +6,7 @@ public class MATManager : MonoBehaviour
 {
     public static MATManager instance;
 
-    private void Awake() { instance = this; }
+    private void Awake() { instance = this; DontDestroyOnLoad(gameObject); }
 
     private void OnDestroy() { if (instance == this) instance = null; }
 

@@ -158,6 +158,8 @@ namespace UnityEngine
                     if (wait > 0) waitUntil = Time.realtimeSinceStartup + wait;
                 }
                 if (s_Quit) break;
+                // A tap is handled inside the frame on the device: what its handler destroyed is gone before FixedUpdate.
+                Object.RunDestroyQueue();
                 try { Frame(); }
                 catch (Exception e) { Reflect.Report("the frame", e); }
                 if (realTime)
@@ -257,22 +259,38 @@ namespace UnityEngine
         }
 
         // An active object by hierarchy path from a root, or from any object whose name is the path's first part.
+        // Where several children share a name, the active ones are tried in order; "Name#n" is the n-th (from 0) of them.
         public static GameObject FindPath(string path)
         {
             path = (path ?? "").Trim().Trim('/');
             if (path.Length == 0) return null;
+            string[] parts = path.Split('/');
             foreach (var root in GameObject.Roots())
             {
-                var t = root.m_Transform.FindPathFromSelf(path);
-                if (t != null && t.m_GameObject.IsLive) return t.m_GameObject;
+                var t = LivePath(new List<Transform> { root.m_Transform }, parts, 0);
+                if (t != null) return t.m_GameObject;
             }
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
             foreach (var go in GameObject.s_Scene.ToArray())
             {
-                if (go.name != first || !go.IsLive) continue;
-                var t = go.m_Transform.FindPathFromSelf(path);
-                if (t != null && t.m_GameObject.IsLive) return t.m_GameObject;
+                if (!go.IsLive) continue;
+                var t = LivePath(new List<Transform> { go.m_Transform }, parts, 0);
+                if (t != null) return t.m_GameObject;
+            }
+            return null;
+        }
+
+        static Transform LivePath(List<Transform> candidates, string[] parts, int i)
+        {
+            string part = parts[i];
+            int n = -1, hash = part.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int k)) { n = k; part = part.Substring(0, hash); }
+            int seen = 0;
+            foreach (var c in candidates)
+            {
+                if (c.m_GameObject.name != part || !c.m_GameObject.IsLive) continue;
+                if (n >= 0 && seen++ != n) continue;
+                var found = i + 1 == parts.Length ? c : LivePath(c.m_Children, parts, i + 1);
+                if (found != null || n >= 0) return found;
             }
             return null;
         }

@@ -59,12 +59,9 @@ namespace UnityEngine
             if (from >= path.Length) return this;
             int slash = path.IndexOf('/', from);
             string part = slash < 0 ? path.Substring(from) : path.Substring(from, slash - from);
-            // "Name#N" (console paths): the Nth child called Name, for siblings the game renames alike (Item, Equip, Button).
-            int hash = part.LastIndexOf('#'), nth = 0, seen = 0;
-            if (hash > 0 && int.TryParse(part.Substring(hash + 1), out nth) && nth > 0) part = part.Substring(0, hash); else nth = 0;
             foreach (var c in m_Children)
             {
-                if (c.m_GameObject.name != part || (nth > 0 && ++seen != nth)) continue;
+                if (c.m_GameObject.name != part) continue;
                 var found = slash < 0 ? c : c.FindPath(path, slash + 1);
                 if (found != null) return found;
             }
