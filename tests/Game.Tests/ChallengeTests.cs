@@ -1,0 +1,317 @@
+using System;
+using System.Linq;
+using Xunit;
+using Xunit.Abstractions;
+using Engine = UnityEngine.Player;
+
+/// <summary>
+/// Issue 21's jobs from the challenge hub (ReQuestChallengeUI, GameUI Btn_Challenge): the arena, the raid boss, the
+/// world boss and the under-dungeon, through the game's own screens and modes against the server stand-in run in
+/// this process (ForgeHarness: a fresh account, the game's own IOCPClient).
+/// </summary>
+[Collection("Engine")]
+public class ChallengeTests
+{
+	readonly ITestOutputHelper o;
+	public ChallengeTests(ITestOutputHelper o) { this.o = o; }
+
+	const string Hub = "UIMgr/UI Root/ReQuestChallengeUI";
+
+	/// <summary>
+	/// As a new process starts (FirstRunTests does the same): no objects left by other tests, the game's singletons
+	/// (BiSingleton, whose OnDestroy marks them quit for good, MonoSingleton, NetDataManager) unclaimed.
+	/// </summary>
+	static void Fresh()
+	{
+		// The last client's receive thread reads Networker.Instance while its socket is open: close it first (the
+		// thread then idles), so it never meets the next test's Networker half made.
+		foreach (IOCPClient c in UnityEngine.Object.FindObjectsOfType<IOCPClient>())
+			c.closeSocket();
+		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
+			if (t != null && t.parent == null)
+				UnityEngine.Object.DestroyImmediate(t.gameObject);
+		foreach (System.Reflection.Assembly asm in new[] { typeof(UIMgr).Assembly, typeof(Analytics.Flurry).Assembly })
+			foreach (Type type in asm.GetTypes())
+				for (Type b = type.BaseType; b != null; b = b.BaseType)
+				{
+					if (!b.IsGenericType || b.ContainsGenericParameters) continue;
+					Type def = b.GetGenericTypeDefinition();
+					if (def != typeof(BiSingleton<>) && def.Name != "MonoSingleton`1") continue;
+					foreach (System.Reflection.FieldInfo f in b.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					{
+						if (f.FieldType == typeof(bool) && f.Name == "isQuit") f.SetValue(null, false);
+						else if (f.FieldType == b.GetGenericArguments()[0]) f.SetValue(null, null);
+					}
+				}
+		typeof(NetDataManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(null, Activator.CreateInstance(typeof(NetDataManager), true));
+		Engine.Step(1);
+	}
+
+	/// <summary>A fresh account at the given clan level with the hub open (what GameUI's Btn_Challenge does).</summary>
+	static void OpenHub(short clanLv)
+	{
+		Fresh();
+		ForgeHarness.Boot();
+		// The bench keeps the client objects between tests: the last account's partners and lists go (a fresh sign-in).
+		NetDataManager nd = NetDataManager.Instance;
+		nd.PartnerData = null;
+		nd.partnerInfo.Clear();
+		for (int i = 0; i < nd.myEQPartner.Length; i++) nd.myEQPartner[i] = null;
+		nd.battleInfo = null;
+		nd.radbossList.Clear();
+		ForgeHarness.Acc.ClanLV = clanLv;
+		NetDataManager.Instance.userData.ClanLV = clanLv;
+		// What the sign-in does (LoginUI: m_selectedcharacter = playCharacter.Job); the bench skips it.
+		gamemanager.Instance.m_selectedcharacter = NetDataManager.Instance.playCharacter.Job;
+		// What the Lobby's GameUI does once its data is in (tutorial done): the hero's record for other players' arena.
+		NetDataManager.Instance.HavetoDo_TurorialStep = ForgeHarness.Acc.TutorialStep;
+		gamemanager.Instance.SendPlayerBinoryInfo();
+		ForgeHarness.OpenPopUp("ReQuestChallengeUI");
+	}
+
+	/// <summary>The map bundle as the patch step leaves it (persistentDataPath/Table/MapData.unity3d, a zip of patch/'s map
+	/// files) and DungeonMap.Load, for the modes that open a map (the under-dungeon's Prison01).</summary>
+	static void MapData()
+	{
+		string table = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "Table");
+		System.IO.Directory.CreateDirectory(table);
+		string bundle = System.IO.Path.Combine(table, "MapData.unity3d");
+		if (System.IO.File.Exists(bundle)) System.IO.File.Delete(bundle);
+		System.IO.Compression.ZipFile.CreateFromDirectory(System.IO.Path.Combine(ForgeHarness.Repo, "patch", "Data", "Release", "Android", "Table", "1", "MapData.unity3d"), bundle);
+		Dungeon.Run(BiSingleton<DungeonMap>.Instance.Load());
+	}
+
+	/// <summary>Game seconds of frames, with the network answers between them.</summary>
+	static void Frames(float seconds)
+	{
+		int n = (int)(seconds / Engine.FrameTime), skipUntil = 0;
+		for (int i = 0; i < n; i++)
+		{
+			Engine.Step(1);
+			if (i % 10 == 0) System.Threading.Thread.Sleep(5);
+			// A request in flight gets its answer before game time runs on (the game opens its reconnect popup
+			// 15 game seconds after a tracked request that has no answer yet).
+			if (i < skipUntil) continue;
+			int w = 0;
+			for (; w < 50 && Networker.Instance != null && Networker.Instance.mIOCPClient != null && Networker.Instance.mIOCPClient.mSendPacketList.Count > 0; w++)
+				System.Threading.Thread.Sleep(2);
+			if (w == 50) skipUntil = i + 60;   // one the server never answers (a request the game does not track right): let it be
+		}
+	}
+
+	static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
+	static bool Active(string path) { return Engine.FindPath(path) != null; }
+
+	/// <summary>
+	/// The arena: at clan level 10 the hub keeps Rhm1 locked (Bg_Lock, Lab_Open "20"); at 40 with no BP left the
+	/// server refuses the match (BattleGetMatchReq -> -3039 IS_CE_BP_LACK) and the game says so.
+	/// </summary>
+	[Fact]
+	public void ArenaLockedBelowClanLevel20AndRefusedWithoutBP()
+	{
+		OpenHub(10);
+		Assert.True(Active(Hub + "/Btn_Rhm-Kind/Rhm1/Bg_Lock"));
+		Assert.Contains("20", Label(Hub + "/Btn_Rhm-Kind/Rhm1/Lab_Open"));
+		o.WriteLine(ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm1"));
+		Assert.Equal("ReQuestChallengeUI", ForgeHarness.Top);
+
+		OpenHub(40);
+		GameServer.Account acc0 = ForgeHarness.Acc;
+		acc0.BP = 0;
+		Assert.False(Active(Hub + "/Btn_Rhm-Kind/Rhm1/Bg_Lock"));
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm1");
+		Assert.Equal("BattleUI", ForgeHarness.Top);
+		string log = ForgeHarness.Do("tap UIMgr/UI Root/BattleUI/Status/Btn_Start");
+		o.WriteLine(log);
+		o.WriteLine(ForgeHarness.Do("screen"));
+		Assert.Contains("Not enough BP", Label("UIMgr/UI Root/OkCanclePopupUI/LabelPanel/Text"));
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+		Assert.Equal(0, acc0.Win + acc0.Lose);
+	}
+
+	/// <summary>
+	/// The arena from the hub: BattleUI (BattleInfoReq, the record and BP), Btn_Start (BattleGetMatchReq: the
+	/// opponent's saved record), Arena00 with both sides run by PlayerAI2, the result the game decides (a side down,
+	/// or the 5 min time-out by HP) sent with BattleGetResultReq, the result popup, its stats page, back to town.
+	/// </summary>
+	[Fact]
+	public void ArenaFightIsDecidedByTheGameAndReported()
+	{
+		OpenHub(40);
+		GameServer.Account acc = ForgeHarness.Acc;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm1");
+		Assert.Equal("10", Label("UIMgr/UI Root/BattleUI/Status/Label/Lab_Token/Num0"));
+		o.WriteLine(ForgeHarness.Do("tap UIMgr/UI Root/BattleUI/Status/Btn_Start"));
+		Frames(12);
+		Assert.Equal("Arena00", gamemanager.Instance.currentscene);
+		Assert.Equal(E_GAME_MODE.BATTLE, gamemanager.Instance.m_eGameMode);
+		Assert.Equal(9, acc.BP);
+		Assert.NotNull(gamemanager.Instance.battlePlayer.GetComponent<PlayerAI2>());
+		Assert.NotNull(gamemanager.Instance.localplayer.GetComponent<PlayerAI2>());
+		Frames(320);
+		o.WriteLine(ForgeHarness.Do("screen"));
+		// The server took the game's verdict: one fight on the record, ranking points moved by its answer.
+		// (When a side falls just as the 5 min run out, BattleGameUI reports both the fall and the time-out: two results.)
+		Assert.InRange(acc.Win + acc.Lose, 1, 2);
+		string popup = Active("UIMgr/UI Root/BattleWinUI") ? "BattleWinUI" : "BattleDefeatUI";
+		Assert.StartsWith(acc.RankingPoint + "  (", Label("UIMgr/UI Root/" + popup + "/Status/Count/Lab_Count2"));
+		ForgeHarness.Do("tap UIMgr/UI Root/" + popup + "/Btn_Status");
+		Assert.StartsWith("Lv 1 ", Label("UIMgr/UI Root/Stats/Status_Prison/Status0/Lab_name"));
+		ForgeHarness.Do("tap UIMgr/UI Root/Stats/Btn_Back");
+		ForgeHarness.Do("tap UIMgr/UI Root/" + popup + "/Btn_Result2");
+		Frames(5);
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
+
+	const string Under = "UIMgr/UI Root/UnderDungeonUI";
+
+	/// <summary>
+	/// The under-dungeon's floors: locked below clan level 30; at 40 the list (PrisonGetListReq) shows floor 1's enemy
+	/// team and buffs; a refresh is free once, then 100 cubic (the account's 100 go), then refused without cubic.
+	/// </summary>
+	[Fact]
+	public void UnderDungeonRefreshIsFreeThenPaidThenRefusedWithoutCubic()
+	{
+		OpenHub(20);
+		Assert.True(Active(Hub + "/Btn_Rhm-Kind/Rhm4/Bg_Lock"));
+		Assert.Equal("Opens at clan level 30.", Label(Hub + "/Btn_Rhm-Kind/Rhm4/Lab_Open"));
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm4");
+		Assert.Equal("ReQuestChallengeUI", ForgeHarness.Top);
+
+		OpenHub(40);
+		GameServer.Account acc = ForgeHarness.Acc;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm4");
+		Assert.Equal("UnderDungeonUI", ForgeHarness.Top);
+		Assert.Equal("Prison Guards", Label(Under + "/Status/Label/Lab_Rank"));
+		Assert.Equal("Krig", Label(Under + "/Status/Card/Card0/Lab_Name"));
+		Assert.Contains("Iron Wall", Label(Under + "/Status/Label/Lab_Status"));
+		ForgeHarness.Do("tap " + Under + "/Status/Btn_Refresh");
+		Assert.Equal("Refresh the floors for free?", Label("UIMgr/UI Root/OkCanclePopupUI/LabelPanel/Text"));
+		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
+		Assert.Equal(100, acc.Cash);
+		ForgeHarness.Do("tap " + Under + "/Status/Btn_Refresh");
+		Assert.Equal("Refresh the floors for 100 cubic?", Label("UIMgr/UI Root/OkCanclePopupUI/LabelPanel/Text"));
+		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
+		Assert.Equal(0, acc.Cash);
+		Assert.Equal("0", Label(Under + "/Asset/Gem/Label"));
+		ForgeHarness.Do("tap " + Under + "/Status/Btn_Refresh");
+		o.WriteLine(ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK"));
+		Assert.Equal("Not enough cubic.", Label("UIMgr/UI Root/OkPopupUI/LabelPanel/Text"));
+	}
+
+	/// <summary>
+	/// A floor of the under-dungeon: the team screen (UnderDgFormUI: PrisonPartnerGetListReq, PrisonPlayerInfoReq with
+	/// the saved HP), one partner put in, CRUSADER mode on map Prison01 with the five enemy partners (CrusadeMode: saved
+	/// HP ratios, team buffs), auto-play, the 2 min limit; the game's outcome and the HP ratios go out with
+	/// PrisonResultReq and the server keeps them; the result popup, back to town.
+	/// </summary>
+	[Fact]
+	public void UnderDungeonFloorFightReportsTheSavedHP()
+	{
+		OpenHub(40);
+		MapData();
+		GameServer.Account acc = ForgeHarness.Acc;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm4");
+		ForgeHarness.Do("tap " + Under + "/Status/Btn_Start");
+		Assert.Equal("UnderDgFormUI", ForgeHarness.Top);
+		ForgeHarness.Do("press UIMgr/UI Root/UnderDgFormUI/Itembox2/Item#0");
+		ForgeHarness.Do("release UIMgr/UI Root/UnderDgFormUI/Itembox2/Item#0");
+		Assert.Equal("1. Krig", Label("UIMgr/UI Root/UnderDgFormUI/Itembox1/ModelParant/Model0/Lab_Top/Name"));
+		ForgeHarness.Do("tap UIMgr/UI Root/UnderDgFormUI/Itembox2/Status/Btn_Start");
+		Frames(8);
+		Assert.Equal(E_GAME_MODE.CRUSADER, gamemanager.Instance.m_eGameMode);
+		Assert.Equal(5, BiSingleton<ZoneMng>.Instance.GetAllZoneMonster().Count);
+		ForgeHarness.Do("tap UIMgr/UI Root/CrusadeDungeonUI/Bottom/Ani_4/Box_Bot3");
+		Frames(125);
+		o.WriteLine(ForgeHarness.Do("screen"));
+		bool won = Active("UIMgr/UI Root/UnderDungeonSuccessPopupUI");
+		Assert.True(won || Active("UIMgr/UI Root/UnderDungeonFailedPopupUI"));
+		// The server kept what the game sent: floor 1's enemy HP in percent, the hero's and the partner's.
+		object prison = ((System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_prisons", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))[acc.Idx];
+		byte[][] enemyHP = (byte[][])prison.GetType().GetField("EnemyHP").GetValue(prison);
+		o.WriteLine("floor 1 enemy HP: " + string.Join(",", enemyHP[0]));
+		Assert.Equal(won ? 0 : 1, won ? enemyHP[0].Sum(b => b) : (enemyHP[0].Any(b => b < 100) ? 1 : 0));
+		ForgeHarness.Do("tap UIMgr/UI Root/" + (won ? "UnderDungeonSuccessPopupUI" : "UnderDungeonFailedPopupUI") + "/AniPanel/Btn_Result");
+		Frames(5);
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
+
+	const string World = "UIMgr/UI Root/WorldBossUI";
+
+	/// <summary>
+	/// The world boss: locked below clan level 35 (Rhm3). At 40: WorldBossGetListReq gives the boss (MonsterData 109101),
+	/// five tries; Btn_Start asks, WorldBossStartReq takes a BP, WORLDBOSS mode on the boss's map (QuestData 99001,
+	/// WorldBoss01) with the unkillable boss; at the time limit WorldDungeonUI sends the damage (WorldBossResultReq), the
+	/// server adds it to the account's total, WorldBossResultUI shows it; back to town.
+	/// </summary>
+	[Fact]
+	public void WorldBossLockedBelow35ThenFoughtToTheTimeLimitAndScored()
+	{
+		OpenHub(34);
+		Assert.True(Active(Hub + "/Btn_Rhm-Kind/Rhm3/Bg_Lock"));
+		Assert.Equal("Opens at clan level 35.", Label(Hub + "/Btn_Rhm-Kind/Rhm3/Lab_Open"));
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm3");
+		Assert.Equal("ReQuestChallengeUI", ForgeHarness.Top);
+
+		OpenHub(40);
+		MapData();
+		GameServer.Account acc = ForgeHarness.Acc;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm3");
+		Assert.Equal("Zombie Lord (World Boss)", Label(World + "/Status/Label/Lab_Name"));
+		Assert.Equal("5/5", Label(World + "/Status/Lab_RemainTotal"));
+		ForgeHarness.Do("tap " + World + "/Status/Btn_Start");
+		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
+		Frames(10);
+		Assert.Equal(E_GAME_MODE.WORLDBOSS, gamemanager.Instance.m_eGameMode);
+		Assert.Equal(9, acc.BP);
+		ForgeHarness.Do("tap UIMgr/UI Root/WorldDungeonUI/Bottom/Ani_4/Box_Bot3");
+		Frames(300);
+		o.WriteLine(ForgeHarness.Do("screen"));
+		string score = Label("UIMgr/UI Root/WorldBossResultUI/Status/Score0/Score");
+		int[] total = (int[])((System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_worldBoss", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))[acc.Idx];
+		Assert.Equal(int.Parse(score), total[0]);
+		Assert.Equal(1, total[1]);
+		ForgeHarness.Do("tap UIMgr/UI Root/WorldBossResultUI/Btn_Result");
+		Frames(5);
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
+
+	/// <summary>
+	/// The raid boss: locked below clan level 16 (Rhm2). At 40 the hub's RaidBossBossListReq gave the boss; BaronQuestUI
+	/// lists it (its quest: QuestData with that BossId), Btn2 sends MoncardSetMatchReq, Popup_Baron polls
+	/// RaidBossMatchInfoReq until the server's match, RAIDBOSS mode starts (RaidDungeonUI); every 10 s the game sends
+	/// RaidBossSetDamageReq + GetDamageReq and shows the shared ranking ("nick:damage"). The time limit runs out
+	/// (the hero alone): RaidBossFailPopup with the ranking; Btn_Result, OK: RaidBossExitReq, back to town.
+	/// </summary>
+	[Fact]
+	public void RaidBossMatchedFoughtAndLeft()
+	{
+		OpenHub(15);
+		Assert.True(Active(Hub + "/Btn_Rhm-Kind/Rhm2/Bg_Lock"));
+		Assert.Equal("Opens at clan level 16.", Label(Hub + "/Btn_Rhm-Kind/Rhm2/Lab_Open"));
+
+		OpenHub(40);
+		MapData();
+		GameServer.Account acc = ForgeHarness.Acc;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm2");
+		Assert.Equal("BaronQuestUI", ForgeHarness.Top);
+		Assert.Equal("Zombie Lord", Label("UIMgr/UI Root/BaronQuestUI/Reward/Stage/Lab_StageName"));
+		o.WriteLine(ForgeHarness.Do("tap UIMgr/UI Root/BaronQuestUI/Reward/Btn2"));
+		Frames(12);
+		Assert.Equal(E_GAME_MODE.RAIDBOSS, gamemanager.Instance.m_eGameMode);
+		Assert.True(Active("UIMgr/UI Root/RaidDungeonUI"));
+		Assert.Equal("Smith:0", Label("UIMgr/UI Root/RaidDungeonUI/Top_Right/Ani_1/EffectPanel/User0"));
+		ForgeHarness.Do("tap UIMgr/UI Root/RaidDungeonUI/Bottom/Ani_4/Box_Bot3");
+		Frames(240);
+		o.WriteLine(ForgeHarness.Do("screen"));
+		Assert.Equal("Smith", Label("UIMgr/UI Root/RaidBossFailPopup/Status/Rank0/Id"));
+		System.Collections.IDictionary raids = (System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_raids", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		Assert.True(raids.Contains(acc.Idx));
+		ForgeHarness.Do("tap UIMgr/UI Root/RaidBossFailPopup/Btn_Result");
+		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
+		Frames(5);
+		Assert.False(raids.Contains(acc.Idx));
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
+}

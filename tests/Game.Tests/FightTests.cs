@@ -1,0 +1,103 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Engine = UnityEngine.Player;
+
+/// <summary>
+/// A stage fought through the game's own classes (Dungeon brings quest 1001 or 1002 up as an accepted quest does):
+/// the heroes' basic attacks, the monsters' EnemyAi graph, a zone's gate, the dungeon's success and fail ends.
+/// </summary>
+[Collection("Engine")]
+public class FightTests
+{
+	/// <summary>Walks the hero into zone 1 (its start trigger spawns the goblins) and waits until they are out.</summary>
+	static System.Collections.Generic.List<Enemy> EnterZone1()
+	{
+		Dungeon.Walk(1.2f);
+		Assert.Equal(1, BiSingleton<ZoneMng>.Instance.CurZoneID);
+		Assert.True(Dungeon.RunUntil(() => Dungeon.Monsters(1).All(e => e.m_IsStart), 5f), "zone 1's monsters spawn");
+		return Dungeon.Monsters(1);
+	}
+
+	[Theory]
+	[InlineData(1)]  // Guardian: sword, targets in reach when the onAttack event comes
+	[InlineData(2)]  // Mage: the bolt (ShotObject) hits through its trigger
+	[InlineData(3)]  // Berserker: axe, as the Guardian
+	[InlineData(4)]  // Hunter: the arrow (HunterShotOBJ) hits through its trigger
+	public void EachHerosBasicAttackDamagesAMonster(int job)
+	{
+		global::Player hero = Dungeon.Enter(job, 1001);
+		Assert.Equal((gamemanager.Job_Type)job, hero.player);
+		Enemy goblin = EnterZone1().First();
+		// Face the goblin from a step away, then hold the attack button as a user does.
+		Vector3 at = goblin.transform.position;
+		hero.transform.position = at + new Vector3(0f, 0f, -1.5f);
+		hero.transform.LookAt(new Vector3(at.x, hero.transform.position.y, at.z));
+		float before = goblin.m_hp;
+		Dungeon.Do("press " + Dungeon.Attack);
+		bool hit = Dungeon.RunUntil(() => goblin.m_hp < before, 3f);
+		Dungeon.Do("release " + Dungeon.Attack);
+		Assert.True(hit, "the basic attack takes HP off the goblin (" + before + " -> " + goblin.m_hp + ")");
+	}
+
+	[Fact]
+	public void EnemyGraphGoesToKnockBackAndBackThenDies()
+	{
+		Dungeon.Enter(1, 1001);
+		Enemy goblin = EnterZone1().First();
+		PlayMakerFSM ai = goblin.m_ai;
+		Assert.True(Dungeon.RunUntil(() => ai.ActiveStateName != "Wait" && ai.ActiveStateName != "Come", 3f));
+
+		ai.SendEvent("KNOCKBACK");
+		Assert.Equal("KnockBack", ai.ActiveStateName);
+		// EnemyKnockBackState ends with KNOCKBACK_END, back to Idle (and on from there).
+		Assert.True(Dungeon.RunUntil(() => ai.ActiveStateName != "KnockBack", 3f), "knock-back ends");
+
+		goblin.m_hp = 0f;
+		ai.SendEvent("DIE");
+		Assert.Equal("Die", ai.ActiveStateName);
+		// EnemyDieState takes the body out of the zone and marks it dead.
+		Assert.True(Dungeon.RunUntil(() => goblin.IsActorState(E_ACTOR_STATE.Death), 5f), "the goblin is dead");
+		Assert.DoesNotContain(goblin, Dungeon.Monsters(1));
+	}
+
+	[Fact]
+	public void ClearingAZoneOpensItsGate()
+	{
+		global::Player hero = Dungeon.Enter(1, 1001);
+		var goblins = EnterZone1();
+		GameObject gate = BiSingleton<ZoneMng>.Instance.GetObjectList(1, eObjectType.ZoneBlock).Single();
+		Assert.True(gate.activeSelf, "the gate closes behind the hero when the zone starts");
+
+		// Each goblin takes blows it cannot survive (Enemy.OnDamage, as a hit does) until it is down (a blow may miss).
+		for (int i = 0; i < 20 && goblins.Any(g => g.m_hp > 0f); i++)
+		{
+			foreach (Enemy goblin in goblins.Where(g => g.m_hp > 0f))
+				goblin.OnDamage(goblin.m_fullhp * 10f, false, 0f, 0f, Vector3.forward, hero.gameObject);
+			Engine.Step(1);
+		}
+		Assert.True(Dungeon.RunUntil(() => Dungeon.Monsters(1).Count == 0, 6f), "the dead leave the zone");
+		Assert.True(Dungeon.RunUntil(() => !gate.activeSelf, 1f), "the zone's clear condition opens the gate");
+		Assert.Equal(E_GAME_STATE.Ing, DungeonManager.m_eGameState);
+	}
+
+	[Fact]
+	public void AutoPlayClearsTheDungeonToTheSuccessPopup()
+	{
+		Dungeon.Enter(1, 1001);
+		Dungeon.Do("tap " + Dungeon.Auto);
+		Assert.True(Dungeon.RunUntil(() => DungeonManager.m_eGameState == E_GAME_STATE.Success_Result, 150f),
+			"auto-play clears both zones (state " + DungeonManager.m_eGameState + ")");
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<UIMgr>.Instance.IsOpen("QuestSuccessPopupUI"), 2f), "the clear popup opens");
+	}
+
+	[Fact]
+	public void TheHeroDyingFailsTheDungeon()
+	{
+		global::Player hero = Dungeon.Enter(1, 1001);
+		hero.m_hp = 1f;
+		EnterZone1();
+		Assert.True(Dungeon.RunUntil(() => DungeonManager.m_eGameState == E_GAME_STATE.Die, 20f), "the goblins kill the hero");
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<UIMgr>.Instance.IsOpen("QuestFailedPopupUI"), 4f), "the fail popup opens");
+	}
+}

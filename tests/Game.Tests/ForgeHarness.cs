@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GameObject = UnityEngine.GameObject;
+using Engine = UnityEngine.Player;
+
+/// <summary>
+/// Issue 17's bench: the game's own screens (HeroUI, the forge screens, skills, training) opened
+/// through UIMgr in a town-like setup, talking over TCP to the server stand-in run in this process
+/// (its own ports), with the game's own IOCPClient. Until the start reaches the Lobby this stands
+/// in for the login: the account is made in the server's World, the client gets the account
+/// record and hero list that the login answers would give, both from the server's own writers.
+/// </summary>
+public static class ForgeHarness
+{
+	// Free ports, asked of the system (several test runs may share the machine).
+	public static int GamePort;
+	static bool s_serverUp;
+	public static GameServer.Account Acc;
+	public static StringWriter Log = new StringWriter();
+
+	public static string Repo
+	{
+		get
+		{
+			string d = Here();
+			for (int i = 0; i < 10 && d != null; i++)
+			{
+				if (File.Exists(Path.Combine(d, "Game.sln"))) return d;
+				d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+			}
+			throw new InvalidOperationException("repo not found");
+		}
+	}
+
+	// A free port below 32768: the game carries server ports as shorts (the world list's game port, the chat port), and other
+	// benches reuse the server started here.
+	static int FreePort()
+	{
+		Random rng = new Random();
+		for (int i = 0; i < 200; i++)
+		{
+			int p = rng.Next(20000, 32000);
+			try { System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, p); l.Start(); l.Stop(); return p; }
+			catch (System.Net.Sockets.SocketException) { }
+		}
+		throw new InvalidOperationException("no free port below 32768");
+	}
+
+	static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
+
+	/// <summary>A fresh account and the client set up as after the login: tables, the managers, the hero, the connection.</summary>
+	public static void Boot()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		string repo = Repo;
+		Engine.ResourcesPath = Path.Combine(repo, "src", "Resources");
+		string scenes = Path.Combine(Path.GetTempPath(), "forge17-scenes");
+		Directory.CreateDirectory(scenes);
+		foreach (string f in Directory.GetFiles(Path.Combine(repo, "src", "Scenes"))) File.Copy(f, Path.Combine(scenes, Path.GetFileName(f)), true);
+		// Scene 0 without the version check and with no first screen (a bare main screen is opened below).
+		File.WriteAllLines(Path.Combine(scenes, "Forge17.scene"), File.ReadAllLines(Path.Combine(repo, "src", "Scenes", "Start.scene"))
+			.Select(l => l.StartsWith("PackageBuildMgr ") && l.Contains(" : ") ? "PackageBuildMgr : PackageBuildMgr" : l)
+			.Select(l => l.StartsWith("UIMgr UIMgr.startUI") ? "UIMgr UIMgr.startUI = \"\"" : l));
+		Engine.ScenesPath = scenes;
+		Engine.DataPath = Path.Combine(Path.GetTempPath(), "forge17-data");
+		Engine.Out = Log;
+
+		// One server per test process: started here unless another test started it already (then its ports are used).
+		if (!s_serverUp && GameServer.Server.Handlers.Count == 0)
+		{
+			GameServer.Server.GatewayPort = FreePort(); GameServer.Server.GamePort = FreePort();
+			GameServer.Server.ChatPort = FreePort(); GameServer.Server.HttpPort = FreePort();
+			GameServer.World.LoadTables(Path.Combine(repo, "src", "Resources", "Data"));
+			GameServer.Server.Start();
+		}
+		s_serverUp = true;
+		GamePort = GameServer.Server.GamePort;
+		lock (GameServer.World.Sync)
+			Acc = GameServer.World.Create("7:forge" + Guid.NewGuid().ToString("N").Substring(0, 8), "forge", "", 7);
+		Acc.Nick = "Smith";
+
+		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game). One at a time:
+		// closing one of HeroUI's paired detail popups closes the other too, which CloseAllPopup's loop does not expect.
+		UIMgr ui = UnityEngine.Object.FindObjectOfType(typeof(UIMgr)) as UIMgr;
+		if (ui != null)
+		{
+			while (ui.mOpenPopupPopupList.Count > 0) ui.ClosePopUpPopUp(ui.mOpenPopupPopupList[ui.mOpenPopupPopupList.Count - 1]);
+			ui.CloseAllPopup();
+		}
+		Engine.LoadScene("Forge17");
+		Engine.Step(2);
+		DataLoader.LoadAll();
+		Engine.Step(1);
+
+		// What the login answers give (OnProtocol.ResponseWorldLogin / ResponseCharacterList), from the server's writers.
+		NetDataManager nd = NetDataManager.Instance;
+		nd.item.Clear();
+		nd.characterStatus.Clear();
+		Net.PacketWorldLoginAns user = new Net.PacketWorldLoginAns();
+		user.deserialize(GameServer.Gateway.WorldLoginAns(new GameServer.Ans(3001), Acc).Fields());
+		nd.userData = user;
+		nd.AccountIDX = Acc.Idx;
+		nd.characterList.Clear();
+		foreach (GameServer.Hero h in Acc.Heroes)
+		{
+			int[] w = GameServer.World.Worn(Acc, h);
+			nd.characterList.Add(new Net.CharacterListCharacterInfo
+			{
+				CharacterIDX = h.Idx, Slot = h.Slot, Job = h.Job, LV = h.LV, EXP = h.Exp,
+				GloveItemCode = w[0], HeadItemCode = w[1], ShoesItemCode = w[2], ShoulderItemCode = w[3],
+				LowerItemCode = w[4], UpperItemCode = w[5], LeftWeaponItemCode = w[6], RightWeaponCode = w[7],
+			});
+		}
+		nd.playCharacter = nd.characterList[0];
+
+		// The hero standing in town (VillageMode spawns it in the Lobby).
+		gamemanager.Instance.currentscene = "Lobby";
+		GameObject hero = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Data/Pc/Guardian_Lobby"));
+		gamemanager.Instance.localplayer = hero.GetComponent<Player>();
+
+		// The game's own client connected to the game server; the server session is this account's.
+		Networker.Instance.StartIOCPClient();
+		int before;
+		lock (GameServer.Server.Sessions) before = GameServer.Server.Sessions.Count;
+		if (!Networker.Instance.mIOCPClient.Connect("127.0.0.1", (ushort)GamePort, Networker.Instance)) throw new InvalidOperationException("no game server");
+		for (int i = 0; i < 200; i++)
+		{
+			lock (GameServer.Server.Sessions)
+			{
+				GameServer.Session s = GameServer.Server.Sessions.LastOrDefault(x => x.Port == GamePort && x.Acc == null);
+				if (s != null) { s.Acc = Acc; break; }
+			}
+			Thread.Sleep(10);
+		}
+		nd.m_ConnectServer = SERVER.Game;
+		nd.m_IsLogin = true;
+
+		// A main screen under the popups (IOCPClient.send asks the current screen whether it may reconnect). The town
+		// screen GameUI is the start's (issue 12) and opens the Lobby's whole round of requests and popups, so a bare
+		// screen stands in for it here; its Btn_Hero / Btn_Forge do exactly OpenPopUp("HeroUI" / "ForgeUI", true).
+		BiSingleton<UIMgr>.Instance.Open("CI");
+		Pump();
+	}
+
+	/// <summary>Runs frames until the client has no request waiting for its answer (and a few more).</summary>
+	public static void Pump(float maxSeconds = 5f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(maxSeconds);
+		int quiet = 0;
+		while (DateTime.UtcNow < end && quiet < 6)
+		{
+			Engine.Step(1);
+			Thread.Sleep(15);
+			bool waiting = Networker.Instance.mIOCPClient != null && Networker.Instance.mIOCPClient.mSendPacketList.Count > 0;
+			quiet = waiting ? 0 : quiet + 1;
+		}
+	}
+
+	/// <summary>A console command as the player types it (tap PATH, screen, ...), then the answers it starts.</summary>
+	public static string Do(string line)
+	{
+		int mark = Log.GetStringBuilder().Length;
+		float wait = Engine.Execute(line);
+		if (wait > 0) Engine.RunFor(wait);     // `wait SECONDS`: game time passes (frames run)
+		Pump();
+		return Log.GetStringBuilder().ToString(mark, Log.GetStringBuilder().Length - mark);
+	}
+
+	/// <summary>What GameUI's menu button does (Btn_Hero: OpenPopUp("HeroUI", true); Btn_Forge: ForgeUI), then the answers.</summary>
+	public static UIContainer OpenPopUp(string name)
+	{
+		UIContainer c = BiSingleton<UIMgr>.Instance.OpenPopUp(name, true);
+		Pump();
+		return c;
+	}
+
+	public static string Top { get { UIContainer c = BiSingleton<UIMgr>.Instance.currentPopup; return c == null ? null : c.GetType().Name; } }
+}

@@ -1,0 +1,295 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+using GameObject = UnityEngine.GameObject;
+using Device = UnityEngine.Player;
+
+/// <summary>
+/// Issue 14, as docs/hero-run.txt types it, against the server stand-in in this process: a new guest reaches the
+/// lobby, the world boss button stays locked with the game's message, HeroUI switches hero (CharacterSelectReq and
+/// ChangeCharacter), and Btn_Town takes the hero to Village00 (VillageMode, TownInitReq) where the pad moves it.
+/// </summary>
+[Collection("Engine")]
+public class HeroTests
+{
+	static readonly Random s_Ports = new Random();
+
+	// A free port below 32768: the world list carries the chat port as a short.
+	static int FreePort()
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			int port = s_Ports.Next(20000, 32000);
+			try
+			{
+				TcpListener l = new TcpListener(IPAddress.Loopback, port);
+				l.Start();
+				l.Stop();
+				return port;
+			}
+			catch (SocketException)
+			{
+			}
+		}
+		throw new InvalidOperationException("no free port");
+	}
+
+	// As a new process would start: no objects left by other tests, every singleton of the game and
+	// the SDKs (BiSingleton, MonoSingleton, NetDataManager) unclaimed, and the tables not yet loaded.
+	static void FreshWorld()
+	{
+		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
+			if (t != null && t.parent == null)
+				UnityEngine.Object.DestroyImmediate(t.gameObject);
+
+		foreach (System.Reflection.Assembly asm in new[] { typeof(UIMgr).Assembly, typeof(Analytics.Flurry).Assembly })
+			foreach (Type type in asm.GetTypes())
+				for (Type b = type.BaseType; b != null; b = b.BaseType)
+				{
+					if (!b.IsGenericType || b.ContainsGenericParameters)
+						continue;
+					Type def = b.GetGenericTypeDefinition();
+					if (def != typeof(BiSingleton<>) && def.Name != "MonoSingleton`1")
+						continue;
+					foreach (System.Reflection.FieldInfo f in b.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					{
+						if (f.FieldType == typeof(bool) && f.Name == "isQuit")
+							f.SetValue(null, false);
+						else if (f.FieldType == b.GetGenericArguments()[0])
+							f.SetValue(null, null);
+					}
+				}
+
+		// The tables fill the gamemanager alive when they load (item and push tables), so a new one needs them loaded again.
+		DataLoader.isLoaded = false;
+		typeof(NetDataManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(null, Activator.CreateInstance(typeof(NetDataManager), true));
+		Device.Step(1);
+	}
+
+	// Frames run with a short real pause between them, so the sockets and the web requests of the
+	// game's own threads keep up with game time.
+	static bool RunUntil(Func<bool> done, double realSeconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < realSeconds)
+		{
+			Device.Step(1);
+			if (done())
+				return true;
+			Thread.Sleep(5);
+		}
+		return done();
+	}
+
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Device.Step(1);
+			Thread.Sleep(5);
+		}
+	}
+
+	// The engine's log of this run (console commands, scene loads, the game's Debug.Log, exceptions).
+	static StringWriter s_Log;
+
+	static string LogTail()
+	{
+		string text = s_Log == null ? "" : s_Log.ToString();
+		return "\n--- log ---\n" + (text.Length > 4000 ? text.Substring(text.Length - 4000) : text);
+	}
+
+	static GameObject At(string path)
+	{
+		return Device.FindPath(path);
+	}
+
+	static string Text(string path)
+	{
+		GameObject go = At(path);
+		Assert.True(go != null, "nothing on screen at " + path);
+		return go.GetComponent<UILabel>().text;
+	}
+
+	static void Do(string command)
+	{
+		Device.Execute(command);
+		Frames(2);
+	}
+
+	static string s_Data, s_DataPath, s_Ip, s_FtpRoot;
+	static ushort s_Port;
+	static TextWriter s_Console;
+
+	// From scene 0 to the lobby as a new guest named nick, with a fresh world and server.
+	static void ToLobby(string nick)
+	{
+		FreshWorld();
+		GameServer.Server.GatewayPort = FreePort();
+		GameServer.Server.GamePort = FreePort();
+		GameServer.Server.ChatPort = FreePort();
+		GameServer.Server.HttpPort = FreePort();
+		GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
+		GameServer.Server.Start();
+		s_DataPath = Device.DataPath; s_Ip = BiDefine.IP; s_FtpRoot = DqGlobal.FtpRoot; s_Port = BiDefine.PORT;
+		s_Data = Path.Combine(Path.GetTempPath(), "hero-run-" + Guid.NewGuid().ToString("N"));
+		Program.Settings settings;
+		Assert.Null(Program.Settings.Parse(new[] {
+			"--server", "127.0.0.1",
+			"--port", GameServer.Server.GatewayPort.ToString(),
+			"--http", GameServer.Server.HttpPort.ToString(),
+			"--data", s_Data }, out settings));
+		Program.Apply(settings);
+		s_Console = Device.Out;
+		s_Log = new StringWriter();
+		Device.Out = s_Log;
+		Device.LoadScene(Program.FirstScene);
+		Assert.True(RunUntil(() => At("logo/TapPlz") != null, 30), "the title did not come up" + LogTail());
+		Do("mouse down");
+		Do("mouse up");
+		Assert.True(RunUntil(() => At("LoginUI/Account_Eng/Btn0") != null, 5), "no account choice" + LogTail());
+		Do("tap LoginUI/Account_Eng/Btn0");
+		Assert.True(RunUntil(() => At("LoginUI/NickName/Input") != null, 10), "no nickname panel" + LogTail());
+		Do("type LoginUI/NickName/Input " + nick);
+		Do("tap LoginUI/NickName/BtnPanel/OK");
+		Assert.True(RunUntil(() => At("Rotation_Pivot") != null && At("LobbyUI/Top/Ani_0/Gold/Label") != null, 30), "the lobby did not open" + LogTail());
+		Frames(10);
+		foreach (string popup in new[] { "LoginEventUI/Btn_Back", "EventUI/Btn_Back", "SaleEventUI/AniPanel/Btn_Back" })
+		{
+			// The day's calendar, the notices and the sale offer come one after another; close each.
+			Assert.True(RunUntil(() => At(popup) != null, 10), "no " + popup + LogTail());
+			// A tap while a request is out is ignored (the UI is locked), so tap again as a user would.
+			Assert.True(RunUntil(() => { if (At(popup) != null) Device.Execute("tap " + popup); Frames(20); return At(popup) == null; }, 15), popup + " did not close" + LogTail());
+		}
+		Frames(30);
+	}
+
+	static void Leave()
+	{
+		Device.Out = s_Console;
+		if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
+			Networker.Instance.mIOCPClient.closeSocket();
+		FreshWorld();
+		Device.DataPath = s_DataPath;
+		BiDefine.IP = s_Ip;
+		BiDefine.PORT = s_Port;
+		DqGlobal.FtpRoot = s_FtpRoot;
+		try { Directory.Delete(s_Data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+	}
+
+	static GameServer.Account AccountOf(string nick)
+	{
+		foreach (GameServer.Account a in GameServer.World.ByIdx.Values)
+			if (a.Nick == nick)
+				return a;
+		return null;
+	}
+
+	[Fact]
+	public void HeroUiSwitchesHeroThroughCharacterSelect()
+	{
+		try
+		{
+			ToLobby("Switch1");
+			Assert.Equal(1, (int)gamemanager.Instance.localplayer.player);
+			Assert.True(RunUntil(() => { if (At("HeroUI") == null) Device.Execute("tap LobbyUI/Bot_Right/Ani_2/Btn_Hero"); Frames(20); return At("HeroUI/Itembox1/Btn_ChangeRight") != null; }, 15), "HeroUI did not open" + LogTail());
+			Frames(60);
+			// A tap while a request is out is ignored (UI lock): tap again until the hero changed, once.
+			Assert.True(RunUntil(() => { if ((int)NetDataManager.Instance.playCharacter.Job == 1) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeRight"); Frames(20); return (int)NetDataManager.Instance.playCharacter.Job == 2; }, 15), "the right button took no tap" + LogTail());
+			Assert.True(RunUntil(() => Text("HeroUI/Itembox1/Model_Status/ModelName") == "Mage", 10), "no switch to the Mage" + LogTail());
+			Assert.Equal(2, (int)NetDataManager.Instance.playCharacter.Job);
+			Assert.Equal(2, (int)gamemanager.Instance.localplayer.player);
+			Assert.Equal(NetDataManager.Instance.playCharacter.CharacterIDX, AccountOf("Switch1").SelectedHero);
+			Frames(60);
+			Assert.True(RunUntil(() => { if ((int)NetDataManager.Instance.playCharacter.Job == 2) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeLeft"); Frames(20); return (int)NetDataManager.Instance.playCharacter.Job == 1; }, 15), "the left button took no tap" + LogTail());
+			Assert.True(RunUntil(() => Text("HeroUI/Itembox1/Model_Status/ModelName") == "Guardian", 10), "no switch back" + LogTail());
+			Assert.True(RunUntil(() => AccountOf("Switch1").SelectedHero == NetDataManager.Instance.characterList[0].CharacterIDX, 5), "the server did not hear the switch back");
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void TownTakesTheHeroToTheVillageAndTheWorldBossStaysLocked()
+	{
+		try
+		{
+			ToLobby("Walker1");
+			// Clan level 1: the world boss (35) answers with the game's message and opens nothing.
+			Do("tap LobbyUI/Right/Ani_0/Btn_WorldBoss");
+			Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 5), "no message for the locked button" + LogTail());
+			Assert.Equal(BiLocalization.Get(100274), Text("OkPopupUI/LabelPanel/Text"));
+			Assert.Null(At("WorldBossUI"));
+			Do("tap OkPopupUI/BtnPanel/OK");
+			Frames(5);
+
+			Assert.True(RunUntil(() => { if (At("LobbyUI/Bot_Left/Ani_2/Btn_Town") != null && At("LoadingUI") == null) Device.Execute("tap LobbyUI/Bot_Left/Ani_2/Btn_Town"); Frames(20); return gamemanager.Instance.currentscene == "Village00"; }, 30), "no village" + LogTail());
+			Assert.True(RunUntil(() => gamemanager.Instance.currentscene == "Village00" && At("GameUI/Bot_Left/Ani_2/PadController") != null, 30), "the village did not open" + LogTail());
+			Assert.True(RunUntil(() => AccountOf("Walker1") != null && gamemanager.Instance.localplayer != null, 5));
+			Frames(30);
+			UnityEngine.Vector3 before = gamemanager.Instance.localplayer.transform.position;
+			// The thumb stays on the pad (press, drag, later release). A drag while GameUI.RequstInfo's requests are out is ignored (the UI is locked): drag again, as a user would.
+			Assert.True(RunUntil(() => { Device.Execute("press GameUI/Bot_Left/Ani_2/PadController"); Device.Execute("drag GameUI/Bot_Left/Ani_2/PadController 0 60"); Frames(5); return gamemanager.Instance.padaxis != UnityEngine.Vector2.zero; }, 15), "the pad took no drag" + LogTail());
+			Frames(30);
+			Assert.True(before != gamemanager.Instance.localplayer.transform.position, "the hero did not walk: action " + gamemanager.Instance.localplayer.m_action + LogTail());
+			Device.Execute("release GameUI/Bot_Left/Ani_2/PadController");
+			Frames(2);
+			Assert.NotEqual(before, gamemanager.Instance.localplayer.transform.position);
+
+			// The village's TownGetStatusReq every 1.5 s locks the UI while it is out: tap again if the tap was ignored.
+			Assert.True(RunUntil(() => { if (At("GameUI/Bot_Left/Ani_2/Btn_Town") != null && At("LoadingUI") == null) Device.Execute("tap GameUI/Bot_Left/Ani_2/Btn_Town"); Frames(20); return gamemanager.Instance.currentscene == "Lobby" && At("LobbyUI/Top/Ani_0/Gold/Label") != null; }, 40), "no way back to the lobby" + LogTail());
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void TappingAnotherPlayerInTownOpensOtherUserUi()
+	{
+		System.Threading.CancellationTokenSource visitor = null;
+		try
+		{
+			ToLobby("Looker1");
+			// The second player: the server stand-in's visitor stands in Village00 and reports every second.
+			visitor = GameServer.SelfCheck.Visitor("Visitor1", 0, 0);
+			Assert.True(RunUntil(() => { if (At("LobbyUI/Bot_Left/Ani_2/Btn_Town") != null && At("LoadingUI") == null) Device.Execute("tap LobbyUI/Bot_Left/Ani_2/Btn_Town"); Frames(20); return gamemanager.Instance.currentscene == "Village00"; }, 30), "no village" + LogTail());
+			Assert.True(RunUntil(() => gamemanager.Instance.currentscene == "Village00" && At("GameUI/Bot_Left/Ani_2/PadController") != null, 30), "the village did not open" + LogTail());
+			Player other = null;
+			Assert.True(RunUntil(() =>
+			{
+				foreach (Player p in UnityEngine.Object.FindObjectsOfType<Player>())
+					if (p != null && p.username == "Visitor1")
+						other = p;
+				return other != null;
+			}, 15), "the other player did not come to town" + LogTail());
+			Frames(30);
+
+			// Touch it on the screen: UIMgr's raycast on layer Player opens OtherUserUI with its name.
+			UnityEngine.Vector3 at = BiSingleton<CameraMgr>.Instance.gameCamera.WorldToScreenPoint(other.transform.position + new UnityEngine.Vector3(0, 1, 0));
+			string xy = ((int)at.x) + " " + ((int)at.y);
+			Assert.True(RunUntil(() => { Device.Execute("mouse down " + xy); Frames(2); Device.Execute("mouse up " + xy); Frames(2); return At("OtherUserUI/LabelPanel/Name") != null; }, 10),
+				"no OtherUserUI after touching the other player at " + xy + LogTail());
+			Assert.Equal("Visitor1", Text("OtherUserUI/LabelPanel/Name"));
+
+			// Equip: SearchUserUI asks for the player's worn set (CH_UserInfoReq) and shows its name and level.
+			Assert.True(RunUntil(() => { if (At("SearchUserUI") == null) Device.Execute("tap OtherUserUI/BtnPanel/Equip"); Frames(5); return At("SearchUserUI/LabelPanel/CharacterName") != null && Text("SearchUserUI/LabelPanel/CharacterName") == "Visitor1"; }, 10),
+				"SearchUserUI did not show the other player" + LogTail());
+			Assert.Equal("Lv1", Text("SearchUserUI/LabelPanel/CharacterLevel"));
+		}
+		finally
+		{
+			if (visitor != null)
+				visitor.Cancel();
+			Leave();
+		}
+	}
+}
