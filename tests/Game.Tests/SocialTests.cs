@@ -92,7 +92,7 @@ public class SocialTests
 		Tap(Row(Root + "/MailUI/ClipingPanel/ListPanel", "Lab_RewardName", msg));
 	}
 
-	[Fact(Skip = "issue 20: passes alone (filter SocialTests) but leaves state that fails Shop/Quest/Partner tests run after it; being found")]
+	[Fact]
 	public void MailGivesApAndTheWeaponAndStopsFriendPointsAt2000()
 	{
 		Boot();
@@ -148,7 +148,7 @@ public class SocialTests
 
 	// ---------------------------------------------------------------- achievements
 
-	[Fact(Skip = "issue 20: passes alone (filter SocialTests) but leaves state that fails Shop/Quest/Partner tests run after it; being found")]
+	[Fact]
 	public void AReachedDayMissionIsClaimedForClanExpAndAnUnfinishedOneIsNot()
 	{
 		Boot();
@@ -213,7 +213,7 @@ public class SocialTests
 		Assert.True(false, "no tab " + caption);
 	}
 
-	[Fact(Skip = "issue 20: passes alone (filter SocialTests) but leaves state that fails Shop/Quest/Partner tests run after it; being found")]
+	[Fact]
 	public void FriendsAskAcceptSendAndCollectPointsAndRemove()
 	{
 		Boot();
@@ -278,7 +278,7 @@ public class SocialTests
 		Close("MessengerUI");
 	}
 
-	[Fact(Skip = "issue 20: passes alone (filter SocialTests) but leaves state that fails Shop/Quest/Partner tests run after it; being found")]
+	[Fact]
 	public void TheKakaoTabOfTheWemeBuildSaysKakaoIsNotLinked()
 	{
 		E_PUBLISH_TYPE was = DqGlobal.ePublishType;
@@ -400,7 +400,7 @@ public class SocialTests
 		return done();
 	}
 
-	[Fact(Skip = "issue 20: passes alone (filter SocialTests) but leaves state that fails Shop/Quest/Partner tests run after it; being found")]
+	[Fact]
 	public void ChatLinesGoBothWaysBadWordsAreMaskedAndTheFourthLineInFiveSecondsIsRefused()
 	{
 		Boot();
