@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
+using static FirstRunTests;
 using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
@@ -18,70 +19,7 @@ using Device = UnityEngine.Player;
 [Collection("Engine")]
 public class AccountTests
 {
-	static readonly Random s_Ports = new Random();
-
-	static int FreePort()
-	{
-		for (int i = 0; i < 200; i++)
-		{
-			int port = s_Ports.Next(20000, 32000);
-			try
-			{
-				TcpListener l = new TcpListener(IPAddress.Loopback, port);
-				l.Start();
-				l.Stop();
-				return port;
-			}
-			catch (SocketException)
-			{
-			}
-		}
-		throw new InvalidOperationException("no free port");
-	}
-
-	// As FirstRunTests.FreshWorld: no objects left, every singleton unclaimed, NetDataManager new, tables not loaded.
-	static void FreshWorld()
-	{
-		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
-			if (t != null && t.parent == null)
-				UnityEngine.Object.DestroyImmediate(t.gameObject);
-
-		foreach (System.Reflection.Assembly asm in new[] { typeof(UIMgr).Assembly, typeof(Analytics.Flurry).Assembly })
-			foreach (Type type in asm.GetTypes())
-				for (Type b = type.BaseType; b != null; b = b.BaseType)
-				{
-					if (!b.IsGenericType || b.ContainsGenericParameters)
-						continue;
-					Type def = b.GetGenericTypeDefinition();
-					if (def != typeof(BiSingleton<>) && def.Name != "MonoSingleton`1")
-						continue;
-					foreach (System.Reflection.FieldInfo f in b.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-					{
-						if (f.FieldType == typeof(bool) && f.Name == "isQuit")
-							f.SetValue(null, false);
-						else if (f.FieldType == b.GetGenericArguments()[0])
-							f.SetValue(null, null);
-					}
-				}
-
-		DataLoader.isLoaded = false;
-		typeof(NetDataManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-			.SetValue(null, Activator.CreateInstance(typeof(NetDataManager), true));
-		Device.Step(1);
-	}
-
-	static bool RunUntil(Func<bool> done, double realSeconds)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (clock.Elapsed.TotalSeconds < realSeconds)
-		{
-			Device.Step(1);
-			if (done())
-				return true;
-			Thread.Sleep(5);
-		}
-		return done();
-	}
+	// FreePort, FreshWorld and RunUntil are FirstRunTests' (using static).
 
 	static void Do(string command)
 	{

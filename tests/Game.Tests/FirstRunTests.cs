@@ -21,7 +21,7 @@ public class FirstRunTests
 	static readonly Random s_Ports = new Random();
 
 	// A free port below 32768: the world list carries the chat port as a short.
-	static int FreePort()
+	internal static int FreePort()
 	{
 		for (int i = 0; i < 200; i++)
 		{
@@ -42,7 +42,7 @@ public class FirstRunTests
 
 	// As a new process would start: no objects left by other tests, every singleton of the game and
 	// the SDKs (BiSingleton, MonoSingleton, NetDataManager) unclaimed, and the tables not yet loaded.
-	static void FreshWorld()
+	internal static void FreshWorld()
 	{
 		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
 			if (t != null && t.parent == null)
@@ -75,7 +75,7 @@ public class FirstRunTests
 
 	// Frames run with a short real pause between them, so the sockets and the web requests of the
 	// game's own threads keep up with game time.
-	static bool RunUntil(Func<bool> done, double realSeconds)
+	internal static bool RunUntil(Func<bool> done, double realSeconds)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (clock.Elapsed.TotalSeconds < realSeconds)

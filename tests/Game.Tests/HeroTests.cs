@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
+using static FirstRunTests;
 using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
@@ -16,75 +17,7 @@ using Device = UnityEngine.Player;
 [Collection("Engine")]
 public class HeroTests
 {
-	static readonly Random s_Ports = new Random();
-
-	// A free port below 32768: the world list carries the chat port as a short.
-	static int FreePort()
-	{
-		for (int i = 0; i < 200; i++)
-		{
-			int port = s_Ports.Next(20000, 32000);
-			try
-			{
-				TcpListener l = new TcpListener(IPAddress.Loopback, port);
-				l.Start();
-				l.Stop();
-				return port;
-			}
-			catch (SocketException)
-			{
-			}
-		}
-		throw new InvalidOperationException("no free port");
-	}
-
-	// As a new process would start: no objects left by other tests, every singleton of the game and
-	// the SDKs (BiSingleton, MonoSingleton, NetDataManager) unclaimed, and the tables not yet loaded.
-	static void FreshWorld()
-	{
-		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
-			if (t != null && t.parent == null)
-				UnityEngine.Object.DestroyImmediate(t.gameObject);
-
-		foreach (System.Reflection.Assembly asm in new[] { typeof(UIMgr).Assembly, typeof(Analytics.Flurry).Assembly })
-			foreach (Type type in asm.GetTypes())
-				for (Type b = type.BaseType; b != null; b = b.BaseType)
-				{
-					if (!b.IsGenericType || b.ContainsGenericParameters)
-						continue;
-					Type def = b.GetGenericTypeDefinition();
-					if (def != typeof(BiSingleton<>) && def.Name != "MonoSingleton`1")
-						continue;
-					foreach (System.Reflection.FieldInfo f in b.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-					{
-						if (f.FieldType == typeof(bool) && f.Name == "isQuit")
-							f.SetValue(null, false);
-						else if (f.FieldType == b.GetGenericArguments()[0])
-							f.SetValue(null, null);
-					}
-				}
-
-		// The tables fill the gamemanager alive when they load (item and push tables), so a new one needs them loaded again.
-		DataLoader.isLoaded = false;
-		typeof(NetDataManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-			.SetValue(null, Activator.CreateInstance(typeof(NetDataManager), true));
-		Device.Step(1);
-	}
-
-	// Frames run with a short real pause between them, so the sockets and the web requests of the
-	// game's own threads keep up with game time.
-	static bool RunUntil(Func<bool> done, double realSeconds)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (clock.Elapsed.TotalSeconds < realSeconds)
-		{
-			Device.Step(1);
-			if (done())
-				return true;
-			Thread.Sleep(5);
-		}
-		return done();
-	}
+	// FreePort, FreshWorld and RunUntil are FirstRunTests' (using static).
 
 	static void Frames(int n)
 	{
