@@ -1357,10 +1357,12 @@ public class UIMgr : BiSingleton<UIMgr>
 			ClosePopUp(mCurrentPopup);
 		}	
 		
-		// This walks backwards because ClosePopUpPopUp removes entries from the same list.
+		// This walks backwards because ClosePopUpPopUp removes entries from the same list; closing one
+		// may close others too (HeroUI's paired ItemDetailUI), so the index is checked against the count.
 		for(int i = mOpenPopupPopupList.Count - 1; i >= 0; i--)
 		{
-			ClosePopUpPopUp(mOpenPopupPopupList[i]);
+			if(i < mOpenPopupPopupList.Count)
+				ClosePopUpPopUp(mOpenPopupPopupList[i]);
 		}	
 	}
 	

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the arena, the raid boss, the world boss and the under-dungeon
 // ("prison") (game server ids). The arena opponent is picked with World.Rng (seeded) among the
 // other accounts with a nick (else the player's own saved data); a raid is matched at once with
-// the player alone; the fights themselves run on the client, which reports the outcome.
+// the player alone; the fights themselves run on the client, which reports the outcome. An ended
+// arena season, a world boss whose time is over and the raid boss's shared HP are server options.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ namespace GameServer
 {
     public static class Battles
     {
-        sealed class Raid { public int Match, Boss, Damage, BossHP = 100000; public byte Live = 1; }
+        sealed class Raid { public int Match, Boss, Damage, BossHP = RaidBossHP; public byte Live = 1; }
         sealed class Prison { public byte[] Cleared = new byte[10]; public byte[][] EnemyHP = new byte[10][]; public Dictionary<long, byte> PartnerHP = new Dictionary<long, byte>(); public Dictionary<int, byte> HeroHP = new Dictionary<int, byte>(); public int Refresh; }
 
         static readonly Dictionary<int, Raid> s_raids = new Dictionary<int, Raid>();
@@ -19,13 +20,18 @@ namespace GameServer
         static int s_match;
         const int RaidBossCode = 109001, WorldBossIdx = 1, WorldBossCode = 109101;   // MonsterData 109101, QuestData 99001 (map WorldBoss01)
         const int PrisonTeam = 9001;   // DungeonTeam.csv: the enemy team (five partner codes, map Prison01) of every floor
+        public static bool SeasonOver;            // --season-over: the arena season has ended (BattleInfoAns flag 3: its reward to take)
+        public static bool WorldBossOver;         // --world-boss-over: the world boss's time is over (no boss up: its reward to take)
+        public static int RaidBossHP = 100000;    // --raid-boss-hp: the raid boss's shared HP
+        static readonly HashSet<int> s_seasonPaid = new HashSet<int>(), s_worldBossPaid = new HashSet<int>();
 
         public static void Register(Dictionary<short, Handler> h)
         {
-            h[3085] = (s, id, b) => new Ans(id).B(1).I(s.Acc.Win).I(s.Acc.Draw).I(s.Acc.Lose).S(s.Acc.WinStreak);   // BattleInfoAns
+            // BattleInfoAns; BattleFlag 1 open, 3 the ended season's reward to take, 2 closed for the season's count (taken).
+            h[3085] = (s, id, b) => new Ans(id).B(!SeasonOver ? 1 : s_seasonPaid.Contains(s.Acc.Idx) ? 2 : 3).I(s.Acc.Win).I(s.Acc.Draw).I(s.Acc.Lose).S(s.Acc.WinStreak);
             h[3039] = Match;
             h[3040] = Result;
-            h[3096] = (s, id, b) => new Ans(id);              // BattleGetRewardReq -> (the functor reads nothing)
+            h[3096] = (s, id, b) => Paid(s_seasonPaid, SeasonOver, s, id) ?? new Ans(id);   // BattleGetRewardReq -> (the functor reads nothing)
             h[3064] = RaidList;
             h[3058] = RaidSetMatch;
             h[3358] = RaidSetMatch;                           // RaidBossSetmatchFriendsReq -> (no fields)
@@ -39,12 +45,20 @@ namespace GameServer
             h[3041] = WorldBossList;
             h[3042] = WorldBossStart;
             h[3043] = WorldBossResult;
-            h[3044] = (s, id, b) => new Ans(id).I(s.Acc.Cash);                              // WorldBossGetRewardAns {int Cubic}
+            h[3044] = (s, id, b) => Paid(s_worldBossPaid, WorldBossOver, s, id) ?? new Ans(id).I(s.Acc.Cash);   // WorldBossGetRewardAns {int Cubic}
             h[3108] = PrisonList;
             h[3107] = PrisonRefresh;
             h[3109] = PrisonPartners;
             h[3112] = PrisonPlayers;
             h[3110] = PrisonResult;
+        }
+
+        /// <summary>A season's / a world boss's reward: once, after it ended (else IS_CE_LIMIT_MAX); a text mail tells of it.</summary>
+        static Ans Paid(HashSet<int> paid, bool over, Session s, short id)
+        {
+            if (!over || !paid.Add(s.Acc.Idx)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_LIMIT_MAX);
+            Social.Send(s.Acc, 13, id == 3096 ? "Arena season reward" : "World boss reward", 0);
+            return null;
         }
 
         // 3039 BattleGetMatchReq -> {int CIDX, string CName, short AccountLV, int ReaderCIDX, int RankingPoint,
@@ -81,7 +95,7 @@ namespace GameServer
         // 3064 RaidBossBossListReq -> {short n, n x {int BossCode, int BossAtk, int BossHP, int BossDef, int RewardGold, short LimitLV}}
         static Ans RaidList(Session s, short id, byte[] body)
         {
-            return new Ans(id).S(1).I(RaidBossCode).I(100).I(100000).I(50).I(5000).S(1);
+            return new Ans(id).S(1).I(RaidBossCode).I(100).I(RaidBossHP).I(50).I(5000).S(1);
         }
 
         // 3058 MoncardSetMatchReq {int BossCode} / 3358 RaidBossSetmatchFriendsReq {... int BossCode} -> (no fields): matched at once, alone.
@@ -111,7 +125,7 @@ namespace GameServer
             if (!s_raids.TryGetValue(s.Acc.Idx, out r)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_RAID_NOT_REGIST);
             r.Live = q.bLive;
             r.Damage += Math.Max(0, q.Damage);
-            r.BossHP = Math.Max(0, 100000 - r.Damage);
+            r.BossHP = Math.Max(0, RaidBossHP - r.Damage);
             return new Ans(id);
         }
 
@@ -136,6 +150,7 @@ namespace GameServer
         }
 
         // 3041 WorldBossGetListReq -> {int BossIDX, int BossCode, int EndDateSec, int BossDamage, short AtkCount, short MaxCount, int PrevBossIDX}
+        //   (the boss's time over: BossIDX 0, the last boss PrevBossIDX)
         static readonly Dictionary<int, int[]> s_worldBoss = new Dictionary<int, int[]>();   // account -> {damage, attacks}
 
         static int[] WB(Account a)
@@ -149,6 +164,7 @@ namespace GameServer
         {
             int[] v = WB(s.Acc);
             int left = (int)(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
+            if (WorldBossOver) return new Ans(id).I(0).I(0).I(0).I(v[0]).S(v[1]).S(5).I(WorldBossIdx);
             return new Ans(id).I(WorldBossIdx).I(WorldBossCode).I(left).I(v[0]).S(v[1]).S(5).I(0);
         }
 

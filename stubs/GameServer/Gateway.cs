@@ -43,8 +43,9 @@ namespace GameServer
             {
                 a = World.Create(Key(q.type, q.Name), q.Name, q.Pass, q.type);
             }
+            if (q.SeasonNum != 0) { a.Season = q.SeasonNum; a.Seasons.Add(a.Season); }   // a season change (ServerSelectUI)
             s.Acc = a;
-            Ans r = new Ans(id).I(a.Idx).Str(a.Nick).S(1).B(a.FirstLoginToday ? 1 : 0);
+            Ans r = new Ans(id).I(a.Idx).Str(a.Nick).S(a.Season).B(a.FirstLoginToday ? 1 : 0);
             a.FirstLoginToday = false;
             return r;
         }
@@ -72,11 +73,15 @@ namespace GameServer
             return new Ans(id).I(s.Acc.Idx);
         }
 
+        public static int Channels = 1, Seasons = 3;   // --channels N: channels 1..N, all on the one game server; seasons 1..3
+
         static Ans ServerInfos(Ans a)
         {
             int users = Server.Others(null).Count();
             // ServerInfo {string ServerName, short ServerNo, string ServerIP, short ServerPort, short UserCnt, short MaxUser}
-            return a.S(1).Str("Stand-in").S(1).Str(Server.Host).S(Server.GamePort).S(users).S(1000);
+            a.S(Channels);
+            for (int n = 1; n <= Channels; n++) a.Str("Stand-in").S(n).Str(Server.Host).S(Server.GamePort).S(users).S(1000);
+            return a;
         }
 
         // 1001 WorldListReq -> WorldListAns {short n, n x ServerInfo, string ChatIP, short ChatPort}
@@ -91,11 +96,13 @@ namespace GameServer
             return ServerInfos(new Ans(id));
         }
 
-        // 3105 GetSeasonListReq -> GetSeasonListAns {short n, n x {short SeasonNum, short AccLv}}
+        // 3105 GetSeasonListReq -> GetSeasonListAns {short n, n x {short SeasonNum, short AccLv}}: seasons 1..3 in order,
+        // the account's clan level on those it has played, 0 on the others.
         static Ans SeasonList(Session s, short id, byte[] body)
         {
-            short lv = s.Acc == null ? (short)1 : s.Acc.ClanLV;
-            return new Ans(id).S(3).S(1).S(lv).S(2).S(0).S(3).S(0);
+            Ans r = new Ans(id).S(Seasons);
+            for (short n = 1; n <= Seasons; n++) r.S(n).S(s.Acc != null && s.Acc.Seasons.Contains(n) ? s.Acc.ClanLV : 0);
+            return r;
         }
 
         // 3001 WorldLoginReq {int AccountIDX, byte BReConnect, Version, code, Platform, UserID, Country, byte BattleReConnect}

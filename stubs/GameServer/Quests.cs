@@ -125,7 +125,7 @@ namespace GameServer
             int[] petExp = { q.TotalPetExp1, q.TotalPetExp2, q.TotalPetExp3, q.TotalPetExp4 };
             for (int i = 0; i < 4; i++)
             {
-                PartnerRec p = a.Partners.FirstOrDefault(x => x.EqPos == q.PetCorps * 4 + i + 1);
+                PartnerRec p = a.Partners.FirstOrDefault(x => x.EqPos == (q.PetCorps - 1) * 4 + i + 1);   // PetCorps: the corps + 1 (QuestSuccessPopupUI)
                 if (p == null) { r.S(0).S(0).I(0); continue; }
                 p.AbilityExp += Math.Max(0, Math.Min(petExp[i], quest[2] * 2));
                 while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }

@@ -459,6 +459,7 @@ namespace GameServer
             Call(g, Q<PacketBattleInfoReq>(), typeof(PacketBattleInfoAns));
             Call(g, Q<PacketBattleGetMatchReq>(), typeof(PacketBattleGetMatchAns));
             Call(g, Q<PacketBattleGetResultReq>("Result", 2), typeof(PacketBattleGetResultAns));
+            Battles.SeasonOver = Battles.WorldBossOver = true;   // the rewards are there once the season / the boss's time is over
             Call(g, Q<PacketBattleGetRewardReq>(), typeof(PacketBattleGetRewardAns));
             Call(g, Q<PacketRaidBossBossListReq>(), typeof(PacketRaidBossBossListAns));
             Call(g, Q<PacketMoncardSetMatchReq>("BossCode", 109001), typeof(PacketMoncardSetMatchAns));

@@ -22,6 +22,10 @@
 //   --tutorial-step N tutorial step of new accounts (default 14: done; 0 starts the Opening scene)
 //   --required-version N  the version version_*.txt asks for (default 0; above the client's, DownLoadApk shows the update popup)
 //   --clan-level N    clan level of new accounts (default 1; the challenge hub opens its modes at 16, 20, 30, 35)
+//   --season-over     the arena season has ended: its reward to take (issue 21)
+//   --world-boss-over the world boss's time is over: no boss up, its reward to take (issue 21)
+//   --raid-boss-hp N  the raid boss's shared HP (default 100000; issue 21)
+//   --channels N      channels in the world and channel lists (default 1; all on the one game server; issue 13)
 //   --log             print every request and answer id
 //   --selfcheck       start, run SelfCheck.cs's client session against the game's own classes, exit
 using System;
@@ -69,6 +73,8 @@ namespace GameServer
                 string a = args[i];
                 if (a == "--log") { Log = true; continue; }
                 if (a == "--selfcheck") { selfcheck = true; continue; }
+                if (a == "--season-over") { Battles.SeasonOver = true; continue; }
+                if (a == "--world-boss-over") { Battles.WorldBossOver = true; continue; }
                 if (i + 1 >= args.Length) { Console.Error.WriteLine("missing value for " + a); return 2; }
                 string v = args[++i];
                 switch (a)
@@ -85,6 +91,8 @@ namespace GameServer
                     case "--required-version": RequiredVersion = int.Parse(v); break;
                     case "--clan-level": World.DefaultClanLevel = short.Parse(v); break;
                     case "--visitor": visitor = v; break;
+                    case "--raid-boss-hp": Battles.RaidBossHP = int.Parse(v); break;
+                    case "--channels": Gateway.Channels = int.Parse(v); break;
                     default: Console.Error.WriteLine("unknown argument " + a); return 2;
                 }
             }

@@ -57,6 +57,7 @@ namespace GameServer
                 Send(a, 6, "Friend points.", 100);
                 Send(a, 14, "Arena points.", 20);
                 Send(a, 15, "Dungeon points.", 30);
+                Send(a, 1, "A monster card for the Hollow.", 500115);   // issue 19: a card for the Hollow's boxes
             }
             Ans r = new Ans(id).S(a.Mails.Count);
             foreach (MailRec m in a.Mails)

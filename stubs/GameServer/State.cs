@@ -104,6 +104,8 @@ namespace GameServer
         public int SelectedHero;
         public bool FirstLoginToday = true;
         public bool Welcomed, Commented;
+        public short Season = 1;                                  // the season server signed in on (LoginReq SeasonNum)
+        public HashSet<short> Seasons = new HashSet<short> { 1 }; // the seasons it has played
 
         public Hero Hero(int idx)
         {
@@ -186,8 +188,9 @@ namespace GameServer
                         // Code,Name,Txt,Grade,Type,LastQuest,MobLevel,ApCost,BossId,RewardExp,RewardGold,Reward1
                         string[] w = line.Split(',');
                         int code, ap, exp, gold, r1;
-                        // Type 4 (a boss stage: the world boss quest 99001) is played from its own screen, never listed.
-                        if (w.Length > 11 && w[4] != "4" && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
+                        // Type 4 (a boss stage: the world boss quest 99001) is played from its own screen, never listed;
+                        // 1000 is the tutorial's stage, which the game lists itself in tutorial step 3 (SelectQuestUI).
+                        if (w.Length > 11 && w[4] != "4" && w[0] != "1000" && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
                             && int.TryParse(w[9], out exp) && int.TryParse(w[10], out gold) && int.TryParse(w[11], out r1))
                         {
                             int grade, next;
@@ -292,6 +295,16 @@ namespace GameServer
         public static ItemRec Grant(Account a, int code, int count)
         {
             if (code <= 0) return null;
+            // Monster cards (Tok items numbered 500000-599999, as EliteQuestUI / RaidSuccessPopupUI read a reward) go to the
+            // Hollow's list (MoncardGetList).
+            string[] t;
+            if (code >= 500000 && code < 600000 && ItemTable.TryGetValue(code, out t) && t[0] == "Tok")
+            {
+                CardRec c = a.Cards.FirstOrDefault(x => x.Slot == 0 && x.Code == code);
+                if (c == null) a.Cards.Add(c = new CardRec { Idx = NewId(), Code = code, Count = 0 });
+                c.Count += Math.Max(1, count);
+                return null;
+            }
             if (InvOf(code) == 1)
             {
                 ItemRec r = null;

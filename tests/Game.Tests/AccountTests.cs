@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 using static FirstRunTests;
+using static HeroTests;
 using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
@@ -184,6 +185,119 @@ public class AccountTests
 			BiDefine.PORT = port;
 			DqGlobal.FtpRoot = ftpRoot;
 			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+	}
+
+	// ---- options, season, channel, language (issue 13, docs/options-run.txt, docs/channel-run.txt) ----
+
+	// Opens the options from the lobby or the village (GameUI Btn_Setting), and one of its buttons when given.
+	static void Options(string button)
+	{
+		string ui = At("GameUI") != null ? "GameUI" : "LobbyUI";
+		Assert.True(RunUntil(() => { if (At("OptionUI") == null) Device.Execute("tap " + ui + "/Top_Right/Ani_0/Btn_Setting"); return At("OptionUI/Btn_Setting") != null; }, 10), "no OptionUI" + HeroTests.LogTail());
+		if (button != null)
+			Do("tap OptionUI/Btn_Setting/" + button);
+	}
+
+	[Fact]
+	public void OptionsAreSavedReadBackAndAFailedGuestLinkChangesNothing()
+	{
+		try
+		{
+			ToLobby("Opt1");
+			Options(null);
+			Do("tap OptionUI/Btn_Check/BGMSound");
+			Do("tap OptionUI/Btn_Check/NoneLight");
+			Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("BGMSound"));
+			Assert.False(BiSingleton<SoundManager>.Instance.bBGSound);
+			Assert.Equal(2, gamemanager.Instance.shadowoption);
+			// The link to Google: the sign-in stand-in answers "not signed in", the game unlocks and stays a guest.
+			Do("tap OptionUI/Btn_Setting/Google");
+			Assert.True(RunUntil(() => HeroTests.LogTail().Contains("OnIDChangeResult : Fail"), 10), "no link answer" + HeroTests.LogTail());
+			Assert.Equal(7, NetDataManager.Instance.AccountType);
+			Do("tap OptionUI/Btn_Back");
+			// Opened again, the toggles show what was saved.
+			Options(null);
+			Assert.False(At("OptionUI/Btn_Check/BGMSound").GetComponent<UIToggle>().value);
+			Assert.True(At("OptionUI/Btn_Check/NoneLight").GetComponent<UIToggle>().value);
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void ASeasonChangeRestartsIntoTheChosenSeason()
+	{
+		// ServerSelectUI keeps the current season only while it is below the number of channels in the world list.
+		GameServer.Gateway.Channels = 4;
+		try
+		{
+			ToLobby("Season1");
+			Options("ServerChange");
+			Assert.True(RunUntil(() => At("ServerSelectUI/CurrentServer/Lab_Season") != null && At("ServerSelectUI/ChannelClipingPanel/ListPanel/SeasonList") != null, 10), "no season list" + HeroTests.LogTail());
+			// Sorted by clan level, then season: Season 1 (played), Season 3, Season 2.
+			Do("tap UIMgr/UI Root/ServerSelectUI/ChannelClipingPanel/ListPanel/SeasonList#2");
+			Do("tap ServerSelectUI/Btn_Entrance");
+			Assert.True(RunUntil(() => NetDataManager.Instance.currentSeason == 2 && At("LobbyUI/Top/Ani_0/Gold/Label") != null, 30), "not back in the lobby on season 2" + HeroTests.LogTail());
+			Assert.Equal(2, AccountOf("Season1").Season);
+		}
+		finally
+		{
+			GameServer.Gateway.Channels = 1;
+			gamemanager.Instance.isChangeSeason = false;
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void AChannelChangeReconnectsToTheChosenChannelInTown()
+	{
+		GameServer.Gateway.Channels = 2;
+		try
+		{
+			ToLobby("Mover1");
+			Assert.True(RunUntil(() => { if (At("GameUI") == null && At("LobbyUI") != null) Device.Execute("tap LobbyUI/Bot_Left/Ani_2/Btn_Town"); return At("GameUI/Top_Right/Ani_0/Btn_Chat") != null && gamemanager.Instance.currentscene == "Village00"; }, 30), "not in town" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => { if (At("ChattingUI") == null) Device.Execute("tap GameUI/Top_Right/Ani_0/Btn_Chat"); return At("ChattingUI/Btn_Channel") != null; }, 10), "no chat" + HeroTests.LogTail());
+			Do("tap ChattingUI/Btn_Channel");
+			Assert.True(RunUntil(() => At("UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1") != null, 10), "no channel list" + HeroTests.LogTail());
+			// Enter with no channel chosen: the game's message.
+			RunUntil(() => { if (At("OkPopupUI") == null) Device.Execute("tap ChannelSelectUI/Btn_Entrance"); return At("OkPopupUI") != null; }, 10);
+			Assert.Equal(BiLocalization.Get(201312), Popup());
+			Do("tap UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1");
+			Do("tap ChannelSelectUI/Btn_Entrance");
+			// WorldLogout, reconnect, WorldLogin, CharacterSelect, TownInit: back in the town.
+			Assert.True(RunUntil(() => !Networker.Instance.onReChannelConnect && AccountOf("Mover1").SelectedHero != 0 && System.Linq.Enumerable.Any(GameServer.Server.Others(null), o => o.InTown && o.Acc.Nick == "Mover1"), 15), "no reconnect" + HeroTests.LogTail());
+			Assert.Equal(BiLocalization.Get(100634) + " 2", NetDataManager.Instance.selectChannelName);
+		}
+		finally
+		{
+			GameServer.Gateway.Channels = 1;
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void ChangingTheLanguageReloadsTheTextAndSignsOutToTheTitle()
+	{
+		try
+		{
+			ToLobby("Lang1");
+			Options("Language");
+			Assert.True(RunUntil(() => At("LanguageUI/Confirm") != null, 10), "no LanguageUI" + HeroTests.LogTail());
+			Do("tap LanguageUI/Bg/Country/DE");
+			Do("tap LanguageUI/Confirm");
+			Assert.True(RunUntil(() => At("logo/TapPlz") != null && At("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch") != null, 30), "not back at the title" + HeroTests.LogTail());
+			Assert.Equal((int)BiLocalizationLanguage.DE, UnityEngine.PlayerPrefs.GetInt("Language"));
+			Assert.Equal("Bildschirm berühren", At("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch").GetComponent<UILabel>().text);
+			Assert.False(NetDataManager.Instance.m_IsLogin);
+		}
+		finally
+		{
+			PackageBuildMgr.sLocalizationLanguage = BiLocalizationLanguage.US;
+			BiLocalization.FirstLoad();
+			Leave();
 		}
 	}
 }

@@ -17,35 +17,13 @@ public class ChallengeTests
 
 	const string Hub = "UIMgr/UI Root/ReQuestChallengeUI";
 
-	/// <summary>
-	/// As a new process starts (FirstRunTests does the same): no objects left by other tests, the game's singletons
-	/// (BiSingleton, whose OnDestroy marks them quit for good, MonoSingleton, NetDataManager) unclaimed.
-	/// </summary>
+	/// <summary>As a new process starts (FirstRunTests.FreshWorld), after the last client's socket is closed: its receive
+	/// thread reads Networker.Instance while the socket is open, so it never meets the next test's Networker half made.</summary>
 	static void Fresh()
 	{
-		// The last client's receive thread reads Networker.Instance while its socket is open: close it first (the
-		// thread then idles), so it never meets the next test's Networker half made.
 		foreach (IOCPClient c in UnityEngine.Object.FindObjectsOfType<IOCPClient>())
 			c.closeSocket();
-		foreach (UnityEngine.Transform t in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
-			if (t != null && t.parent == null)
-				UnityEngine.Object.DestroyImmediate(t.gameObject);
-		foreach (System.Reflection.Assembly asm in new[] { typeof(UIMgr).Assembly, typeof(Analytics.Flurry).Assembly })
-			foreach (Type type in asm.GetTypes())
-				for (Type b = type.BaseType; b != null; b = b.BaseType)
-				{
-					if (!b.IsGenericType || b.ContainsGenericParameters) continue;
-					Type def = b.GetGenericTypeDefinition();
-					if (def != typeof(BiSingleton<>) && def.Name != "MonoSingleton`1") continue;
-					foreach (System.Reflection.FieldInfo f in b.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-					{
-						if (f.FieldType == typeof(bool) && f.Name == "isQuit") f.SetValue(null, false);
-						else if (f.FieldType == b.GetGenericArguments()[0]) f.SetValue(null, null);
-					}
-				}
-		typeof(NetDataManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
-			.SetValue(null, Activator.CreateInstance(typeof(NetDataManager), true));
-		Engine.Step(1);
+		FirstRunTests.FreshWorld();
 	}
 
 	/// <summary>A fresh account at the given clan level with the hub open (what GameUI's Btn_Challenge does).</summary>
@@ -82,11 +60,11 @@ public class ChallengeTests
 		Dungeon.Run(BiSingleton<DungeonMap>.Instance.Load());
 	}
 
-	/// <summary>Game seconds of frames, with the network answers between them.</summary>
-	static void Frames(float seconds)
+	/// <summary>Game seconds of frames, with the network answers between them; at most until the game reaches a state.</summary>
+	static void Frames(float seconds, Func<bool> until = null)
 	{
 		int n = (int)(seconds / Engine.FrameTime), skipUntil = 0;
-		for (int i = 0; i < n; i++)
+		for (int i = 0; i < n && (until == null || !until()); i++)
 		{
 			Engine.Step(1);
 			if (i % 10 == 0) System.Threading.Thread.Sleep(5);
@@ -98,7 +76,12 @@ public class ChallengeTests
 				System.Threading.Thread.Sleep(2);
 			if (w == 50) skipUntil = i + 60;   // one the server never answers (a request the game does not track right): let it be
 		}
+		ForgeHarness.Pump();   // the state reached: the answers it sent for go on
 	}
+
+	/// <summary>The states the fights and the way back wait on: the mode's fight running, the town loaded.</summary>
+	static Func<bool> Fighting(string ui) { return () => Active("UIMgr/UI Root/" + ui) && DungeonManager.m_eGameState == E_GAME_STATE.Ing; }
+	static bool InTown() { return gamemanager.Instance.currentscene == "Lobby"; }
 
 	static string Label(string path) { return Engine.FindPath(path).GetComponent<UILabel>().text; }
 	static bool Active(string path) { return Engine.FindPath(path) != null; }
@@ -143,13 +126,13 @@ public class ChallengeTests
 		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm1");
 		Assert.Equal("10", Label("UIMgr/UI Root/BattleUI/Status/Label/Lab_Token/Num0"));
 		o.WriteLine(ForgeHarness.Do("tap UIMgr/UI Root/BattleUI/Status/Btn_Start"));
-		Frames(12);
+		Frames(30, () => gamemanager.Instance.battlePlayer != null && gamemanager.Instance.battlePlayer.GetComponent<PlayerAI2>() != null);
 		Assert.Equal("Arena00", gamemanager.Instance.currentscene);
 		Assert.Equal(E_GAME_MODE.BATTLE, gamemanager.Instance.m_eGameMode);
 		Assert.Equal(9, acc.BP);
 		Assert.NotNull(gamemanager.Instance.battlePlayer.GetComponent<PlayerAI2>());
 		Assert.NotNull(gamemanager.Instance.localplayer.GetComponent<PlayerAI2>());
-		Frames(320);
+		Frames(330, () => Active("UIMgr/UI Root/BattleWinUI") || Active("UIMgr/UI Root/BattleDefeatUI"));
 		o.WriteLine(ForgeHarness.Do("screen"));
 		// The server took the game's verdict: one fight on the record, ranking points moved by its answer.
 		// (When a side falls just as the 5 min run out, BattleGameUI reports both the fall and the time-out: two results.)
@@ -160,7 +143,7 @@ public class ChallengeTests
 		Assert.StartsWith("Lv 1 ", Label("UIMgr/UI Root/Stats/Status_Prison/Status0/Lab_name"));
 		ForgeHarness.Do("tap UIMgr/UI Root/Stats/Btn_Back");
 		ForgeHarness.Do("tap UIMgr/UI Root/" + popup + "/Btn_Result2");
-		Frames(5);
+		Frames(30, InTown);
 		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
 	}
 
@@ -219,11 +202,11 @@ public class ChallengeTests
 		ForgeHarness.Do("release UIMgr/UI Root/UnderDgFormUI/Itembox2/Item#0");
 		Assert.Equal("1. Krig", Label("UIMgr/UI Root/UnderDgFormUI/Itembox1/ModelParant/Model0/Lab_Top/Name"));
 		ForgeHarness.Do("tap UIMgr/UI Root/UnderDgFormUI/Itembox2/Status/Btn_Start");
-		Frames(8);
+		Frames(30, Fighting("CrusadeDungeonUI"));
 		Assert.Equal(E_GAME_MODE.CRUSADER, gamemanager.Instance.m_eGameMode);
 		Assert.Equal(5, BiSingleton<ZoneMng>.Instance.GetAllZoneMonster().Count);
 		ForgeHarness.Do("tap UIMgr/UI Root/CrusadeDungeonUI/Bottom/Ani_4/Box_Bot3");
-		Frames(125);
+		Frames(135, () => Active("UIMgr/UI Root/UnderDungeonSuccessPopupUI/AniPanel/Btn_Result") || Active("UIMgr/UI Root/UnderDungeonFailedPopupUI/AniPanel/Btn_Result"));
 		o.WriteLine(ForgeHarness.Do("screen"));
 		bool won = Active("UIMgr/UI Root/UnderDungeonSuccessPopupUI");
 		Assert.True(won || Active("UIMgr/UI Root/UnderDungeonFailedPopupUI"));
@@ -233,7 +216,7 @@ public class ChallengeTests
 		o.WriteLine("floor 1 enemy HP: " + string.Join(",", enemyHP[0]));
 		Assert.Equal(won ? 0 : 1, won ? enemyHP[0].Sum(b => b) : (enemyHP[0].Any(b => b < 100) ? 1 : 0));
 		ForgeHarness.Do("tap UIMgr/UI Root/" + (won ? "UnderDungeonSuccessPopupUI" : "UnderDungeonFailedPopupUI") + "/AniPanel/Btn_Result");
-		Frames(5);
+		Frames(30, InTown);
 		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
 	}
 
@@ -242,7 +225,7 @@ public class ChallengeTests
 	/// <summary>
 	/// The world boss: locked below clan level 35 (Rhm3). At 40: WorldBossGetListReq gives the boss (MonsterData 109101),
 	/// five tries; Btn_Start asks, WorldBossStartReq takes a BP, WORLDBOSS mode on the boss's map (QuestData 99001,
-	/// WorldBoss01) with the unkillable boss; at the time limit WorldDungeonUI sends the damage (WorldBossResultReq), the
+	/// WorldBoss01) with the unkillable boss; when the fight ends (the hero down or the time limit) WorldDungeonUI sends the damage (WorldBossResultReq), the
 	/// server adds it to the account's total, WorldBossResultUI shows it; back to town.
 	/// </summary>
 	[Fact]
@@ -262,18 +245,18 @@ public class ChallengeTests
 		Assert.Equal("5/5", Label(World + "/Status/Lab_RemainTotal"));
 		ForgeHarness.Do("tap " + World + "/Status/Btn_Start");
 		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
-		Frames(10);
+		Frames(30, Fighting("WorldDungeonUI"));
 		Assert.Equal(E_GAME_MODE.WORLDBOSS, gamemanager.Instance.m_eGameMode);
 		Assert.Equal(9, acc.BP);
 		ForgeHarness.Do("tap UIMgr/UI Root/WorldDungeonUI/Bottom/Ani_4/Box_Bot3");
-		Frames(300);
+		Frames(310, () => Active("UIMgr/UI Root/WorldBossResultUI/Btn_Result"));
 		o.WriteLine(ForgeHarness.Do("screen"));
 		string score = Label("UIMgr/UI Root/WorldBossResultUI/Status/Score0/Score");
 		int[] total = (int[])((System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_worldBoss", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))[acc.Idx];
 		Assert.Equal(int.Parse(score), total[0]);
 		Assert.Equal(1, total[1]);
 		ForgeHarness.Do("tap UIMgr/UI Root/WorldBossResultUI/Btn_Result");
-		Frames(5);
+		Frames(30, InTown);
 		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
 	}
 
@@ -298,20 +281,101 @@ public class ChallengeTests
 		Assert.Equal("BaronQuestUI", ForgeHarness.Top);
 		Assert.Equal("Zombie Lord", Label("UIMgr/UI Root/BaronQuestUI/Reward/Stage/Lab_StageName"));
 		o.WriteLine(ForgeHarness.Do("tap UIMgr/UI Root/BaronQuestUI/Reward/Btn2"));
-		Frames(12);
+		Frames(30, Fighting("RaidDungeonUI"));
 		Assert.Equal(E_GAME_MODE.RAIDBOSS, gamemanager.Instance.m_eGameMode);
 		Assert.True(Active("UIMgr/UI Root/RaidDungeonUI"));
 		Assert.Equal("Smith:0", Label("UIMgr/UI Root/RaidDungeonUI/Top_Right/Ani_1/EffectPanel/User0"));
 		ForgeHarness.Do("tap UIMgr/UI Root/RaidDungeonUI/Bottom/Ani_4/Box_Bot3");
-		Frames(240);
+		Frames(250, () => Active("UIMgr/UI Root/RaidBossFailPopup"));
 		o.WriteLine(ForgeHarness.Do("screen"));
 		Assert.Equal("Smith", Label("UIMgr/UI Root/RaidBossFailPopup/Status/Rank0/Id"));
 		System.Collections.IDictionary raids = (System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_raids", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 		Assert.True(raids.Contains(acc.Idx));
 		ForgeHarness.Do("tap UIMgr/UI Root/RaidBossFailPopup/Btn_Result");
 		ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
-		Frames(5);
+		Frames(30, InTown);
 		Assert.False(raids.Contains(acc.Idx));
 		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
+	/// <summary>A reward button tapped twice: the texts of the two popups the answers open.</summary>
+	static string[] TapTwice(string button)
+	{
+		ForgeHarness.Do("tap " + button);
+		string first = Label("UIMgr/UI Root/OkPopupUI/LabelPanel/Text");
+		ForgeHarness.Do("tap UIMgr/UI Root/OkPopupUI/BtnPanel/OK");
+		ForgeHarness.Do("tap " + button);
+		return new[] { first, Label("UIMgr/UI Root/OkPopupUI/LabelPanel/Text") };
+	}
+
+	/// <summary>
+	/// The arena season over (the server's state, --season-over): BattleInfoAns flag 3, Btn_Start is the reward button;
+	/// BattleGetRewardReq takes it ("Season reward received."), a second tap is refused (IS_CE_LIMIT_MAX); no fight, no BP.
+	/// </summary>
+	[Fact]
+	public void ArenaSeasonRewardTakenOnceAfterTheSeasonEnds()
+	{
+		GameServer.Battles.SeasonOver = true;
+		try
+		{
+			OpenHub(40);
+			ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm1");
+			Assert.Equal("Receive reward", Label("UIMgr/UI Root/BattleUI/Status/Btn_Start/Lab_Reward"));
+			Assert.Equal(new[] { "Season reward received.", "The limit has been reached." }, TapTwice("UIMgr/UI Root/BattleUI/Status/Btn_Start"));
+			Assert.Equal(10, ForgeHarness.Acc.BP);
+			Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+		}
+		finally { GameServer.Battles.SeasonOver = false; }
+	}
+
+	/// <summary>
+	/// The world boss's time over (--world-boss-over): WorldBossGetListAns has no boss up, the screen says so and its
+	/// button becomes ReciveCheese; WorldBossGetRewardReq takes the last boss's reward (a mail), a second is refused.
+	/// </summary>
+	[Fact]
+	public void WorldBossRewardTakenOnceWhenNoBossIsUp()
+	{
+		GameServer.Battles.WorldBossOver = true;
+		try
+		{
+			OpenHub(40);
+			ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm3");
+			Assert.Equal("No world boss now.", Label(World + "/Status/Label/Lab_Name"));
+			Assert.Equal(new[] { "World boss reward received. See your mail.", "The limit has been reached." }, TapTwice(World + "/Status/ReciveCheese"));
+			Assert.Single(ForgeHarness.Acc.Mails, m => m.Msg == "World boss reward");
+		}
+		finally { GameServer.Battles.WorldBossOver = false; }
+	}
+	/// <summary>
+	/// The raid boss brought down: its shared HP is the server's (--raid-boss-hp 300); the damage the game reports with
+	/// RaidBossSetDamageReq takes it to 0, GetDamageAns says so, the game sends RaidBossGetRewardReq and opens
+	/// RaidBossSuccessPopup with the ranking; Btn_Result0 (again) opens RaidMatchingPopup, which is matched anew and
+	/// starts the raid again.
+	/// </summary>
+	[Fact]
+	public void RaidBossBroughtDownByTheSharedDamageThenRematched()
+	{
+		GameServer.Battles.RaidBossHP = 300;
+		try
+		{
+			OpenHub(40);
+			MapData();
+			GameServer.Account acc = ForgeHarness.Acc;
+			ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm2");
+			ForgeHarness.Do("tap UIMgr/UI Root/BaronQuestUI/Reward/Btn2");
+			Frames(30, Fighting("RaidDungeonUI"));
+			ForgeHarness.Do("tap UIMgr/UI Root/RaidDungeonUI/Bottom/Ani_4/Box_Bot3");
+			Frames(240, () => Active("UIMgr/UI Root/RaidBossSuccessPopup"));
+			o.WriteLine(ForgeHarness.Do("screen"));
+			Assert.Equal("Smith", Label("UIMgr/UI Root/RaidBossSuccessPopup/Status/Rank0/Id"));
+			Assert.Equal(10, acc.PPoint);
+			System.Collections.IDictionary raids = (System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_raids", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			Assert.False(raids.Contains(acc.Idx));
+			ForgeHarness.Do("tap UIMgr/UI Root/RaidBossSuccessPopup/Btn_Result0");
+			Assert.True(raids.Contains(acc.Idx));
+			Frames(30, Fighting("RaidDungeonUI"));
+			Assert.Equal(E_GAME_MODE.RAIDBOSS, gamemanager.Instance.m_eGameMode);
+			Assert.True(Active("UIMgr/UI Root/RaidDungeonUI"));
+		}
+		finally { GameServer.Battles.RaidBossHP = 100000; }
 	}
 }

@@ -149,8 +149,10 @@ static class Dungeon
 		gamemanager.Instance.m_selectedcharacter = job;
 	}
 
-	/// <summary>Accepts quest `quest` with hero `job` (1-4) and runs frames until the dungeon is under way (Ing).</summary>
-	public static Player Enter(int job, int quest)
+	/// <summary>Accepts quest `quest` with hero `job` (1-4), and partner `partner` (a PartnerData code) in the deck's
+	/// first slot and skill `skill` (a CharacterSkill code) in the third battle slot if not 0, and runs frames until the
+	/// dungeon is under way (Ing).</summary>
+	public static Player Enter(int job, int quest, int partner = 0, int skill = 0)
 	{
 		Boot();
 		// A run before this one: DungeonManager's own clean-up of a run (as its End state does before the town loads).
@@ -161,6 +163,13 @@ static class Dungeon
 			DungeonManager.m_eGameClearState = E_GAME_CLEAR_STATE.None;
 		}
 		Account(job);
+		if (partner != 0)
+			NetDataManager.Instance.myEQPartner[0] = new Net.PartnerInfo { IDX = 1, Code = partner, AbilityLV = 1, SkillLV = new short[] { 1, 1, 1 } };
+		if (skill != 0)
+		{
+			NetDataManager.Instance.myActiveSkillCode[(gamemanager.Job_Type)job][2] = skill;
+			NetDataManager.Instance.myActiveSkillLevel[(gamemanager.Job_Type)job][2] = 1;
+		}
 		gamemanager gm = gamemanager.Instance;
 		gm.m_eGameMode = E_GAME_MODE.DUNGEON;
 		gm.prevscene = "Lobby";

@@ -84,11 +84,34 @@ public class FightTests
 	[Fact]
 	public void AutoPlayClearsTheDungeonToTheSuccessPopup()
 	{
-		Dungeon.Enter(1, 1001);
+		// With Krig in the deck, as a new account has him: the zone starts once the hero and the partner following
+		// him are both in its trigger (ExpandTriggerEvent), so auto-play's ways lead past each trigger.
+		Dungeon.Enter(1, 1001, 1031001);
 		Dungeon.Do("tap " + Dungeon.Auto);
 		Assert.True(Dungeon.RunUntil(() => DungeonManager.m_eGameState == E_GAME_STATE.Success_Result, 150f),
 			"auto-play clears both zones (state " + DungeonManager.m_eGameState + ")");
 		Assert.True(Dungeon.RunUntil(() => BiSingleton<UIMgr>.Instance.IsOpen("QuestSuccessPopupUI"), 2f), "the clear popup opens");
+	}
+
+	[Fact]
+	public void PotionHealsThirtyPercentWithTheBonusThenCoolsDownTenSeconds()
+	{
+		// Two potions (code 300001, bag 3) as the item list leaves them; DungeonUI counts them when it opens.
+		NetDataManager.Instance.item[3] = new InventoryItemList { items = { new Net.InventoryItem { id = 7, code = 300001, Count = 2 } } };
+		global::Player hero = Dungeon.Enter(1, 1001);
+		hero.m_hp = hero.m_fullhp * 0.5f;
+		hero.m_PosionP = 0.5f;
+		Dungeon.Do("tap " + Dungeon.UI + "Bot_Right/Ani_3/Btn_Hp");
+		// The server's answer to the InventoryItemRemoveReq the tap sent (the bench's socket answers nothing).
+		Networker.Instance.onResivePacket(Net.PacketInventoryItemRemoveAns.getid());
+		Assert.InRange(hero.m_hp / hero.m_fullhp, 0.94f, 0.96f);   // 50% + 30% x (1 + 0.5)
+		Assert.Equal("1", Engine.FindPath(Dungeon.UI + "Bot_Right/Ani_3/Btn_Hp/Label").GetComponent<UILabel>().text);
+		UISprite cool = Engine.FindPath(Dungeon.UI + "Bot_Right/Ani_3/Btn_Hp/CoolTimeIconImage").GetComponent<UISprite>();
+		// Ten seconds of game time (a dungeon runs at gamemanager's game speed).
+		Engine.RunFor(5f / Time.timeScale);
+		Assert.InRange(cool.fillAmount, 0.45f, 0.55f);
+		Engine.RunFor(5.5f / Time.timeScale);
+		Assert.Equal(0f, cool.fillAmount);
 	}
 
 	[Fact]

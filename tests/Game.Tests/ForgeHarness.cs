@@ -84,14 +84,9 @@ public static class ForgeHarness
 			Acc = GameServer.World.Create("7:forge" + Guid.NewGuid().ToString("N").Substring(0, 8), "forge", "", 7);
 		Acc.Nick = "Smith";
 
-		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game). One at a time:
-		// closing one of HeroUI's paired detail popups closes the other too, which CloseAllPopup's loop does not expect.
+		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game).
 		UIMgr ui = UnityEngine.Object.FindObjectOfType(typeof(UIMgr)) as UIMgr;
-		if (ui != null)
-		{
-			while (ui.mOpenPopupPopupList.Count > 0) ui.ClosePopUpPopUp(ui.mOpenPopupPopupList[ui.mOpenPopupPopupList.Count - 1]);
-			ui.CloseAllPopup();
-		}
+		if (ui != null) ui.CloseAllPopup();
 		Engine.LoadScene("Forge17");
 		Engine.Step(2);
 		DataLoader.LoadAll();

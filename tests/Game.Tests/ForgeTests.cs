@@ -422,6 +422,76 @@ public class ForgeTests
 		Assert.Contains(acc.Items, r => r.Code == 117101);
 	}
 
+	[Fact]
+	public void AMissingMaterialsDetailFindsTheQuestThatGivesItAndOpensIt()
+	{
+		ForgeHarness.Boot();
+		GameServer.Account acc = ForgeHarness.Acc;
+		acc.ClanLV = 5; NetDataManager.Instance.userData.ClanLV = 5;
+		acc.Items.RemoveAll(r => r.Code == 117101);   // the Fine Guardian Weapon sold, as in docs/forge-run.txt
+		// The quest list ItemMixUI asks for when first opened (UIMgr keeps the screen: an earlier test may have opened it).
+		Networker.Instance.mIOCPClient.send(new Net.PacketQuestListReq(), false);
+		E_GAME_MODE mode = gamemanager.Instance.m_eGameMode;
+		ForgeHarness.OpenPopUp("ForgeUI");
+		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm2");
+		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Rare G"));
+		// Its first material (0/1 Fine Guardian Weapon) is quest 1001's reward (QuestData.csv Reward1).
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Item0"));
+		Assert.Equal("Goblin Woods", Label(Mix + "/ItemMatDetailUI/LabelPanel/QuestScript"));
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/ItemMatDetailUI/BtnPanel/QuestStart"));
+		Assert.Equal("NormalQuestUI", ForgeHarness.Top);
+		Assert.Equal(1001, gamemanager.Instance.m_DirectQuestID);
+		gamemanager.Instance.m_eGameMode = mode;   // StartQuest set DUNGEON for the quest to come; the next test is in town
+		gamemanager.Instance.m_IsDirectQuestPopup = false;
+	}
+
+	const string Skills = Root + "/SkillInfoUI/Itembox3";
+
+	[Fact]
+	public void SkillsAreLearnedForTheListedGoldAndRefusedWithoutIt()
+	{
+		ForgeHarness.Boot();
+		GameServer.Account acc = ForgeHarness.Acc;
+		acc.ClanLV = 2; NetDataManager.Instance.userData.ClanLV = 2;
+		ForgeHarness.OpenPopUp("HeroUI");
+		o.WriteLine(ForgeHarness.Do("tap " + Hero + "/Itembox1/Model_Status/Btn_Skillinfo"));
+		// The server's first tree (10100 and its tiers 10101..10104); a new hero owns the base at level 1. Tier 1: 2000 gold.
+		Assert.Equal("Holysword Lv1", Label(Skills + "/SkillBox/SkillList#0/Name0"));
+		ForgeHarness.Do("tap " + Skills + "/My_Skill/SkillTreeIcon#1");
+		Assert.StartsWith("Holysword1", Label(Skills + "/Label/Lab_Name"));
+		Assert.Equal("2000", Label(Skills + "/Label/Status/Status_Count/Count1"));
+		int gold = acc.Gold;
+		ForgeHarness.Do("tap " + Skills + "/Btn_Learn");
+		o.WriteLine(ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK"));
+		Assert.Equal(10101, acc.Heroes[0].ActiveSkill[0]);
+		Assert.Equal(gold - 2000, acc.Gold);
+		Assert.Equal(10101, NetDataManager.Instance.myActiveSkillCode[gamemanager.Job_Type.IS_JOB_GUARDIAN][0]);
+
+		// Its fourth tier costs 5000: with 100 gold the server refuses and the game says so (100087).
+		acc.Gold = 100;
+		ForgeHarness.Do("tap " + Skills + "/My_Skill/SkillTreeIcon#4");
+		Assert.StartsWith("Holysword4", Label(Skills + "/Label/Lab_Name"));
+		ForgeHarness.Do("tap " + Skills + "/Btn_Learn");
+		o.WriteLine(ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK"));
+		Assert.Equal(BiLocalization.Get(100087), Label(Root + "/OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(10101, acc.Heroes[0].ActiveSkill[0]);
+		ForgeHarness.Do("tap " + Root + "/OkPopupUI/BtnPanel/OK");
+		// The passive tab: one tree (19001 and its tiers 19002..19004), the new hero's 19001 owned.
+		ForgeHarness.Do("tap " + Root + "/SkillInfoUI/View/View3");
+		Assert.Equal("Guardian Vigor", Label(Root + "/SkillInfoUI/Itembox4/SkillBox/SkillList#0/SpeStatus"));
+	}
+
+	[Fact]
+	public void AFullScreenClosesBothOfHeroUIsDetailPopups()
+	{
+		ForgeHarness.Boot();
+		ForgeHarness.OpenPopUp("HeroUI");
+		PressItem(Hero + "/Itembox2", 1);
+		Assert.Equal(2, BiSingleton<UIMgr>.Instance.mOpenPopupPopupList.Count);
+		BiSingleton<UIMgr>.Instance.Open("LoadingUI");
+		Assert.Empty(BiSingleton<UIMgr>.Instance.mOpenPopupPopupList);
+	}
+
 	static string Label(string path)
 	{
 		UnityEngine.GameObject go = UnityEngine.Player.FindPath(path);

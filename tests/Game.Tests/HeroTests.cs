@@ -12,7 +12,8 @@ using Device = UnityEngine.Player;
 /// <summary>
 /// Issue 14, as docs/hero-run.txt types it, against the server stand-in in this process: a new guest reaches the
 /// lobby, the world boss button stays locked with the game's message, HeroUI switches hero (CharacterSelectReq and
-/// ChangeCharacter), and Btn_Town takes the hero to Village00 (VillageMode, TownInitReq) where the pad moves it.
+/// ChangeCharacter), and so does dragging the lobby model, Btn_Town takes the hero to Village00 (VillageMode, TownInitReq)
+/// where the pad moves it, another player there opens OtherUserUI, and the world boss's panel picks the support hero.
 /// </summary>
 [Collection("Engine")]
 public class HeroTests
@@ -31,7 +32,7 @@ public class HeroTests
 	// The engine's log of this run (console commands, scene loads, the game's Debug.Log, exceptions).
 	static StringWriter s_Log;
 
-	static string LogTail()
+	internal static string LogTail()
 	{
 		string text = s_Log == null ? "" : s_Log.ToString();
 		return "\n--- log ---\n" + (text.Length > 4000 ? text.Substring(text.Length - 4000) : text);
@@ -60,7 +61,7 @@ public class HeroTests
 	static TextWriter s_Console;
 
 	// From scene 0 to the lobby as a new guest named nick, with a fresh world and server.
-	static void ToLobby(string nick)
+	internal static void ToLobby(string nick)
 	{
 		FreshWorld();
 		GameServer.Server.GatewayPort = FreePort();
@@ -102,7 +103,7 @@ public class HeroTests
 		Frames(30);
 	}
 
-	static void Leave()
+	internal static void Leave()
 	{
 		Device.Out = s_Console;
 		if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
@@ -115,7 +116,7 @@ public class HeroTests
 		try { Directory.Delete(s_Data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 	}
 
-	static GameServer.Account AccountOf(string nick)
+	internal static GameServer.Account AccountOf(string nick)
 	{
 		foreach (GameServer.Account a in GameServer.World.ByIdx.Values)
 			if (a.Nick == nick)
@@ -186,6 +187,67 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void DraggingTheLobbyModelTurnsToTheNextHero()
+	{
+		try
+		{
+			ToLobby("Turner1");
+			NetDataManager nd = NetDataManager.Instance;
+			// GameUI.RequstInfo's chain, one request a round trip: partners, each partner's detail, status, skills, charge costs.
+			Assert.NotNull(nd.PartnerData);
+			foreach (Net.PartnerInfo p in nd.myTotalPartner)
+				Assert.True(p == null || nd.partnerInfo.ContainsKey(p.IDX), "no detail of partner " + (p == null ? 0 : p.IDX));
+			Assert.NotNull(nd.GetCharacterState(nd.playCharacter.CharacterIDX));
+			Assert.True(nd.myActiveSkillCode.ContainsKey(gamemanager.Job_Type.IS_JOB_GUARDIAN));
+			Assert.NotEmpty(ChargeCostTable._DataMap);
+
+			// LobbyUI's RotatePanel drag turns LobbyRotation on Rotation_Pivot: CharacterSelectReq, and ChangeCharacter takes
+			// the Mage's lobby model. A drag while a request is out is ignored (UI lock): drag again until the hero changed, once.
+			Assert.True(RunUntil(() => { if ((int)nd.playCharacter.Job == 1) Device.Execute("drag LobbyUI/RotatePanel/GameObject 60 0"); Frames(20); return (int)nd.playCharacter.Job == 2; }, 15), "the drag turned nothing" + LogTail());
+			Assert.Same(gamemanager.Instance.lobbyplayer[1], gamemanager.Instance.localplayer);
+			Assert.True(RunUntil(() => AccountOf("Turner1").SelectedHero == nd.playCharacter.CharacterIDX, 5), "the server did not hear the switch");
+			// The chain runs again for the Mage.
+			Assert.True(RunUntil(() => nd.GetCharacterState(nd.playCharacter.CharacterIDX) != null && nd.myActiveSkillCode.ContainsKey(gamemanager.Job_Type.IS_JOB_MAGE), 10), "no status or skills of the Mage" + LogTail());
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	[Fact]
+	public void WorldBossSupportHeroIsPickedInItsCharacterChangePanel()
+	{
+		GameServer.World.DefaultClanLevel = 40;
+		GameServer.World.DefaultTutorialStep = 99;
+		try
+		{
+			ToLobby("Chooser1");
+			const string Panel = "WorldBossUI/CharacterChangeUI/AniPanel/";
+			Assert.True(RunUntil(() => { if (At("WorldBossUI") == null) Device.Execute("tap LobbyUI/Right/Ani_0/Btn_WorldBoss"); Frames(20); return At("WorldBossUI/Itembox1/Item1") != null; }, 15), "no WorldBossUI" + LogTail());
+			Assert.True(RunUntil(() => { Device.Execute("tap WorldBossUI/Itembox1/Item1"); Frames(20); return At(Panel + "Btn_Select") != null; }, 10), "no hero chooser" + LogTail());
+			// The hero in play cannot also be the support hero: the game's message.
+			Do("tap " + Panel + "Character/CharacterList#0");
+			Do("tap " + Panel + "Btn_Select");
+			Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 5), "no message" + LogTail());
+			Assert.Equal(BiLocalization.Get(100616), Text("OkPopupUI/LabelPanel/Text"));
+			Do("tap OkPopupUI/BtnPanel/OK");
+			// The Mage, once its skills came (SkillOwnListReq): kept as the support hero, shown in the support slot.
+			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#1"); Frames(20); return NetDataManager.Instance.BattleActiveSkillCode.ContainsKey(gamemanager.Job_Type.IS_JOB_MAGE); }, 10), "no skills of the Mage" + LogTail());
+			Do("tap " + Panel + "Btn_Select");
+			Assert.Null(At(Panel + "Btn_Select"));
+			Assert.Equal(2, BiUtil.GetInt("WorldBossSelectCharacter"));
+			Assert.Equal("1. Mage", Text("WorldBossUI/Itembox1/Item1/Item1/Lab_Top/Name"));
+		}
+		finally
+		{
+			GameServer.World.DefaultClanLevel = 1;
+			GameServer.World.DefaultTutorialStep = 14;
+			Leave();
+		}
+	}
+
+	[Fact]
 	public void TappingAnotherPlayerInTownOpensOtherUserUi()
 	{
 		System.Threading.CancellationTokenSource visitor = null;
@@ -217,6 +279,17 @@ public class HeroTests
 			Assert.True(RunUntil(() => { if (At("SearchUserUI") == null) Device.Execute("tap OtherUserUI/BtnPanel/Equip"); Frames(5); return At("SearchUserUI/LabelPanel/CharacterName") != null && Text("SearchUserUI/LabelPanel/CharacterName") == "Visitor1"; }, 10),
 				"SearchUserUI did not show the other player" + LogTail());
 			Assert.Equal("Lv1", Text("SearchUserUI/LabelPanel/CharacterLevel"));
+			Do("tap SearchUserUI/BtnPanel/Btn_Back");
+
+			// Pet: SearchPetUI asks for the player's placed partners (CH_UserPetInfoReq) and shows the first one's name.
+			string pet = DataLoader.m_PetDataList.GetData(AccountOf("Visitor1").Partners[0].Code).Name;
+			Assert.True(RunUntil(() => { if (At("SearchPetUI") == null) Device.Execute("tap OtherUserUI/BtnPanel/Pet"); Frames(5); return At("SearchPetUI/Itembox1/ModelStatus/Lab_Name") != null && Text("SearchPetUI/Itembox1/ModelStatus/Lab_Name") == pet; }, 10),
+				"SearchPetUI did not show the partner " + pet + LogTail());
+			Do("tap SearchPetUI/BtnPanel/Btn_Back");
+
+			// Battle: the game's message.
+			Assert.True(RunUntil(() => { Device.Execute("tap OtherUserUI/BtnPanel/Battle"); Frames(5); return At("OkPopupUI/LabelPanel/Text") != null; }, 10), "no message for Battle" + LogTail());
+			Assert.Equal(BiLocalization.Get(100470), Text("OkPopupUI/LabelPanel/Text"));
 		}
 		finally
 		{

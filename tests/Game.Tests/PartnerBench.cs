@@ -112,16 +112,16 @@ public static class PartnerBench
 
 		// A main screen under the popups (IOCPClient.send asks the current screen whether it may reconnect). The town
 		// screen GameUI is the start's (issue 12) and still throws in its Init here, so a bare screen stands in for it;
-		// Town() does what its Btn_Partner / Btn_Illust do: OpenPopUp("PartnerUI" / "PartnerCollectionUI", true).
+		// Town() does what its Btn_Partner / Btn_Illust / Btn_Shop do: OpenPopUp("PartnerUI" / "PartnerCollectionUI" / "ShopUI", true).
 		BiSingleton<UIMgr>.Instance.Open("CI");
 		Pump();
 	}
 
-	/// <summary>GameUI's OnClick for Btn_Partner and Btn_Illust (outside the tutorial): the popup it opens.</summary>
+	/// <summary>GameUI's OnClick for Btn_Partner, Btn_Illust and Btn_Shop (outside the tutorial): the popup it opens.</summary>
 	public static void Town(string button)
 	{
 		Log.WriteLine("> (town) tap " + button);
-		BiSingleton<UIMgr>.Instance.OpenPopUp(button == "Btn_Illust" ? "PartnerCollectionUI" : "PartnerUI", true);
+		BiSingleton<UIMgr>.Instance.OpenPopUp(button == "Btn_Illust" ? "PartnerCollectionUI" : button == "Btn_Shop" ? "ShopUI" : "PartnerUI", true);
 		Pump();
 	}
 

@@ -52,7 +52,7 @@ public class PartnerTests
 		Do("tap PartnerEquipUI/Itembox1/Model2");
 		Do("press PartnerEquipUI/Itembox2/Item#1"); Do("release PartnerEquipUI/Itembox2/Item#1");
 		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
-		Assert.Equal("100216", Text("OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(BiLocalization.Get(100216), Text("OkPopupUI/LabelPanel/Text"));
 		Do("tap OkPopupUI/BtnPanel/OK");
 		Assert.Equal(string.Empty, Text("PartnerEquipUI/Itembox1/Model2/Lab_Top/Name"));
 		Assert.Equal(0, PartnerBench.Acc.Partners[2].EqPos);
@@ -86,7 +86,7 @@ public class PartnerTests
 		// Release the second Krig: its detail's second button (trade), then OK: 500 gold back.
 		Do("press PartnerEquipUI/Itembox2/Item#0"); Do("release PartnerEquipUI/Itembox2/Item#0");
 		Do("tap PartnerDetailUI/Btn_Kind/Button#1");
-		Assert.Equal("100239", Text("OkCanclePopupUI/LabelPanel/Text"));
+		Assert.Equal("Sell Krig for 1000 gold?", Text("OkCanclePopupUI/LabelPanel/Text"));
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Assert.Single(PartnerBench.Acc.Partners, p => p.Code == 1031001);
 		Assert.Equal("10400", Text("PartnerEquipUI/Asset/Gold/Label"));
@@ -113,16 +113,16 @@ public class PartnerTests
 
 		// Rema as her own material: refused (100378).
 		Do("press EnchentPartnerUI/Itembox2/Item#0"); Do("release EnchentPartnerUI/Itembox2/Item#0");
-		Assert.Equal("100378", Text("OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(BiLocalization.Get(100378), Text("OkPopupUI/LabelPanel/Text"));
 		Do("tap OkPopupUI/BtnPanel/OK");
 
 		// Parkon (the same grade: 100%) as material, enchant, OK.
 		Do("press EnchentPartnerUI/Itembox2/Item#1"); Do("release EnchentPartnerUI/Itembox2/Item#1");
-		Assert.Equal("100843 100%", Text("EnchentPartnerUI/Itembox1/Lab_Str/Suc2"));
+		Assert.Equal(BiLocalization.Get(100843) + " 100%", Text("EnchentPartnerUI/Itembox1/Lab_Str/Suc2"));
 		Do("tap EnchentPartnerUI/Itembox1/Btn_Str");
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Do("wait 2");
-		Assert.Equal("100302", Text("OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(BiLocalization.Get(100302), Text("OkPopupUI/LabelPanel/Text"));
 		Do("tap OkPopupUI/BtnPanel/OK");
 		Assert.Equal("+1", Text("EnchentPartnerUI/Itembox1/Card/Card1/Item1/Lab_Top/Level"));
 		Assert.Equal("9100", Text("EnchentPartnerUI/Asset/Gold/Label"));
@@ -139,7 +139,7 @@ public class PartnerTests
 		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
 		Do("press EnchentPartnerUI/Itembox2/Item#1"); Do("release EnchentPartnerUI/Itembox2/Item#1");
 		Assert.Equal("405600", Text("EnchentPartnerUI/Itembox1/Btn_Str/Label_Number"));
-		Assert.Equal("100373", Text("EnchentPartnerUI/Itembox1/Btn_Str/Str"));
+		Assert.Equal(BiLocalization.Get(100373), Text("EnchentPartnerUI/Itembox1/Btn_Str/Str"));
 		Do("tap EnchentPartnerUI/Itembox1/Btn_Str");
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Assert.Equal(BiLocalization.Get(100087), Text("OkPopupUI/LabelPanel/Text"));   // IS_CE_GOLD_LACK
@@ -149,9 +149,44 @@ public class PartnerTests
 		Do("tap EnchentPartnerUI/Itembox1/Btn_Str");
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Do("wait 2");
-		Assert.Equal("100302", Text("OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(BiLocalization.Get(100302), Text("OkPopupUI/LabelPanel/Text"));
 		Assert.Equal(26, PartnerBench.Acc.Partners[1].LV);
 		Assert.Equal(500000 - 405600, PartnerBench.Acc.Gold);
+	}
+
+	[Fact]
+	public void GachaPartnersFeedTheEnchantAndEvolveRefusesAFreshCard()
+	{
+		// A new account at clan level 7 (enchant and evolve open): its 100 cubic buy two draws of the shop's partner box.
+		PartnerBench.Boot(a => a.ClanLV = 7);
+		PartnerBench.Town("Btn_Shop");
+		Do("tap ShopUI/Btn_Rhm-Kind/Rhm2");
+		Do("tap GachaClipingPanel/ListPanel/GaCha_MoveParant(Clone)#1/OBJPanel");
+		Assert.Equal("Cubic: premium Equipment box", Text("GachaUI/Discrip"));   // one partner for 30 cubic
+		Do("tap GachaUI/Btn_Select"); Do("tap OkCanclePopupUI/BtnPanel/OK");
+		Do("tap GachaUI/Asset/Gacha"); Do("wait 2");
+		Do("tap PartnerGachaResultUI/BtnPanel/ActionButton"); Do("wait 2");
+		Assert.Equal(3, PartnerBench.Acc.Partners.Count);
+		Do("tap PartnerGachaResultUI/BtnPanel/Close"); Do("tap GachaUI/Asset/Btn_Back"); Do("tap ShopUI/Asset/Btn_Back");
+
+		// Enchant: the first listed partner is the card, the second the material, for the cost shown.
+		PartnerBench.Town("Btn_Partner");
+		Do("tap PartnerUI/Btn_Rhm-Kind/Rhm2");
+		Do("press EnchentPartnerUI/Itembox2/Item#0"); Do("release EnchentPartnerUI/Itembox2/Item#0");
+		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
+		Do("press EnchentPartnerUI/Itembox2/Item#1"); Do("release EnchentPartnerUI/Itembox2/Item#1");
+		int cost = int.Parse(Text("EnchentPartnerUI/Itembox1/Btn_Str/Label_Number"));
+		Do("tap EnchentPartnerUI/Itembox1/Btn_Str"); Do("tap OkCanclePopupUI/BtnPanel/OK"); Do("wait 2");
+		Assert.Equal(2, PartnerBench.Acc.Partners.Count);
+		Assert.Equal(10000 - cost, PartnerBench.Acc.Gold);
+		Assert.Matches("^Enchant succeeded!$|^Enchant failed", Text("OkPopupUI/LabelPanel/Text"));   // success, or failure with the rate gained
+		Do("tap OkPopupUI/BtnPanel/OK"); Do("tap EnchentPartnerUI/Asset/Btn_Back");
+
+		// Evolve: a card below partner level 15 and its full enchant is refused (100381).
+		Do("tap PartnerUI/Btn_Rhm-Kind/Rhm3");
+		Do("press EvolutionPartnerUI/Itembox2/Item#0"); Do("release EvolutionPartnerUI/Itembox2/Item#0");
+		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
+		Assert.Equal(BiLocalization.Get(100381), Text("OkPopupUI/LabelPanel/Text"));
 	}
 
 	[Fact]
@@ -168,7 +203,7 @@ public class PartnerTests
 
 		// The level-3 Francis as material: refused (100380).
 		Do("press EvolutionPartnerUI/Itembox2/Item#2"); Do("release EvolutionPartnerUI/Itembox2/Item#2");
-		Assert.Equal("100380", Text("OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(BiLocalization.Get(100380), Text("OkPopupUI/LabelPanel/Text"));
 		Do("tap OkPopupUI/BtnPanel/OK");
 
 		Do("press EvolutionPartnerUI/Itembox2/Item#1"); Do("release EvolutionPartnerUI/Itembox2/Item#1");
@@ -189,9 +224,9 @@ public class PartnerTests
 		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
 		Do("press EvolutionPartnerUI/Itembox2/Item#1"); Do("release EvolutionPartnerUI/Itembox2/Item#1");
 		Assert.Equal("5000", Text("EvolutionPartnerUI/Itembox1/Btn_Str/Label_Number"));
-		Assert.Equal("201383", Text("EvolutionPartnerUI/Itembox1/Btn_Str/Str"));
+		Assert.Equal(BiLocalization.Get(201383), Text("EvolutionPartnerUI/Itembox1/Btn_Str/Str"));
 		Do("tap EvolutionPartnerUI/Itembox1/Btn_Str");
-		Assert.Equal("201148", Text("OkCanclePopupUI/LabelPanel/Text"));
+		Assert.Equal("Evolve Rema into Harkins?", Text("OkCanclePopupUI/LabelPanel/Text"));
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Do("wait 2");
 		Assert.Equal("16. Hark..", Text("EvolutionPartnerUI/Itembox1/Card/Card3/Item1/Lab_Top/Name"));

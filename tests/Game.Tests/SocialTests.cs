@@ -23,9 +23,12 @@ public class SocialTests
 	const string Root = "UIMgr/UI Root";
 	const string Menu = Root + "/GameUI";
 
-	static void Boot()
+	internal static void Boot()
 	{
 		ForgeHarness.Boot();
+		// The keep-alive the world login starts (Networker.SendWorldLogin): without it the game socket times out after 10 s
+		// (the chat test) and the client reconnects, which the next test's bench would inherit.
+		Networker.Instance.LivePacketStart();
 		// A fresh device for the counters this issue reads (only its own keys: other benches keep theirs).
 		foreach (string k in new[] { "JbkDay", "JbkWeek", "JbkAchieve", "ALLCHATTOGGLE", "mailCount" }) BiUtil.DeleteKey(k);
 		for (int i = 1; i <= 185; i++) { BiUtil.DeleteKey("Achieve" + i); BiUtil.DeleteKey("achieverewardlist_AlreadyShow_" + i); }
@@ -64,7 +67,7 @@ public class SocialTests
 	static void Server(Action a) { lock (GameServer.World.Sync) a(); }
 
 	/// <summary>A tap on this object, as the console's "tap PATH" delivers it (NGUI's click, if NGUI would hit it).</summary>
-	static void Tap(UnityEngine.GameObject go)
+	internal static void Tap(UnityEngine.GameObject go)
 	{
 		Assert.True(go != null, "nothing to tap");
 		UnityEngine.DeviceHooks.Tap(go);
@@ -72,7 +75,7 @@ public class SocialTests
 	}
 
 	/// <summary>The active child of this list whose label at labelPath reads text (rows the game names alike).</summary>
-	static UnityEngine.GameObject Row(string list, string labelPath, string text)
+	internal static UnityEngine.GameObject Row(string list, string labelPath, string text)
 	{
 		UnityEngine.Transform l = Engine.FindPath(list).transform;
 		for (int i = 0; i < l.childCount; i++)
@@ -99,7 +102,7 @@ public class SocialTests
 		GameServer.Account acc = ForgeHarness.Acc;
 		o.WriteLine(Do("tap " + Menu + "/Left/Ani_0/Btn_Mail"));
 		Assert.Equal("MailUI", ForgeHarness.Top);
-		Assert.Equal(9, NetDataManager.Instance.mailList.Count);
+		Assert.Equal(10, NetDataManager.Instance.mailList.Count);
 
 		// AP: the popup shows the gift, OK takes it; the client's AP is the server's new total.
 		OpenMail("Some AP.");
@@ -107,7 +110,7 @@ public class SocialTests
 		o.WriteLine(Do("tap " + Root + "/MailUI/Popup/OK"));
 		Assert.Equal(55, acc.AP);
 		Assert.Equal(55, NetDataManager.Instance.userData.ap);
-		Assert.Equal(8, NetDataManager.Instance.mailList.Count);
+		Assert.Equal(9, NetDataManager.Instance.mailList.Count);
 
 		// An item: the weapon goes into the bag and its detail opens; the day mission "summon equip" is counted.
 		OpenMail("A weapon for the road.");
@@ -193,6 +196,28 @@ public class SocialTests
 		Assert.Equal("1/1", row.transform.FindChild("Label/Lab_Value").GetComponent<UILabel>().text);
 		Assert.False(Engine.FindPath(Root + "/AchieveUI/Btn_View/View0/New") != null);
 		Close("AchieveUI");
+	}
+
+	[Fact]
+	public void GoogleServicesOfAGoogleAccountAnswerNotSignedIn()
+	{
+		int was = NetDataManager.Instance.AccountType;
+		try
+		{
+			NetDataManager.Instance.AccountType = 3;          // a Google account (what LoginUI's Google sign-in sets)
+			Boot();
+			Do("tap " + Menu + "/Left/Ani_0/Btn_Gpg");
+			Assert.Equal("GooglePopupUI", BiSingleton<UIMgr>.Instance.currentPopupPopup.GetType().Name);
+			Assert.Contains("[AndroidGooglePlus] displayAchievement (not signed in)", Do("tap " + Root + "/GooglePopupUI/BtnPanel/Achievements"));
+			Assert.Contains("[AndroidGooglePlus] displayAllLeaderboard (not signed in)", Do("tap " + Root + "/GooglePopupUI/BtnPanel/Leaderboard"));
+			Do("tap " + Root + "/GooglePopupUI/BtnPanel/Close");
+			Assert.Null(Engine.FindPath(Root + "/GooglePopupUI"));
+			// The achievements screen's Google button: the same answer.
+			Do("tap " + Menu + "/Left/Ani_0/Btn_Achieve");
+			Assert.Contains("displayAchievement (not signed in)", Do("tap " + Root + "/AchieveUI/Btn_View/GoogleAchieve"));
+			Close("AchieveUI");
+		}
+		finally { NetDataManager.Instance.AccountType = was; }
 	}
 
 	// ---------------------------------------------------------------- friends

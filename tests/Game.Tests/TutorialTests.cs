@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using Xunit;
+using static FirstRunTests;
+using Device = UnityEngine.Player;
+
+/// <summary>
+/// Issue 22, as docs/tutorial-run.txt types it: a new guest whose server step is 0 gets the Opening scene, skips it
+/// (CsSkipPro), and the lobby's guide walks steps 1 (the menu) and 2 (equip in HeroUI) through the step graphs,
+/// TutorialClearRequest keeping steps below 5 on the device, each clear showing its reward.
+/// </summary>
+[Collection("Engine")]
+public class TutorialTests
+{
+	// A tap while a request is out is ignored (the game's UI lock), so tap again, as a user would, until done
+	// (by default: until the object is gone).
+	static bool Tap(string path, Func<bool> done = null)
+	{
+		done = done ?? (() => Device.FindPath(path) == null);
+		return RunUntil(() => { if (Device.FindPath(path) != null) Device.Execute("tap " + path); RunUntil(() => false, 0.2); return done(); }, 10);
+	}
+
+	static void Touch()
+	{
+		Device.Execute("mouse down");
+		RunUntil(() => false, 0.1);
+		Device.Execute("mouse up");
+		RunUntil(() => false, 0.1);
+	}
+
+	static bool Reward(string gold)
+	{
+		string path = "TutorialSuccessPopup(Clone)/AniPanel/LabelPanel/RewardGold";
+		return RunUntil(() => Device.FindPath(path) != null, 5) && Device.FindPath(path).GetComponent<UILabel>().text == gold
+			&& Tap("TutorialSuccessPopup(Clone)/AniPanel/BtnPanel/Complete");
+	}
+
+	[Fact]
+	public void ANewGuestSkipsTheOpeningAndClearsTheMenuAndEquipSteps()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
+		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
+		ushort port = BiDefine.PORT;
+		try
+		{
+			FreshWorld();
+			GameServer.Server.GatewayPort = FreePort();
+			GameServer.Server.GamePort = FreePort();
+			GameServer.Server.ChatPort = FreePort();
+			GameServer.Server.HttpPort = FreePort();
+			GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
+			GameServer.World.DefaultTutorialStep = 0;
+			GameServer.Server.Start();
+			Program.Settings settings;
+			Assert.Null(Program.Settings.Parse(new[] { "--server", "127.0.0.1", "--port", GameServer.Server.GatewayPort.ToString(),
+				"--http", GameServer.Server.HttpPort.ToString(), "--data", data }, out settings));
+			Program.Apply(settings);
+			Device.LoadScene(Program.FirstScene);
+			Assert.True(RunUntil(() => Device.FindPath("logo/TapPlz") != null, 30));
+			Touch();
+			Assert.True(Tap("LoginUI/Account_Eng/Btn0"));
+			Assert.True(RunUntil(() => Device.FindPath("LoginUI/NickName/Input") != null, 10));
+			Device.Execute("type LoginUI/NickName/Input Pupil1");
+			Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
+
+			// TutorialGetStepAns 0 with no step on the device: the Opening, whose Skip goes to the lobby at step 1.
+			Assert.True(RunUntil(() => Device.FindPath("Opening/Btn_Skip") != null, 20));
+			Assert.True(TutorialManager.Instance.bTutorialMode);
+			Assert.True(Tap("Opening/Btn_Skip"));
+			Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
+			Assert.True(Tap("LoginEventUI/Btn_Back"));
+			Assert.True(Tap("EventUI/Btn_Back"));
+
+			// Step 1: the guide's line (a touch shows it all, the next ends it), then the menu button sends NEXT.
+			Assert.True(RunUntil(() => Device.FindPath("_TutorialManager/TutorialNEW_1") != null, 5));
+			Touch();
+			Touch();
+			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Menu", () => TutorialManager.Instance.Step == 2));
+			Assert.True(Reward("120"));
+			Assert.Equal(2, BiUtil.GetInt("HavetoDo_TurorialStep", 0));
+
+			// Step 2: the hero screen with the demo bag, equip the weapon, back: step 3 and its reward.
+			Touch();
+			Touch();
+			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Hero", () => Device.FindPath("HeroUI/Itembox2/Item#0") != null));
+			Device.Execute("press HeroUI/Itembox2/Item#0");
+			Device.Execute("release HeroUI/Itembox2/Item#0");
+			Assert.True(RunUntil(() => Device.FindPath("ItemDetailUI/Btn_Kind/Button#0") != null, 5));
+			Assert.True(Tap("ItemDetailUI/Btn_Kind/Button#0"));
+			Assert.True(Tap("HeroUI/Asset/Btn_Back"));
+			Assert.True(Reward("180"));
+			Assert.Equal(3, TutorialManager.Instance.Step);
+			Assert.Equal(3, NetDataManager.Instance.HavetoDo_TurorialStep);
+			foreach (GameServer.Account a in GameServer.World.ByIdx.Values)
+				Assert.Equal(0, a.TutorialStep);
+		}
+		finally
+		{
+			GameServer.World.DefaultTutorialStep = 14;
+			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
+				Networker.Instance.mIOCPClient.closeSocket();
+			FreshWorld();
+			Device.DataPath = dataPath;
+			BiDefine.IP = ip;
+			BiDefine.PORT = port;
+			DqGlobal.FtpRoot = ftpRoot;
+			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+	}
+
+	/// <summary>
+	/// A later step, as docs/tutorial-step5-run.txt types it: an account at step 5 and clan level 2 gets the skill guide
+	/// (TutorialNEW_5) in the lobby; the hero screen, Skills, a tree, Learn and OK clear it: TutorialClearReq takes step 6
+	/// to the server and the reward popup shows TutorialManager's fifth reward.
+	/// </summary>
+	[Fact]
+	public void AnAccountAtClanLevel2ClearsTheSkillStep()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
+		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
+		ushort port = BiDefine.PORT;
+		try
+		{
+			FreshWorld();
+			ForgetAccounts();
+			GameServer.Server.GatewayPort = FreePort();
+			GameServer.Server.GamePort = FreePort();
+			GameServer.Server.ChatPort = FreePort();
+			GameServer.Server.HttpPort = FreePort();
+			GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
+			GameServer.World.DefaultTutorialStep = 5;
+			GameServer.World.DefaultClanLevel = 2;
+			GameServer.Server.Start();
+			Program.Settings settings;
+			Assert.Null(Program.Settings.Parse(new[] { "--server", "127.0.0.1", "--port", GameServer.Server.GatewayPort.ToString(),
+				"--http", GameServer.Server.HttpPort.ToString(), "--data", data }, out settings));
+			Program.Apply(settings);
+			Device.LoadScene(Program.FirstScene);
+			Assert.True(RunUntil(() => Device.FindPath("logo/TapPlz") != null, 30));
+			Touch();
+			Assert.True(Tap("LoginUI/Account_Eng/Btn0"));
+			Assert.True(RunUntil(() => Device.FindPath("LoginUI/NickName/Input") != null, 10));
+			Device.Execute("type LoginUI/NickName/Input Pupil5");
+			Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
+			Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
+			Assert.True(Tap("LoginEventUI/Btn_Back"));
+			Assert.True(Tap("EventUI/Btn_Back"));
+
+			Assert.True(RunUntil(() => Device.FindPath("_TutorialManager/TutorialNEW_5") != null, 5));
+			Touch();
+			Touch();
+			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Hero", () => Device.FindPath("HeroUI/Itembox1/Model_Status/Btn_Skillinfo") != null));
+			Assert.True(Tap("HeroUI/Itembox1/Model_Status/Btn_Skillinfo", () => Device.FindPath("SkillInfoUI/Itembox3/SkillBox/SkillList#0") != null));
+			Device.Execute("tap SkillInfoUI/Itembox3/SkillBox/SkillList#0");
+			Assert.True(Tap("SkillInfoUI/Itembox3/Btn_Learn", () => Device.FindPath("OkCanclePopupUI/BtnPanel/OK") != null));
+			Assert.True(Tap("OkCanclePopupUI/BtnPanel/OK"));
+			Assert.Equal(6, TutorialManager.Instance.Step);
+			Assert.True(RunUntil(() => { foreach (GameServer.Account a in GameServer.World.ByIdx.Values) return a.TutorialStep == 6; return false; }, 5));
+			Assert.True(Tap("SkillInfoUI/Asset/Btn_back"));
+			Assert.True(Tap("HeroUI/Asset/Btn_Back"));
+			Assert.True(Reward("300"));
+			Assert.Null(Device.FindPath("_TutorialManager/TutorialNEW_5"));
+		}
+		finally
+		{
+			GameServer.World.DefaultTutorialStep = 14;
+			GameServer.World.DefaultClanLevel = 1;
+			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
+				Networker.Instance.mIOCPClient.closeSocket();
+			FreshWorld();
+			ForgetAccounts();
+			Device.DataPath = dataPath;
+			BiDefine.IP = ip;
+			BiDefine.PORT = port;
+			DqGlobal.FtpRoot = ftpRoot;
+			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+	}
+
+	// The guest id is this machine's: the account the other test made would be signed in again, so each test here
+	// starts the server's accounts empty, as a fresh server has them.
+	static void ForgetAccounts()
+	{
+		lock (GameServer.World.Sync)
+		{
+			GameServer.World.ByLogin.Clear();
+			GameServer.World.ByIdx.Clear();
+		}
+	}
+}
