@@ -60,8 +60,8 @@ public class HeroTests
 	static ushort s_Port;
 	static TextWriter s_Console;
 
-	// From scene 0 to the lobby as a new guest named nick, with a fresh world and server.
-	internal static void ToLobby(string nick)
+	// A fresh world and server (Leave puts back what this changes), and scene 0 up to the title.
+	internal static void Start()
 	{
 		FreshWorld();
 		GameServer.Server.GatewayPort = FreePort();
@@ -84,6 +84,12 @@ public class HeroTests
 		Device.Out = s_Log;
 		Device.LoadScene(Program.FirstScene);
 		Assert.True(RunUntil(() => At("logo/TapPlz") != null, 30), "the title did not come up" + LogTail());
+	}
+
+	// From scene 0 to the lobby as a new guest named nick, with a fresh world and server.
+	internal static void ToLobby(string nick)
+	{
+		Start();
 		Do("mouse down");
 		Do("mouse up");
 		Assert.True(RunUntil(() => At("LoginUI/Account_Eng/Btn0") != null, 5), "no account choice" + LogTail());

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Xunit;
 using static FirstRunTests;
 using Device = UnityEngine.Player;
@@ -28,6 +27,17 @@ public class TutorialTests
 		RunUntil(() => false, 0.1);
 	}
 
+	// A new guest from the title (a fresh world and server: HeroTests.Start), its nickname given.
+	static void SignIn(string nick)
+	{
+		HeroTests.Start();
+		Touch();
+		Assert.True(Tap("LoginUI/Account_Eng/Btn0"));
+		Assert.True(RunUntil(() => Device.FindPath("LoginUI/NickName/Input") != null, 10));
+		Device.Execute("type LoginUI/NickName/Input " + nick);
+		Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
+	}
+
 	static bool Reward(string gold)
 	{
 		string path = "TutorialSuccessPopup(Clone)/AniPanel/LabelPanel/RewardGold";
@@ -38,30 +48,11 @@ public class TutorialTests
 	[Fact]
 	public void ANewGuestSkipsTheOpeningAndClearsTheMenuAndEquipSteps()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
-		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
-		ushort port = BiDefine.PORT;
 		try
 		{
-			FreshWorld();
-			GameServer.Server.GatewayPort = FreePort();
-			GameServer.Server.GamePort = FreePort();
-			GameServer.Server.ChatPort = FreePort();
-			GameServer.Server.HttpPort = FreePort();
-			GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
+			ForgetAccounts();
 			GameServer.World.DefaultTutorialStep = 0;
-			GameServer.Server.Start();
-			Program.Settings settings;
-			Assert.Null(Program.Settings.Parse(new[] { "--server", "127.0.0.1", "--port", GameServer.Server.GatewayPort.ToString(),
-				"--http", GameServer.Server.HttpPort.ToString(), "--data", data }, out settings));
-			Program.Apply(settings);
-			Device.LoadScene(Program.FirstScene);
-			Assert.True(RunUntil(() => Device.FindPath("logo/TapPlz") != null, 30));
-			Touch();
-			Assert.True(Tap("LoginUI/Account_Eng/Btn0"));
-			Assert.True(RunUntil(() => Device.FindPath("LoginUI/NickName/Input") != null, 10));
-			Device.Execute("type LoginUI/NickName/Input Pupil1");
-			Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
+			SignIn("Pupil1");
 
 			// TutorialGetStepAns 0 with no step on the device: the Opening, whose Skip goes to the lobby at step 1.
 			Assert.True(RunUntil(() => Device.FindPath("Opening/Btn_Skip") != null, 20));
@@ -97,14 +88,8 @@ public class TutorialTests
 		finally
 		{
 			GameServer.World.DefaultTutorialStep = 14;
-			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
-				Networker.Instance.mIOCPClient.closeSocket();
-			FreshWorld();
-			Device.DataPath = dataPath;
-			BiDefine.IP = ip;
-			BiDefine.PORT = port;
-			DqGlobal.FtpRoot = ftpRoot;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			HeroTests.Leave();
+			ForgetAccounts();
 		}
 	}
 
@@ -116,32 +101,12 @@ public class TutorialTests
 	[Fact]
 	public void AnAccountAtClanLevel2ClearsTheSkillStep()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
-		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
-		ushort port = BiDefine.PORT;
 		try
 		{
-			FreshWorld();
 			ForgetAccounts();
-			GameServer.Server.GatewayPort = FreePort();
-			GameServer.Server.GamePort = FreePort();
-			GameServer.Server.ChatPort = FreePort();
-			GameServer.Server.HttpPort = FreePort();
-			GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
 			GameServer.World.DefaultTutorialStep = 5;
 			GameServer.World.DefaultClanLevel = 2;
-			GameServer.Server.Start();
-			Program.Settings settings;
-			Assert.Null(Program.Settings.Parse(new[] { "--server", "127.0.0.1", "--port", GameServer.Server.GatewayPort.ToString(),
-				"--http", GameServer.Server.HttpPort.ToString(), "--data", data }, out settings));
-			Program.Apply(settings);
-			Device.LoadScene(Program.FirstScene);
-			Assert.True(RunUntil(() => Device.FindPath("logo/TapPlz") != null, 30));
-			Touch();
-			Assert.True(Tap("LoginUI/Account_Eng/Btn0"));
-			Assert.True(RunUntil(() => Device.FindPath("LoginUI/NickName/Input") != null, 10));
-			Device.Execute("type LoginUI/NickName/Input Pupil5");
-			Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
+			SignIn("Pupil5");
 			Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
 			Assert.True(Tap("LoginEventUI/Btn_Back"));
 			Assert.True(Tap("EventUI/Btn_Back"));
@@ -165,15 +130,8 @@ public class TutorialTests
 		{
 			GameServer.World.DefaultTutorialStep = 14;
 			GameServer.World.DefaultClanLevel = 1;
-			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
-				Networker.Instance.mIOCPClient.closeSocket();
-			FreshWorld();
+			HeroTests.Leave();
 			ForgetAccounts();
-			Device.DataPath = dataPath;
-			BiDefine.IP = ip;
-			BiDefine.PORT = port;
-			DqGlobal.FtpRoot = ftpRoot;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 	}
 
