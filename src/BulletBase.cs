@@ -71,4 +71,15 @@ public class BulletBase : MonoBehaviour
 
 		actor.OnSkillDameage(m_SkillDamageInfo);
 	}
+	// -----------------------------------------------------------------------
+	/// <summary>
+	/// A bullet made with a trigger collider (Mage.Blizzard sizes its SphereCollider to the skill's reach and sets no
+	/// damage tic) strikes each actor of the other side that enters it.
+	/// </summary>
+	void OnTriggerEnter(Collider col)
+	{
+		Actor actor = col.gameObject.GetComponent<Actor>();
+		if (actor != null && m_SkillDamageInfo != null && actor.m_eTeam != m_SkillDamageInfo.m_eTeam)
+			SkillAttack(col.gameObject);
+	}
 }

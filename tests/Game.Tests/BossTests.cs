@@ -66,4 +66,82 @@ public class BossTests
 		float before = goblins.Sum(g => g.m_hp);
 		Assert.True(Dungeon.RunUntil(() => goblins.Sum(g => g.m_hp) < before, 20f), "partner " + partner + " lands damage on a goblin");
 	}
+
+	[Theory]
+	[InlineData(2, 20100)]  // the Mage: fire strike (FireBall from Mage.shotposition, its blast AddEffectRange)
+	[InlineData(2, 20200)]  // blizzard (trigger bullets around the hero)
+	[InlineData(2, 20300)]  // chain lightning (Effect/Mage_LightingBolt from Mage.shotposition)
+	[InlineData(2, 20400)]  // the arcane beam (Mage.shotposition, EffectChild slots 9 and 10)
+	[InlineData(3, 30100)]  // the Berserker: whirlwind (AddEffectRange around him)
+	[InlineData(3, 30200)]  // pulverize (EffectChild slot 8's sphere)
+	[InlineData(3, 30300)]  // war stamp (slot 2's sphere)
+	[InlineData(3, 30400)]  // frenzy (slot 5's sphere)
+	[InlineData(4, 40100)]  // the Hunter (Hawkeye): rapid shot (arrows from slot 0)
+	[InlineData(4, 40200)]  // multiple shot (skill06: a fan of arrows)
+	[InlineData(4, 40300)]  // flame arrow (skill03: Effect/HunterFlameArrow)
+	[InlineData(4, 40400)]  // bomb arrow (skill04: slot 20, Effect/Hunter_BombArrow)
+	public void EachHeroOnAutoCastsItsSkillsAndTheyLandDamage(int job, int skill)
+	{
+		// As the Guardian's test: quest 1001 on auto, with `skill` the hero's only battle skill. It must be cast
+		// (AttackAI presses its key, beginSkill takes it) with no exception in the log, and the monsters must lose HP
+		// within 2 s of a cast on a frame when none of the hero's basic blows can have struck (no basic attack action,
+		// no basic bolt or arrow ending its flight; the Hunter's eagle held back): what they lose then, the skill took.
+		global::Player hero = Dungeon.Enter(job, 1001, 0, skill, true);
+		hero.m_hp = hero.m_fullhp = 1e6f;
+		string name = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(skill).engname;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter was = UnityEngine.Player.Out;
+		UnityEngine.Player.Out = log;
+		bool cast = false, landed = false;
+		try
+		{
+			Dungeon.Do("tap " + Dungeon.Auto);
+			Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 20f), "zone 1 starts");
+			// The goblins are made to last, so the skill has targets for the whole run.
+			System.Collections.Generic.List<Enemy> goblins = Dungeon.Monsters(1);
+			foreach (Enemy g in goblins)
+				g.m_hp = g.m_fullhp = 1e7f;
+			// The Hunter's eagle dives on its own (eagle.Update): held back, so its blows are not taken for the skill's.
+			Hawkeye hawkeye = hero as Hawkeye;
+			if (hawkeye != null)
+				hawkeye.eagle.GetComponent<global::eagle>().enabled = false;
+			// The hero's basic bolts and arrows in flight (a skill's carry its SkillDamageInfo): one that is gone (or, a bolt,
+			// flagged for removal) after a frame may have struck in it.
+			System.Func<System.Collections.Generic.HashSet<Object>> shots = () => new System.Collections.Generic.HashSet<Object>(
+				Object.FindObjectsOfType<ShotObject>().Where(o => o.GetType() == typeof(ShotObject) && o.goShotter == hero.gameObject && !o.removeflag).Cast<Object>()
+				.Concat(Object.FindObjectsOfType<HunterShotOBJ>().Where(o => o.cSkillDamageInfo == null && o.m_Shotter == hero.gameObject)));
+			System.Func<bool> blow = () => hero.m_action == Actor.Action.Attack1 || hero.m_action == Actor.Action.Attack2 || hero.m_action == Actor.Action.Attack3;
+			float at = -10f, t = 0f, prev = goblins.Sum(g => g.m_hp);
+			bool wasBlow = false;
+			System.Collections.Generic.HashSet<Object> flying = shots();
+			Dungeon.RunUntil(() =>
+			{
+				t += UnityEngine.Player.FrameTime;
+				hero.m_mp = hero.m_fullmp;
+				if (hero.m_eSKILL_COMPELET == global::Player.E_SKILL_COMPELET.Ing && hero.m_SkillInfo != null && hero.m_SkillInfo.engname == name && t - at > 2f)
+				{
+					cast = true;
+					at = t;
+				}
+				float sum = goblins.Sum(g => g.m_hp);
+				bool isBlow = blow();
+				System.Collections.Generic.HashSet<Object> now = shots();
+				bool shotGone = flying.Any(o => !now.Contains(o));
+				if (sum < prev && t - at <= 2f && !isBlow && !wasBlow && !shotGone)
+					landed = true;
+				prev = sum;
+				wasBlow = isBlow;
+				flying = now;
+				return landed;
+			}, 60f);
+		}
+		finally
+		{
+			UnityEngine.Player.Out = was;
+		}
+		string text = log.ToString();
+		Assert.False(text.Contains("Exception"), text.Length > 4000 ? text.Substring(0, 4000) : text);
+		Assert.True(cast, name + " is cast on auto");
+		Assert.True(landed, name + " lands damage");
+	}
 }

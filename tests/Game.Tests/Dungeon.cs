@@ -151,8 +151,8 @@ static class Dungeon
 
 	/// <summary>Accepts quest `quest` with hero `job` (1-4), and partner `partner` (a PartnerData code) in the deck's
 	/// first slot and skill `skill` (a CharacterSkill code) in the third battle slot if not 0, and runs frames until the
-	/// dungeon is under way (Ing).</summary>
-	public static Player Enter(int job, int quest, int partner = 0, int skill = 0)
+	/// dungeon is under way (Ing). With `skillAlone`, `skill` is the only battle skill (slot 1; the others empty).</summary>
+	public static Player Enter(int job, int quest, int partner = 0, int skill = 0, bool skillAlone = false)
 	{
 		Boot();
 		// A run before this one: DungeonManager's own clean-up of a run (as its End state does before the town loads).
@@ -165,7 +165,13 @@ static class Dungeon
 		Account(job);
 		if (partner != 0)
 			NetDataManager.Instance.myEQPartner[0] = new Net.PartnerInfo { IDX = 1, Code = partner, AbilityLV = 1, SkillLV = new short[] { 1, 1, 1 } };
-		if (skill != 0)
+		if (skill != 0 && skillAlone)
+		{
+			System.Collections.Generic.List<int> codes = NetDataManager.Instance.myActiveSkillCode[(gamemanager.Job_Type)job];
+			codes[0] = skill;
+			codes[1] = codes[2] = codes[3] = 0;
+		}
+		else if (skill != 0)
 		{
 			NetDataManager.Instance.myActiveSkillCode[(gamemanager.Job_Type)job][2] = skill;
 			NetDataManager.Instance.myActiveSkillLevel[(gamemanager.Job_Type)job][2] = 1;

@@ -130,28 +130,28 @@ public class PartnerTests
 		Assert.Equal("2000", Text("EnchentPartnerUI/Itembox1/Btn_Str/Label_Number"));
 		Assert.DoesNotContain(PartnerBench.Acc.Partners, p => p.Code == 1151001);
 
-		// Over-enchant: Eorr (grade 3) at its maximum +25 with Francis (grade 3): the cost x grade,
-		// (3^2 x 100 + 50 x 3 x 26 + 400) x 26 x 3; the screen makes no gold check here; the server refuses 9100 (the game's gold-lack message).
-		PartnerBench.Boot(a => { a.ClanLV = 4; Rec(a, 1143001, 1, 25); Rec(a, 1183001); });
+		// Over-enchant: Eorr (grade 3) at its maximum +5 with Francis (grade 3): the cost x grade,
+		// (3^2 x 100 + 50 x 3 x 6 + 400) x 6 x 3; the screen makes no gold check here; the server refuses 9100 (the game's gold-lack message).
+		PartnerBench.Boot(a => { a.ClanLV = 4; Rec(a, 1143001, 1, 5); Rec(a, 1183001); });
 		PartnerBench.Town("Btn_Partner");
 		Do("tap PartnerUI/Btn_Rhm-Kind/Rhm2");
 		Do("press EnchentPartnerUI/Itembox2/Item#0"); Do("release EnchentPartnerUI/Itembox2/Item#0");
 		Do("tap PartnerDetailUI/Btn_Kind/Button#0");
 		Do("press EnchentPartnerUI/Itembox2/Item#1"); Do("release EnchentPartnerUI/Itembox2/Item#1");
-		Assert.Equal("405600", Text("EnchentPartnerUI/Itembox1/Btn_Str/Label_Number"));
+		Assert.Equal("39600", Text("EnchentPartnerUI/Itembox1/Btn_Str/Label_Number"));
 		Assert.Equal(BiLocalization.Get(100373), Text("EnchentPartnerUI/Itembox1/Btn_Str/Str"));
 		Do("tap EnchentPartnerUI/Itembox1/Btn_Str");
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Assert.Equal(BiLocalization.Get(100087), Text("OkPopupUI/LabelPanel/Text"));   // IS_CE_GOLD_LACK
-		Assert.Equal(25, PartnerBench.Acc.Partners[1].LV);
+		Assert.Equal(5, PartnerBench.Acc.Partners[1].LV);
 		Do("tap OkPopupUI/BtnPanel/OK");
 		lock (GameServer.World.Sync) PartnerBench.Acc.Gold = 500000;
 		Do("tap EnchentPartnerUI/Itembox1/Btn_Str");
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Do("wait 2");
 		Assert.Equal(BiLocalization.Get(100302), Text("OkPopupUI/LabelPanel/Text"));
-		Assert.Equal(26, PartnerBench.Acc.Partners[1].LV);
-		Assert.Equal(500000 - 405600, PartnerBench.Acc.Gold);
+		Assert.Equal(6, PartnerBench.Acc.Partners[1].LV);
+		Assert.Equal(500000 - 39600, PartnerBench.Acc.Gold);
 	}
 
 	[Fact]
@@ -192,7 +192,7 @@ public class PartnerTests
 	[Fact]
 	public void EvolveCosts2500TimesTheGrade()
 	{
-		// Eorr and a Francis at level 15, enchanted to their grade's maximum (+25); a Francis at level 3.
+		// Eorr and a Francis at level 15, enchanted past their grade's maximum (to 25); a Francis at level 3.
 		PartnerBench.Boot(a => { a.ClanLV = 7; Rec(a, 1143001, 15, 25); Rec(a, 1183001, 15, 25); Rec(a, 1183001, 3, 0); });
 		PartnerBench.Town("Btn_Partner");
 		Do("tap PartnerUI/Btn_Rhm-Kind/Rhm3");
