@@ -68,14 +68,66 @@ public class BossTests
 	}
 
 	[Theory]
+	[InlineData(1031001, "skill02")]   // Krig: onSkill02 strikes every enemy within PatnerSkill SkillRange (0.9 s later)
+	[InlineData(1151001, "skill01")]   // Parkon: onSkill(0) strikes around its skilltargetposition point
+	[InlineData(1183001, "skill01")]   // Francis: OnSkill_01 strikes the nearest enemy within SkillRange of attackcollider
+	[InlineData(1143001, "skill01")]   // Eorr: onSkill(0) strikes (and roots, Effect/P_Root3) every enemy within AtkArea
+	public void EachPartnerPlaysItsSkillAndItLands(int partner, string clip)
+	{
+		// As the partner blows' test: zone 1 of quest 1001 with the partner in the deck, the hero idle. The partner's
+		// basic blows are held back (its attack01/02 events cleared), so what a monster loses, its skill took.
+		Dungeon.Enter(1, 1001, partner);
+		Pet pet = Object.FindObjectsOfType<Pet>().First(p => p.m_Data.ID == partner);
+		Dungeon.Walk(2f);
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 10f), "zone 1 starts");
+		global::AnimationEvent events = pet.animControler.animEvent;
+		Assert.True(events.GetAnimEventCount(clip) > 0, clip + " has its event (AnimationEvent/P_<EngName>.xml)");
+		events.ClearAnimEvent("attack01");
+		events.ClearAnimEvent("attack02");
+		// The partner is made to last and the monsters' blows kept from stunning or felling it (that cuts its skill clip).
+		pet.m_hp = pet.m_fullhp = 1e6f;
+		pet.m_stunP = pet.m_DownP = float.MaxValue;
+		// PetAI2 picks among the ready skills at random (clip skill0N for skill N): the others are kept from readiness.
+		PetAI2 ai = pet.GetComponent<PetAI2>();
+		for (int i = 0; i < ai.skillList.Count; i++)
+			if ("skill0" + (i + 1) != clip)
+				ai.skillList[i].RunCondition = float.MaxValue;
+		// PetAI2 sets curskill when it plays a skill clip (PlaySkill). Any monster (made to last) losing HP after that counts.
+		System.Collections.Generic.Dictionary<Enemy, float> hp = new System.Collections.Generic.Dictionary<Enemy, float>();
+		bool played = false, landed = false;
+		Dungeon.RunUntil(() =>
+		{
+			played |= pet.curskill == clip;
+			foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
+			{
+				float last;
+				if (!hp.TryGetValue(e, out last))
+					e.m_hp = e.m_fullhp = 1e7f;
+				else if (played && e.m_hp < last)
+					landed = true;
+				hp[e] = e.m_hp;
+			}
+			return landed;
+		}, 60f);
+		Assert.True(played, "partner " + partner + " plays " + clip);
+		Assert.True(landed, "partner " + partner + "'s " + clip + " lands damage");
+	}
+
+	[Theory]
 	[InlineData(2, 20100)]  // the Mage: fire strike (FireBall from Mage.shotposition, its blast AddEffectRange)
 	[InlineData(2, 20200)]  // blizzard (trigger bullets around the hero)
 	[InlineData(2, 20300)]  // chain lightning (Effect/Mage_LightingBolt from Mage.shotposition)
 	[InlineData(2, 20400)]  // the arcane beam (Mage.shotposition, EffectChild slots 9 and 10)
+	[InlineData(2, 20600)]  // ice field (slot 5: Effect/Mage_IceField's SplashEffect)
+	[InlineData(2, 20800)]  // thunder strike (slot 7: Effect/Mage_ThunderStrike's SplashEffect)
 	[InlineData(3, 30100)]  // the Berserker: whirlwind (AddEffectRange around him)
 	[InlineData(3, 30200)]  // pulverize (EffectChild slot 8's sphere)
 	[InlineData(3, 30300)]  // war stamp (slot 2's sphere)
 	[InlineData(3, 30400)]  // frenzy (slot 5's sphere)
+	[InlineData(3, 30600)]  // harvest (onHarverstDamage: within 5 of him)
+	[InlineData(3, 30800)]  // thunder stroke (slot 7's sphere)
+	[InlineData(3, 30500)]  // battle roar (onBattleRoar_1: AddEffectRange around him)
+	[InlineData(3, 30700)]  // ice blade (slot 4: a TurnAroundBullet that flies out and back)
 	[InlineData(4, 40100)]  // the Hunter (Hawkeye): rapid shot (arrows from slot 0)
 	[InlineData(4, 40200)]  // multiple shot (skill06: a fan of arrows)
 	[InlineData(4, 40300)]  // flame arrow (skill03: Effect/HunterFlameArrow)
