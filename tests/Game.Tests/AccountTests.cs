@@ -32,14 +32,6 @@ public class AccountTests
 		}
 	}
 
-	static StringWriter s_Log;
-
-	static string LogTail()
-	{
-		string text = s_Log == null ? "" : s_Log.ToString();
-		return "\n--- log ---\n" + (text.Length > 4000 ? text.Substring(text.Length - 4000) : text);
-	}
-
 	static GameObject At(string path)
 	{
 		return Device.FindPath(path);
@@ -58,29 +50,8 @@ public class AccountTests
 	[Fact]
 	public void AnIdAccountNeedsASixToTwelveCharacterPasswordThenSignsIn()
 	{
-		FreshWorld();
-		GameServer.Server.GatewayPort = FreePort();
-		GameServer.Server.GamePort = FreePort();
-		GameServer.Server.ChatPort = FreePort();
-		GameServer.Server.HttpPort = FreePort();
-		GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
-		GameServer.Server.Start();
-
-		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
-		ushort port = BiDefine.PORT;
-		string data = Path.Combine(Path.GetTempPath(), "account-" + Guid.NewGuid().ToString("N"));
 		string id = "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		Program.Settings settings;
-		Assert.Null(Program.Settings.Parse(new[] {
-			"--server", "127.0.0.1",
-			"--port", GameServer.Server.GatewayPort.ToString(),
-			"--http", GameServer.Server.HttpPort.ToString(),
-			"--data", data }, out settings));
-		Program.Apply(settings);
-
-		TextWriter console = Device.Out;
-		s_Log = new StringWriter();
-		Device.Out = s_Log;
+		Boot();
 		try
 		{
 			// This device once signed in with an ID account (logo.cs reads the saved AccountType on the touch).
@@ -125,15 +96,7 @@ public class AccountTests
 		}
 		finally
 		{
-			Device.Out = console;
-			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
-				Networker.Instance.mIOCPClient.closeSocket();
-			FreshWorld();
-			Device.DataPath = dataPath;
-			BiDefine.IP = ip;
-			BiDefine.PORT = port;
-			DqGlobal.FtpRoot = ftpRoot;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			Leave();
 		}
 	}
 
@@ -143,29 +106,8 @@ public class AccountTests
 	[Fact]
 	public void AnOlderClientGetsTheUpdatePopupAndTheMarketLink()
 	{
-		FreshWorld();
-		GameServer.Server.GatewayPort = FreePort();
-		GameServer.Server.GamePort = FreePort();
-		GameServer.Server.ChatPort = FreePort();
-		GameServer.Server.HttpPort = FreePort();
 		GameServer.Server.RequiredVersion = 2;
-		GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
-		GameServer.Server.Start();
-
-		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
-		ushort port = BiDefine.PORT;
-		string data = Path.Combine(Path.GetTempPath(), "update-" + Guid.NewGuid().ToString("N"));
-		Program.Settings settings;
-		Assert.Null(Program.Settings.Parse(new[] {
-			"--server", "127.0.0.1",
-			"--port", GameServer.Server.GatewayPort.ToString(),
-			"--http", GameServer.Server.HttpPort.ToString(),
-			"--data", data }, out settings));
-		Program.Apply(settings);
-
-		TextWriter console = Device.Out;
-		s_Log = new StringWriter();
-		Device.Out = s_Log;
+		Boot();
 		try
 		{
 			Device.LoadScene(Program.FirstScene);
@@ -178,13 +120,7 @@ public class AccountTests
 		finally
 		{
 			GameServer.Server.RequiredVersion = 0;
-			Device.Out = console;
-			FreshWorld();
-			Device.DataPath = dataPath;
-			BiDefine.IP = ip;
-			BiDefine.PORT = port;
-			DqGlobal.FtpRoot = ftpRoot;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			Leave();
 		}
 	}
 

@@ -30,7 +30,7 @@ public class HeroTests
 	}
 
 	// The engine's log of this run (console commands, scene loads, the game's Debug.Log, exceptions).
-	static StringWriter s_Log;
+	internal static StringWriter s_Log;
 
 	internal static string LogTail()
 	{
@@ -60,8 +60,9 @@ public class HeroTests
 	static ushort s_Port;
 	static TextWriter s_Console;
 
-	// A fresh world and server (Leave puts back what this changes), and scene 0 up to the title.
-	internal static void Start()
+	// A fresh world and server, the game pointed at it with a fresh device folder, the log kept (Leave puts back what
+	// this changes).
+	internal static void Boot()
 	{
 		FreshWorld();
 		GameServer.Server.GatewayPort = FreePort();
@@ -82,6 +83,12 @@ public class HeroTests
 		s_Console = Device.Out;
 		s_Log = new StringWriter();
 		Device.Out = s_Log;
+	}
+
+	// Boot, and scene 0 up to the title.
+	internal static void Start()
+	{
+		Boot();
 		Device.LoadScene(Program.FirstScene);
 		Assert.True(RunUntil(() => At("logo/TapPlz") != null, 30), "the title did not come up" + LogTail());
 	}
@@ -291,7 +298,8 @@ public class HeroTests
 			string pet = DataLoader.m_PetDataList.GetData(AccountOf("Visitor1").Partners[0].Code).Name;
 			Assert.True(RunUntil(() => { if (At("SearchPetUI") == null) Device.Execute("tap OtherUserUI/BtnPanel/Pet"); Frames(5); return At("SearchPetUI/Itembox1/ModelStatus/Lab_Name") != null && Text("SearchPetUI/Itembox1/ModelStatus/Lab_Name") == pet; }, 10),
 				"SearchPetUI did not show the partner " + pet + LogTail());
-			Do("tap SearchPetUI/BtnPanel/Btn_Back");
+			// A tap while a request is out is ignored (the UI lock): tap again until the screen is gone.
+			Assert.True(RunUntil(() => { if (At("SearchPetUI") != null) Device.Execute("tap SearchPetUI/BtnPanel/Btn_Back"); Frames(5); return At("SearchPetUI") == null; }, 10), "SearchPetUI did not close" + LogTail());
 
 			// Battle: the game's message.
 			Assert.True(RunUntil(() => { Device.Execute("tap OtherUserUI/BtnPanel/Battle"); Frames(5); return At("OkPopupUI/LabelPanel/Text") != null; }, 10), "no message for Battle" + LogTail());
