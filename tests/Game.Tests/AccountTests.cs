@@ -1,13 +1,7 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Xunit;
 using static FirstRunTests;
 using static HeroTests;
-using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
 /// <summary>
@@ -15,36 +9,28 @@ using Device = UnityEngine.Player;
 /// process: a device that saved AccountType 1 shows LoginUI's ID panel on the title's touch; an unknown id is
 /// refused by the gateway, MakeID keeps the game's 6-12 character password rule, and a good one makes the account
 /// (RegidReq), saves AccountType 1 and signs in, so the game asks for the nickname. The world is reset before
-/// and after as FirstRunTests does.
+/// and after (HeroTests.Boot and Leave).
 /// </summary>
 [Collection("Engine")]
 public class AccountTests
 {
-	// FreePort, FreshWorld and RunUntil are FirstRunTests' (using static).
+	// RunUntil is FirstRunTests'; Boot, ToLobby, Leave, AccountOf, Do, At, Text, Popup and LogTail are HeroTests' (using static).
 
-	static void Do(string command)
+	// A new guest in the lobby as NICK, the test, then AFTER (what the test set put back) and the world left as a new process
+	// finds it.
+	static void InLobby(string nick, Action test, Action after = null)
 	{
-		Device.Execute(command);
-		for (int i = 0; i < 2; i++)
+		try
 		{
-			Device.Step(1);
-			Thread.Sleep(5);
+			ToLobby(nick);
+			test();
 		}
-	}
-
-	static GameObject At(string path)
-	{
-		return Device.FindPath(path);
-	}
-
-	// Waits for the game's popup, returns its text and closes it.
-	static string Popup()
-	{
-		Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 10), "no popup" + LogTail());
-		string text = At("OkPopupUI/LabelPanel/Text").GetComponent<UILabel>().text;
-		Do("tap OkPopupUI/BtnPanel/OK");
-		Assert.True(RunUntil(() => At("OkPopupUI") == null, 5), "the popup did not close" + LogTail());
-		return text;
+		finally
+		{
+			if (after != null)
+				after();
+			Leave();
+		}
 	}
 
 	[Fact]
@@ -112,7 +98,7 @@ public class AccountTests
 		{
 			Device.LoadScene(Program.FirstScene);
 			Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 20), "no update popup" + LogTail());
-			Assert.Equal(BiLocalization.Get(201378), At("OkPopupUI/LabelPanel/Text").GetComponent<UILabel>().text);
+			Assert.Equal(BiLocalization.Get(201378), Text("OkPopupUI/LabelPanel/Text"));
 			Do("tap OkPopupUI/BtnPanel/OK");
 			Assert.Contains("OpenURL http://127.0.0.1:" + GameServer.Server.HttpPort + "/market", s_Log.ToString());
 			Assert.True(At("logo") == null, "the game went on to the title" + LogTail());
@@ -130,7 +116,7 @@ public class AccountTests
 	static void Options(string button)
 	{
 		string ui = At("GameUI") != null ? "GameUI" : "LobbyUI";
-		Assert.True(RunUntil(() => { if (At("OptionUI") == null) Device.Execute("tap " + ui + "/Top_Right/Ani_0/Btn_Setting"); return At("OptionUI/Btn_Setting") != null; }, 10), "no OptionUI" + HeroTests.LogTail());
+		Assert.True(RunUntil(() => { if (At("OptionUI") == null) Device.Execute("tap " + ui + "/Top_Right/Ani_0/Btn_Setting"); return At("OptionUI/Btn_Setting") != null; }, 10), "no OptionUI" + LogTail());
 		if (button != null)
 			Do("tap OptionUI/Btn_Setting/" + button);
 	}
@@ -138,9 +124,8 @@ public class AccountTests
 	[Fact]
 	public void OptionsAreSavedReadBackAndAFailedGuestLinkChangesNothing()
 	{
-		try
+		InLobby("Opt1", () =>
 		{
-			ToLobby("Opt1");
 			Options(null);
 			Do("tap OptionUI/Btn_Check/BGMSound");
 			Do("tap OptionUI/Btn_Check/NoneLight");
@@ -149,18 +134,14 @@ public class AccountTests
 			Assert.Equal(2, gamemanager.Instance.shadowoption);
 			// The link to Google: the sign-in stand-in answers "not signed in", the game unlocks and stays a guest.
 			Do("tap OptionUI/Btn_Setting/Google");
-			Assert.True(RunUntil(() => HeroTests.LogTail().Contains("OnIDChangeResult : Fail"), 10), "no link answer" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => LogTail().Contains("OnIDChangeResult : Fail"), 10), "no link answer" + LogTail());
 			Assert.Equal(7, NetDataManager.Instance.AccountType);
 			Do("tap OptionUI/Btn_Back");
 			// Opened again, the toggles show what was saved.
 			Options(null);
 			Assert.False(At("OptionUI/Btn_Check/BGMSound").GetComponent<UIToggle>().value);
 			Assert.True(At("OptionUI/Btn_Check/NoneLight").GetComponent<UIToggle>().value);
-		}
-		finally
-		{
-			Leave();
-		}
+		});
 	}
 
 	[Fact]
@@ -168,72 +149,52 @@ public class AccountTests
 	{
 		// ServerSelectUI keeps the current season only while it is below the number of channels in the world list.
 		GameServer.Gateway.Channels = 4;
-		try
+		InLobby("Season1", () =>
 		{
-			ToLobby("Season1");
 			Options("ServerChange");
-			Assert.True(RunUntil(() => At("ServerSelectUI/CurrentServer/Lab_Season") != null && At("ServerSelectUI/ChannelClipingPanel/ListPanel/SeasonList") != null, 10), "no season list" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => At("ServerSelectUI/CurrentServer/Lab_Season") != null && At("ServerSelectUI/ChannelClipingPanel/ListPanel/SeasonList") != null, 10), "no season list" + LogTail());
 			// Sorted by clan level, then season: Season 1 (played), Season 3, Season 2.
 			Do("tap UIMgr/UI Root/ServerSelectUI/ChannelClipingPanel/ListPanel/SeasonList#2");
 			Do("tap ServerSelectUI/Btn_Entrance");
-			Assert.True(RunUntil(() => NetDataManager.Instance.currentSeason == 2 && At("LobbyUI/Top/Ani_0/Gold/Label") != null, 30), "not back in the lobby on season 2" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => NetDataManager.Instance.currentSeason == 2 && At("LobbyUI/Top/Ani_0/Gold/Label") != null, 30), "not back in the lobby on season 2" + LogTail());
 			Assert.Equal(2, AccountOf("Season1").Season);
-		}
-		finally
-		{
-			GameServer.Gateway.Channels = 1;
-			gamemanager.Instance.isChangeSeason = false;
-			Leave();
-		}
+		}, () => { GameServer.Gateway.Channels = 1; gamemanager.Instance.isChangeSeason = false; });
 	}
 
 	[Fact]
 	public void AChannelChangeReconnectsToTheChosenChannelInTown()
 	{
 		GameServer.Gateway.Channels = 2;
-		try
+		InLobby("Mover1", () =>
 		{
-			ToLobby("Mover1");
-			Assert.True(RunUntil(() => { if (At("GameUI") == null && At("LobbyUI") != null) Device.Execute("tap LobbyUI/Bot_Left/Ani_2/Btn_Town"); return At("GameUI/Top_Right/Ani_0/Btn_Chat") != null && gamemanager.Instance.currentscene == "Village00"; }, 30), "not in town" + HeroTests.LogTail());
-			Assert.True(RunUntil(() => { if (At("ChattingUI") == null) Device.Execute("tap GameUI/Top_Right/Ani_0/Btn_Chat"); return At("ChattingUI/Btn_Channel") != null; }, 10), "no chat" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => { if (At("GameUI") == null && At("LobbyUI") != null) Device.Execute("tap LobbyUI/Bot_Left/Ani_2/Btn_Town"); return At("GameUI/Top_Right/Ani_0/Btn_Chat") != null && gamemanager.Instance.currentscene == "Village00"; }, 30), "not in town" + LogTail());
+			Assert.True(RunUntil(() => { if (At("ChattingUI") == null) Device.Execute("tap GameUI/Top_Right/Ani_0/Btn_Chat"); return At("ChattingUI/Btn_Channel") != null; }, 10), "no chat" + LogTail());
 			Do("tap ChattingUI/Btn_Channel");
-			Assert.True(RunUntil(() => At("UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1") != null, 10), "no channel list" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => At("UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1") != null, 10), "no channel list" + LogTail());
 			// Enter with no channel chosen: the game's message.
 			RunUntil(() => { if (At("OkPopupUI") == null) Device.Execute("tap ChannelSelectUI/Btn_Entrance"); return At("OkPopupUI") != null; }, 10);
 			Assert.Equal(BiLocalization.Get(201312), Popup());
 			Do("tap UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1");
 			Do("tap ChannelSelectUI/Btn_Entrance");
 			// WorldLogout, reconnect, WorldLogin, CharacterSelect, TownInit: back in the town.
-			Assert.True(RunUntil(() => !Networker.Instance.onReChannelConnect && AccountOf("Mover1").SelectedHero != 0 && System.Linq.Enumerable.Any(GameServer.Server.Others(null), o => o.InTown && o.Acc.Nick == "Mover1"), 15), "no reconnect" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => !Networker.Instance.onReChannelConnect && AccountOf("Mover1").SelectedHero != 0 && System.Linq.Enumerable.Any(GameServer.Server.Others(null), o => o.InTown && o.Acc.Nick == "Mover1"), 15), "no reconnect" + LogTail());
 			Assert.Equal(BiLocalization.Get(100634) + " 2", NetDataManager.Instance.selectChannelName);
-		}
-		finally
-		{
-			GameServer.Gateway.Channels = 1;
-			Leave();
-		}
+		}, () => { GameServer.Gateway.Channels = 1; });
 	}
 
 	[Fact]
 	public void ChangingTheLanguageReloadsTheTextAndSignsOutToTheTitle()
 	{
-		try
+		InLobby("Lang1", () =>
 		{
-			ToLobby("Lang1");
 			Options("Language");
-			Assert.True(RunUntil(() => At("LanguageUI/Confirm") != null, 10), "no LanguageUI" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => At("LanguageUI/Confirm") != null, 10), "no LanguageUI" + LogTail());
 			Do("tap LanguageUI/Bg/Country/DE");
 			Do("tap LanguageUI/Confirm");
-			Assert.True(RunUntil(() => At("logo/TapPlz") != null && At("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch") != null, 30), "not back at the title" + HeroTests.LogTail());
+			Assert.True(RunUntil(() => At("logo/TapPlz") != null && At("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch") != null, 30), "not back at the title" + LogTail());
 			Assert.Equal((int)BiLocalizationLanguage.DE, UnityEngine.PlayerPrefs.GetInt("Language"));
-			Assert.Equal("Bildschirm berühren", At("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch").GetComponent<UILabel>().text);
+			Assert.Equal("Bildschirm berühren", Text("LoginUI/BGPanel/TitleImage/TapPlz/Lab_Touch"));
 			Assert.False(NetDataManager.Instance.m_IsLogin);
-		}
-		finally
-		{
-			PackageBuildMgr.sLocalizationLanguage = BiLocalizationLanguage.US;
-			BiLocalization.FirstLoad();
-			Leave();
-		}
+		}, () => { PackageBuildMgr.sLocalizationLanguage = BiLocalizationLanguage.US; BiLocalization.FirstLoad(); });
 	}
 }

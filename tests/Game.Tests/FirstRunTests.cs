@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
+using static HeroTests;
 using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
@@ -88,83 +88,23 @@ public class FirstRunTests
 		return done();
 	}
 
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Device.Step(1);
-			Thread.Sleep(5);
-		}
-	}
-
-	// The engine's log of this run (console commands, scene loads, the game's Debug.Log, exceptions).
-	static StringWriter s_Log;
-
-	static string LogTail()
-	{
-		string text = s_Log == null ? "" : s_Log.ToString();
-		return "\n--- log ---\n" + (text.Length > 4000 ? text.Substring(text.Length - 4000) : text);
-	}
-
-	static GameObject At(string path)
-	{
-		return Device.FindPath(path);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = At(path);
-		Assert.True(go != null, "nothing on screen at " + path);
-		return go.GetComponent<UILabel>().text;
-	}
-
-	static void Do(string command)
-	{
-		Device.Execute(command);
-		Frames(2);
-	}
-
 	// Submits a nickname and returns the text of the popup the game answers with, then closes it.
 	static string RefusedNickname(string nick)
 	{
 		Do("type LoginUI/NickName/Input " + nick);
 		Do("tap LoginUI/NickName/BtnPanel/OK");
-		Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 5), "no popup for the nickname '" + nick + "'" + LogTail());
-		string text = Text("OkPopupUI/LabelPanel/Text");
-		Do("tap OkPopupUI/BtnPanel/OK");
-		Assert.True(RunUntil(() => At("OkPopupUI") == null, 5), "the popup did not close" + LogTail());
-		return text;
+		return Popup();
 	}
 
 	[Fact]
 	public void ANewGuestReachesTheLobbyWithTheServersGoldCubicAndAp()
 	{
-		FreshWorld();
-		GameServer.Server.GatewayPort = FreePort();
-		GameServer.Server.GamePort = FreePort();
-		GameServer.Server.ChatPort = FreePort();
-		GameServer.Server.HttpPort = FreePort();
-		GameServer.World.LoadTables(Path.Combine(AppContext.BaseDirectory, "Resources", "Data"));
-		GameServer.Server.Start();
-
-		string dataPath = Device.DataPath, ip = BiDefine.IP, ftpRoot = DqGlobal.FtpRoot;
-		ushort port = BiDefine.PORT;
-		string data = Path.Combine(Path.GetTempPath(), "first-run-" + Guid.NewGuid().ToString("N"));
-		Program.Settings settings;
-		Assert.Null(Program.Settings.Parse(new[] {
-			"--server", "127.0.0.1",
-			"--port", GameServer.Server.GatewayPort.ToString(),
-			"--http", GameServer.Server.HttpPort.ToString(),
-			"--data", data }, out settings));
-		Program.Apply(settings);
-		Assert.Equal("127.0.0.1", BiDefine.IP);
-		Assert.Equal("http://127.0.0.1:" + GameServer.Server.HttpPort, DqGlobal.FtpRoot);
-
-		TextWriter console = Device.Out;
-		s_Log = new StringWriter();
-		Device.Out = s_Log;
+		// The start's options point the game at the server stand-in with a fresh device folder (HeroTests.Boot).
+		Boot();
 		try
 		{
+			Assert.Equal("127.0.0.1", BiDefine.IP);
+			Assert.Equal("http://127.0.0.1:" + GameServer.Server.HttpPort, DqGlobal.FtpRoot);
 			Device.LoadScene(Program.FirstScene);
 
 			// Version check, patch step, tables, title.
@@ -197,10 +137,7 @@ public class FirstRunTests
 			Frames(10);
 
 			// What the server sent, as NetDataManager holds it.
-			GameServer.Account account = null;
-			foreach (GameServer.Account a in GameServer.World.ByIdx.Values)
-				if (a.Nick == "Hero1")
-					account = a;
+			GameServer.Account account = AccountOf("Hero1");
 			Assert.NotNull(account);
 			NetDataManager net = NetDataManager.Instance;
 			Assert.Equal("Hero1", net.NicName);
@@ -232,16 +169,8 @@ public class FirstRunTests
 		}
 		finally
 		{
-			Device.Out = console;
 			// Leave the world as a new process would find it, for the tests that follow.
-			if (Networker.Instance != null && Networker.Instance.mIOCPClient != null)
-				Networker.Instance.mIOCPClient.closeSocket();
-			FreshWorld();
-			Device.DataPath = dataPath;
-			BiDefine.IP = ip;
-			BiDefine.PORT = port;
-			DqGlobal.FtpRoot = ftpRoot;
-			try { Directory.Delete(data, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+			Leave();
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -13,28 +12,33 @@ using Engine = UnityEngine.Player;
 /// (its own ports), with the game's own IOCPClient. Until the start reaches the Lobby this stands
 /// in for the login: the account is made in the server's World, the client gets the account
 /// record and hero list that the login answers would give, both from the server's own writers.
+/// QuestBench and PartnerBench are built of the same pieces (Start, NewAccount, Load, SignIn, InTown, Pump, Do).
 /// </summary>
 public static class ForgeHarness
 {
-	// Free ports, asked of the system (several test runs may share the machine).
 	public static int GamePort;
-	static bool s_serverUp;
 	public static GameServer.Account Acc;
 	public static StringWriter Log = new StringWriter();
 
+	/// <summary>The repo: found up from the test binary, the current folder, or this source file (builds may sit outside it).</summary>
 	public static string Repo
 	{
 		get
 		{
-			string d = Here();
-			for (int i = 0; i < 10 && d != null; i++)
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Path.GetDirectoryName(SourceFile()) })
 			{
-				if (File.Exists(Path.Combine(d, "Game.sln"))) return d;
-				d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+				string d = start;
+				for (int i = 0; i < 10 && !string.IsNullOrEmpty(d); i++)
+				{
+					if (File.Exists(Path.Combine(d, "Game.sln"))) return d;
+					d = Path.GetDirectoryName(d.TrimEnd(Path.DirectorySeparatorChar));
+				}
 			}
 			throw new InvalidOperationException("repo not found");
 		}
 	}
+
+	static string SourceFile([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
 
 	// A free port below 32768: the game carries server ports as shorts (the world list's game port, the chat port), and other
 	// benches reuse the server started here.
@@ -50,60 +54,84 @@ public static class ForgeHarness
 		throw new InvalidOperationException("no free port below 32768");
 	}
 
-	static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
-
 	/// <summary>A fresh account and the client set up as after the login: tables, the managers, the hero, the connection.</summary>
 	public static void Boot()
+	{
+		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game).
+		UIMgr ui = UnityEngine.Object.FindObjectOfType(typeof(UIMgr)) as UIMgr;
+		if (ui != null) ui.CloseAllPopup();
+		Start("Forge17", Path.Combine(Path.GetTempPath(), "forge17-data"), Log);
+		Acc = NewAccount("forge", "Smith");
+		Load("Forge17");
+		SignIn(Acc);
+		InTown(false);
+	}
+
+	/// <summary>The bench's device: the engine's folders (scene 0 as SCENE, without the version check and with no first
+	/// screen, next to the other scenes; DATA as the device's folder) and log, and the server.</summary>
+	internal static void Start(string scene, string data, TextWriter log)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		string repo = Repo;
 		Engine.ResourcesPath = Path.Combine(repo, "src", "Resources");
-		string scenes = Path.Combine(Path.GetTempPath(), "forge17-scenes");
+		string scenes = Path.Combine(Path.GetTempPath(), scene.ToLowerInvariant() + "-scenes-" + Environment.ProcessId);
 		Directory.CreateDirectory(scenes);
 		foreach (string f in Directory.GetFiles(Path.Combine(repo, "src", "Scenes"))) File.Copy(f, Path.Combine(scenes, Path.GetFileName(f)), true);
-		// Scene 0 without the version check and with no first screen (a bare main screen is opened below).
-		File.WriteAllLines(Path.Combine(scenes, "Forge17.scene"), File.ReadAllLines(Path.Combine(repo, "src", "Scenes", "Start.scene"))
+		File.WriteAllLines(Path.Combine(scenes, scene + ".scene"), File.ReadAllLines(Path.Combine(repo, "src", "Scenes", "Start.scene"))
 			.Select(l => l.StartsWith("PackageBuildMgr ") && l.Contains(" : ") ? "PackageBuildMgr : PackageBuildMgr" : l)
 			.Select(l => l.StartsWith("UIMgr UIMgr.startUI") ? "UIMgr UIMgr.startUI = \"\"" : l));
 		Engine.ScenesPath = scenes;
-		Engine.DataPath = Path.Combine(Path.GetTempPath(), "forge17-data");
-		Engine.Out = Log;
+		Engine.DataPath = data;
+		Engine.Out = log;
 
 		// One server per test process: started here unless another test started it already (then its ports are used).
-		if (!s_serverUp && GameServer.Server.Handlers.Count == 0)
+		if (GameServer.Server.Handlers.Count == 0)
 		{
 			GameServer.Server.GatewayPort = FreePort(); GameServer.Server.GamePort = FreePort();
 			GameServer.Server.ChatPort = FreePort(); GameServer.Server.HttpPort = FreePort();
 			GameServer.World.LoadTables(Path.Combine(repo, "src", "Resources", "Data"));
+			if (GameServer.Server.FilesDir == null) GameServer.Server.FilesDir = Path.Combine(repo, "patch");
 			GameServer.Server.Start();
 		}
-		s_serverUp = true;
 		GamePort = GameServer.Server.GamePort;
-		lock (GameServer.World.Sync)
-			Acc = GameServer.World.Create("7:forge" + Guid.NewGuid().ToString("N").Substring(0, 8), "forge", "", 7);
-		Acc.Nick = "Smith";
+	}
 
-		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game).
-		UIMgr ui = UnityEngine.Object.FindObjectOfType(typeof(UIMgr)) as UIMgr;
-		if (ui != null) ui.CloseAllPopup();
-		Engine.LoadScene("Forge17");
+	/// <summary>A new guest account in the server's World (its new-account state), named NICK.</summary>
+	internal static GameServer.Account NewAccount(string login, string nick)
+	{
+		GameServer.Account acc;
+		lock (GameServer.World.Sync)
+			acc = GameServer.World.Create("7:" + login + Guid.NewGuid().ToString("N").Substring(0, 8), login, "", 7);
+		acc.Nick = nick;
+		return acc;
+	}
+
+	/// <summary>The bench's scene loaded, then the tables.</summary>
+	internal static void Load(string scene)
+	{
+		Engine.LoadScene(scene);
 		Engine.Step(2);
 		DataLoader.LoadAll();
 		Engine.Step(1);
+	}
 
+	/// <summary>What the login answers give ACC, and the game's own client connected to the game server as ACC.</summary>
+	internal static void SignIn(GameServer.Account acc)
+	{
 		// What the login answers give (OnProtocol.ResponseWorldLogin / ResponseCharacterList), from the server's writers.
 		NetDataManager nd = NetDataManager.Instance;
 		nd.item.Clear();
 		nd.characterStatus.Clear();
+		nd.PartnerData = null;
 		Net.PacketWorldLoginAns user = new Net.PacketWorldLoginAns();
-		user.deserialize(GameServer.Gateway.WorldLoginAns(new GameServer.Ans(3001), Acc).Fields());
+		user.deserialize(GameServer.Gateway.WorldLoginAns(new GameServer.Ans(3001), acc).Fields());
 		nd.userData = user;
-		nd.AccountIDX = Acc.Idx;
+		nd.AccountIDX = acc.Idx;
 		nd.characterList.Clear();
-		foreach (GameServer.Hero h in Acc.Heroes)
+		foreach (GameServer.Hero h in acc.Heroes)
 		{
-			int[] w = GameServer.World.Worn(Acc, h);
+			int[] w = GameServer.World.Worn(acc, h);
 			nd.characterList.Add(new Net.CharacterListCharacterInfo
 			{
 				CharacterIDX = h.Idx, Slot = h.Slot, Job = h.Job, LV = h.LV, EXP = h.Exp,
@@ -113,42 +141,45 @@ public static class ForgeHarness
 		}
 		nd.playCharacter = nd.characterList[0];
 
-		// The hero standing in town (VillageMode spawns it in the Lobby).
-		gamemanager.Instance.currentscene = "Lobby";
-		GameObject hero = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Data/Pc/Guardian_Lobby"));
-		gamemanager.Instance.localplayer = hero.GetComponent<Player>();
-
 		// The game's own client connected to the game server; the server session is this account's.
 		Networker.Instance.StartIOCPClient();
-		int before;
-		lock (GameServer.Server.Sessions) before = GameServer.Server.Sessions.Count;
 		if (!Networker.Instance.mIOCPClient.Connect("127.0.0.1", (ushort)GamePort, Networker.Instance)) throw new InvalidOperationException("no game server");
 		for (int i = 0; i < 200; i++)
 		{
 			lock (GameServer.Server.Sessions)
 			{
 				GameServer.Session s = GameServer.Server.Sessions.LastOrDefault(x => x.Port == GamePort && x.Acc == null);
-				if (s != null) { s.Acc = Acc; break; }
+				if (s != null) { s.Acc = acc; break; }
 			}
 			Thread.Sleep(10);
 		}
 		nd.m_ConnectServer = SERVER.Game;
 		nd.m_IsLogin = true;
-
-		// A main screen under the popups (IOCPClient.send asks the current screen whether it may reconnect). The town
-		// screen GameUI is the start's (issue 12) and opens the Lobby's whole round of requests and popups, so a bare
-		// screen stands in for it here; its Btn_Hero / Btn_Forge do exactly OpenPopUp("HeroUI" / "ForgeUI", true).
-		BiSingleton<UIMgr>.Instance.Open("CI");
-		Pump();
 	}
 
-	/// <summary>Runs frames until the client has no request waiting for its answer (and a few more).</summary>
-	public static void Pump(float maxSeconds = 5f)
+	/// <summary>The hero standing in town (VillageMode spawns it in the Lobby), and a main screen under the popups.</summary>
+	internal static void InTown(bool keepAlive)
+	{
+		gamemanager.Instance.currentscene = "Lobby";
+		GameObject hero = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Data/Pc/Guardian_Lobby"));
+		gamemanager.Instance.localplayer = hero.GetComponent<Player>();
+		// IOCPClient.send asks the current screen whether it may reconnect. The town screen GameUI is the start's (issue 12)
+		// and opens the Lobby's whole round of requests and popups, so a bare screen stands in for it here; its Btn_Hero /
+		// Btn_Forge do exactly OpenPopUp("HeroUI" / "ForgeUI", true).
+		BiSingleton<UIMgr>.Instance.Open("CI");
+		Pump(5f, keepAlive);
+	}
+
+	/// <summary>Runs frames until the client has no request waiting for its answer (and a few more). KEEPALIVE: without the
+	/// town screen's periodic requests (event list, town status), which keep the answers coming and so IOCPClient's 10 s
+	/// silence timer from closing the socket, the bench resets that timer.</summary>
+	public static void Pump(float maxSeconds = 5f, bool keepAlive = false)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(maxSeconds);
 		int quiet = 0;
 		while (DateTime.UtcNow < end && quiet < 6)
 		{
+			if (keepAlive) Networker.Instance.mIOCPClient.TimeOut = 10f;
 			Engine.Step(1);
 			Thread.Sleep(15);
 			bool waiting = Networker.Instance.mIOCPClient != null && Networker.Instance.mIOCPClient.mSendPacketList.Count > 0;
@@ -157,13 +188,20 @@ public static class ForgeHarness
 	}
 
 	/// <summary>A console command as the player types it (tap PATH, screen, ...), then the answers it starts.</summary>
-	public static string Do(string line)
+	public static string Do(string line) { return Do(Log, line, false); }
+
+	/// <summary>Do, for a bench with its own LOG.</summary>
+	internal static string Do(StringWriter log, string line, bool keepAlive)
 	{
-		int mark = Log.GetStringBuilder().Length;
-		float wait = Engine.Execute(line);
-		if (wait > 0) Engine.RunFor(wait);     // `wait SECONDS`: game time passes (frames run)
-		Pump();
-		return Log.GetStringBuilder().ToString(mark, Log.GetStringBuilder().Length - mark);
+		int mark = log.GetStringBuilder().Length;
+		// `wait SECONDS`: game time passes (frames run), a second at a time.
+		for (float wait = Engine.Execute(line); wait > 0; wait -= 1f)
+		{
+			if (keepAlive) Networker.Instance.mIOCPClient.TimeOut = 10f;
+			Engine.RunFor(Math.Min(1f, wait));
+		}
+		Pump(5f, keepAlive);
+		return log.GetStringBuilder().ToString(mark, log.GetStringBuilder().Length - mark);
 	}
 
 	/// <summary>What GameUI's menu button does (Btn_Hero: OpenPopUp("HeroUI", true); Btn_Forge: ForgeUI), then the answers.</summary>

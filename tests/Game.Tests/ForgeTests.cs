@@ -39,8 +39,7 @@ public class ForgeTests
 	[Fact]
 	public void EquipFromTheBagSwapsTheSlotAndUnequipEmptiesIt()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		GameServer.ItemRec fine = acc.Items.Single(r => r.Code == 117101);
 		GameServer.ItemRec novice = acc.Items.Single(r => r.Code == 117017 && r.HeroIdx == acc.SelectedHero);
 		ForgeHarness.OpenPopUp("HeroUI");
@@ -70,6 +69,15 @@ public class ForgeTests
 	}
 
 	const string Root = "UIMgr/UI Root";
+
+	/// <summary>The bench (ForgeHarness.Boot), its account at clan level LV on the server and in the client's record.</summary>
+	static GameServer.Account Boot(short lv = 1)
+	{
+		ForgeHarness.Boot();
+		ForgeHarness.Acc.ClanLV = lv;
+		NetDataManager.Instance.userData.ClanLV = lv;
+		return ForgeHarness.Acc;
+	}
 
 	static GameServer.ItemRec Grant(int code, int count = 1)
 	{
@@ -101,8 +109,7 @@ public class ForgeTests
 	[Fact]
 	public void SellAnEquipmentThenGradeSellTheRestOneRequestPerAnswer()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		Grant(115015); Grant(111015);                 // two grade-1 pieces besides the grade-2 Fine weapon
 		GameServer.ItemRec rare = Grant(117201);      // grade 3: stays
 		int gold = acc.Gold;
@@ -134,8 +141,7 @@ public class ForgeTests
 	[Fact]
 	public void SellPartOfAStackWithTheSalePopup()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		GameServer.ItemRec ore = Grant(400001, 5);
 		int gold = acc.Gold;
 		ForgeHarness.OpenPopUp("HeroUI");
@@ -166,8 +172,7 @@ public class ForgeTests
 	[Fact]
 	public void EnchantCostsWhatTheScreenShowsAndTellsTheResult()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		GameServer.ItemRec main = Grant(117201);     // grade 3
 		GameServer.ItemRec mat = Grant(115015);      // grade 1: two grades below
 		OpenEnchantFor(117201);
@@ -196,8 +201,7 @@ public class ForgeTests
 	[Fact]
 	public void EnchantIsRefusedAtAGradeGapOfFiveAndWithoutTheGold()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		Grant(117601);                               // grade 6
 		GameServer.ItemRec gloves = Grant(115015);   // grade 1: five below
 		GameServer.ItemRec helm = Grant(111015);     // grade 1 (for the gold check below)
@@ -231,8 +235,7 @@ public class ForgeTests
 	[Fact]
 	public void ForgeButtonsFollowTheClanLevelAndEvolveMakesTheNextGrade()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		// Clan level 1: the forge's four buttons are locked (collider off, Lock shown); a tap does nothing.
 		ForgeHarness.OpenPopUp("ForgeUI");
 		Assert.False(UnityEngine.Player.FindPath(Root + "/ForgeUI/Btn_Rhm-Kind/Rhm4").GetComponent<UnityEngine.Collider>().enabled);
@@ -280,9 +283,7 @@ public class ForgeTests
 	[Fact]
 	public void SocketsUnlockForGoldAndTakeAGem()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
-		acc.ClanLV = 5; NetDataManager.Instance.userData.ClanLV = 5;
+		GameServer.Account acc = Boot(5);
 		GameServer.ItemRec rare = Grant(117201);
 		GameServer.ItemRec ruby = Grant(200001, 2);
 		lock (GameServer.World.Sync) { rare.Sock[0] = -1; rare.Sock[1] = 0; rare.Sock[2] = -2; }   // locked, open, none
@@ -312,8 +313,7 @@ public class ForgeTests
 	[Fact]
 	public void ALockedBagPageBuysFiveMorePlacesForAHundredCubic()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		Assert.Equal(100, acc.Cash);
 		ForgeHarness.OpenPopUp("HeroUI");
 		string pages = Hero + "/Itembox2/Page Indicator/Btn_Right";
@@ -342,8 +342,7 @@ public class ForgeTests
 	[Fact]
 	public void HoldingAHeroSpendsExperiencePotionsAndOneUseRequestTellsTheServer()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
+		GameServer.Account acc = Boot();
 		GameServer.ItemRec potions = Grant(500001, 3);   // 100 experience each (the table's attak)
 		GameServer.Hero guardian = acc.Heroes[0];
 		ForgeHarness.OpenPopUp("HeroUI");
@@ -394,9 +393,7 @@ public class ForgeTests
 	[Fact]
 	public void MixTakesTheRecipesMaterialsAndRefusesWhenOneIsShort()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
-		acc.ClanLV = 5; NetDataManager.Instance.userData.ClanLV = 5;
+		GameServer.Account acc = Boot(5);
 		GameServer.ItemRec ore = Grant(400001, 4);
 		ForgeHarness.OpenPopUp("ForgeUI");
 		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm2");
@@ -425,9 +422,7 @@ public class ForgeTests
 	[Fact]
 	public void AMissingMaterialsDetailFindsTheQuestThatGivesItAndOpensIt()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
-		acc.ClanLV = 5; NetDataManager.Instance.userData.ClanLV = 5;
+		GameServer.Account acc = Boot(5);
 		acc.Items.RemoveAll(r => r.Code == 117101);   // the Fine Guardian Weapon sold, as in docs/forge-run.txt
 		// The quest list ItemMixUI asks for when first opened (UIMgr keeps the screen: an earlier test may have opened it).
 		Networker.Instance.mIOCPClient.send(new Net.PacketQuestListReq(), false);
@@ -450,9 +445,7 @@ public class ForgeTests
 	[Fact]
 	public void SkillsAreLearnedForTheListedGoldAndRefusedWithoutIt()
 	{
-		ForgeHarness.Boot();
-		GameServer.Account acc = ForgeHarness.Acc;
-		acc.ClanLV = 2; NetDataManager.Instance.userData.ClanLV = 2;
+		GameServer.Account acc = Boot(2);
 		ForgeHarness.OpenPopUp("HeroUI");
 		o.WriteLine(ForgeHarness.Do("tap " + Hero + "/Itembox1/Model_Status/Btn_Skillinfo"));
 		// The server's first tree (10100 and its tiers 10101..10104); a new hero owns the base at level 1. Tier 1: 2000 gold.

@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 using static FirstRunTests;
@@ -18,9 +15,10 @@ using Device = UnityEngine.Player;
 [Collection("Engine")]
 public class HeroTests
 {
-	// FreePort, FreshWorld and RunUntil are FirstRunTests' (using static).
+	// FreePort, FreshWorld and RunUntil are FirstRunTests' (using static); the helpers below are FirstRunTests', AccountTests'
+	// and TutorialTests' too.
 
-	static void Frames(int n)
+	internal static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++)
 		{
@@ -38,22 +36,32 @@ public class HeroTests
 		return "\n--- log ---\n" + (text.Length > 4000 ? text.Substring(text.Length - 4000) : text);
 	}
 
-	static GameObject At(string path)
+	internal static GameObject At(string path)
 	{
 		return Device.FindPath(path);
 	}
 
-	static string Text(string path)
+	internal static string Text(string path)
 	{
 		GameObject go = At(path);
 		Assert.True(go != null, "nothing on screen at " + path);
 		return go.GetComponent<UILabel>().text;
 	}
 
-	static void Do(string command)
+	internal static void Do(string command)
 	{
 		Device.Execute(command);
 		Frames(2);
+	}
+
+	// Waits for the game's popup, returns its text and closes it.
+	internal static string Popup()
+	{
+		Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 10), "no popup" + LogTail());
+		string text = Text("OkPopupUI/LabelPanel/Text");
+		Do("tap OkPopupUI/BtnPanel/OK");
+		Assert.True(RunUntil(() => At("OkPopupUI") == null, 5), "the popup did not close" + LogTail());
+		return text;
 	}
 
 	static string s_Data, s_DataPath, s_Ip, s_FtpRoot;

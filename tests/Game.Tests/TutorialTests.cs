@@ -38,6 +38,17 @@ public class TutorialTests
 		Device.Execute("tap LoginUI/NickName/BtnPanel/OK");
 	}
 
+	// The day's calendar and notices closed, then the lobby's guide for STEP: its line (a touch shows it all, the next ends it).
+	static void Guide(int step)
+	{
+		Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
+		Assert.True(Tap("LoginEventUI/Btn_Back"));
+		Assert.True(Tap("EventUI/Btn_Back"));
+		Assert.True(RunUntil(() => Device.FindPath("_TutorialManager/TutorialNEW_" + step) != null, 5));
+		Touch();
+		Touch();
+	}
+
 	static bool Reward(string gold)
 	{
 		string path = "TutorialSuccessPopup(Clone)/AniPanel/LabelPanel/RewardGold";
@@ -58,14 +69,8 @@ public class TutorialTests
 			Assert.True(RunUntil(() => Device.FindPath("Opening/Btn_Skip") != null, 20));
 			Assert.True(TutorialManager.Instance.bTutorialMode);
 			Assert.True(Tap("Opening/Btn_Skip"));
-			Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
-			Assert.True(Tap("LoginEventUI/Btn_Back"));
-			Assert.True(Tap("EventUI/Btn_Back"));
-
-			// Step 1: the guide's line (a touch shows it all, the next ends it), then the menu button sends NEXT.
-			Assert.True(RunUntil(() => Device.FindPath("_TutorialManager/TutorialNEW_1") != null, 5));
-			Touch();
-			Touch();
+			// Step 1: the guide's line, then the menu button sends NEXT.
+			Guide(1);
 			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Menu", () => TutorialManager.Instance.Step == 2));
 			Assert.True(Reward("120"));
 			Assert.Equal(2, BiUtil.GetInt("HavetoDo_TurorialStep", 0));
@@ -107,13 +112,7 @@ public class TutorialTests
 			GameServer.World.DefaultTutorialStep = 5;
 			GameServer.World.DefaultClanLevel = 2;
 			SignIn("Pupil5");
-			Assert.True(RunUntil(() => Device.FindPath("LoginEventUI/Btn_Back") != null, 30));
-			Assert.True(Tap("LoginEventUI/Btn_Back"));
-			Assert.True(Tap("EventUI/Btn_Back"));
-
-			Assert.True(RunUntil(() => Device.FindPath("_TutorialManager/TutorialNEW_5") != null, 5));
-			Touch();
-			Touch();
+			Guide(5);
 			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Hero", () => Device.FindPath("HeroUI/Itembox1/Model_Status/Btn_Skillinfo") != null));
 			Assert.True(Tap("HeroUI/Itembox1/Model_Status/Btn_Skillinfo", () => Device.FindPath("SkillInfoUI/Itembox3/SkillBox/SkillList#0") != null));
 			Device.Execute("tap SkillInfoUI/Itembox3/SkillBox/SkillList#0");
