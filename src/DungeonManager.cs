@@ -7,9 +7,9 @@ public class DungeonManager
 {
     /// <summary>
     /// The older names of the game state the enemy states compare m_eGameState with: past GAMECLEAR
-    /// (GAME_ING) the fight is over and monsters stop acting.
+    /// (Clear) the fight is over and monsters stop acting; the party's fall (Die) keeps them for a revive.
     /// </summary>
-    public static class GAMESTATE { public const E_GAME_STATE GAMECLEAR = E_GAME_STATE.Ing; }
+    public static class GAMESTATE { public const E_GAME_STATE GAMECLEAR = E_GAME_STATE.Clear; }
     public static class DungeonGameState { public const E_GAME_STATE GAME_ING = E_GAME_STATE.Ing; }
 
     /// <summary>

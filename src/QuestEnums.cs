@@ -45,7 +45,7 @@ public enum E_GAME_STATE
 
 /// <summary>
 /// Older spellings of the "still fighting" state that enemy FSM actions compare m_eGameState with
-/// (past it, monsters stop acting): the same value as DungeonManager.GAMESTATE.GAMECLEAR.
+/// (past it, monsters stop acting): the same value as DungeonManager.DungeonGameState.GAME_ING.
 /// </summary>
 public static class EGameState
 {

@@ -77,16 +77,18 @@ namespace GameServer
             return new Ans(id).B(h.Job).S(h.LV).I(h.Exp);
         }
 
+        public static int HeroStatsPercent = 100;   // --hero-stats N: the heroes' numbers at N% (0: a hero of the level's bare HP falls to goblins)
+
         /// <summary>The 47 ints of CharacterStatusAns / PartnerInfoAns: plain numbers grown with the level and the worn items,
-        /// in the hundredths the client divides them by (Player.CalcAbility).</summary>
-        public static Ans Stats(Ans r, int lv, int items)
+        /// in the hundredths the client divides them by (Player.CalcAbility); a hero's are scaled by --hero-stats.</summary>
+        public static Ans Stats(Ans r, int lv, int items, int percent = 100)
         {
             int atk = (20 + lv * 5 + items * 5) * 100, def = (10 + lv * 3 + items * 3) * 100, stat = (10 + lv) * 100;
             int[] v = new int[47];
             v[0] = atk; v[1] = def; v[2] = stat; v[3] = stat; v[4] = stat; v[5] = stat;   // Atk Def Str Dex Vit Int
             v[31] = 500;                                                                   // KnocP
             v[32] = (500 + lv * 50) * 100;                                                 // HP
-            foreach (int x in v) r.I(x);
+            foreach (int x in v) r.I(x * percent / 100);
             return r;
         }
 
@@ -95,7 +97,7 @@ namespace GameServer
         {
             PacketCharacterStatusReq q = Framing.Req<PacketCharacterStatusReq>(body);
             Hero h = s.Acc.Hero(q.CharacterIDX);
-            return Stats(new Ans(id), h.LV, World.Worn(s.Acc, h).Count(c => c != 0));
+            return Stats(new Ans(id), h.LV, World.Worn(s.Acc, h).Count(c => c != 0), HeroStatsPercent);
         }
 
         // 3023 ItemStatusReq {int CharacterIDX} -> {int Atk, int Def, int HP, short n, n x EQItemStatus (no fields)}

@@ -119,8 +119,16 @@ public class FightTests
 	{
 		global::Player hero = Dungeon.Enter(1, 1001);
 		hero.m_hp = 1f;
-		EnterZone1();
+		System.Collections.Generic.List<Enemy> goblins = EnterZone1();
 		Assert.True(Dungeon.RunUntil(() => DungeonManager.m_eGameState == E_GAME_STATE.Die, 20f), "the goblins kill the hero");
 		Assert.True(Dungeon.RunUntil(() => BiSingleton<UIMgr>.Instance.IsOpen("QuestFailedPopupUI"), 4f), "the fail popup opens");
+		// The goblins stand over the fallen party (the popup's pose), so the paid revive (the server's
+		// AccountRevivalAns) brings the hero back at full HP among them, and their graph leaves its pause.
+		Assert.All(goblins, g => Assert.True(g.gameObject.activeInHierarchy && g.m_hp > 0, "a goblin is still up"));
+		Networker.Instance.onResivePacket(Net.PacketAccountRevivalAns.getid());
+		global::Player back = gamemanager.Instance.localplayer;
+		Assert.Equal(back.m_fullhp, back.m_hp);
+		Assert.Equal(E_GAME_STATE.Ing, DungeonManager.m_eGameState);
+		Assert.True(Dungeon.RunUntil(() => goblins.All(g => g.m_ai.ActiveStateName != "Pause"), 2f), "the goblins fight on");
 	}
 }
