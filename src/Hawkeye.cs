@@ -70,6 +70,7 @@ public class Hawkeye : Hero
         {
             // Concentrate prefers the target held by gamemanager, and the eagle attacks up to 8
             // times, compared with 3 for DownHill and 1 for the periodic attack.
+            eagle.GetComponent<eagle>().m_SkillInfo = m_SkillInfo;
             eagle.GetComponent<eagle>().attackcountlimit = 8;
             eagle.GetComponent<eagle>().SetConcentrate(m_target);
         }

@@ -114,9 +114,9 @@ public class Mage : Hero {
         player = gamemanager.Job_Type.IS_JOB_MAGE;
         this.m_LstBuff.Clear();
 
-        this.Meteor02Res = BiSingleton<EffectMgr>.Instance.GetEffect("Meteor02");
+        this.Meteor02Res = BiSingleton<EffectMgr>.Instance.GetEffect("Meteor02", false);
         this.Meteor01Res = BiSingleton<EffectMgr>.Instance.GetEffect("Meteor01");
-        this.m_Mage_Tonado = BiSingleton<EffectMgr>.Instance.GetEffect("Mage_Tonado");
+        this.m_Mage_Tonado = BiSingleton<EffectMgr>.Instance.GetEffect("Mage_Tonado", false);
 
     }
 

@@ -345,8 +345,7 @@ public class Pet : Player
     }
 
     /// <summary>
-    /// Shortens one skill's cooldown for the kill-reward buff. Note that DecCoolDown counts the
-    /// same field upward, so the direction here is the reverse of that.
+    /// Shortens one skill's cooldown for the kill-reward buff: curcooltime counts up to RunCondition.
     /// </summary>
     public void SetSkillEnable(int id, float addCooltime)
     {
@@ -360,7 +359,7 @@ public class Pet : Player
             {
                 if (ai[i].id == id)
                 {
-                    ai[i].curcooltime -= addCooltime;
+                    ai[i].curcooltime += addCooltime;
                 }
             }
         }

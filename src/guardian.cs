@@ -597,7 +597,7 @@ public class Guardian : Hero
                 continue;
 
             skillinfo skillinfo = DataLoader.m_CharacterSkill.GetCharacterSkill(jobname).GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Job_Type.IS_JOB_GUARDIAN][i]);
-            gamemanager.Instance.InitFriendSkill(go, skillinfo.name);
+            gamemanager.Instance.InitFriendSkill(go, skillinfo.engname);
         }
         gamemanager.Instance.SortFriendSkill(go);
         go.GetComponent<Guardian>().m_enablecontrol = false;
