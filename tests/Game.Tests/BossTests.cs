@@ -302,6 +302,7 @@ public class BossTests
 	[InlineData(1151001, "skill02", E_BUFF_TYPE.WeaponDamagePecent, false)]   // Parkon: onSkill(1), CheckMyBuff with BuffTarget 1 (itself)
 	[InlineData(1143001, "skill02", E_BUFF_TYPE.AttackSpeed, false)]          // Eorr: onSkill(1) (Skill02), on each ally within AtkArea (itself too)
 	[InlineData(1183001, "skill02", E_BUFF_TYPE.KillDecCoolTime, true)]       // Francis: OnSkill_02 marks the nearest enemy
+	[InlineData(1133001, "skill03", E_BUFF_TYPE.WeaponDamagePecent, false)]   // Rema: onSkill03, CheckMyBuff on itself
 	public void EachPartnerBuffSkillPlaysAndSetsItsBuff(int partner, string clip, E_BUFF_TYPE buff, bool onEnemy)
 	{
 		// As the partner skills' test: zone 1 of quest 1001, the hero idle, the partner and the monsters made to last, the
