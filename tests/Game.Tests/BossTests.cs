@@ -153,14 +153,20 @@ public class BossTests
 		Hawkeye hero = (Hawkeye)Dungeon.Enter(4, 1001, 0, skill, true);
 		hero.m_hp = hero.m_fullhp = 1e6f;
 		hero.m_DownP = hero.m_stunP = float.MaxValue;
-		foreach (string clip in new[] { "attack01", "attack02", "attack03" })
-			hero.animControler.animEvent._animEventData[clip].RemoveAll(e => e.eventName == "onAttack");
+		HoldBackBlows(hero);
 		Dungeon.Do("tap " + Dungeon.Auto);
 		Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 20f), "zone 1 starts");
 		goblins = Dungeon.Monsters(1);
 		foreach (Enemy g in goblins)
 			g.m_hp = g.m_fullhp = 1e7f;
 		return hero;
+	}
+
+	/// <summary>The hero's basic blows, bolts and arrows held back: the onAttack events of attack01-03 taken out.</summary>
+	static void HoldBackBlows(global::Player hero)
+	{
+		foreach (string clip in new[] { "attack01", "attack02", "attack03" })
+			hero.animControler.animEvent._animEventData[clip].RemoveAll(e => e.eventName == "onAttack");
 	}
 
 	[Fact]
@@ -333,10 +339,20 @@ public class BossTests
 		Pet francis = PartnerInZone1(1183001);
 		OnlySkill(francis, "skill02");
 		Enemy marked = null;
-		Assert.True(Dungeon.RunUntil(() => (marked = Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => e.IsBuff(E_BUFF_TYPE.KillDecCoolTime))) != null, 60f), "Francis marks an enemy");
+		// The monsters are made to last until one is marked, so none falls before the test strikes it.
+		Assert.True(Dungeon.RunUntil(() =>
+		{
+			foreach (Enemy e in Object.FindObjectsOfType<Enemy>())
+				e.m_hp = e.m_fullhp = 1e7f;
+			return (marked = Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => e.IsBuff(E_BUFF_TYPE.KillDecCoolTime))) != null;
+		}, 60f), "Francis marks an enemy");
 		AiSkillInfo skill = francis.GetComponent<PetAI2>().skillList[1];
 		float before = skill.curcooltime, value = marked.GetBuff(E_BUFF_TYPE.KillDecCoolTime).fSkillVal;
-		marked.OnDamage(1e9f, false, 0f, 0f, Vector3.zero, francis.gameObject);
+		// A blow may miss (Actor.checkDodge rolls first): struck until it falls. A knock-back or fall it rolls would take
+		// it to its die state (which clears its buffs) before OnDamage hands the mark on: kept from that, as a boss is.
+		marked.AddActorState(E_ACTOR_STATE.NoDamageMotion);
+		for (int i = 0; i < 50 && marked.m_hp > 0f; i++)
+			marked.OnDamage(1e9f, false, 0f, 0f, Vector3.zero, francis.gameObject);
 		Assert.Equal(before + value, skill.curcooltime, 3);
 	}
 
@@ -399,10 +415,10 @@ public class BossTests
 	{
 		// As the Guardian's test: quest 1001 on auto, with `skill` the hero's only battle skill. It must be cast
 		// (AttackAI presses its key, beginSkill takes it) with no exception in the log, and the monsters must lose HP
-		// within 2 s of a cast on a frame when none of the hero's basic blows can have struck (no basic attack action,
-		// no basic bolt or arrow ending its flight; the Hunter's eagle held back): what they lose then, the skill took.
+		// within 2 s of a cast. The hero's basic blows are held back and the Hunter's eagle too: what they lose, the skill took.
 		global::Player hero = Dungeon.Enter(job, 1001, 0, skill, true);
 		hero.m_hp = hero.m_fullhp = 1e6f;
+		HoldBackBlows(hero);
 		string name = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(skill).engname;
 		bool cast = false, landed = false;
 		NoExceptionIn(() =>
@@ -417,19 +433,11 @@ public class BossTests
 			Hawkeye hawkeye = hero as Hawkeye;
 			if (hawkeye != null)
 				hawkeye.eagle.GetComponent<global::eagle>().enabled = false;
-			// The hero's basic bolts and arrows in flight (a skill's carry its SkillDamageInfo): one that is gone (or, a bolt,
-			// flagged for removal) after a frame may have struck in it.
-			System.Func<System.Collections.Generic.HashSet<Object>> shots = () => new System.Collections.Generic.HashSet<Object>(
-				Object.FindObjectsOfType<ShotObject>().Where(o => o.GetType() == typeof(ShotObject) && o.goShotter == hero.gameObject && !o.removeflag).Cast<Object>()
-				.Concat(Object.FindObjectsOfType<HunterShotOBJ>().Where(o => o.cSkillDamageInfo == null && o.m_Shotter == hero.gameObject)));
-			System.Func<bool> blow = () => hero.m_action == Actor.Action.Attack1 || hero.m_action == Actor.Action.Attack2 || hero.m_action == Actor.Action.Attack3;
 			float at = -10f, t = 0f, prev = goblins.Sum(g => g.m_hp);
-			bool wasBlow = false;
 			// The Mage's arcane gust strikes when its tornado shoots (tonado.shot, 5 s on or at the skill's next press):
 			// that shot counts as its cast.
 			global::Mage mage = hero as global::Mage;
 			bool tornado = false;
-			System.Collections.Generic.HashSet<Object> flying = shots();
 			Dungeon.RunUntil(() =>
 			{
 				t += UnityEngine.Player.FrameTime;
@@ -443,16 +451,11 @@ public class BossTests
 					at = t;
 				tornado = mage != null && mage.m_tonado != null;
 				float sum = goblins.Sum(g => g.m_hp);
-				bool isBlow = blow();
-				System.Collections.Generic.HashSet<Object> now = shots();
-				bool shotGone = flying.Any(o => !now.Contains(o));
-				if (sum < prev && t - at <= 2f && !isBlow && !wasBlow && !shotGone)
+				if (sum < prev && t - at <= 2f)
 					landed = true;
 				prev = sum;
-				wasBlow = isBlow;
-				flying = now;
 				return landed;
-			}, 60f);
+			}, 120f);
 		});
 		Assert.True(cast, name + " is cast on auto");
 		Assert.True(landed, name + " lands damage");
