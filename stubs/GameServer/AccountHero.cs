@@ -272,7 +272,7 @@ namespace GameServer
         static Ans CashEvent(Session s, short id, byte[] body)
         {
             PacketCashEventReq q = Framing.Req<PacketCashEventReq>(body);
-            // (issue 19) One package on offer (the shop's first-purchase pack 5001): SaleEventUI shows its page once.
+            // One package on offer (the shop's first-purchase pack 5001): SaleEventUI shows its page once.
             return new Ans(id).S(1).I(5001).I(0).B(0).B(0).B(0).I(q.ItemID).I(q.ItemID);
         }
 
@@ -325,7 +325,7 @@ namespace GameServer
 
         // 3076 AchieveRewardListReq -> {short n, n x AchieveRewardList {int Code, byte Achievetype, byte AlreadyRecive,
         // int MaxValue, byte RewardType, int RewardValue, int RewardExp}}: the achievements claimed so far.
-        // Issue 20: every row of the achievement table, AlreadyRecive 1 for the claimed ones (AchieveUI marks a claim in
+        // Every row of the achievement table, AlreadyRecive 1 for the claimed ones (AchieveUI marks a claim in
         // this list, so a row missing from it would stay claimable), else the claimed codes alone.
         static Ans AchieveRewardList(Session s, short id, byte[] body)
         {

@@ -135,7 +135,7 @@ namespace GameServer
             }
         }
 
-        // ---------------------------------------------------------------- a visitor (issue 14)
+        // ---------------------------------------------------------------- a visitor
 
         /// <summary>A second player in town for runs and tests: a guest named nick signs in, enters Village00
         /// (town zone 1) at (x, z) and walks back and forth along x, reporting every second (TownGetStatusReq)

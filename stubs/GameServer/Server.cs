@@ -22,11 +22,11 @@
 //   --tutorial-step N tutorial step of new accounts (default 14: done; 0 starts the Opening scene)
 //   --required-version N  the version version_*.txt asks for (default 0; above the client's, DownLoadApk shows the update popup)
 //   --clan-level N    clan level of new accounts (default 1; the challenge hub opens its modes at 16, 20, 30, 35)
-//   --season-over     the arena season has ended: its reward to take (issue 21)
-//   --world-boss-over the world boss's time is over: no boss up, its reward to take (issue 21)
-//   --raid-boss-hp N  the raid boss's shared HP (default 100000; issue 21)
-//   --hero-stats N    the heroes' stat numbers (CharacterStatus) at N% (default 100; 0 lets goblins fell a hero: issue 16)
-//   --channels N      channels in the world and channel lists (default 1; all on the one game server; issue 13)
+//   --season-over     the arena season has ended: its reward to take
+//   --world-boss-over the world boss's time is over: no boss up, its reward to take
+//   --raid-boss-hp N  the raid boss's shared HP (default 100000)
+//   --hero-stats N    the heroes' stat numbers (CharacterStatus) at N% (default 100; 0 lets goblins fell a hero)
+//   --channels N      channels in the world and channel lists (default 1; all on the one game server)
 //   --log             print every request and answer id
 //   --selfcheck       start, run SelfCheck.cs's client session against the game's own classes, exit
 using System;

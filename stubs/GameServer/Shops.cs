@@ -88,7 +88,7 @@ namespace GameServer
         {
             PacketItemGachaReq q = Framing.Req<PacketItemGachaReq>(body);
             Account a = s.Acc;
-            // (issue 19) The box's row of GachaProduct.csv (gachatype, gachaoption) gives the draws and the price, and
+            // The box's row of GachaProduct.csv (gachatype, gachaoption) gives the draws and the price, and
             // the option the currency as GachaUI checks it: 1 R points, 2 cubic, 3 P points (others cubic).
             int[] row = GachaRow(q.Type, q.Opt);
             int draws = row != null ? row[0] : q.Opt % 2 == 1 ? 1 : 10;
@@ -103,7 +103,7 @@ namespace GameServer
             Ans r = new Ans(id).I(a.RPoint).I(a.Cash).I(a.PPoint).S(draws);
             for (int i = 0; i < draws; i++)
             {
-                if (q.Type == 2 || equips.Count == 0)        // GachaUI: type 2 partner boxes, type 1 equipment (issue 19)
+                if (q.Type == 2 || equips.Count == 0)        // GachaUI: type 2 partner boxes, type 1 equipment
                 {
                     PartnerRec p = new PartnerRec { Id = World.NewId(), Code = World.PartnerCodes[World.Rng.Next(World.PartnerCodes.Count)] };
                     a.Partners.Add(p);
@@ -136,7 +136,7 @@ namespace GameServer
         // Gypsy and token shops: type 1 partners, 2 equipment, 3 other items (gold); 4 arena points,
         // 5 under-dungeon points, others world boss points. Six goods from the catalog.
         // BuyType as SaleDetailUI.CheckBuyItem reads it: 1 gold, 2 cubic, 3 soul items, 4 A (arena), 5 D (under-dungeon),
-        // 6 P (world boss) points (issue 19: was 3/4/5, which the client read as soul items / A / D).
+        // 6 P (world boss) points.
         static int JipsyCurrency(int type) { return type <= 3 ? 1 : type == 4 ? 4 : type == 5 ? 5 : 6; }
 
         static List<Offer> JipsyGoods(int type)

@@ -50,14 +50,14 @@ namespace GameServer
                 a.Welcomed = true;                                // the welcome mail goes out once
                 Send(a, 13, "Welcome to the stand-in server.", 0);
                 Send(a, 2, "A gift of gold.", 1000);
-                Send(a, 1, "A weapon for the road.", 117101);      // issue 20: one mail of each kind the mailbox takes
+                Send(a, 1, "A weapon for the road.", 117101);      // one mail of each kind the mailbox takes
                 Send(a, 8, "Some AP.", 5);
                 Send(a, 9, "Some BP.", 2);
                 Send(a, 10, "Some SP.", 3);
                 Send(a, 6, "Friend points.", 100);
                 Send(a, 14, "Arena points.", 20);
                 Send(a, 15, "Dungeon points.", 30);
-                Send(a, 1, "A monster card for the Hollow.", 500115);   // issue 19: a card for the Hollow's boxes
+                Send(a, 1, "A monster card for the Hollow.", 500115);   // a card for the Hollow's boxes
             }
             Ans r = new Ans(id).S(a.Mails.Count);
             foreach (MailRec m in a.Mails)
@@ -130,7 +130,7 @@ namespace GameServer
 
         // 3035 SendStaminaReq {byte Type, int CharacterIDX, int RecvAIDX} -> {int Rpoint}
         // Type 1 sends: the friend's row shows a gift to collect (bRecvRPoint 1), the sender gets 10 R points; once an hour
-        // per friend. Type 2 collects the gift that friend sent: 10 R points. R points stop at 2000 (issue 20).
+        // per friend. Type 2 collects the gift that friend sent: 10 R points. R points stop at 2000.
         static readonly Dictionary<int, HashSet<int>> s_gifts = new Dictionary<int, HashSet<int>>();
         public static HashSet<int> Gifts(Account to)
         {

@@ -125,7 +125,7 @@ namespace GameServer
         public static readonly Dictionary<int, Account> ByIdx = new Dictionary<int, Account>();
         public static Random Rng = new Random(12345);
         public static byte DefaultTutorialStep = 14;
-        public static short DefaultClanLevel = 1;   // --clan-level (issue 21: the challenge modes open at clan level 16-35)
+        public static short DefaultClanLevel = 1;   // --clan-level (the challenge modes open at clan level 16-35)
         static int s_nextAccount = 1;
         static long s_nextId = 1000;
 

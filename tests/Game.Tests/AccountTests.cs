@@ -5,7 +5,7 @@ using static HeroTests;
 using Device = UnityEngine.Player;
 
 /// <summary>
-/// Issue 13, sign in with an ID and password (docs/account-run.txt), against the server stand-in run in this
+/// Sign in with an ID and password (docs/account-run.txt), against the server stand-in run in this
 /// process: a device that saved AccountType 1 shows LoginUI's ID panel on the title's touch; an unknown id is
 /// refused by the gateway, MakeID keeps the game's 6-12 character password rule, and a good one makes the account
 /// (RegidReq), saves AccountType 1 and signs in, so the game asks for the nickname. The world is reset before
@@ -86,7 +86,7 @@ public class AccountTests
 		}
 	}
 
-	// Issue 13, job 1 (docs/update-run.txt): the server's version file asks for a higher version than the client's
+	// The update popup (docs/update-run.txt): the server's version file asks for a higher version than the client's
 	// (PackageBuildMgr.currentversion 1 in scene Start), so DownLoadApk shows the update popup instead of loading
 	// newAppStart, and its OK goes to the market address of the version file through Application.OpenURL.
 	[Fact]
@@ -110,7 +110,7 @@ public class AccountTests
 		}
 	}
 
-	// ---- options, season, channel, language (issue 13, docs/options-run.txt, docs/channel-run.txt) ----
+	// ---- options, season, channel, language (docs/options-run.txt, docs/channel-run.txt) ----
 
 	// Opens the options from the lobby or the village (GameUI Btn_Setting), and one of its buttons when given.
 	static void Options(string button)

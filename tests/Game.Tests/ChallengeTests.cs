@@ -5,7 +5,7 @@ using Xunit.Abstractions;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 21's jobs from the challenge hub (ReQuestChallengeUI, GameUI Btn_Challenge): the arena, the raid boss, the
+/// The jobs of the challenge hub (ReQuestChallengeUI, GameUI Btn_Challenge): the arena, the raid boss, the
 /// world boss and the under-dungeon, through the game's own screens and modes against the server stand-in run in
 /// this process (ForgeHarness: a fresh account, the game's own IOCPClient).
 /// </summary>

@@ -7,7 +7,7 @@ using GameObject = UnityEngine.GameObject;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 17's bench: the game's own screens (HeroUI, the forge screens, skills, training) opened
+/// The forge's bench: the game's own screens (HeroUI, the forge screens, skills, training) opened
 /// through UIMgr in a town-like setup, talking over TCP to the server stand-in run in this process
 /// (its own ports), with the game's own IOCPClient. Until the start reaches the Lobby this stands
 /// in for the login: the account is made in the server's World, the client gets the account
@@ -163,7 +163,7 @@ public static class ForgeHarness
 		gamemanager.Instance.currentscene = "Lobby";
 		GameObject hero = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Data/Pc/Guardian_Lobby"));
 		gamemanager.Instance.localplayer = hero.GetComponent<Player>();
-		// IOCPClient.send asks the current screen whether it may reconnect. The town screen GameUI is the start's (issue 12)
+		// IOCPClient.send asks the current screen whether it may reconnect. The town screen GameUI is the start's
 		// and opens the Lobby's whole round of requests and popups, so a bare screen stands in for it here; its Btn_Hero /
 		// Btn_Forge do exactly OpenPopUp("HeroUI" / "ForgeUI", true).
 		BiSingleton<UIMgr>.Instance.Open("CI");

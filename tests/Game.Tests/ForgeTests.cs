@@ -4,7 +4,7 @@ using Xunit;
 using Xunit.Abstractions;
 
 /// <summary>
-/// Issue 17's jobs through the game's own screens and the server stand-in (ForgeHarness): equip and
+/// The hero screen's and the forge's jobs through the game's own screens and the server stand-in (ForgeHarness): equip and
 /// stats, sell, enchant, evolve, mix, sockets, skills, level training, bag extension.
 /// </summary>
 [Collection("Engine")]

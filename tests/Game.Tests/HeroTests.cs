@@ -7,7 +7,7 @@ using GameObject = UnityEngine.GameObject;
 using Device = UnityEngine.Player;
 
 /// <summary>
-/// Issue 14, as docs/hero-run.txt types it, against the server stand-in in this process: a new guest reaches the
+/// As docs/hero-run.txt types it, against the server stand-in in this process: a new guest reaches the
 /// lobby, the world boss button stays locked with the game's message, HeroUI switches hero (CharacterSelectReq and
 /// ChangeCharacter), and so does dragging the lobby model, Btn_Town takes the hero to Village00 (VillageMode, TownInitReq)
 /// where the pad moves it, another player there opens OtherUserUI, and the world boss's panel picks the support hero.

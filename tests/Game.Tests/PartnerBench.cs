@@ -3,7 +3,7 @@ using System.IO;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 18's bench (after issue 17's ForgeHarness, of its pieces): the town screen opened through UIMgr as the Lobby opens it,
+/// The partners' bench (ForgeHarness's pieces): the town screen opened through UIMgr as the Lobby opens it,
 /// the game's own IOCPClient connected over TCP to the server stand-in run in this process. Until the start
 /// reaches the Lobby this stands in for the login: the account is made in the server's World and the client
 /// gets the account record and hero list the login answers would give, from the server's own writers.

@@ -5,7 +5,7 @@ using GameObject = UnityEngine.GameObject;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 18 (partners), through the game's own screens and the server stand-in (PartnerBench): the commands are
+/// Partners, through the game's own screens and the server stand-in (PartnerBench): the commands are
 /// what the player types on the console; the partners a player would have from the shop are the account's
 /// server state. One test per job: the deck (with gear, detail, skill-up and release), enchant, evolve, and the
 /// partner book with its sync.

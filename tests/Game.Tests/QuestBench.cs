@@ -5,7 +5,7 @@ using GameObject = UnityEngine.GameObject;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 15's bench (quests): the game's own quest screens opened from the town screen (GameUI
+/// The quests' bench: the game's own quest screens opened from the town screen (GameUI
 /// Btn_Request) in the Lobby, talking over TCP to the server stand-in run in this process (its own
 /// ports) with the game's own IOCPClient. Until the start reaches the Lobby this stands in for the
 /// login: a fresh account is made in the server's World and the client gets the account record and

@@ -4,7 +4,7 @@ using Xunit;
 using Xunit.Abstractions;
 
 /// <summary>
-/// Issue 15's jobs through the game's own screens and the server stand-in (QuestBench): the quest
+/// The quests' jobs through the game's own screens and the server stand-in (QuestBench): the quest
 /// type and stage lists, picking a helper and accepting a stage, the clear reward and its cap, fail
 /// and revive, the sweep gate, buying AP, and the daily-class entry that only shows a message.
 /// </summary>

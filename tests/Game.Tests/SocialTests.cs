@@ -10,7 +10,7 @@ using Xunit.Abstractions;
 using Engine = UnityEngine.Player;
 
 /// <summary>
-/// Issue 20: mail, achievements, friends and chat through the game's own screens (MailUI, AchieveUI, MessengerUI,
+/// Mail, achievements, friends and chat through the game's own screens (MailUI, AchieveUI, MessengerUI,
 /// ChattingUI) opened from GameUI's buttons, with the server stand-in in this process (ForgeHarness's bench: a fresh
 /// account, the client's own IOCPClient). Each test starts from a fresh device (PlayerPrefs emptied).
 /// </summary>

@@ -4,7 +4,7 @@ using static FirstRunTests;
 using Device = UnityEngine.Player;
 
 /// <summary>
-/// Issue 22, as docs/tutorial-run.txt types it: a new guest whose server step is 0 gets the Opening scene, skips it
+/// As docs/tutorial-run.txt types it: a new guest whose server step is 0 gets the Opening scene, skips it
 /// (CsSkipPro), and the lobby's guide walks steps 1 (the menu) and 2 (equip in HeroUI) through the step graphs,
 /// TutorialClearRequest keeping steps below 5 on the device, each clear showing its reward.
 /// </summary>
