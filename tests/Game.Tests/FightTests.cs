@@ -131,4 +131,26 @@ public class FightTests
 		Assert.Equal(E_GAME_STATE.Ing, DungeonManager.m_eGameState);
 		Assert.True(Dungeon.RunUntil(() => goblins.All(g => g.m_ai.ActiveStateName != "Pause"), 2f), "the goblins fight on");
 	}
+
+	[Theory]
+	[InlineData("Pet/P_Krig")]   // a partner: the under-dungeon's foes, the arena's other side's partners
+	[InlineData("Pc/Mage")]      // a hero: the arena's other side (loadingscene.LoadBattle: Pc/<Job>)
+	public void HolyShieldHitLandsOnAHeroOrAPartner(string view)
+	{
+		// The Guardian with holy shield 1 alone (10201): its hit lands where the target's DameageBody is (Guardian.onShiledAttack).
+		global::Player hero = Dungeon.Enter(1, 1001, 0, 10201, true);
+		hero.m_hp = hero.m_fullhp = 1e6f;
+		// The other side, as the arena loads it (LoadingMgr: a copy of Data/<view>; ZoneMng's list; BattleMode's SetTeam(Red)), a step before him.
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load("Data/" + view));
+		go.transform.position = hero.transform.position + hero.transform.forward * 1.5f;
+		BiSingleton<ZoneMng>.Instance.AddPlayer(go);
+		Actor foe = go.GetComponent<Actor>();
+		foe.SetTeam(E_TEAM.Red);
+		foe.m_hp = foe.m_fullhp = 1e6f;
+		Engine.Step(2);
+		// The first skill button (DungeonUI renames Skill0-3 "Skill"), held as the attack button is.
+		Dungeon.Do("press " + Dungeon.UI + "Bot_Right/Ani_3/Skill#0");
+		Assert.True(Dungeon.RunUntil(() => foe.m_hp < 1e6f, 3f), "the shield hit takes HP off the " + view);
+		Dungeon.Do("release " + Dungeon.UI + "Bot_Right/Ani_3/Skill#0");
+	}
 }
