@@ -253,8 +253,11 @@ public class HeroTests
 			Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 5), "no message" + LogTail());
 			Assert.Equal(BiLocalization.Get(100616), Text("OkPopupUI/LabelPanel/Text"));
 			Do("tap OkPopupUI/BtnPanel/OK");
-			// The Mage, once its skills came (SkillOwnListReq): kept as the support hero, shown in the support slot.
-			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#1"); Frames(20); return NetDataManager.Instance.BattleActiveSkillCode.ContainsKey(gamemanager.Job_Type.IS_JOB_MAGE); }, 10), "no skills of the Mage" + LogTail());
+			// The hero picked (once its skills came: SkillOwnListReq) is the one named: the Hunter, then the Mage.
+			Func<string> named = () => At(Panel + "ModelStatus/ModelName").GetComponent<UISprite>().spriteName;
+			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#3"); Frames(20); return named() == "nameHunter"; }, 10), "the Hunter not named: " + named() + LogTail());
+			// The Mage: kept as the support hero, shown in the support slot.
+			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#1"); Frames(20); return named() == "nameMage"; }, 10), "the Mage not named: " + named() + LogTail());
 			Do("tap " + Panel + "Btn_Select");
 			Assert.Null(At(Panel + "Btn_Select"));
 			Assert.Equal(2, BiUtil.GetInt("WorldBossSelectCharacter"));
