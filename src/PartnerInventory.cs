@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The player's partners (NetDataManager.PartnerData), the partner twin of ItemInventory: the
-/// registration types added with AddItemType choose which are listed (Equip the partners placed in
-/// a slot, Inven the others), and a click reports the partner.
+/// The player's partners, the partner twin of ItemInventory: the registration types added with
+/// AddItemType choose which are listed (Equip the partners placed in a slot, which the game keeps in
+/// NetDataManager.myTotalPartner; Inven the others, in NetDataManager.PartnerData), and a click
+/// reports the partner.
 /// </summary>
 public class PartnerInventory : PartnerListInventory
 {
@@ -31,7 +32,7 @@ public class PartnerInventory : PartnerListInventory
 	}
 
 	/// <summary>
-	/// With no type added, every partner is listed.
+	/// With no type added, every partner of PartnerData is listed.
 	/// </summary>
 	protected override IEnumerable<Net.PartnerInfo> SourcePartners()
 	{
@@ -46,6 +47,14 @@ public class PartnerInventory : PartnerListInventory
 			E_INVEN_REG_TYPE type = IsInUse(partnerInfo) ? E_INVEN_REG_TYPE.Equip : E_INVEN_REG_TYPE.Inven;
 			if (mItemType.Count == 0 || mItemType.Contains(type))
 				yield return partnerInfo;
+		}
+		if (mItemType.Contains(E_INVEN_REG_TYPE.Equip))
+		{
+			foreach (Net.PartnerInfo placed in NetDataManager.Instance.myTotalPartner)
+			{
+				if (placed != null)
+					yield return placed;
+			}
 		}
 	}
 

@@ -116,6 +116,12 @@ public class PartnerTests
 		Assert.Equal(BiLocalization.Get(100378), Text("OkPopupUI/LabelPanel/Text"));
 		Do("tap OkPopupUI/BtnPanel/OK");
 
+		// Krig, in the deck, is listed too (grade 1: after them) and refused as material (100372).
+		Assert.Equal("1. Kri..", Text("EnchentPartnerUI/Itembox2/Item#2/Lab_Top/Name"));
+		Do("press EnchentPartnerUI/Itembox2/Item#2"); Do("release EnchentPartnerUI/Itembox2/Item#2");
+		Assert.Equal(BiLocalization.Get(100372), Text("OkPopupUI/LabelPanel/Text"));
+		Do("tap OkPopupUI/BtnPanel/OK");
+
 		// Parkon (the same grade: 100%) as material, enchant, OK.
 		Do("press EnchentPartnerUI/Itembox2/Item#1"); Do("release EnchentPartnerUI/Itembox2/Item#1");
 		Assert.Equal(BiLocalization.Get(100843) + " 100%", Text("EnchentPartnerUI/Itembox1/Lab_Str/Suc2"));
