@@ -378,4 +378,34 @@ public class ChallengeTests
 		}
 		finally { GameServer.Battles.RaidBossHP = 100000; }
 	}
+
+	/// <summary>
+	/// The challenge stage (SelectQuestUI's Challenge, today's hero the Mage): the switch, "Start the challenge alone?",
+	/// QuestAccept 9001, CHALLENGE mode on Dungeon01 with ChallengeDungeonUI; the stage runs to its end popup (the new
+	/// Mage falls: QuestFailedPopupUI's Die, or the clear), back to town.
+	/// </summary>
+	[Fact]
+	public void ChallengeStagePlaysToItsEndAndBackToTown()
+	{
+		Fresh();
+		QuestBench.Boot();
+		const string Root = "UIMgr/UI Root/";
+		QuestBench.Do("tap " + Root + "GameUI/Bot_Right/Ani_2/Btn_Request");
+		QuestBench.Do("tap " + Root + "SelectQuestUI/Quest/Btn_Challenge");
+		QuestBench.Do("tap " + Root + "OkCanclePopupUI/BtnPanel/OK");
+		QuestBench.Do("tap " + Root + "ChallegeQuestUI/Reward/Btn2");
+		Assert.Equal("Start the challenge alone?", Label(Root + "OkCanclePopupUI/LabelPanel/Text"));
+		QuestBench.Do("tap " + Root + "OkCanclePopupUI/BtnPanel/OK");
+		Frames(30, Fighting("ChallengeDungeonUI"));
+		Assert.Equal(E_GAME_MODE.CHALLENGE, gamemanager.Instance.m_eGameMode);
+		Assert.Equal(9001, QuestBench.Acc.CurrentQuest);
+		Assert.True(Active(Root + "ChallengeDungeonUI/Bot_Right/Ani_3/Btn0"));
+		string[] ends = { Root + "QuestFailedPopupUI/Die/Btn_Result1", Root + "QuestFailedPopupUI/TimeOut/Btn_Result1", Root + "QuestSuccessPopupUI/AniPanel/Btn_Result1" };
+		Frames(300, () => ends.Any(Active));
+		o.WriteLine(QuestBench.Do("screen"));
+		QuestBench.Do("tap " + ends.First(Active));
+		if (Active(Root + "OkCanclePopupUI/BtnPanel/OK")) QuestBench.Do("tap " + Root + "OkCanclePopupUI/BtnPanel/OK");
+		Frames(30, InTown);
+		Assert.Equal("Lobby", gamemanager.Instance.currentscene);
+	}
 }
