@@ -435,7 +435,7 @@ public class UserSelectPopupUI : UIContainer
 
     /// <summary>
     /// Returns true when the job's required weapon slot is empty: Guardian needs slots 6 and 7,
-    /// Berserker and Mage slot 6, Hunter slot 7. Any other job counts as having no weapon.
+    /// Mage and job 4 slot 6, job 3 slot 7 (Net.ClassType's numbers). Any other job counts as having no weapon.
     /// </summary>
     private bool  CheckNotHaveWeapon( PlayerBinaryData _binary ){
         bool isNotCheck = true;

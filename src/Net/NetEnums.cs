@@ -34,13 +34,17 @@ namespace Net
 		public const EItemSaleType ShopEtc = (EItemSaleType)3;
 	}
 
-	/// <summary>The jobs under the names UserSelectPopupUI uses; the values are gamemanager.Job_Type's.</summary>
+	/// <summary>
+	/// The server's class numbers under the names UserSelectPopupUI's weapon check uses (job byte of PlayerBinaryData).
+	/// 3 and 4 are numbered so that the check asks for the slots the other check (QuestSuccessPopupUI), the start
+	/// sets and the models use: job 3 (Berserker) slot 7, job 4 (Hunter) slot 6.
+	/// </summary>
 	public static class ClassType
 	{
-		public const gamemanager.Job_Type Guardian = gamemanager.Job_Type.IS_JOB_GUARDIAN;
-		public const gamemanager.Job_Type Mage = gamemanager.Job_Type.IS_JOB_MAGE;
-		public const gamemanager.Job_Type Berserker = gamemanager.Job_Type.IS_JOB_BERSERKER;
-		public const gamemanager.Job_Type Hunter = gamemanager.Job_Type.IS_JOB_HUNTER;
+		public const int Guardian = 1;
+		public const int Mage = 2;
+		public const int Hunter = 3;
+		public const int Berserker = 4;
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using GameObject = UnityEngine.GameObject;
 using Engine = UnityEngine.Player;
@@ -39,16 +40,9 @@ public static class QuestBench
 			{
 				Helper = GameServer.World.Create("7:quest-helper", "helper", "", 7);
 				Helper.Nick = "Helper";
-				// The hero record the helper's own client saved (AccounSetBINReq): its Guardian in its start set.
-				GameServer.Hero hh = Helper.Hero(Helper.SelectedHero);
-				PlayerBinaryData bin = new PlayerBinaryData();
-				bin.job = hh.Job;
-				bin.lv = hh.LV;
-				bin.userData = new Net.CharacterBinaryData(hh.Job, hh.LV);
-				bin.custume = GameServer.World.Worn(Helper, hh);
-				Helper.PlayerBin = bin.serialize();
 			}
 		}
+		HelperPlays(1);
 		Acc = ForgeHarness.NewAccount("quest", "Runner");
 
 		// What an earlier run left loading (a stage: loadingscene's coroutines on gamemanager and its own object) stops.
@@ -109,6 +103,23 @@ public static class QuestBench
 		{
 			BiSingleton<UIMgr>.Instance.CloseAllPopup();
 			Pump();
+		}
+	}
+
+	/// <summary>The hero record the helper's own client saved (AccounSetBINReq): its hero of JOB (1-4) in its start set.</summary>
+	public static void HelperPlays(int job)
+	{
+		lock (GameServer.World.Sync)
+		{
+			GameServer.Hero hh = Helper.Heroes.First(h => h.Job == job);
+			Helper.SelectedHero = hh.Idx;
+			PlayerBinaryData bin = new PlayerBinaryData();
+			bin.ver = 13;   // as gamemanager writes it
+			bin.job = hh.Job;
+			bin.lv = hh.LV;
+			bin.userData = new Net.CharacterBinaryData(hh.Job, hh.LV);
+			bin.custume = GameServer.World.Worn(Helper, hh);
+			Helper.PlayerBin = bin.serialize();
 		}
 	}
 

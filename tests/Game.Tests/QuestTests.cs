@@ -130,6 +130,30 @@ public class QuestTests : IDisposable
 		Assert.NotEmpty(BiSingleton<DungeonMap>.Instance.m_cObjectList);
 	}
 
+	/// <summary>
+	/// The helper list's weapon check (UserSelectPopupUI.CheckNotHaveWeapon, by Net.ClassType) passes a helper of each
+	/// class in its start set (the Berserker's weapon in slot 7, the Hunter's in slot 6): the stage is accepted.
+	/// </summary>
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	[InlineData(3)]
+	[InlineData(4)]
+	public void AHelperOfEachClassPassesTheWeaponCheck(int job)
+	{
+		QuestBench.Boot();
+		QuestBench.HelperPlays(job);
+		OpenList("Btn_Normal");
+		Do("tap " + Normal + "Reward/Btn2");
+		int helper = Array.IndexOf(NetDataManager.Instance.questPeerUserList.Select(u => u.NickName).ToArray(), "Helper");
+		Do("tap " + Users + "Friend/ListPanel/UserList#" + helper);
+		Assert.Equal(job, NetDataManager.Instance.frienddata.job);
+		Do("tap " + Users + "Btn_Select");
+		Assert.Null(QuestBench.Label(Ok + "LabelPanel/Text"));
+		Assert.Equal(1001, QuestBench.Acc.CurrentQuest);
+		Assert.Equal("Helper", gamemanager.Instance.FriendName);
+	}
+
 	/// <summary>Accepts a stage with the game's own request (as the helper list does) and opens the clear screen as DungeonUI does on Success.</summary>
 	void ClearStage(int quest, int gainedExp, int gainedGold)
 	{
