@@ -394,50 +394,54 @@ public class ForgeTests
 	public void MixTakesTheRecipesMaterialsAndRefusesWhenOneIsShort()
 	{
 		GameServer.Account acc = Boot(5);
-		GameServer.ItemRec ore = Grant(400001, 4);
+		GameServer.ItemRec ore = Grant(400001, 5);
 		ForgeHarness.OpenPopUp("ForgeUI");
 		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm2");
 		Assert.Equal("ItemMixUI", ForgeHarness.Top);
 
-		// Ruby = 3 Iron Ore + 500 gold (MixItemData.csv, type 3: the third tab): 4 ore in the bag.
+		// Ruby = 3 Iron Ore + 500 gold (MixItemData.csv, type 3: the third tab): 5 ore in the bag.
 		ForgeHarness.Do("tap " + Mix + "/Asset/View/View3");
 		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Ruby"));
-		Assert.Equal("4/3", Label(Mix + "/Itembox1/Item0/Label1").Replace("[00ff00]", "").Replace("[-]", "").Replace("[ffffff]", ""));
+		Assert.Equal("5/3", Label(Mix + "/Itembox1/Item0/Label1").Replace("[00ff00]", "").Replace("[-]", "").Replace("[ffffff]", ""));
 		int gold = acc.Gold;
 		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Btn_Str"));
 		o.WriteLine(ForgeHarness.Do("wait 2"));
-		Assert.Equal(1, ore.Count);
+		Assert.Equal(2, ore.Count);
 		Assert.Equal(gold - 500, acc.Gold);
 		Assert.Contains(acc.Items, r => r.Code == 200001 && r.Inv == 3);
 
-		// Rare Guardian Weapon = Fine Guardian Weapon + 2 Iron Ore: one ore left, so the client refuses (100326).
+		// Rare Guardian Weapon = Ruby + 2 Iron Ore + 2000 gold (kinds the screen counts): crafted; then a second one with
+		// none left is refused by the client (100326).
 		ForgeHarness.Do("tap " + Root + "/OkPopupUI/BtnPanel/OK");
 		ForgeHarness.Do("tap " + Mix + "/Asset/View/View1");
 		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Rare G"));
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Btn_Str"));
+		o.WriteLine(ForgeHarness.Do("wait 2"));
+		Assert.Contains(acc.Items, r => r.Code == 117201 && r.Inv == 1);
+		Assert.DoesNotContain(acc.Items, r => r.Code == 200001 || r.Code == 400001);
+		Assert.Equal(gold - 2500, acc.Gold);
+		ForgeHarness.Do("tap " + Root + "/OkPopupUI/BtnPanel/OK");
+		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Rare G"));
 		ForgeHarness.Do("tap " + Mix + "/Itembox1/Btn_Str");
 		Assert.Equal(BiLocalization.Get(100326), Label(Root + "/OkPopupUI/LabelPanel/Text"));
-		Assert.Contains(acc.Items, r => r.Code == 117101);
 	}
 
 	[Fact]
-	public void AMissingMaterialsDetailFindsTheQuestThatGivesItAndOpensIt()
+	public void AMissingMaterialsDetailNamesNoQuestWhenNoOpenQuestGivesIt()
 	{
-		GameServer.Account acc = Boot(5);
-		acc.Items.RemoveAll(r => r.Code == 117101);   // the Fine Guardian Weapon sold, as in docs/forge-run.txt
+		Boot(5);
 		// The quest list ItemMixUI asks for when first opened (UIMgr keeps the screen: an earlier test may have opened it).
 		Networker.Instance.mIOCPClient.send(new Net.PacketQuestListReq(), false);
-		E_GAME_MODE mode = gamemanager.Instance.m_eGameMode;
 		ForgeHarness.OpenPopUp("ForgeUI");
 		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm2");
 		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Rare G"));
-		// Its first material (0/1 Fine Guardian Weapon) is quest 1001's reward (QuestData.csv Reward1).
+		// Its first material (0/1 Ruby) is no open quest's reward (QuestData.csv Reward1): the detail keeps its heading
+		// and QuestStart starts nothing.
 		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Item0"));
-		Assert.Equal("Goblin Woods", Label(Mix + "/ItemMatDetailUI/LabelPanel/QuestScript"));
+		Assert.Equal("Ruby", Label(Mix + "/ItemMatDetailUI/LabelPanel/name"));
+		Assert.Equal(BiLocalization.Get(100327), Label(Mix + "/ItemMatDetailUI/LabelPanel/QuestScript"));
 		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/ItemMatDetailUI/BtnPanel/QuestStart"));
-		Assert.Equal("NormalQuestUI", ForgeHarness.Top);
-		Assert.Equal(1001, gamemanager.Instance.m_DirectQuestID);
-		gamemanager.Instance.m_eGameMode = mode;   // StartQuest set DUNGEON for the quest to come; the next test is in town
-		gamemanager.Instance.m_IsDirectQuestPopup = false;
+		Assert.Equal("ItemMixUI", ForgeHarness.Top);
 	}
 
 	const string Skills = Root + "/SkillInfoUI/Itembox3";
