@@ -290,8 +290,7 @@ namespace GameServer
             {
                 PartnerRec p = a.Partner(q.targetID);
                 if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
-                p.AbilityExp += each * n;
-                while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }
+                Partners.AddExp(p, each * n);
                 lv = p.AbilityLV; exp = p.AbilityExp;
             }
             else

@@ -24,7 +24,7 @@ namespace GameServer
 
         // The partner table columns the partner screens show numbers from (PartnerData.csv Grade, MaxLevel) and the
         // evolution tree (PartnerEvol.csv Code -> NextCode); read by World.LoadTables.
-        public static readonly Dictionary<int, int[]> Table = new Dictionary<int, int[]>();   // code -> {grade, maxLevel}
+        public static readonly Dictionary<int, int[]> Table = new Dictionary<int, int[]>();   // code -> {grade, maxLevel, price}
         public static readonly Dictionary<int, int> NextCode = new Dictionary<int, int>();
         public static readonly Dictionary<int, int[]> Skills = new Dictionary<int, int[]>();    // code -> Skill1Id..Skill3Id
         public static readonly Dictionary<int, int[]> SkillPrice = new Dictionary<int, int[]>(); // skill -> {Price, UpPrice}
@@ -36,16 +36,17 @@ namespace GameServer
             {
                 string[] lines = System.IO.File.ReadAllLines(f);
                 string[] head = lines[0].Split(',');
-                int g = Array.IndexOf(head, "Grade"), m = Array.IndexOf(head, "MaxLevel");
+                int g = Array.IndexOf(head, "Grade"), m = Array.IndexOf(head, "MaxLevel"), pc = Array.IndexOf(head, "Price");
                 foreach (string line in lines.Skip(1))
                 {
                     string[] w = line.Split(',');
-                    int code, grade, max;
+                    int code, grade, max, price;
                     if (int.TryParse(w[0], out code))
                         Skills[code] = Enumerable.Range(1, 3).Select(k => Array.IndexOf(head, "Skill" + k + "Id"))
                             .Select(c => c > 0 && c < w.Length && int.TryParse(w[c], out max) ? max : 0).ToArray();
                     if (g > 0 && m > 0 && w.Length > Math.Max(g, m) && int.TryParse(w[0], out code)
-                        && int.TryParse(w[g], out grade) && int.TryParse(w[m], out max)) Table[code] = new[] { grade, max };
+                        && int.TryParse(w[g], out grade) && int.TryParse(w[m], out max))
+                        Table[code] = new[] { grade, max, pc > 0 && pc < w.Length && int.TryParse(w[pc], out price) ? price : 0 };
                 }
             }
             f = System.IO.Path.Combine(dataDir ?? ".", "PatnerSkill.csv");
@@ -153,7 +154,7 @@ namespace GameServer
             return new Ans(id);
         }
 
-        // 3029 PartnerDelReq {long PartnerIDX} -> {int Gold}: released for 500 gold a level; its gear goes back to the bag.
+        // 3029 PartnerDelReq {long PartnerIDX} -> {int Gold}: released for its PartnerData Price (the sell popup's); its gear goes back to the bag.
         static Ans Del(Session s, short id, byte[] body)
         {
             PacketPartnerDelReq q = Framing.Req<PacketPartnerDelReq>(body);
@@ -162,8 +163,22 @@ namespace GameServer
             if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
             foreach (ItemRec r in a.Items.Where(x => x.PartnerIdx == p.Id)) { r.PartnerIdx = 0; r.EqPos = 0; r.Inv = 1; }
             a.Partners.Remove(p);
-            a.Gold += 500 * Math.Max(1, (int)p.LV);
+            int[] t;
+            a.Gold += Table.TryGetValue(p.Code, out t) ? t[2] : 0;
             return new Ans(id).I(a.Gold);
+        }
+
+        // Partner EXP: a level needs UserLevel.csv's need of it (level,need,all), as the partner screens count it; up to 100.
+        public static void AddExp(PartnerRec p, int exp)
+        {
+            string f = World.TablesDir == null ? null : System.IO.Path.Combine(World.TablesDir, "UserLevel.csv");
+            Dictionary<int, int> need = new Dictionary<int, int>();
+            int lv, n;
+            if (f != null && System.IO.File.Exists(f))
+                foreach (string[] w in System.IO.File.ReadAllLines(f).Skip(1).Select(l => l.Split(',')))
+                    if (w.Length > 1 && int.TryParse(w[0], out lv) && int.TryParse(w[1], out n)) need[lv] = n;
+            p.AbilityExp += Math.Max(0, exp);
+            while (p.AbilityLV < 100 && p.AbilityExp >= (n = need.TryGetValue(p.AbilityLV, out n) ? n : p.AbilityLV * 100)) { p.AbilityExp -= n; p.AbilityLV++; }
         }
 
         // 3073 PartnerItemEQReq {long PartnerIDX, byte Eqpart, long EQItemIDX (0 = take off)} -> PartnerItemEQAns (no fields)

@@ -127,8 +127,7 @@ namespace GameServer
             {
                 PartnerRec p = a.Partners.FirstOrDefault(x => x.EqPos == (q.PetCorps - 1) * 4 + i + 1);   // PetCorps: the corps + 1 (QuestSuccessPopupUI)
                 if (p == null) { r.S(0).S(0).I(0); continue; }
-                p.AbilityExp += Math.Max(0, Math.Min(petExp[i], quest[2] * 2));
-                while (p.AbilityExp >= (p.AbilityLV + 1) * 100 && p.AbilityLV < 100) { p.AbilityExp -= (p.AbilityLV + 1) * 100; p.AbilityLV++; }
+                Partners.AddExp(p, Math.Min(petExp[i], quest[2] * 2));
                 r.S(p.AbilityLV).S(p.LV).I(p.AbilityExp);
             }
             foreach (int c in items) r.I(c);

@@ -83,13 +83,34 @@ public class PartnerTests
 		Assert.Equal("1. Park..", Text("PartnerEquipUI/Itembox1/Model0/Lab_Top/Name"));
 		Assert.Equal(5, PartnerBench.Acc.Partners[3].EqPos);
 
-		// Release the second Krig: its detail's second button (trade), then OK: 500 gold back.
+		// Release the second Krig: its detail's second button (trade), then OK: the popup's 1000 gold (PartnerData's Price) back.
 		Do("press PartnerEquipUI/Itembox2/Item#0"); Do("release PartnerEquipUI/Itembox2/Item#0");
 		Do("tap PartnerDetailUI/Btn_Kind/Button#1");
 		Assert.Equal("Sell Krig for 1000 gold?", Text("OkCanclePopupUI/LabelPanel/Text"));
 		Do("tap OkCanclePopupUI/BtnPanel/OK");
 		Assert.Single(PartnerBench.Acc.Partners, p => p.Code == 1031001);
-		Assert.Equal("10400", Text("PartnerEquipUI/Asset/Gold/Label"));
+		Assert.Equal("10900", Text("PartnerEquipUI/Asset/Gold/Label"));
+	}
+
+	[Fact]
+	public void ExperienceLevelsAPartnerByTheLevelTableAndOpensItsSkillUp()
+	{
+		// A second Krig, out of the deck, at level 1 (UserLevel.csv: 100 EXP to level 2), and one Experience Potion (100 EXP).
+		PartnerBench.Boot(a => { Rec(a, 1031001); GameServer.World.Grant(a, 500001, 1); });
+		PartnerBench.Log.WriteLine("> (town) tap Btn_LevelTraning");
+		BiSingleton<UIMgr>.Instance.OpenPopUp("LevelTraining", true);
+		Do("wait 1");                                                       // its lists (partners, consumables)
+		Do("press LevelTraining/Item2/Item#0"); Do("release LevelTraining/Item2/Item#0");
+		Do("press LevelTraining/Item1/Item#0"); Do("wait 2"); Do("release LevelTraining/Item1/Item#0");
+		Assert.Equal(2, PartnerBench.Acc.Partners[1].AbilityLV);
+		Assert.Equal(0, PartnerBench.Acc.Partners[1].AbilityExp);
+		Do("tap LevelTraining/Btn_Back");
+		// His detail from the partner list the server sends: skill 1 (LV 1) is below his level, so it can be raised.
+		PartnerBench.Town("Btn_Partner");
+		Do("tap PartnerUI/Btn_Rhm-Kind/Rhm1");
+		Do("press PartnerEquipUI/Itembox2/Item#0"); Do("release PartnerEquipUI/Itembox2/Item#0");
+		Assert.Equal("Krig", Text("PartnerDetailUI/ModelStatus/Lab_PartnerName"));
+		Assert.True(Shown("PartnerDetailUI/Btn_LevelUp"));
 	}
 
 	[Fact]
