@@ -226,16 +226,19 @@ namespace GameServer
             return r;
         }
 
-        // 3068 ChargeStaminaReq {byte ChargeType} -> {int TypeStamina, int Cubic, int JackPotMul, int JackPotGetGold, int TotalJackPotScore}
+        // 3068 ChargeStaminaReq {byte ChargeType, byte bRepeat} -> {int TypeStamina, int Cubic, int JackPotMul, int JackPotGetGold, int TotalJackPotScore}
+        // (its deserialize skips bRepeat: read here). A repeat (the 2nd..10th charge of ExChangeUI's x10, which the game prices
+        // at 10 x the next price) is part of the purchase before it: that price, not counted again.
         static Ans ChargeStamina(Session s, short id, byte[] body)
         {
             PacketChargeStaminaReq q = Framing.Req<PacketChargeStaminaReq>(body);
             Account a = s.Acc;
+            bool repeat = body.Length > 1 && body[1] == 1;
             int kind = Math.Max(1, Math.Min(4, (int)q.ChargeType));
-            int cost = World.ChargeCost(a.ChargeCount[kind] + 1);
+            int cost = World.ChargeCost(a.ChargeCount[kind] + (repeat ? 0 : 1));
             if (a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
             a.Cash -= cost;
-            a.ChargeCount[kind]++;
+            if (!repeat) a.ChargeCount[kind]++;
             int value, mul = 1, got = 0;
             switch (q.ChargeType)
             {
@@ -272,8 +275,8 @@ namespace GameServer
         static Ans CashEvent(Session s, short id, byte[] body)
         {
             PacketCashEventReq q = Framing.Req<PacketCashEventReq>(body);
-            // (issue 19) One package on offer (the shop's first-purchase pack 5001): SaleEventUI shows its page once.
-            return new Ans(id).S(1).I(5001).I(0).B(0).B(0).B(0).I(q.ItemID).I(q.ItemID);
+            // One package on offer (the shop's first-purchase pack 5001): SaleEventUI shows its page once. None in use (curItemID 0).
+            return new Ans(id).S(1).I(5001).I(0).B(0).B(0).B(0).I(q.ItemID).I(0);
         }
 
         // 3091 DailyCubicRewardReq -> (no fields): nothing was bought, so nothing is given.

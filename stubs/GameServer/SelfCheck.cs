@@ -74,7 +74,7 @@ namespace GameServer
             { "PacketPaymentReq", "never valid here: always the error answer" },
             { "PackeEliteQuestRefillReq", "Quests.EliteRefill reads QuestCode itself" },
             { "PacketBattleGetResultReq", "not needed" },
-            { "PacketChargeStaminaReq", "not needed" },
+            { "PacketChargeStaminaReq", "AccountHero.ChargeStamina reads bRepeat itself" },
             { "PacketDailyCubicRewardReq", "not needed (nothing was bought)" },
             { "PacketDaliyQuestAcceptReq", "not needed (the daily quest entry is disabled)" },
             { "PacketDaliyQuestRewardReq", "not needed (the daily quest entry is disabled)" },

@@ -99,13 +99,18 @@ namespace GameServer
             if (ppoint && a.PPoint < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_KP_LACK);
             if (!rpoint && !ppoint && a.Cash < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
             if (rpoint) a.RPoint -= cost; else if (ppoint) a.PPoint -= cost; else a.Cash -= cost;
-            List<int> equips = World.ItemTable.Where(kv => kv.Value[0] == "Equi").Select(kv => kv.Key).OrderBy(x => x).ToList();
+            // The grades the box promises (GachaUI's label of its row), from the equipment, or the partners a player can own
+            // (not the 9000000 summons: Angelica's statue 9000001).
+            int lo = row != null ? row[2] : 1, hi = row != null ? row[3] : 6;
+            int[] t;
+            List<int> equips = World.ItemTable.Where(kv => kv.Value[0] == "Equi" && World.GradeOf(kv.Key) >= lo && World.GradeOf(kv.Key) <= hi).Select(kv => kv.Key).OrderBy(x => x).ToList();
+            List<int> partners = World.PartnerCodes.Where(c => c < 9000000 && (!Partners.Table.TryGetValue(c, out t) || t[0] >= lo && t[0] <= hi)).ToList();
             Ans r = new Ans(id).I(a.RPoint).I(a.Cash).I(a.PPoint).S(draws);
             for (int i = 0; i < draws; i++)
             {
-                if (q.Type == 2 || equips.Count == 0)        // GachaUI: type 2 partner boxes, type 1 equipment (issue 19)
+                if (q.Type == 2 || equips.Count == 0)        // GachaUI: type 2 partner boxes, type 1 equipment
                 {
-                    PartnerRec p = new PartnerRec { Id = World.NewId(), Code = World.PartnerCodes[World.Rng.Next(World.PartnerCodes.Count)] };
+                    PartnerRec p = new PartnerRec { Id = World.NewId(), Code = partners[World.Rng.Next(partners.Count)] };
                     a.Partners.Add(p);
                     r.L(p.Id).I(p.Code);
                 }
@@ -118,7 +123,9 @@ namespace GameServer
             return r.B(0);
         }
 
-        // {count, price} of the GachaProduct.csv row (index,productname,count,price,gachatype,gachaoption), or null.
+        // {count, price, lowest grade, highest grade} of the GachaProduct.csv row (index,productname,count,price,gachatype,
+        // gachaoption), or null. The grades are GachaUI's label of the row: a cubic box (큐빅) A~SS for equipment, C~SS for
+        // partners (option 5 D~S); others D~S.
         static int[] GachaRow(int type, int opt)
         {
             string f = World.TablesDir == null ? null : System.IO.Path.Combine(World.TablesDir, "GachaProduct.csv");
@@ -128,7 +135,11 @@ namespace GameServer
                 string[] w = line.Split(',');
                 int n, price, t, o;
                 if (w.Length > 5 && int.TryParse(w[2], out n) && int.TryParse(w[3], out price) && int.TryParse(w[4], out t)
-                    && int.TryParse(w[5], out o) && t == type && o == opt) return new[] { n, price };
+                    && int.TryParse(w[5], out o) && t == type && o == opt)
+                {
+                    bool cubic = w[1] == "큐빅" && !(type == 2 && opt == 5);
+                    return new[] { n, price, cubic ? (type == 1 ? 4 : 2) : 1, cubic ? 6 : 5 };
+                }
             }
             return null;
         }
@@ -239,7 +250,8 @@ namespace GameServer
             return new Ans(id);
         }
 
-        // 3057 MoncardGetRewardReq {int EQCardIDX} -> {int RewardType, int RewardValue}: 1000 gold (type 2) per card.
+        // 3057 MoncardGetRewardReq {int EQCardIDX} -> {int RewardType, int RewardValue}: 1000 gold (type 2) per card, sent as a
+        // mail (HallowUI reloads the mail list for it).
         static Ans CardReward(Session s, short id, byte[] body)
         {
             PacketMoncardGetRewardReq q = Framing.Req<PacketMoncardGetRewardReq>(body);
@@ -247,7 +259,7 @@ namespace GameServer
             CardRec c = a.Cards.FirstOrDefault(x => (int)x.Idx == q.EQCardIDX && x.Slot != 0);
             if (c == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
             a.Cards.Remove(c);
-            a.Gold += 1000;
+            Social.Send(a, 2, "The Hollow's reward.", 1000);
             return new Ans(id).I(2).I(1000);
         }
     }
