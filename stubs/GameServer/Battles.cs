@@ -53,11 +53,12 @@ namespace GameServer
             h[3110] = PrisonResult;
         }
 
-        /// <summary>A season's / a world boss's reward: once, after it ended (else IS_CE_LIMIT_MAX); a text mail tells of it.</summary>
+        /// <summary>A season's / a world boss's reward: once, after it ended (else IS_CE_LIMIT_MAX); a mail brings it, 100 of
+        /// the mode's own token (the arena's baron token, kind 14; the world boss's world token, kind 4: their token shops spend them).</summary>
         static Ans Paid(HashSet<int> paid, bool over, Session s, short id)
         {
             if (!over || !paid.Add(s.Acc.Idx)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_LIMIT_MAX);
-            Social.Send(s.Acc, 13, id == 3096 ? "Arena season reward" : "World boss reward", 0);
+            Social.Send(s.Acc, id == 3096 ? 14 : 4, id == 3096 ? "Arena season reward" : "World boss reward", 100);
             return null;
         }
 

@@ -378,4 +378,32 @@ public class ChallengeTests
 		}
 		finally { GameServer.Battles.RaidBossHP = 100000; }
 	}
+
+	/// <summary>
+	/// The arena season's and the world boss's rewards come as mails of the mode's own token (the arena's points, kind
+	/// 14; the world boss's world tokens, kind 4): MailUI names the amount on the row, and OK credits it.
+	/// </summary>
+	[Theory]
+	[InlineData(true, "Arena season reward", "100 arena points")]
+	[InlineData(false, "World boss reward", "100 world tokens")]
+	public void SeasonAndWorldBossRewardsAreTokenMailsTheMailboxCredits(bool arena, string msg, string reward)
+	{
+		GameServer.Battles.SeasonOver = arena;
+		GameServer.Battles.WorldBossOver = !arena;
+		try
+		{
+			OpenHub(40);
+			ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm" + (arena ? 1 : 3));
+			ForgeHarness.Do("tap " + (arena ? "UIMgr/UI Root/BattleUI/Status/Btn_Start" : World + "/Status/ReciveCheese"));
+			BiSingleton<UIMgr>.Instance.CloseAllPopup();
+			ForgeHarness.OpenPopUp("MailUI");   // GameUI's Btn_Mail
+			UnityEngine.GameObject row = SocialTests.Row("UIMgr/UI Root/MailUI/ClipingPanel/ListPanel", "Lab_RewardName", msg);
+			Assert.Equal(reward, row.transform.FindChild("Lab_Reward").GetComponent<UILabel>().text);
+			SocialTests.Tap(row);
+			ForgeHarness.Do("tap UIMgr/UI Root/MailUI/Popup/OK");
+			Assert.Equal(100, arena ? NetDataManager.Instance.userData.Apoint : NetDataManager.Instance.userData.Ppoint);
+			Assert.Equal(100, arena ? ForgeHarness.Acc.APoint : ForgeHarness.Acc.PPoint);
+		}
+		finally { GameServer.Battles.SeasonOver = GameServer.Battles.WorldBossOver = false; }
+	}
 }
