@@ -34,7 +34,8 @@ namespace GameServer
         // first of each chain, and a stage whose previous one (the row whose LastQuest names it) is cleared, if its
         // grade is open at the account's clan level (QuestRankName.csv OpenLv of type 1, normal). Elite ClearCnt is
         // the tries left as EliteQuestUI reads it: 4 = never cleared, then 3 per clear day plus 3 per refill, less
-        // the runs after the first clear. The challenge of the day is always the Mage's (ChallengerCharType 2).
+        // the runs after the first clear. The challenge of the day is always the Mage's (ChallengerCharType 2);
+        // ChallengerChance is the challenge stages played today (ChallegeQuestUI shows 5 less it as the tries left).
         static Ans List(Session s, short id, byte[] body)
         {
             List<int[]> open = World.Quests.Where(q => IsOpen(s.Acc, q)).ToList();
@@ -48,8 +49,12 @@ namespace GameServer
                 a.I(q[0]).I(q[1]).I(q[2]).S(q[3]).S(clears);
                 if (q[0] / 1000 == 8) a.B(charges);
             }
-            return a.S(3).B(2);
+            return a.S(ChallengesToday(s.Acc)).B(2);
         }
+
+        static readonly List<KeyValuePair<int, DateTime>> s_challenges = new List<KeyValuePair<int, DateTime>>();   // (account, day) of each challenge play
+
+        static int ChallengesToday(Account a) { return s_challenges.Count(p => p.Key == a.Idx && p.Value == DateTime.UtcNow.Date); }
 
         static Dictionary<int, int> s_openLv;
         static bool IsOpen(Account a, int[] q)
@@ -92,6 +97,7 @@ namespace GameServer
             if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
             a.AP -= quest[3];
             a.CurrentQuest = quest[0];
+            if (quest[0] / 1000 == 9) s_challenges.Add(new KeyValuePair<int, DateTime>(a.Idx, DateTime.UtcNow.Date));
             Ans r = new Ans(id).I(a.AP).I(a.AP < a.MaxAP ? 300 : 0).I(a.BP).I(0).B(0).I(a.SP)
                 .I(quest[1] * 2).I(quest[2] * 2).I(0);
             if (quest[4] > 0) r.S(1).I(quest[4]); else r.S(0);

@@ -406,4 +406,30 @@ public class ChallengeTests
 		}
 		finally { GameServer.Battles.SeasonOver = GameServer.Battles.WorldBossOver = false; }
 	}
+
+	/// <summary>The challenge list's tries left (5 less ChallengerChance, the day's challenge plays): a play counts one down.</summary>
+	[Fact]
+	public void ChallengesLeftCountDownWithTheDaysPlays()
+	{
+		Func<string> open = () =>
+		{
+			QuestBench.Do("tap UIMgr/UI Root/GameUI/Bot_Right/Ani_2/Btn_Request");
+			QuestBench.Do("tap UIMgr/UI Root/SelectQuestUI/Quest/Btn_Challenge");
+			if (Active("UIMgr/UI Root/OkCanclePopupUI")) QuestBench.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");   // today's hero
+			string n = Label("UIMgr/UI Root/ChallegeQuestUI/Quest/Chance/Lab_ChanceNum");
+			BiSingleton<UIMgr>.Instance.CloseAllPopup();
+			return n;
+		};
+		try
+		{
+			QuestBench.Boot();
+			Assert.Equal("5", open());
+			// A play: the stage accepted, then the list the clear screen asks for (QuestSuccessPopupUI).
+			Networker.Instance.mIOCPClient.send(new Net.PacketQuestAcceptReq { QuestCode = 9001 });
+			Networker.Instance.mIOCPClient.send(new Net.PacketQuestListReq());
+			QuestBench.Pump();
+			Assert.Equal("4", open());
+		}
+		finally { QuestBench.Restore(); }
+	}
 }
