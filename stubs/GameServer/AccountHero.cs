@@ -172,6 +172,10 @@ namespace GameServer
         // 3032 TutorialClearReq {int CharacterIDX, byte bSkip, byte SetNextStep}
         //   -> {short AccLV, int AccExp, short CharLV, int CharExp, int Gold, int Cubic, byte ServerKnowStep}
         // TutorialNextStepReq {int CharacterIDX} shares the id (never sent): it moves one step on.
+        // Each step passed gets its own reward (TutorialManager.m_TutorailReward: steps 1-6, as TutorialSuccessPopup shows
+        // them; none after). Steps 1-3 clear on the device alone, so step 4's clear (SetNextStep 5) brings theirs too.
+        static readonly int[] s_tutorialGold = { 120, 180, 200, 250, 300, 450 }, s_tutorialExp = { 11, 15, 20, 25, 25, 40 };
+
         static Ans TutorialClear(Session s, short id, byte[] body)
         {
             PacketTutorialClearReq q;
@@ -183,7 +187,9 @@ namespace GameServer
             else q = Framing.Req<PacketTutorialClearReq>(body);
             Account a = s.Acc;
             Hero h = a.Hero(q.CharacterIDX);
-            if (q.SetNextStep > a.TutorialStep) { a.TutorialStep = q.SetNextStep; World.AddClanExp(a, 20); World.AddHeroExp(h, 20); a.Gold += 100; }
+            for (int step = Math.Max(1, (int)a.TutorialStep); step < q.SetNextStep; step++)
+                if (step <= s_tutorialGold.Length) { World.AddClanExp(a, s_tutorialExp[step - 1]); World.AddHeroExp(h, s_tutorialExp[step - 1]); a.Gold += s_tutorialGold[step - 1]; }
+            if (q.SetNextStep > a.TutorialStep) a.TutorialStep = q.SetNextStep;
             return new Ans(id).S(a.ClanLV).I(a.ClanExp).S(h.LV).I(h.Exp).I(a.Gold).I(a.Cash).B(a.TutorialStep);
         }
 

@@ -134,6 +134,28 @@ public class TutorialTests
 		}
 	}
 
+	/// <summary>
+	/// A step's clear (the graphs' TutorialClearRequest) credits each step passed its own reward, the one the popup shows
+	/// (TutorialManager's six): steps 1-3 clear on the device alone, so step 4's clear brings their rewards with its own
+	/// (120 + 180 + 200 + 250 gold, 11 + 15 + 20 + 25 EXP); a step past the six gets none.
+	/// </summary>
+	[Theory]
+	[InlineData(0, 4, 750, 71)]
+	[InlineData(5, 5, 300, 25)]
+	[InlineData(7, 7, 0, 0)]
+	public void EachStepPassedIsCreditedItsOwnReward(int serverStep, int cleared, int gold, int exp)
+	{
+		ForgeHarness.Boot();
+		if (MATManager.instance == null) Tracking.Init();   // the start's trackers (step 4 reports the tutorial done)
+		ForgeHarness.Acc.TutorialStep = (byte)serverStep;
+		int gold0 = ForgeHarness.Acc.Gold;
+		new HutongGames.PlayMaker.Actions.TutorialClearRequest { Step = new HutongGames.PlayMaker.FsmInt { Value = cleared } }.OnEnter();
+		ForgeHarness.Pump();
+		Assert.Equal(gold0 + gold, NetDataManager.Instance.userData.Gold);
+		Assert.Equal(exp, NetDataManager.Instance.userData.ClanExp);
+		Assert.Equal(exp, NetDataManager.Instance.playCharacter.EXP);
+	}
+
 	// The guest id is this machine's: the account the other test made would be signed in again, so each test here
 	// starts the server's accounts empty, as a fresh server has them.
 	static void ForgetAccounts()
