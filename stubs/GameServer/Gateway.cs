@@ -16,7 +16,7 @@ namespace GameServer
             h[1001] = WorldList;
             h[1003] = Regid;
             h[1004] = SetNick;
-            h[1005] = (s, id, b) => new Ans(id);                    // MailSendReq (find password): no answer fields, no handler
+            h[1005] = FindPass;
             h[3105] = SeasonList;
             h[3000] = (s, id, b) => new Ans(id);                    // LiveReq -> PacketLiveAns (no fields)
             h[3001] = WorldLogin;
@@ -48,6 +48,14 @@ namespace GameServer
             Ans r = new Ans(id).I(a.Idx).Str(a.Nick).S(a.Season).B(a.FirstLoginToday ? 1 : 0);
             a.FirstLoginToday = false;
             return r;
+        }
+
+        // 1005 MailSendReq {string email: the id typed in FindSecretNumUI} -> MailSendAns (no fields); an id with no account
+        // gets IS_GE_LOGIN_UNREG, as the sign-in answers it.
+        static Ans FindPass(Session s, short id, byte[] body)
+        {
+            PacketMailSendReq q = Framing.Req<PacketMailSendReq>(body);
+            return World.Find(Key(1, q.email)) == null ? Ans.Error(id, (int)Networker.ErrorType.IS_GE_LOGIN_UNREG) : new Ans(id);
         }
 
         // 1003 RegidReq {Name, Pass, smsflag, emailflag, PhoneNum, code, Email} -> RegidAns {int AccountIDX, short ConSeason}

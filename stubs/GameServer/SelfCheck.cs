@@ -282,7 +282,8 @@ namespace GameServer
             PacketWorldListAns wl = (PacketWorldListAns)Call(gw, Q<PacketWorldListReq>(), typeof(PacketWorldListAns));
             Expect(wl != null && wl.serverInfo.Length == 1 && wl.serverInfo[0].ServerPort == Server.GamePort && wl.ChatPort == Server.ChatPort, "world list names this program's game and chat ports");
             Call(gw, Q<PacketGetSeasonListReq>(), typeof(PacketGetSeasonListAns));
-            Call(gw, Q<PacketMailSendReq>("email", "a@b.example"), null);
+            Call(gw, Q<PacketMailSendReq>("email", name), null);
+            Call(gw, Q<PacketMailSendReq>("email", "a@b.example"), null, true);
             gw.Tcp.Close();
 
             // -- game server: the login path

@@ -40,14 +40,7 @@ public class AccountTests
 		Boot();
 		try
 		{
-			// This device once signed in with an ID account (logo.cs reads the saved AccountType on the touch).
-			UnityEngine.PlayerPrefs.SetInt("AccountType", 1);
-			UnityEngine.PlayerPrefs.Save();
-			Device.LoadScene(Program.FirstScene);
-			Assert.True(RunUntil(() => At("logo/TapPlz") != null, 30), "the title did not come up" + LogTail());
-			Do("mouse down");
-			Do("mouse up");
-			Assert.True(RunUntil(() => At("LoginUI/UserInfoPanel/BtnPanel/Login") != null, 5), "no ID panel after the touch" + LogTail());
+			IdPanel();
 
 			// An id the server does not know: IS_GE_LOGIN_UNREG, with Networker's message.
 			Do("type LoginUI/UserInfoPanel/LabelPanel/ID " + id);
@@ -79,6 +72,46 @@ public class AccountTests
 			Assert.Equal(1, NetDataManager.Instance.AccountType);
 			Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("AccountType"));
 			Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("AutoLogin"));
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	// This device once signed in with an ID account (logo.cs reads the saved AccountType on the touch): the title's touch
+	// shows LoginUI's ID panel.
+	static void IdPanel()
+	{
+		UnityEngine.PlayerPrefs.SetInt("AccountType", 1);
+		UnityEngine.PlayerPrefs.Save();
+		Device.LoadScene(Program.FirstScene);
+		Assert.True(RunUntil(() => At("logo/TapPlz") != null, 30), "the title did not come up" + LogTail());
+		Do("mouse down");
+		Do("mouse up");
+		Assert.True(RunUntil(() => At("LoginUI/UserInfoPanel/BtnPanel/Login") != null, 5), "no ID panel after the touch" + LogTail());
+	}
+
+	// Find password (FindPass: FindSecretNumUI, its OK and the confirmation send MailSendReq to the gateway): an id with an
+	// account is answered plainly (the game has no handler for it: nothing more shows); one with none gets the sign-in's
+	// unknown-id message (IS_GE_LOGIN_UNREG).
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void FindPasswordRefusesAnIdWithNoAccount(bool known)
+	{
+		string id = "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		Boot();
+		try
+		{
+			if (known) GameServer.World.Create("1:" + id, id, "secret1", 1);
+			IdPanel();
+			Do("tap LoginUI/UserInfoPanel/BtnPanel/FindPass");
+			Do("type FindSecretNumUI/Input " + id);
+			Do("tap FindSecretNumUI/BtnPanel/OK");
+			Do("tap OkPopupUI/BtnPanel/OK");
+			Assert.Equal(!known, RunUntil(() => At("OkPopupUI") != null, 3));
+			if (!known) Assert.Equal(BiLocalization.Get(100074), Popup());
 		}
 		finally
 		{
