@@ -1,10 +1,12 @@
 namespace Net
 {
     /// <summary>
-    /// Acknowledges PacketCraftReq under id 3017. It has no payload.
+    /// Acknowledges PacketCraftReq under id 3017, with the account's gold after the craft.
     /// </summary>
     public class PacketCraftAns : CProtocol
     {
+        public int Gold;
+
         public PacketCraftAns() : base(PacketCraftAns.getid()){}
         public static short getid() { return 3017; }
 
@@ -13,6 +15,7 @@ namespace Net
             PacketWriter w = new PacketWriter();
 
             w.writeProtocol(PacketCraftAns.getid());
+            w.Write(Gold);
 
             return w.getFlushedBuffer(out length);
         }
@@ -20,7 +23,7 @@ namespace Net
         public override void deserialize(byte[] buff)
         {
             PacketReader r = new PacketReader(buff);
-
+            r.Read(out Gold);
         }
     }
 }

@@ -79,11 +79,14 @@ namespace GameServer
 
         public static int HeroStatsPercent = 100;   // --hero-stats N: the heroes' numbers at N% (0: a hero of the level's bare HP falls to goblins)
 
-        /// <summary>The 47 ints of CharacterStatusAns / PartnerInfoAns: plain numbers grown with the level and the worn items,
-        /// in the hundredths the client divides them by (Player.CalcAbility); a hero's are scaled by --hero-stats.</summary>
-        public static Ans Stats(Ans r, int lv, int items, int percent = 100)
+        /// <summary>The 47 ints of CharacterStatusAns / PartnerInfoAns: plain numbers grown with the level and the worn items
+        /// (5 attack and 3 defence for each of ITEMS; each of WORN adds its table attack and defence at its enchant level, +10%
+        /// a level as UIBehaviour.SetStatus shows them), in the hundredths the client divides them by (Player.CalcAbility);
+        /// a hero's are scaled by --hero-stats.</summary>
+        public static Ans Stats(Ans r, int lv, int items, int percent = 100, IEnumerable<ItemRec> worn = null)
         {
             int atk = (20 + lv * 5 + items * 5) * 100, def = (10 + lv * 3 + items * 3) * 100, stat = (10 + lv) * 100;
+            foreach (ItemRec i in worn ?? new ItemRec[0]) { atk += World.AttackOf(i.Code) * (100 + 10 * i.LV); def += World.DefenceOf(i.Code) * (100 + 10 * i.LV); }
             int[] v = new int[47];
             v[0] = atk; v[1] = def; v[2] = stat; v[3] = stat; v[4] = stat; v[5] = stat;   // Atk Def Str Dex Vit Int
             v[31] = 500;                                                                   // KnocP
@@ -97,7 +100,7 @@ namespace GameServer
         {
             PacketCharacterStatusReq q = Framing.Req<PacketCharacterStatusReq>(body);
             Hero h = s.Acc.Hero(q.CharacterIDX);
-            return Stats(new Ans(id), h.LV, World.Worn(s.Acc, h).Count(c => c != 0), HeroStatsPercent);
+            return Stats(new Ans(id), h.LV, 0, HeroStatsPercent, s.Acc.Items.Where(r => r.Inv == 2 && r.HeroIdx == h.Idx));
         }
 
         // 3023 ItemStatusReq {int CharacterIDX} -> {int Atk, int Def, int HP, short n, n x EQItemStatus (no fields)}
@@ -110,7 +113,7 @@ namespace GameServer
         // 3024 SkillBuyListReq {byte Job} -> {short n, n x BuySkillList, short m, m x BuySkillList}
         // BuySkillList {int SkillCode, short ReqLV, short MaxLV, int Price}. Actives: 4 trees x 5 tiers
         // (SkillBase indexes tree*5+tier), code job*10000 + (tree+1)*100 + tier; passives: 5 x 4,
-        // code job*10000 + 9001 + tree*10 + tier (SkillBase indexes tree*4+tier).
+        // code job*10000 + 9001 + tree*10 + tier (SkillBase indexes tree*4+tier). ReqLV 1 + tier*5; the price SkillPrice's.
         static Ans SkillBuyList(Session s, short id, byte[] body)
         {
             PacketSkillBuyListReq q = Framing.Req<PacketSkillBuyListReq>(body);
@@ -118,12 +121,38 @@ namespace GameServer
             Ans r = new Ans(id).S(20);
             for (int t = 0; t < 4; t++)
                 for (int k = 0; k < 5; k++)
-                    r.I(job * 10000 + (t + 1) * 100 + k).S(1 + k * 5).S(10).I(1000 * (k + 1));
+                {
+                    int code = job * 10000 + (t + 1) * 100 + k;
+                    r.I(code).S(1 + k * 5).S(10).I(SkillPrice(code, k));
+                }
             r.S(20);
             for (int t = 0; t < 5; t++)
                 for (int k = 0; k < 4; k++)
-                    r.I(job * 10000 + 9001 + t * 10 + k).S(1 + k * 5).S(10).I(1000 * (k + 1));
+                {
+                    int code = job * 10000 + 9001 + t * 10 + k;
+                    r.I(code).S(1 + k * 5).S(10).I(SkillPrice(code, k));
+                }
             return r;
+        }
+
+        static Dictionary<int, int> s_skillPrice;
+        /// <summary>The Price of the skill's CharacterSkill.csv or PassiveSkill.csv row (what SkillInfoUI shows), else 1000 x (tier+1).</summary>
+        static int SkillPrice(int code, int tier)
+        {
+            if (s_skillPrice == null)
+            {
+                s_skillPrice = new Dictionary<int, int>();
+                foreach (string t in new[] { "CharacterSkill.csv", "PassiveSkill.csv" })
+                {
+                    string f = System.IO.Path.Combine(World.TablesDir ?? ".", t);
+                    if (!System.IO.File.Exists(f)) continue;
+                    CSVReader c = new CSVReader(System.IO.File.ReadAllBytes(f));
+                    c.ReadHeader();
+                    while (c.Read()) s_skillPrice[c.GetInt("Code")] = c.GetInt("Price");
+                }
+            }
+            int price;
+            return s_skillPrice.TryGetValue(code, out price) ? price : 1000 * (tier + 1);
         }
 
         // 3025 SkillOwnListReq {int CharacterIDX, byte Readtype} -> 4 x {int code, short lv}, 5 x {int code, short lv}
@@ -138,7 +167,8 @@ namespace GameServer
         }
 
         // 3026 SkillLearnReq {int CharacterIDX, int LearnSkillCode} -> {int Gold}. The code takes its
-        // tree's slot at level 1, or goes up a level when already owned; the price is 1000 x (tier+1).
+        // tree's slot at level 1, or goes up a level when already owned; the price is SkillPrice's. The hero's level must
+        // reach the requirement SkillInfoUI shows: ReqLV, plus the tree's owned level for an active skill.
         static Ans SkillLearn(Session s, short id, byte[] body)
         {
             PacketSkillLearnReq q = Framing.Req<PacketSkillLearnReq>(body);
@@ -149,10 +179,11 @@ namespace GameServer
             int tier = passive ? ((rest - 9001) % 10) : (rest % 100);
             if (code / 10000 != h.Job || tree < 0 || tree >= (passive ? 5 : 4) || tier < 0)
                 return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CODE_ERROR);
-            int price = 1000 * (tier + 1);
-            if (s.Acc.Gold < price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            int price = SkillPrice(code, tier);
             int[] codes = passive ? h.PassiveSkill : h.ActiveSkill;
             short[] lvs = passive ? h.PassiveLV : h.ActiveLV;
+            if (h.LV < 1 + tier * 5 + (passive ? 0 : lvs[tree])) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CHARACTER_LV_LACK);
+            if (s.Acc.Gold < price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
             if (codes[tree] == code)
             {
                 if (lvs[tree] >= 10) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_LIMIT_MAX);

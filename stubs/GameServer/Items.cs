@@ -128,17 +128,17 @@ namespace GameServer
             return Partners.Enchant(s.Acc, id, q.MainItemIDX, q.InchentItemIDX, true);
         }
 
-        // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns (no fields).
+        // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns {int Gold}.
         // With a row for CraftCode in the game's MixItemData.csv (read with the game's own MixItemDataList): its
         // materials are used up (the equipment one is EquipIDX) and its Price taken; without one, the given
-        // equipment (if any) is used up and the cost is 1000 gold. The crafted code is granted.
+        // equipment (if any) is used up and nothing is taken. The crafted code is granted.
         static Ans Craft(Session s, short id, byte[] body)
         {
             PacketCraftReq q = Framing.Req<PacketCraftReq>(body);
             Account a = s.Acc;
             if (q.CraftCode <= 0) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CODE_ERROR);
             MixItemData recipe = Recipe(q.CraftCode);
-            int price = recipe != null ? recipe.Price : 1000;
+            int price = recipe != null ? recipe.Price : 0;
             if (a.Gold < price) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
             List<KeyValuePair<ItemRec, int>> use = new List<KeyValuePair<ItemRec, int>>();
             for (int i = 0; recipe != null && i < recipe.metCode.Length; i++)
@@ -159,7 +159,7 @@ namespace GameServer
             foreach (KeyValuePair<ItemRec, int> u in use) World.Take(a, u.Key, u.Value);
             a.Gold -= price;
             World.Grant(a, q.CraftCode, 1);
-            return new Ans(id);
+            return new Ans(id).I(a.Gold);
         }
 
         static Dictionary<int, MixItemData> s_Recipes;
@@ -203,7 +203,7 @@ namespace GameServer
         }
 
         // 3049 ItemRankUpReq {byte Type (1 item, 2 partner), long MainIDX, int Code, long evoGemIDX} -> {int ItemCode, int Gold}
-        // The main item (or partner) becomes Code; the gem is used up; the cost is 5000 gold.
+        // The main item (or partner) becomes Code; the gem is used up; the cost is the stone's (EvolveCost).
         static Ans RankUp(Session s, short id, byte[] body)
         {
             PacketItemRankUpReq q = Framing.Req<PacketItemRankUpReq>(body);
@@ -218,9 +218,14 @@ namespace GameServer
             return Partners.Evolve(s.Acc, id, q.MainIDX, q.evoGemIDX);
         }
 
+        // What EvolutionEquipUI shows for the evolution stones 300017..300031 (0 for any other).
+        static readonly int[] s_evolveCost = { 5000, 7500, 10000, 10000, 15000, 20000, 20000, 30000, 40000, 100000, 120000, 140000, 1000000, 1200000, 1500000 };
+        static int EvolveCost(ItemRec stone) { return stone != null && stone.Code >= 300017 && stone.Code <= 300031 ? s_evolveCost[stone.Code - 300017] : 0; }
+
         static Ans Evolve(Account a, short id, int type, long mainIdx, int code, long gemIdx)
         {
-            if (a.Gold < 5000) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
+            int cost = EvolveCost(a.Item(gemIdx));
+            if (a.Gold < cost) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_GOLD_LACK);
             int result;
             if (type == 2)
             {
@@ -245,11 +250,12 @@ namespace GameServer
                 if (next > 0) { it.Code = next; it.LV = 0; }
                 result = next;
             }
-            a.Gold -= 5000;
+            a.Gold -= cost;
             return new Ans(id).I(result).I(a.Gold);
         }
 
-        // 3069 ExtendInvenReq {byte ExtendType (1 bag, 2 partners)} -> {short Max, int Cash}: 5 more for 100 cubic.
+        // 3069 ExtendInvenReq {byte ExtendType (1 bag, 2 partners)} -> {short Max, int Cash}: for 100 cubic, up to the end of
+        // the next page of 12 (UIBehaviour.maxInvenCount), the page BaseInventory unlocks.
         static Ans ExtendInven(Session s, short id, byte[] body)
         {
             PacketExtendInvenReq q = Framing.Req<PacketExtendInvenReq>(body);
@@ -257,7 +263,8 @@ namespace GameServer
             if (a.Cash < 100) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CASH_LACK);
             a.Cash -= 100;
             short max;
-            if (q.ExtendType == 2) max = a.MaxPartner += 5; else max = a.MaxInven += 5;
+            if (q.ExtendType == 2) max = a.MaxPartner = (short)((a.MaxPartner / UIBehaviour.maxInvenCount + 1) * UIBehaviour.maxInvenCount);
+            else max = a.MaxInven = (short)((a.MaxInven / UIBehaviour.maxInvenCount + 1) * UIBehaviour.maxInvenCount);
             return new Ans(id).S(max).I(a.Cash);
         }
 

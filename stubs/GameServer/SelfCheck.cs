@@ -352,7 +352,7 @@ namespace GameServer
 
             // -- heroes, skills, stamina, account
             Call(g, Q<PacketSkillBuyListReq>("Job", 1), typeof(PacketSkillBuyListAns));
-            Call(g, Q<PacketSkillLearnReq>("CharacterIDX", cidx, "LearnSkillCode", 10101), typeof(PacketSkillLearnAns));
+            Call(g, Q<PacketSkillLearnReq>("CharacterIDX", cidx, "LearnSkillCode", 19011), typeof(PacketSkillLearnAns));   // a level-1 hero: a passive tree's base (ReqLV 1)
             Call(g, Q<PacketCharacterGetCosReq>("CharacterIDX", cidx), typeof(PacketCharacterGetCosAns));
             Call(g, Q<PacketCharacterAddReq>("Slot", 5, "Job", 1), typeof(PacketCharacterAddAns), true);
             Call(g, Q<PacketCharacterRemoveReq>("CharacterIDX", cidx), typeof(PacketCharacterRemoveAns), true);

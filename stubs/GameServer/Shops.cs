@@ -134,14 +134,14 @@ namespace GameServer
         }
 
         // Gypsy and token shops: type 1 partners, 2 equipment, 3 other items (gold); 4 arena points,
-        // 5 under-dungeon points, others world boss points. Six goods from the catalog.
+        // 5 under-dungeon points, others world boss points. The catalog's goods.
         // BuyType as SaleDetailUI.CheckBuyItem reads it: 1 gold, 2 cubic, 3 soul items, 4 A (arena), 5 D (under-dungeon),
         // 6 P (world boss) points (issue 19: was 3/4/5, which the client read as soul items / A / D).
         static int JipsyCurrency(int type) { return type <= 3 ? 1 : type == 4 ? 4 : type == 5 ? 5 : 6; }
 
         static List<Offer> JipsyGoods(int type)
         {
-            List<Offer> l = Catalog(type <= 3 ? type : 2).Take(6).ToList();
+            List<Offer> l = Catalog(type <= 3 ? type : 2);
             if (type > 3) foreach (Offer o in l) o.Price = 10;
             return l;
         }

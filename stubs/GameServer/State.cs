@@ -29,7 +29,7 @@ namespace GameServer
         public long PartnerIdx;   // worn by a partner (PartnerItemEQ), else 0
         public short LV;
         public int[] Opt = new int[4];
-        public int[] Sock = new int[3];
+        public int[] Sock = { -1, -1, -1 };   // WorkEquipUI: -1 locked (InSocketReq 1 unlocks it), 0 open, else the gem's code
         public short Rate;
         public short EqPos;
         public short Count = 1;
@@ -131,7 +131,7 @@ namespace GameServer
 
         public static long NewId() { return ++s_nextId; }
 
-        /// <summary>Item code -> {type name, parts index, price, grade, attack} from the game's item table (Resources/Data/item.txt).</summary>
+        /// <summary>Item code -> {type name, parts index, price, grade, attack, defence} from the game's item table (Resources/Data/item.txt).</summary>
         public static readonly Dictionary<int, string[]> ItemTable = new Dictionary<int, string[]>();
         public static readonly List<int> PartnerCodes = new List<int>();
         public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest)
@@ -171,7 +171,7 @@ namespace GameServer
                         string[] w = lines[i].Split(',');
                         int code;
                         if (w.Length < 5 || !int.TryParse(w[2], out code)) continue;
-                        ItemTable[code] = new[] { w[1], Array.IndexOf(s_parts, w[4]).ToString(), w.Length > 7 ? w[7] : "0", w.Length > 25 ? w[25] : "0", w.Length > 8 ? w[8] : "0" };
+                        ItemTable[code] = new[] { w[1], Array.IndexOf(s_parts, w[4]).ToString(), w.Length > 7 ? w[7] : "0", w.Length > 25 ? w[25] : "0", w.Length > 8 ? w[8] : "0", w.Length > 9 ? w[9] : "0" };
                     }
                 }
                 f = System.IO.Path.Combine(dataDir, "PartnerData.csv");
@@ -235,6 +235,13 @@ namespace GameServer
         {
             string[] t; int v;
             return ItemTable.TryGetValue(code, out t) && int.TryParse(t[4], out v) ? v : 0;
+        }
+
+        /// <summary>The table's defence column, else 0.</summary>
+        public static int DefenceOf(int code)
+        {
+            string[] t; int v;
+            return ItemTable.TryGetValue(code, out t) && int.TryParse(t[5], out v) ? v : 0;
         }
 
         /// <summary>The table's price (what selling gives back), else 100.</summary>

@@ -273,7 +273,7 @@ public class ForgeTests
 		o.WriteLine(ForgeHarness.Do("wait 2"));
 		Assert.Equal(117201, fine.Code);
 		Assert.DoesNotContain(acc.Items, r => r == stone);
-		Assert.Equal(gold - 5000, acc.Gold);
+		Assert.Equal(gold - 7500, acc.Gold);
 		Assert.Equal(117201, NetDataManager.Instance.rankUpItemCode);
 		o.WriteLine(ForgeHarness.Do("screen"));
 	}
@@ -284,9 +284,8 @@ public class ForgeTests
 	public void SocketsUnlockForGoldAndTakeAGem()
 	{
 		GameServer.Account acc = Boot(5);
-		GameServer.ItemRec rare = Grant(117201);
+		GameServer.ItemRec rare = Grant(117201);     // a new item: its three sockets locked
 		GameServer.ItemRec ruby = Grant(200001, 2);
-		lock (GameServer.World.Sync) { rare.Sock[0] = -1; rare.Sock[1] = 0; rare.Sock[2] = -2; }   // locked, open, none
 		ForgeHarness.OpenPopUp("ForgeUI");
 		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm3");
 		Assert.Equal("WorkEquipUI", ForgeHarness.Top);
@@ -311,7 +310,7 @@ public class ForgeTests
 	}
 
 	[Fact]
-	public void ALockedBagPageBuysFiveMorePlacesForAHundredCubic()
+	public void ALockedBagPageIsBoughtWholeForAHundredCubic()
 	{
 		GameServer.Account acc = Boot();
 		Assert.Equal(100, acc.Cash);
@@ -323,18 +322,12 @@ public class ForgeTests
 		ForgeHarness.Do("tap " + Hero + "/Itembox2/ItemPanel/Lock/BtnConfirm");
 		Assert.Equal(BiLocalization.Get(100344), Label(Root + "/OkCanclePopupUI/LabelPanel/Text"));
 		o.WriteLine(ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK"));
-		Assert.Equal(55, acc.MaxInven);
+		Assert.Equal(60, acc.MaxInven);                  // to the end of page 5
 		Assert.Equal(0, acc.Cash);
-		Assert.Equal(55, NetDataManager.Instance.userData.MaxInven);
+		Assert.Equal(60, NetDataManager.Instance.userData.MaxInven);
 		Assert.Equal(0, NetDataManager.Instance.userData.Cash);
 		Assert.Equal(BiLocalization.Get(100345), Label(Root + "/OkPopupUI/LabelPanel/Text"));
-		ForgeHarness.Do("tap " + Root + "/OkPopupUI/BtnPanel/OK");
-
-		// Again with no cubic left: the client refuses (100062) and asks nothing.
-		ForgeHarness.Do("tap " + Hero + "/Itembox2/ItemPanel/Lock/BtnConfirm");
-		ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK");
-		Assert.Equal(BiLocalization.Get(100062), Label(Root + "/OkPopupUI/LabelPanel/Text"));
-		Assert.Equal(55, acc.MaxInven);
+		Assert.Null(UnityEngine.Player.FindPath(Hero + "/Itembox2/ItemPanel/Lock"));   // the page bought is open
 	}
 
 	const string Training = Root + "/LevelTraining";
@@ -443,25 +436,34 @@ public class ForgeTests
 	const string Skills = Root + "/SkillInfoUI/Itembox3";
 
 	[Fact]
-	public void SkillsAreLearnedForTheListedGoldAndRefusedWithoutIt()
+	public void SkillsAreLearnedForTheTablesGoldAtTheShownLevelAndRefusedWithoutEither()
 	{
 		GameServer.Account acc = Boot(2);
 		ForgeHarness.OpenPopUp("HeroUI");
 		o.WriteLine(ForgeHarness.Do("tap " + Hero + "/Itembox1/Model_Status/Btn_Skillinfo"));
-		// The server's first tree (10100 and its tiers 10101..10104); a new hero owns the base at level 1. Tier 1: 2000 gold.
+		// The server's first tree (10100 and its tiers 10101..10104); a new hero owns the base at level 1. Tier 1: its
+		// CharacterSkill.csv price, 100 gold, from level 7 (ReqLV 6 + the tree's level 1).
 		Assert.Equal("Holysword Lv1", Label(Skills + "/SkillBox/SkillList#0/Name0"));
 		ForgeHarness.Do("tap " + Skills + "/My_Skill/SkillTreeIcon#1");
 		Assert.StartsWith("Holysword1", Label(Skills + "/Label/Lab_Name"));
-		Assert.Equal("2000", Label(Skills + "/Label/Status/Status_Count/Count1"));
+		Assert.Equal("7", Label(Skills + "/Label/Status/Status_Count/Count0"));
+		Assert.Equal("100", Label(Skills + "/Label/Status/Status_Count/Count1"));
 		int gold = acc.Gold;
+		// At hero level 1 the server refuses and the game says so (100100).
+		ForgeHarness.Do("tap " + Skills + "/Btn_Learn");
+		o.WriteLine(ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK"));
+		Assert.Equal(BiLocalization.Get(100100), Label(Root + "/OkPopupUI/LabelPanel/Text"));
+		ForgeHarness.Do("tap " + Root + "/OkPopupUI/BtnPanel/OK");
+		Assert.Equal(10100, acc.Heroes[0].ActiveSkill[0]);
+		acc.Heroes[0].LV = 7; NetDataManager.Instance.playCharacter.LV = 7;
 		ForgeHarness.Do("tap " + Skills + "/Btn_Learn");
 		o.WriteLine(ForgeHarness.Do("tap " + Root + "/OkCanclePopupUI/BtnPanel/OK"));
 		Assert.Equal(10101, acc.Heroes[0].ActiveSkill[0]);
-		Assert.Equal(gold - 2000, acc.Gold);
-		Assert.Equal(10101, NetDataManager.Instance.myActiveSkillCode[gamemanager.Job_Type.IS_JOB_GUARDIAN][0]);
+		Assert.Equal(gold - 100, acc.Gold);
+		Assert.Equal(10101, NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][0]);
 
-		// Its fourth tier costs 5000: with 100 gold the server refuses and the game says so (100087).
-		acc.Gold = 100;
+		// Its fourth tier (from level 22) at level 22 with 50 gold: the server refuses and the game says so (100087).
+		acc.Gold = 50; acc.Heroes[0].LV = 22; NetDataManager.Instance.playCharacter.LV = 22;
 		ForgeHarness.Do("tap " + Skills + "/My_Skill/SkillTreeIcon#4");
 		Assert.StartsWith("Holysword4", Label(Skills + "/Label/Lab_Name"));
 		ForgeHarness.Do("tap " + Skills + "/Btn_Learn");
