@@ -86,7 +86,7 @@ namespace GameServer
             int atk = (20 + lv * 5 + items * 5) * 100, def = (10 + lv * 3 + items * 3) * 100, stat = (10 + lv) * 100;
             int[] v = new int[47];
             v[0] = atk; v[1] = def; v[2] = stat; v[3] = stat; v[4] = stat; v[5] = stat;   // Atk Def Str Dex Vit Int
-            v[31] = 500;                                                                   // KnocP
+            v[29] = 500;                                                                   // KnocP
             v[32] = (500 + lv * 50) * 100;                                                 // HP
             foreach (int x in v) r.I(x * percent / 100);
             return r;

@@ -131,4 +131,23 @@ public class FightTests
 		Assert.Equal(E_GAME_STATE.Ing, DungeonManager.m_eGameState);
 		Assert.True(Dungeon.RunUntil(() => goblins.All(g => g.m_ai.ActiveStateName != "Pause"), 2f), "the goblins fight on");
 	}
+
+	[Fact]
+	public void TheServersHeroStaysOnHisFeetUnderTheFirstGoblinBlows()
+	{
+		// The hero's numbers as the server stand-in answers CharacterStatusReq, read as DungeonMode reads them: his
+		// knock-down resistance (KnocP) takes several goblin blows before he falls.
+		global::Player hero = Dungeon.Enter(1, 1001);
+		Net.PacketCharacterStatusAns stats = new Net.PacketCharacterStatusAns();
+		stats.deserialize(GameServer.AccountHero.Stats(new GameServer.Ans(Net.PacketCharacterStatusAns.getid()), 1, 8).Fields());
+		hero.m_CharacterStatus = stats;
+		hero.CalcAbility();
+		hero.m_hp = hero.m_fullhp;
+		Enemy goblin = EnterZone1().First();
+		hero.m_Downdameage = 0f;
+		for (int i = 0; i < 3; i++)
+			hero.OnDamage(10f, false, 0f, 0f, Vector3.forward, goblin.gameObject);
+		Assert.True(hero.m_hp < hero.m_fullhp, "the blows land");
+		Assert.NotEqual(Actor.Action.knockDown, hero.m_action);
+	}
 }
