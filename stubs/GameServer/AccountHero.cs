@@ -89,7 +89,7 @@ namespace GameServer
             foreach (ItemRec i in worn ?? new ItemRec[0]) { atk += World.AttackOf(i.Code) * (100 + 10 * i.LV); def += World.DefenceOf(i.Code) * (100 + 10 * i.LV); }
             int[] v = new int[47];
             v[0] = atk; v[1] = def; v[2] = stat; v[3] = stat; v[4] = stat; v[5] = stat;   // Atk Def Str Dex Vit Int
-            v[31] = 500;                                                                   // KnocP
+            v[29] = 500;                                                                   // KnocP
             v[32] = (500 + lv * 50) * 100;                                                 // HP
             foreach (int x in v) r.I(x * percent / 100);
             return r;

@@ -153,4 +153,23 @@ public class FightTests
 		Assert.True(Dungeon.RunUntil(() => foe.m_hp < 1e6f, 3f), "the shield hit takes HP off the " + view);
 		Dungeon.Do("release " + Dungeon.UI + "Bot_Right/Ani_3/Skill#0");
 	}
+
+	[Fact]
+	public void TheServersHeroStaysOnHisFeetUnderTheFirstGoblinBlows()
+	{
+		// The hero's numbers as the server stand-in answers CharacterStatusReq, read as DungeonMode reads them: his
+		// knock-down resistance (KnocP) takes several goblin blows before he falls.
+		global::Player hero = Dungeon.Enter(1, 1001);
+		Net.PacketCharacterStatusAns stats = new Net.PacketCharacterStatusAns();
+		stats.deserialize(GameServer.AccountHero.Stats(new GameServer.Ans(Net.PacketCharacterStatusAns.getid()), 1, 8).Fields());
+		hero.m_CharacterStatus = stats;
+		hero.CalcAbility();
+		hero.m_hp = hero.m_fullhp;
+		Enemy goblin = EnterZone1().First();
+		hero.m_Downdameage = 0f;
+		for (int i = 0; i < 3; i++)
+			hero.OnDamage(10f, false, 0f, 0f, Vector3.forward, goblin.gameObject);
+		Assert.True(hero.m_hp < hero.m_fullhp, "the blows land");
+		Assert.NotEqual(Actor.Action.knockDown, hero.m_action);
+	}
 }
