@@ -256,8 +256,9 @@ public class HeroTests
 			// The hero picked (once its skills came: SkillOwnListReq) is the one named: the Hunter, then the Mage.
 			Func<string> named = () => At(Panel + "ModelStatus/ModelName").GetComponent<UISprite>().spriteName;
 			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#3"); Frames(20); return named() == "nameHunter"; }, 10), "the Hunter not named: " + named() + LogTail());
-			// The Mage: kept as the support hero, shown in the support slot.
-			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#1"); Frames(20); return named() == "nameMage"; }, 10), "the Mage not named: " + named() + LogTail());
+			// The Mage (and the answers its pick asked for, which lock the screen until they come): kept as the support hero,
+			// shown in the support slot.
+			Assert.True(RunUntil(() => { Device.Execute("tap " + Panel + "Character/CharacterList#1"); Frames(20); return named() == "nameMage" && !BiSingleton<UIMgr>.Instance.isLock; }, 10), "the Mage not named: " + named() + LogTail());
 			Do("tap " + Panel + "Btn_Select");
 			Assert.Null(At(Panel + "Btn_Select"));
 			Assert.Equal(2, BiUtil.GetInt("WorldBossSelectCharacter"));
