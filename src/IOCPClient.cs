@@ -59,10 +59,11 @@ public class IOCPClient : MonoBehaviour
 				continue;
 			}
 
-            if (newCon.Client == null)
+            Socket client = newCon.Client;
+            if (client == null)
                 continue;
 
-            if (!(newCon.Client.Connected))
+            if (!(client.Connected))
                 continue;
 
             if (sendflag == true)
@@ -77,11 +78,11 @@ public class IOCPClient : MonoBehaviour
             {
                 size = 0;
 
-                if (ns.DataAvailable == false)
-                    continue;
-
                 try
                 {
+                    if (ns.DataAvailable == false)
+                        continue;
+
 					if (tempbuffer == null)
 					{
 						tempbuffer = new byte[ 8192 ];

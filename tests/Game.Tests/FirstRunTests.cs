@@ -173,4 +173,29 @@ public class FirstRunTests
 			Leave();
 		}
 	}
+
+	[Fact]
+	public void ALostConnectionIsTriedThreeTimesThenTheReconnectPopupShows()
+	{
+		try
+		{
+			ToLobby("Lost1");
+			// The server goes: it answers no more (its world held) and nothing listens at its address. The game's socket
+			// times out and is closed under the receive thread; IOCPClient.UpdateTryReconnect tries again three times, 3 s
+			// apart, then opens the game's reconnect popup.
+			NetDataManager.Instance.port = (short)FreePort();
+			lock (GameServer.World.Sync)
+			{
+				Assert.True(RunUntil(() => !Networker.Instance.mIOCPClient.OnConnected(), 60), "the socket did not time out" + LogTail());
+				float lost = UnityEngine.Time.time;
+				Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 60), "no reconnect popup" + LogTail());
+				Assert.True(UnityEngine.Time.time - lost >= 9f, "the popup came before three tries");
+			}
+			Assert.Equal(BiLocalization.Get(100060), Text("OkPopupUI/LabelPanel/Text"));
+		}
+		finally
+		{
+			Leave();
+		}
+	}
 }
