@@ -413,6 +413,13 @@ public class SocialTests
 		throw new InvalidOperationException("no free port below 32768");
 	}
 
+	// The chat room the game logs in to (NetWorkChat's chat login): the server number, per language.
+	static int Room()
+	{
+		NetDataManager nd = NetDataManager.Instance;
+		return nd.currrentServer.ServerNo + ((int)PackageBuildMgr.sLocalizationLanguage - 1) * nd.serverInfo.Length;
+	}
+
 	static bool PumpUntil(Func<bool> done, double seconds)
 	{
 		Stopwatch w = Stopwatch.StartNew();
@@ -442,7 +449,7 @@ public class SocialTests
 		nd.userData.NickName = ForgeHarness.Acc.Nick;
 		nd.userName = ForgeHarness.Acc.Nick;
 		nd.GateWayIDX = ForgeHarness.Acc.Idx;
-		int room = nd.currrentServer.ServerNo + ((int)PackageBuildMgr.sLocalizationLanguage - 1) * nd.serverInfo.Length;
+		int room = Room();
 		Assert.False(TestManager.Instance.m_UsigCheat);
 
 		NetWorkChat chat = BiSingleton<NetWorkChat>.Instance;
@@ -506,6 +513,37 @@ public class SocialTests
 				if (th != null) th.IsBackground = true;
 				GameServer.Server.ChatPort = chatPortWas;
 			}
+		}
+	}
+
+	// ---------------------------------------------------------------- chat after a restart
+
+	[Fact]
+	public void AfterARestartTheChatIsBackAndALineReachesAnotherPlayer()
+	{
+		try
+		{
+			HeroTests.ToLobby("Again1");
+			// What a season change, a sign-out and a language change do: the session, the chat and the camera go, the title loads.
+			gamemanager.Instance.ReStart();
+			Assert.True(FirstRunTests.RunUntil(() => HeroTests.At("logo/TapPlz") != null, 30), "no title" + HeroTests.LogTail());
+			// The saved guest signs in again on the title's touch, and the world login connects the chat again.
+			HeroTests.Do("mouse down");
+			HeroTests.Do("mouse up");
+			Assert.True(FirstRunTests.RunUntil(() => BiSingleton<NetWorkChat>.Instance != null && BiSingleton<NetWorkChat>.Instance.isConnect && HeroTests.At("LobbyUI") != null, 30), "no chat after the restart" + HeroTests.LogTail());
+			BiSingleton<UIMgr>.Instance.CloseAllPopup();
+			using (OtherPhone bob = new OtherPhone(GameServer.Server.ChatPort, 999, "Bob", Room()))
+			{
+				Assert.True(FirstRunTests.RunUntil(() => { if (HeroTests.At("ChattingUI") == null) Engine.Execute("tap LobbyUI/Top_Right/Ani_0/Btn_Chat"); return HeroTests.At("ChattingUI/Btn_Input") != null; }, 10), "no chat window" + HeroTests.LogTail());
+				HeroTests.Do("type ChattingUI/Chat Window/Input hello again");
+				HeroTests.Do("tap ChattingUI/Btn_Input");
+				List<string> heard = new List<string>();
+				Assert.True(PumpUntil(() => { heard.AddRange(bob.Lines()); return heard.Contains("Again1: hello again"); }, 10), "Bob heard: " + string.Join(" | ", heard) + HeroTests.LogTail());
+			}
+		}
+		finally
+		{
+			HeroTests.Leave();
 		}
 	}
 }
