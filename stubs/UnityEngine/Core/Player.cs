@@ -158,8 +158,10 @@ namespace UnityEngine
                     if (wait > 0) waitUntil = Time.realtimeSinceStartup + wait;
                 }
                 if (s_Quit) break;
-                // A tap is handled inside the frame on the device: what its handler destroyed is gone before FixedUpdate.
+                // A tap is handled inside the frame on the device: what its handler destroyed is gone, and the level it loads
+                // is there, before FixedUpdate.
                 Object.RunDestroyQueue();
+                Application.RunLevelLoads();
                 try { Frame(); }
                 catch (Exception e) { Reflect.Report("the frame", e); }
                 if (realTime)
