@@ -278,6 +278,20 @@ public class ForgeTests
 		o.WriteLine(ForgeHarness.Do("screen"));
 	}
 
+	/// <summary>The socket and evolve screens are left by their back button (GamePopupUI's Btn_Back), to the forge.</summary>
+	[Theory]
+	[InlineData("Rhm3", "WorkEquipUI")]
+	[InlineData("Rhm4", "EvolutionEquipUI")]
+	public void TheForgeScreensBackButtonReturnsToTheForge(string tab, string screen)
+	{
+		Boot(6);
+		ForgeHarness.OpenPopUp("ForgeUI");
+		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/" + tab);
+		Assert.Equal(screen, ForgeHarness.Top);
+		ForgeHarness.Do("tap " + Root + "/" + screen + "/Asset/Btn_Back");
+		Assert.Equal("ForgeUI", ForgeHarness.Top);
+	}
+
 	const string Work = Root + "/WorkEquipUI";
 
 	[Fact]
