@@ -401,6 +401,7 @@ public class ForgeTests
 		o.WriteLine(ForgeHarness.Do("wait 2"));
 		Assert.Equal(1, ore.Count);
 		Assert.Equal(gold - 500, acc.Gold);
+		Assert.Equal((gold - 500).ToString(), Label(Mix + "/Asset/Gold/Label"));   // CraftAns carries the gold
 		Assert.Contains(acc.Items, r => r.Code == 200001 && r.Inv == 3);
 
 		// Rare Guardian Weapon = Fine Guardian Weapon + 2 Iron Ore: one ore left, so the client refuses (100326).
@@ -485,6 +486,44 @@ public class ForgeTests
 		Assert.Equal(2, BiSingleton<UIMgr>.Instance.mOpenPopupPopupList.Count);
 		BiSingleton<UIMgr>.Instance.Open("LoadingUI");
 		Assert.Empty(BiSingleton<UIMgr>.Instance.mOpenPopupPopupList);
+	}
+
+	[Theory]
+	[InlineData(0, 5500)]   // (20 + 5 x level 1) x 100, + the Fine weapon's table attack 30 (hundredths)
+	[InlineData(3, 6400)]   // at +3: 30 x 1.3, as UIBehaviour.SetStatus shows it
+	public void TheStatsSumTheWornItemsTableAttackAndDefenceAtTheirEnchantLevel(short lv, int atk)
+	{
+		GameServer.Account acc = Boot();
+		GameServer.ItemRec fine = acc.Items.Single(r => r.Code == 117101);
+		lock (GameServer.World.Sync) fine.LV = lv;
+		ForgeHarness.OpenPopUp("HeroUI");
+		Assert.Equal(4500, NetDataManager.Instance.GetCharacterState(acc.SelectedHero).Atk);   // the Novice weapon's 20
+		PressItem(Hero + "/Itembox2", SlotOf(Hero + "/Itembox2", fine));
+		ForgeHarness.Do("tap " + Root + "/ItemDetailUI#1/Btn_Kind/Button#0");
+		Net.PacketCharacterStatusAns st = NetDataManager.Instance.GetCharacterState(acc.SelectedHero);
+		Assert.Equal(atk, st.Atk);
+		Assert.Equal(8300, st.Def);   // (10 + 3) x 100 + the seven Novice pieces' defence 10 each
+		ForgeHarness.Do("tap " + Hero + "/Itembox1/Model_Status/Btn_Detailinfo");
+		Assert.Equal(((int)gamemanager.Instance.localplayer.m_fWeaponDamage).ToString(), Label(Root + "/CharacterInfoUI/Status/StatusCount/Count4"));
+	}
+
+	[Fact]
+	public void TheConsumablesMarketSellsTheExperiencePotionThatLevelTrainingSpends()
+	{
+		GameServer.Account acc = Boot();
+		ForgeHarness.OpenPopUp("ShopUI");
+		ForgeHarness.Do("tap " + Root + "/ShopUI/Btn_Rhm-Kind/Rhm4");
+		int n = NetDataManager.Instance.jipsySaleList[3].items.FindIndex(g => g.ItemCode == 500001);
+		Assert.True(n >= 0, "no Experience Potion on sale");
+		ForgeHarness.Do("tap " + Root + "/ConsumableShopUI/Itembox1/Item#" + n);
+		o.WriteLine(ForgeHarness.Do("tap " + Root + "/JipsySaleDetailUI/Btn_Kind/Btn_0"));
+		Assert.Contains(acc.Items, r => r.Code == 500001 && r.Inv == 3);
+		ForgeHarness.OpenPopUp("HeroUI");
+		ForgeHarness.Do("tap " + Hero + "/Asset/View/View2");
+		PressItem(Hero + "/Itembox3", 1);   // the general bag's only item
+		ForgeHarness.Do("tap " + Root + "/ItemDetailUI/Btn_Kind/Button#1");
+		Assert.Equal("LevelTraining", ForgeHarness.Top);
+		Assert.Equal("Experi..", Label(Training + "/Item2/Item#0/Lab_Top/Name"));
 	}
 
 	static string Label(string path)
