@@ -25,6 +25,7 @@
 //   --season-over     the arena season has ended: its reward to take (issue 21)
 //   --world-boss-over the world boss's time is over: no boss up, its reward to take (issue 21)
 //   --raid-boss-hp N  the raid boss's shared HP (default 100000; issue 21)
+//   --hero-level N    level of new accounts' heroes (default 1; skill tier k needs level 1 + 5k plus its tree's level)
 //   --hero-stats N    the heroes' stat numbers (CharacterStatus) at N% (default 100; 0 lets goblins fell a hero: issue 16)
 //   --channels N      channels in the world and channel lists (default 1; all on the one game server; issue 13)
 //   --log             print every request and answer id
@@ -93,6 +94,7 @@ namespace GameServer
                     case "--clan-level": World.DefaultClanLevel = short.Parse(v); break;
                     case "--visitor": visitor = v; break;
                     case "--raid-boss-hp": Battles.RaidBossHP = int.Parse(v); break;
+                    case "--hero-level": World.DefaultHeroLevel = short.Parse(v); break;
                     case "--hero-stats": AccountHero.HeroStatsPercent = int.Parse(v); break;
                     case "--channels": Gateway.Channels = int.Parse(v); break;
                     default: Console.Error.WriteLine("unknown argument " + a); return 2;

@@ -126,6 +126,7 @@ namespace GameServer
         public static Random Rng = new Random(12345);
         public static byte DefaultTutorialStep = 14;
         public static short DefaultClanLevel = 1;   // --clan-level (issue 21: the challenge modes open at clan level 16-35)
+        public static short DefaultHeroLevel = 1;   // --hero-level (a skill tier needs the level SkillInfoUI shows)
         static int s_nextAccount = 1;
         static long s_nextId = 1000;
 
@@ -279,7 +280,7 @@ namespace GameServer
             a.ClanLV = DefaultClanLevel;
             for (byte job = 1; job <= 4; job++)
             {
-                Hero h = new Hero { Idx = a.Idx * 10 + job, Job = job, Slot = (byte)(job - 1) };
+                Hero h = new Hero { Idx = a.Idx * 10 + job, Job = job, Slot = (byte)(job - 1), LV = DefaultHeroLevel };
                 for (int i = 0; i < 4; i++) { h.ActiveSkill[i] = BaseSkill(job, i + 1); h.ActiveLV[i] = 1; }
                 h.PassiveSkill[0] = job * 10000 + 9001; h.PassiveLV[0] = 1;
                 for (int i = 0; i < 4; i++) h.Learned.Add(h.ActiveSkill[i]);
