@@ -885,12 +885,6 @@ public class OnProtocol
 	/// 보석 합성
 	public static void onItemCraft(byte[] msg)
 	{
-		Net.PacketCraftAns ansmsg = new Net.PacketCraftAns();
-		ansmsg.deserialize(msg);
-		NetDataManager.Instance.userData.Gold = ansmsg.Gold;
-		if (NetDataManager.Instance.resetUserInfo != null)
-			NetDataManager.Instance.resetUserInfo();
-
 		Net.PacketInventoryItemListReq sendmsg = new Net.PacketInventoryItemListReq();
 		sendmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
 		sendmsg.type = 3;	// 일반아이템을 가지고있는 4번 인벤토리.

@@ -1,12 +1,10 @@
 namespace Net
 {
     /// <summary>
-    /// Acknowledges PacketCraftReq under id 3017, with the account's gold after the craft.
+    /// Acknowledges PacketCraftReq under id 3017. It has no payload.
     /// </summary>
     public class PacketCraftAns : CProtocol
     {
-        public int Gold;
-
         public PacketCraftAns() : base(PacketCraftAns.getid()){}
         public static short getid() { return 3017; }
 
@@ -15,7 +13,6 @@ namespace Net
             PacketWriter w = new PacketWriter();
 
             w.writeProtocol(PacketCraftAns.getid());
-            w.Write(Gold);
 
             return w.getFlushedBuffer(out length);
         }
@@ -23,7 +20,7 @@ namespace Net
         public override void deserialize(byte[] buff)
         {
             PacketReader r = new PacketReader(buff);
-            r.Read(out Gold);
+
         }
     }
 }

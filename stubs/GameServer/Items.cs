@@ -128,7 +128,8 @@ namespace GameServer
             return Partners.Enchant(s.Acc, id, q.MainItemIDX, q.InchentItemIDX, true);
         }
 
-        // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns {int Gold}.
+        // 3017 CraftReq {int CharacterIDX, int CraftCode, long EquipIDX} -> CraftAns (no fields: the game's own answer
+        // carries no gold, so the gold label shows the new gold at the next answer that carries it).
         // With a row for CraftCode in the game's MixItemData.csv (read with the game's own MixItemDataList): its
         // materials are used up (the equipment one is EquipIDX) and its Price taken; without one, the given
         // equipment (if any) is used up and nothing is taken. The crafted code is granted.
@@ -159,7 +160,7 @@ namespace GameServer
             foreach (KeyValuePair<ItemRec, int> u in use) World.Take(a, u.Key, u.Value);
             a.Gold -= price;
             World.Grant(a, q.CraftCode, 1);
-            return new Ans(id).I(a.Gold);
+            return new Ans(id);
         }
 
         static Dictionary<int, MixItemData> s_Recipes;

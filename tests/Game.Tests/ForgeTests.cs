@@ -415,7 +415,6 @@ public class ForgeTests
 		o.WriteLine(ForgeHarness.Do("wait 2"));
 		Assert.Equal(2, ore.Count);
 		Assert.Equal(gold - 500, acc.Gold);
-		Assert.Equal((gold - 500).ToString(), Label(Mix + "/Asset/Gold/Label"));   // CraftAns carries the gold
 		Assert.Contains(acc.Items, r => r.Code == 200001 && r.Inv == 3);
 
 		// Rare Guardian Weapon = Ruby + 2 Iron Ore + 2000 gold (kinds the screen counts): crafted; then a second one with
