@@ -146,7 +146,7 @@ namespace GameServer
             s_raids.Remove(s.Acc.Idx);
             short p = (short)(r.BossHP == 0 ? 10 : 2);
             s.Acc.PPoint += p;
-            s.Acc.Gold += r.BossHP == 0 ? 5000 : 0;
+            if (r.BossHP == 0) Social.Send(s.Acc, 2, "Raid boss reward", 5000);   // the answer has no gold field: a gold mail brings it
             return new Ans(id).S(1).I(s.Acc.Idx).Str(s.Acc.Nick).I(r.Damage).S(p).I(0).I(s.Acc.PPoint);
         }
 

@@ -370,11 +370,20 @@ public class ChallengeTests
 			Assert.Equal(10, acc.PPoint);
 			System.Collections.IDictionary raids = (System.Collections.IDictionary)typeof(GameServer.Battles).GetField("s_raids", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 			Assert.False(raids.Contains(acc.Idx));
+			int gold = acc.Gold;
 			ForgeHarness.Do("tap UIMgr/UI Root/RaidBossSuccessPopup/Btn_Result0");
 			Assert.True(raids.Contains(acc.Idx));
 			Frames(30, Fighting("RaidDungeonUI"));
 			Assert.Equal(E_GAME_MODE.RAIDBOSS, gamemanager.Instance.m_eGameMode);
 			Assert.True(Active("UIMgr/UI Root/RaidDungeonUI"));
+			// The 5000 gold comes as a mail (the reward answer has no gold field): the mailbox shows it, OK credits it.
+			ForgeHarness.OpenPopUp("MailUI");
+			UnityEngine.GameObject row = SocialTests.Row("UIMgr/UI Root/MailUI/ClipingPanel/ListPanel", "Lab_RewardName", "Raid boss reward");
+			Assert.Equal("5000 gold", row.transform.FindChild("Lab_Reward").GetComponent<UILabel>().text);
+			SocialTests.Tap(row);
+			ForgeHarness.Do("tap UIMgr/UI Root/MailUI/Popup/OK");
+			Assert.Equal(gold + 5000, acc.Gold);
+			Assert.Equal(acc.Gold, NetDataManager.Instance.userData.Gold);
 		}
 		finally { GameServer.Battles.RaidBossHP = 100000; }
 	}
