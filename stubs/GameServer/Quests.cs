@@ -83,7 +83,7 @@ namespace GameServer
         // 3020 QuestAcceptReq {int QuestCode, int LFriendAIdx}
         //   -> {int ap, int APTimeSec, int bp, int bptime, byte UseSP, int sp, int MaxGold, int MaxEXP, int Relic,
         //       short n, n x DropItem {int ItemCode}, int PartnerCode, int Rpoint}
-        // AP is spent; the drop queue is the quest's reward item.
+        // AP is spent; the drop queue is the quest's reward item, the relic its boss's (QuestData BossId, MonsterData RelicID).
         static Ans Accept(Session s, short id, byte[] body)
         {
             PacketQuestAcceptReq q = Framing.Req<PacketQuestAcceptReq>(body);
@@ -99,7 +99,7 @@ namespace GameServer
             a.CurrentQuest = quest[0];
             if (quest[0] / 1000 == 9) s_challenges.Add(new KeyValuePair<int, DateTime>(a.Idx, DateTime.UtcNow.Date));
             Ans r = new Ans(id).I(a.AP).I(a.AP < a.MaxAP ? 300 : 0).I(a.BP).I(0).B(0).I(a.SP)
-                .I(quest[1] * 2).I(quest[2] * 2).I(0);
+                .I(quest[1] * 2).I(quest[2] * 2).I(quest[7]);
             if (quest[4] > 0) r.S(1).I(quest[4]); else r.S(0);
             return r.I(0).I(0);
         }
@@ -125,6 +125,7 @@ namespace GameServer
             a.QuestClears[quest[0]] = (short)(n + 1);
             int[] items = new int[5];
             if (q.TotalGainItem > 0 && quest[4] > 0) { items[0] = quest[4]; World.Grant(a, quest[4], 1); }
+            if (q.IsGainRelic == 1) World.Grant(a, quest[7], 1);   // the boss's relic, picked up (Grant ignores code 0)
             a.CurrentQuest = 0;
             Ans r = new Ans(id).I(exp).I(gold).I(0).I(a.Gold).S(a.ClanLV).I(a.ClanExp).I(a.AP).I(a.MaxAP).I(a.AP < a.MaxAP ? 300 : 0)
                 .S(h.LV).I(h.Exp);

@@ -134,7 +134,7 @@ namespace GameServer
         /// <summary>Item code -> {type name, parts index, price, grade, attack, defence} from the game's item table (Resources/Data/item.txt).</summary>
         public static readonly Dictionary<int, string[]> ItemTable = new Dictionary<int, string[]>();
         public static readonly List<int> PartnerCodes = new List<int>();
-        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest)
+        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest), the boss's relic
 
         static readonly string[] s_parts = { "ARM", "HEAD", "LEG", "SHOULDER", "LOWER", "UPPER", "LEFTHANDWEAPON", "RIGHTHANDWEAPON", "NECK", "RING" };
 
@@ -181,6 +181,19 @@ namespace GameServer
                         int code;
                         if (int.TryParse(line.Split(',')[0], out code)) PartnerCodes.Add(code);
                     }
+                // MonsterData.csv's RelicID: the relic a monster drops when the accepted quest names it (Enemy.DropObject).
+                Dictionary<int, int> relics = new Dictionary<int, int>();
+                f = System.IO.Path.Combine(dataDir, "MonsterData.csv");
+                if (System.IO.File.Exists(f))
+                {
+                    string[] lines = System.IO.File.ReadAllLines(f);
+                    int rc = Array.IndexOf(lines[0].Split(','), "RelicID");
+                    foreach (string line in lines.Skip(1))
+                    {
+                        string[] w = line.Split(','); int m, relic;
+                        if (rc > 0 && w.Length > rc && int.TryParse(w[0], out m) && int.TryParse(w[rc], out relic)) relics[m] = relic;
+                    }
+                }
                 f = System.IO.Path.Combine(dataDir, "QuestData.csv");
                 if (System.IO.File.Exists(f))
                     foreach (string line in System.IO.File.ReadAllLines(f).Skip(1))
@@ -193,9 +206,10 @@ namespace GameServer
                         if (w.Length > 11 && w[4] != "4" && w[0] != "1000" && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
                             && int.TryParse(w[9], out exp) && int.TryParse(w[10], out gold) && int.TryParse(w[11], out r1))
                         {
-                            int grade, next;
-                            int.TryParse(w[3], out grade); int.TryParse(w[5], out next);
-                            Quests.Add(new[] { code, gold, exp, ap, r1, grade, next });
+                            int grade, next, boss, relic;
+                            int.TryParse(w[3], out grade); int.TryParse(w[5], out next); int.TryParse(w[8], out boss);
+                            relics.TryGetValue(boss, out relic);
+                            Quests.Add(new[] { code, gold, exp, ap, r1, grade, next, relic });
                         }
                     }
             }
@@ -205,7 +219,7 @@ namespace GameServer
             }
             Partners.LoadTables(dataDir);
             if (PartnerCodes.Count == 0) PartnerCodes.AddRange(new[] { 1031001, 1133001, 1151001, 1143001, 1183001, 1062001 });
-            if (Quests.Count == 0) { Quests.Add(new[] { 1001, 200, 100, 5, 117101, 1, 1002 }); Quests.Add(new[] { 1002, 300, 150, 6, 137101, 1, 0 }); }
+            if (Quests.Count == 0) { Quests.Add(new[] { 1001, 200, 100, 5, 117101, 1, 1002, 0 }); Quests.Add(new[] { 1002, 300, 150, 6, 137101, 1, 0, 0 }); }
             Console.WriteLine("[server] tables from {0}: {1} items, {2} partners, {3} quests", dataDir, ItemTable.Count, PartnerCodes.Count, Quests.Count);
         }
 

@@ -155,10 +155,17 @@ public class QuestTests : IDisposable
 	}
 
 	/// <summary>Accepts a stage with the game's own request (as the helper list does) and opens the clear screen as DungeonUI does on Success.</summary>
-	void ClearStage(int quest, int gainedExp, int gainedGold)
+	void ClearStage(int quest, int gainedExp, int gainedGold, bool relicPicked = false)
 	{
 		Networker.Instance.mIOCPClient.send(new Net.PacketQuestAcceptReq { QuestCode = quest });
 		QuestBench.Pump();
+		if (relicPicked)   // the relic the accept named, dropped and picked up in the dungeon
+		{
+			FieldItem relic = new UnityEngine.GameObject("relic").AddComponent<FieldItem>();
+			relic.IsRelic = true;
+			relic.itemID = DropItemInfo.m_RelicCode;
+			relic.PickUp();
+		}
 		gamemanager.Instance.m_eGameMode = E_GAME_MODE.DUNGEON;
 		gamemanager.Instance.currentQuest = DataLoader.m_QuestDataList.GetData(quest);
 		DungeonPlayInfo.m_TotalGainExp = gainedExp;
@@ -198,6 +205,19 @@ public class QuestTests : IDisposable
 		Do("tap " + Success + "AniPanel/UserSelectPopup/AloneStart");
 		Assert.Equal(1002, QuestBench.Acc.CurrentQuest);
 		Assert.Equal(1002, gamemanager.Instance.m_playquestid);
+	}
+
+	/// <summary>The zombie lord's stage (1002): the accept names its boss's relic (QuestData BossId, MonsterData RelicID:
+	/// the monster card 500115, which Enemy.DropObject drops from that boss); picked up, the clear popup lists it and
+	/// RewardReq's IsGainRelic credits it to the Hollow's cards.</summary>
+	[Fact]
+	public void TheBossStagesRelicIsNamedOnAcceptAndCreditedWhenPickedUp()
+	{
+		QuestBench.Boot();
+		ClearStage(1002, 0, 0, true);
+		Assert.Equal(500115, DropItemInfo.m_RelicCode);
+		Assert.NotNull(SocialTests.Row(Success + "AniPanel/Item", "Lab_Top/Name", "Goblin.."));
+		Assert.Single(QuestBench.Acc.Cards, c => c.Code == 500115 && c.Count == 1);
 	}
 
 	[Fact]
