@@ -434,21 +434,28 @@ public class ForgeTests
 	}
 
 	[Fact]
-	public void AMissingMaterialsDetailNamesNoQuestWhenNoOpenQuestGivesIt()
+	public void AMissingMaterialsDetailFindsTheQuestThatGivesItAndOpensIt()
 	{
 		Boot(5);
 		// The quest list ItemMixUI asks for when first opened (UIMgr keeps the screen: an earlier test may have opened it).
 		Networker.Instance.mIOCPClient.send(new Net.PacketQuestListReq(), false);
+		E_GAME_MODE mode = gamemanager.Instance.m_eGameMode;
 		ForgeHarness.OpenPopUp("ForgeUI");
 		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm2");
 		PressItem(Mix + "/Itembox2", SlotNamed(Mix + "/Itembox2", "Rare G"));
-		// Its first material (0/1 Ruby) is no open quest's reward (QuestData.csv Reward1): the detail keeps its heading
-		// and QuestStart starts nothing.
-		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Item0"));
-		Assert.Equal("Ruby", Label(Mix + "/ItemMatDetailUI/LabelPanel/name"));
+		// Its second material (0/2 Iron Ore) is no open quest's reward: the detail keeps its heading, QuestStart starts nothing.
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Item1"));
 		Assert.Equal(BiLocalization.Get(100327), Label(Mix + "/ItemMatDetailUI/LabelPanel/QuestScript"));
-		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/ItemMatDetailUI/BtnPanel/QuestStart"));
+		ForgeHarness.Do("tap " + Mix + "/ItemMatDetailUI/BtnPanel/QuestStart");
 		Assert.Equal("ItemMixUI", ForgeHarness.Top);
+		// Its first material (0/1 Ruby) is quest 1001's reward (QuestData.csv Reward2).
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/Itembox1/Item0"));
+		Assert.Equal("Goblin Woods", Label(Mix + "/ItemMatDetailUI/LabelPanel/QuestScript"));
+		o.WriteLine(ForgeHarness.Do("tap " + Mix + "/ItemMatDetailUI/BtnPanel/QuestStart"));
+		Assert.Equal("NormalQuestUI", ForgeHarness.Top);
+		Assert.Equal(1001, gamemanager.Instance.m_DirectQuestID);
+		gamemanager.Instance.m_eGameMode = mode;   // StartQuest set DUNGEON for the quest to come; the next test is in town
+		gamemanager.Instance.m_IsDirectQuestPopup = false;
 	}
 
 	const string Skills = Root + "/SkillInfoUI/Itembox3";
