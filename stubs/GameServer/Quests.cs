@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: quest lists, helpers, accepting a stage, rewards, sweeps and the
 // daily-class quest (game server ids). The quests are the rows of the game's QuestData.csv
-// (World.Quests: code, gold, exp, AP cost, reward item). The client reports what it earned; this
+// (World.Quests: code, gold, exp, AP cost, reward items). The client reports what it earned; this
 // stand-in caps it at the accepted quest's gold and experience and grants the accepted drops.
 using System;
 using System.Collections.Generic;
@@ -83,7 +83,7 @@ namespace GameServer
         // 3020 QuestAcceptReq {int QuestCode, int LFriendAIdx}
         //   -> {int ap, int APTimeSec, int bp, int bptime, byte UseSP, int sp, int MaxGold, int MaxEXP, int Relic,
         //       short n, n x DropItem {int ItemCode}, int PartnerCode, int Rpoint}
-        // AP is spent; the drop queue is the quest's reward item.
+        // AP is spent; the drop queue is one of the quest's reward items (Reward1..4), picked with World.Rng when there are several.
         static Ans Accept(Session s, short id, byte[] body)
         {
             PacketQuestAcceptReq q = Framing.Req<PacketQuestAcceptReq>(body);
@@ -100,7 +100,9 @@ namespace GameServer
             if (quest[0] / 1000 == 9) s_challenges.Add(new KeyValuePair<int, DateTime>(a.Idx, DateTime.UtcNow.Date));
             Ans r = new Ans(id).I(a.AP).I(a.AP < a.MaxAP ? 300 : 0).I(a.BP).I(0).B(0).I(a.SP)
                 .I(quest[1] * 2).I(quest[2] * 2).I(0);
-            if (quest[4] > 0) r.S(1).I(quest[4]); else r.S(0);
+            int[] drops = new[] { quest[4] }.Concat(quest.Skip(7)).Where(c => c > 0).ToArray();
+            a.CurrentDrop = drops.Length > 1 ? drops[World.Rng.Next(drops.Length)] : drops.FirstOrDefault();
+            if (a.CurrentDrop > 0) r.S(1).I(a.CurrentDrop); else r.S(0);
             return r.I(0).I(0);
         }
 
@@ -124,7 +126,7 @@ namespace GameServer
             short n = Clears(a, quest[0]);
             a.QuestClears[quest[0]] = (short)(n + 1);
             int[] items = new int[5];
-            if (q.TotalGainItem > 0 && quest[4] > 0) { items[0] = quest[4]; World.Grant(a, quest[4], 1); }
+            if (q.TotalGainItem > 0 && a.CurrentDrop > 0) { items[0] = a.CurrentDrop; World.Grant(a, a.CurrentDrop, 1); }
             a.CurrentQuest = 0;
             Ans r = new Ans(id).I(exp).I(gold).I(0).I(a.Gold).S(a.ClanLV).I(a.ClanExp).I(a.AP).I(a.MaxAP).I(a.AP < a.MaxAP ? 300 : 0)
                 .S(h.LV).I(h.Exp);

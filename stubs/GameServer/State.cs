@@ -100,7 +100,7 @@ namespace GameServer
         public int[] ChargeCount = new int[7];                   // purchases so far, by E_CHARGE_COST_TYPE (1 AP .. 4 gold, 6 shop refresh)
         public Dictionary<int, byte> EliteCharges = new Dictionary<int, byte>();
         public int JackPotScore;
-        public int CurrentQuest;
+        public int CurrentQuest, CurrentDrop;
         public int SelectedHero;
         public bool FirstLoginToday = true;
         public bool Welcomed, Commented;
@@ -134,7 +134,7 @@ namespace GameServer
         /// <summary>Item code -> {type name, parts index, price, grade, attack, defence} from the game's item table (Resources/Data/item.txt).</summary>
         public static readonly Dictionary<int, string[]> ItemTable = new Dictionary<int, string[]>();
         public static readonly List<int> PartnerCodes = new List<int>();
-        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest)
+        public static readonly List<int[]> Quests = new List<int[]>();    // code, gold, exp, apcost, reward1, grade, next (LastQuest), reward2..4
 
         static readonly string[] s_parts = { "ARM", "HEAD", "LEG", "SHOULDER", "LOWER", "UPPER", "LEFTHANDWEAPON", "RIGHTHANDWEAPON", "NECK", "RING" };
 
@@ -193,9 +193,10 @@ namespace GameServer
                         if (w.Length > 11 && w[4] != "4" && w[0] != "1000" && int.TryParse(w[0], out code) && int.TryParse(w[7], out ap)
                             && int.TryParse(w[9], out exp) && int.TryParse(w[10], out gold) && int.TryParse(w[11], out r1))
                         {
-                            int grade, next;
+                            int grade, next, r2, r3, r4;
                             int.TryParse(w[3], out grade); int.TryParse(w[5], out next);
-                            Quests.Add(new[] { code, gold, exp, ap, r1, grade, next });
+                            int.TryParse(w[12], out r2); int.TryParse(w[13], out r3); int.TryParse(w[14], out r4);
+                            Quests.Add(new[] { code, gold, exp, ap, r1, grade, next, r2, r3, r4 });
                         }
                     }
             }
