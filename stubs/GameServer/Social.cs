@@ -41,7 +41,8 @@ namespace GameServer
             to.Mails.Add(new MailRec { Idx = idx, Type = type, Msg = msg, Attach = attach });
         }
 
-        // 3037 MailListReq -> {short n, n x MailList {int MailIDX, int Type, string Msg, int AttachValue, int LastDate (minutes)}}
+        // 3037 MailListReq -> {short n, n x MailList {int MailIDX, int Type, string Msg, int AttachValue, int LastDate (minutes left)}}
+        // A mail is kept 30 days (row 201189), so LastDate is 30 x 1440 minutes less the mail's age.
         static Ans MailList(Session s, short id, byte[] body)
         {
             Account a = s.Acc;
@@ -61,7 +62,7 @@ namespace GameServer
             }
             Ans r = new Ans(id).S(a.Mails.Count);
             foreach (MailRec m in a.Mails)
-                r.I(m.Idx).I(m.Type).Str(m.Msg).I(m.Attach).I((int)(DateTime.UtcNow - m.Sent).TotalMinutes);
+                r.I(m.Idx).I(m.Type).Str(m.Msg).I(m.Attach).I(30 * 1440 - (int)(DateTime.UtcNow - m.Sent).TotalMinutes);
             return r;
         }
 

@@ -103,6 +103,8 @@ public class SocialTests
 		o.WriteLine(Do("tap " + Menu + "/Left/Ani_0/Btn_Mail"));
 		Assert.Equal("MailUI", ForgeHarness.Top);
 		Assert.Equal(10, NetDataManager.Instance.mailList.Count);
+		// A mail is kept 30 days: a fresh one shows 30 (or, a minute on, 29) days left.
+		Assert.Matches("^(30|29) days left$", Row(Root + "/MailUI/ClipingPanel/ListPanel", "Lab_RewardName", "Some AP.").transform.FindChild("Lab_Remain").GetComponent<UILabel>().text);
 
 		// AP: the popup shows the gift, OK takes it; the client's AP is the server's new total.
 		OpenMail("Some AP.");
