@@ -144,6 +144,9 @@ public static class ForgeHarness
 		// The game's own client connected to the game server; the server session is this account's.
 		Networker.Instance.StartIOCPClient();
 		if (!Networker.Instance.mIOCPClient.Connect("127.0.0.1", (ushort)GamePort, Networker.Instance)) throw new InvalidOperationException("no game server");
+		// As the game's own reconnect does (IOCPClient.ReConnect): a request still waiting on the previous test's connection
+		// (a keep-alive) is not waited for on this one.
+		Networker.Instance.mIOCPClient.PacketListClear();
 		for (int i = 0; i < 200; i++)
 		{
 			lock (GameServer.Server.Sessions)
