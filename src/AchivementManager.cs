@@ -204,7 +204,8 @@ public class AchivementManager : MonoBehaviour
 
 			// 달성업적 클랜레벨 체크하기 
 			if (achieve_data.OpenClanLv > NetDataManager.Instance.userData.ClanLV) {
-				ValueType = beforeValue;
+				if (i == index)
+					ValueType = beforeValue;
 				continue;
 			}
 			
@@ -289,7 +290,8 @@ public class AchivementManager : MonoBehaviour
 			
 			// 달성업적 클랜레벨 체크하기 
 			if (achieve_data.OpenClanLv > NetDataManager.Instance.userData.ClanLV) {
-				ValueType = beforeValue;
+				if (i == index)
+					ValueType = beforeValue;
 				continue;
 			}
 			
@@ -323,7 +325,7 @@ public class AchivementManager : MonoBehaviour
                                     {
                                         boolCheck = true;
                                     }
-                                    else if (BiUtil.HasKey("achieverewardlist_AlreadyShow_" + achieve_data.Code.ToString()))
+                                    else if (BiUtil.HasKey("achieverewardlist_AlreadyShow_" + achieve_data2.Code.ToString()))
                                     {
                                         boolCheck = true;
                                     }
@@ -331,7 +333,7 @@ public class AchivementManager : MonoBehaviour
                             }
                             if (boolCheck == false)
                             {
-                                BiUtil.SetInt("achieverewardlist_AlreadyShow_" + achieve_data.Code.ToString(), 1);
+                                BiUtil.SetInt("achieverewardlist_AlreadyShow_" + achieve_data2.Code.ToString(), 1);
                                 AchivementManager.Instance.AddAchivementMessage(achieve_data2);
                             }
                         }
