@@ -17,6 +17,7 @@ public class ActiveZoneBlock : FsmStateAction
 		GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
 		if (go == null)
 		{
+			Finish();
 			return ;
 		}
 		
@@ -25,6 +26,7 @@ public class ActiveZoneBlock : FsmStateAction
 		ZoneClearCondition zoneClear = go.GetComponent<ZoneClearCondition>();
 		
 		BiSingleton<ZoneMng>.Instance.SetActiveZoneBlock(zoneClear.m_nZoneID, bActive);
+		Finish();
 		
 	}
 
