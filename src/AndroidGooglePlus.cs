@@ -93,7 +93,11 @@ public class AndroidGooglePlus : MonoBehaviour
 
         string[] strSplit  = result.Split('|');
 
-        int    nResult = System.Convert.ToInt32(strSplit[0]);
+        int    nResult;
+        if (strSplit.Length < 3 || !int.TryParse(strSplit[0], out nResult) || string.IsNullOrEmpty(strSplit[1]))
+        {
+            return;
+        }
         string sPlayerID    = strSplit[1];
         string sPlayerName    = strSplit[2];
 
