@@ -227,8 +227,8 @@ public class Ani : Pet
     /// </summary>
     private void onAttack(int type)
     {
-        // This local shadows the field. Each GetDamageCalc result overwrites it, so later targets
-        // are calculated from the previous target's result.
+        // This local shadows the field and holds the buffed base damage that every target's
+        // calculation starts from.
         float m_fWeaponDamage = this.m_fWeaponDamage + this.m_fWeaponDamage * m_fAddBuffWeaponDamageRate * 0.01f;
 
         List<Actor> allactor = ZoneMng.Instance.GetAllActor();
@@ -277,8 +277,8 @@ public class Ani : Pet
                     }
 
                     bool bCritical = false;
-                    m_fWeaponDamage = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
-                    actor.OnDamage(m_fWeaponDamage, bCritical, 0, 0, Vector3.zero, gameObject);
+                    float fDamage = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
+                    actor.OnDamage(fDamage, bCritical, 0, 0, Vector3.zero, gameObject);
                 }
             }
         }
@@ -325,9 +325,9 @@ public class Ani : Pet
                     if (distance <= cPatnerActiveSkillData.AtkArea)
                     {
                         bool bCritical = false;
-                        fAttackDamage = actor.GetDamageCalc(fAttackDamage, ref bCritical, (E_DAMAGE_TYPE)cPatnerActiveSkillData.DamageType, gameObject);
+                        float fDamage = actor.GetDamageCalc(fAttackDamage, ref bCritical, (E_DAMAGE_TYPE)cPatnerActiveSkillData.DamageType, gameObject);
                         SkillDamageInfo cSkillDamageInfo = new SkillDamageInfo();
-                        cSkillDamageInfo.Set(cPatnerActiveSkillData, gameObject, m_eTeam, fAttackDamage, gameObject.transform.forward);
+                        cSkillDamageInfo.Set(cPatnerActiveSkillData, gameObject, m_eTeam, fDamage, gameObject.transform.forward);
                         actor.OnSkillDameage(cSkillDamageInfo, true);
                     }
                 }
