@@ -174,7 +174,7 @@ public class AnimationControler : MonoBehaviour {
 	// time 만큼 Pause가 지원된다.
 	public void Pause(float time)
 	{
-		animation[_currentAnimation].speed = 0.0f;
+		_animation[_currentAnimation].speed = 0.0f;
 		StartCoroutine(AnimationPause(time));
 	}
 
@@ -188,11 +188,11 @@ public class AnimationControler : MonoBehaviour {
 		AnimationInfo animinfo = null;
 		if (!_animData.TryGetValue(_currentAnimation, out animinfo))
 		{
-			animation[_currentAnimation].speed = 1.0f;
+			_animation[_currentAnimation].speed = 1.0f;
 		}
 		else
 		{
-			animation[_currentAnimation].speed = animinfo.speed;
+			_animation[_currentAnimation].speed = animinfo.speed;
 		}
 	}
 
