@@ -254,19 +254,19 @@ public class AnimationEvent : BiXml
 		if (!_animEventData.TryGetValue(animState.name, out eventDataList))
 			return;
 		
-        // Events are matched against normalizedTime here but against time in seconds in
-        // UpdateEvent. On a looping clip, an event already passed is pushed one cycle ahead by
-        // adding 1; on any other clip it is dropped.
+        // Events are matched against time in seconds here and in UpdateEvent. On a looping clip,
+        // an event already passed is pushed one cycle ahead by adding the clip length; on any
+        // other clip it is dropped.
         List<AnimationEventData> activeEventDataList = ListExtensions.Clone(eventDataList);
 
 		// 이미지 지난 이벤트들은 사전 지원해준다.
 		List<AnimationEventData> skipEvnetDataList = new List<AnimationEventData>();
 		for (int i = 0; i < activeEventDataList.Count; i++)
 		{
-			if (activeEventDataList[i].time < animState.normalizedTime)
+			if (activeEventDataList[i].time < animState.time)
 			{
 				if (mode == WrapMode.Loop)
-					activeEventDataList[i].time += 1;
+					activeEventDataList[i].time += animState.length;
 				else
 					skipEvnetDataList.Add(activeEventDataList[i]);
 			}
