@@ -74,7 +74,7 @@ public class Ansor : EnemyPet
             cBuffStatus.fLifeTime = skilldata.BuffTime[i];
             cBuffStatus.fSkillVal = skilldata.BuffValue[i];
             cBuffStatus.fGapTime = skilldata.BuffTic[i];
-            cBuffStatus.nSkillID = gamemanager.Instance.GetPetSkill(gameObject, 1).id;
+            cBuffStatus.nSkillID = id;
             cBuffStatus.eType = (E_BUFF_TYPE)skilldata.Buff[i];
             cBuffStatus.fSkillValExt = skillDamage;
             SetBuffStatus(cBuffStatus);
