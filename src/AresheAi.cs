@@ -122,6 +122,7 @@ public class AresheAi : MonoBehaviour
 					if(animationname != null)
 					{
 						skilldelta[skillsort[i]] = 0;
+						break;
 					}
 				}
 			}
@@ -247,7 +248,7 @@ public class AresheAi : MonoBehaviour
 		{
 			for(int j = i + 1; j < skilldeltalimit.Length; j++)
 			{
-				if(skilldeltalimit[i] < skilldeltalimit[j])
+				if(skilldeltalimit[skillsort[i]] < skilldeltalimit[skillsort[j]])
 				{
 					int temp = skillsort[i];
 					skillsort[i] = skillsort[j];
