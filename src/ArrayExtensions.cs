@@ -101,7 +101,7 @@ public static class ArrayExtensions
 		{
 			array[i] = source[i];
 		}
-		for (int j = 0; j < 100; j++)
+		for (int j = 0; j < 100 && array.Length > 0; j++)
 		{
 			int num = Random.Range(0, array.Length);
 			int num2 = Random.Range(0, array.Length);
