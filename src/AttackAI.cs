@@ -390,6 +390,8 @@ class AttackAI : BaseAI {
         // NoTarget monsters are excluded, so they are never chased. GetCurZoneMonster can return
         // null when the zone has no monster list.
         List<Actor> pList    = GetCurZoneMonster(false);                                              // 주변의 모든 Actor를 가지고 온다.
+        if (pList == null)
+            return null;
         List<Actor> closeList = new List<Actor>();
         for (int i = 0; i < pList.Count; i++)
         {
