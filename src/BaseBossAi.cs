@@ -95,9 +95,9 @@ public class BaseBossAi : MonoBehaviour {
 								skills.skilldatas[i].RunCount ++;
 								return skills.skilldatas[i].mobskilldata.animationname;
 							}
-							// Returning null here stops the scan, so a capped-out skill hides
-							// every later skill in the list for this frame.
-							return null;
+							// A capped-out skill is skipped so later skills in the list are
+							// still checked this frame.
+							continue;
 						}
 						return skills.skilldatas[i].mobskilldata.animationname;
 					}
@@ -124,7 +124,7 @@ public class BaseBossAi : MonoBehaviour {
 										skills.skilldatas[i].RunCount ++;
 										return skills.skilldatas[i].mobskilldata.animationname;
 									}
-									return null;
+									break;
 								}
 								return skills.skilldatas[i].mobskilldata.animationname;
 							}
@@ -354,11 +354,15 @@ public class BaseBossAi : MonoBehaviour {
 			lookenemy();
 		}
 		
+		name = GetAnimationName(name);
 		attackwaittime = 2.0f;
-		// With no skill name and no matching attack clip, name is null and this indexer access
-		// fails.
-		animation[name].normalizedSpeed = animationspeed;
-		animation.Play(name);
+		// With no skill name and no matching attack clip, name is null and nothing is played;
+		// Attack_Update then completes the attack.
+		if(name != null)
+		{
+			animation[name].normalizedSpeed = animationspeed;
+			animation.Play(name);
+		}
 		
 		attackanimationname = name;
 		this._prevtime = Time.time;
