@@ -106,7 +106,7 @@ public class BattleController : BaseController {
 	}
 	
 	/// <summary>
-	/// One second after Start, repeats RequstInfo if RequstAllReady is false.
+	/// Every second after Start, repeats RequstInfo while RequstAllReady is false.
 	/// </summary>
 	private IEnumerator ReRequstInfo()
 	{
@@ -115,7 +115,7 @@ public class BattleController : BaseController {
 		if (RequstAllReady == false)
 		{
 			RequstInfo();
-			ReRequstInfo();
+			StartCoroutine(ReRequstInfo());
 		}
 
 	}
@@ -175,6 +175,7 @@ public class BattleController : BaseController {
             return;
 		}
 		
+		RequstAllReady = true;
 		createplayerobject();
 	}
 	
