@@ -52,15 +52,10 @@ class BattleMode : MonoBehaviour
                 int skillLV = 0;
                 for (int j = 0; j < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; j++)
                 {
-                    // skillinfoList is indexed by the outer slot i, not j, so this stops the
-                    // search once i passes its end.
-                    if (gamemanager.Instance.skillinfoList.Count <= i)
-                        break;
-
                     if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count <= j)
                         break;
 
-                    if (gamemanager.Instance.skillinfoList[i].id == NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j])
+                    if (skill.id == NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j])
                     {
                         skillLV = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][j];
                         break;
