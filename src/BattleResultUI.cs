@@ -95,7 +95,8 @@ class BattleResultUI : UIContainer
         transform.FindChild("Status/Lab_Name2").GetComponent<UILabel>().text = BiLocalization.Get(201261);
 
 		transform.FindChild("Btn_Result/Label").GetComponent<UILabel>().text = BiLocalization.Get(100032);
-		transform.FindChild("Btn_Status/Label").GetComponent<UILabel>().text = BiLocalization.Get(201388);
+		if( transform.FindChild("Btn_Status") != null)
+			transform.FindChild("Btn_Status/Label").GetComponent<UILabel>().text = BiLocalization.Get(201388);
 		transform.FindChild("Btn_Result1/Label").GetComponent<UILabel>().text = BiLocalization.Get(100574);
 		transform.FindChild("Btn_Result2/Label").GetComponent<UILabel>().text = BiLocalization.Get(100698);
 	
@@ -199,10 +200,10 @@ class BattleResultUI : UIContainer
 					AchieveInfo achieveInfo = AchivementManager.Instance.LoadAchieveData();
 					int nCntArena = BiUtil.GetInt("_Arena300WIN");
 					
-					// The counter stops at 300, and when it is already there the method returns
-					// early, which also skips the weekly and cumulative updates below.
-					if( achieveInfo.Arena300Win == 300 )
-						return;
+					// The counter stops at 300, and when it is already there only the streak
+					// update is skipped.
+					if( achieveInfo.Arena300Win != 300 )
+					{
 					
 					achieveInfo.Arena300Win++;
 					
@@ -221,6 +222,7 @@ class BattleResultUI : UIContainer
 						completeReq.CompleteCode = achive.Code;
 						Networker.Instance.mIOCPClient.send(completeReq, false);
 						gamemanager.Instance.UnlockGoogleAchievement(achive.Index);
+					}
 					}
 					
 					BiUtil.SetInt("_Arena300WIN", nCntArena);
