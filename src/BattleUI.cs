@@ -290,6 +290,7 @@ internal class BattleUI : GamePopupUI
     {
         // Clears any pending match request left over from the last time the screen was open.
         this.mBattleDataRequst = false;
+        this.mResuestInfo = false;
 
         // The web views are set up before the data check, so they load while the data requests are
         // still running.
