@@ -49,9 +49,10 @@ public class Beast : Enemy
 			// Lerp with factor deltaTime closes about a fraction deltaTime of the remaining gap
 			// per frame, so after one second the scale is near, not exactly at, the base size.
 			transform.localScale = Vector3.Lerp(transform.localScale,m_BaseScale,1.0f * Time.deltaTime);
-			// The shrink phase ends after one second whether or not the scale has fully returned.
+			// The shrink phase ends after one second and settles the scale at the base size.
 			if(m_CurChangeBigTime > 1.0f)
             {
+				transform.localScale = m_BaseScale;
 				m_CurChangeBigTime = 0;
 				m_eBigState = E_BIG_STATE.E_BIG_NONE;
 			}
