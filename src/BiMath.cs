@@ -39,7 +39,7 @@ public class BiMath
 
         value *= multiplier;
 
-        value += 1.0f;
+        value = Mathf.Ceil(value);
       
 
         int result = (int)value;
