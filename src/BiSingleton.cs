@@ -35,7 +35,7 @@ public class BiSingleton<T> : MonoBehaviour where T : MonoBehaviour
         get
         {
 
-            // After any instance is destroyed, isQuit stays true for good, so Instance can return
+            // After the held instance is destroyed, isQuit stays true for good, so Instance can return
             // null rather than recreate.
             if (_instance == null && isQuit == false)
             {
@@ -90,9 +90,12 @@ public class BiSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
     void OnDestroy()
     {
-        // Any instance being destroyed, even a duplicate, clears the shared instance.
-        isQuit = true;
-        _instance = default(T);
+        // Only the instance holding the slot clears the shared instance.
+        if (_instance == this as T)
+        {
+            isQuit = true;
+            _instance = default(T);
+        }
     }
 
 }
