@@ -109,10 +109,10 @@ public class Blacktower_1 : Pet
                     }
 
                     bool bCritical = false;
-                    // The shadowed local is overwritten per target, so damage compounds across
-                    // targets in the sphere.
-                    m_fWeaponDamage = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
-                    actor.OnDamage(m_fWeaponDamage, bCritical, 0, 0, Vector3.zero, gameObject);             
+                    // Each target is calculated from the same shadowed local, so damage does not
+                    // compound across targets in the sphere.
+                    float fDamage = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
+                    actor.OnDamage(fDamage, bCritical, 0, 0, Vector3.zero, gameObject);             
                 }
             }
         }
