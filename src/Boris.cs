@@ -104,8 +104,8 @@ public class Boris : Pet
                     }
 
                     bool bCritical = false;
-                    m_fWeaponDamage = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
-                    actor.OnDamage(m_fWeaponDamage, bCritical, 0, 0, Vector3.zero, gameObject);
+                    float fDamageReal = actor.GetDamageCalc(m_fWeaponDamage, ref bCritical, (E_DAMAGE_TYPE)m_Data.AtkAtt, gameObject);
+                    actor.OnDamage(fDamageReal, bCritical, 0, 0, Vector3.zero, gameObject);
                 }
             }
         }
