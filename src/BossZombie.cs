@@ -146,6 +146,11 @@ public class BossZombie : Enemy
     {
         if (m_hp <= 0)
         {
+            if (m_ai.GetComponent<EnemyAi>().attackanimationname == "skill02b")
+            {
+                Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
+                Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"), false);
+            }
             m_ai.SendEvent("DIE");
             return;
         }
@@ -179,8 +184,8 @@ public class BossZombie : Enemy
             }
             else if (aniname == "skill02b")
             {
-                // Collisions are turned back on before skill02c starts. A dash that ends through
-                // the 3-second timeout below reaches skill02c without passing this branch.
+                // Collisions are turned back on before skill02c starts, here and at the 3-second
+                // timeout below.
                 Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
                 Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"), false);
                 aniname = GetAnimationName("skill02c");
@@ -270,6 +275,8 @@ public class BossZombie : Enemy
                 // The dash is cut off after 3 seconds even if skill02b is still playing.
                 if( m_CurSkill02 > 3f )
                 {
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"), false);
                     aniname = GetAnimationName("skill02c");
                     animControler.Play(aniname);
                     m_ai.GetComponent<EnemyAi>().attackanimationname = aniname;
