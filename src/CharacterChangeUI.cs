@@ -68,18 +68,17 @@ internal class CharacterChangeUI : GamePopupUI {
 
 	    // 현재 캐릭터 찾기
 		for ( int i = 0; i < 4; i++ ) {
-            // The current character is found by comparing the display name derived from Job, so
-            // the first slot with the same job as playCharacter wins.
+            // The current character is found by comparing CharacterIDX, so only the slot holding
+            // playCharacter itself matches.
             if ( i < NetDataManager.Instance.characterList.Count ) {
                 string charName = UIBehaviour.SetCharName(NetDataManager.Instance.characterList[i].Job);
                 
-                if ( UIBehaviour.SetCharName(NetDataManager.Instance.playCharacter.Job).ToString() == charName ) {
+                if ( NetDataManager.Instance.characterList[i].CharacterIDX == NetDataManager.Instance.playCharacter.CharacterIDX ) {
                     mCurrentCharacterState = i;
                     mSelectCharacterState = i;
                     SelectCharacter();
-                    // When a match is found this returns before base.Open, so base.Open runs only
-                    // when no slot matches.
-                    return;
+                    // When a match is found the search stops and base.Open still runs.
+                    break;
                 }
             }
         }
