@@ -124,7 +124,7 @@ public class CharacterTest : MonoBehaviour
 	/// <summary>
 	/// Instantiates the part and moves its renderers onto m_Target. Static meshes are placed under
 	/// the bone named like their old parent. Skinned meshes are rebound to m_Target's bones by
-	/// name. The leftover instance is then destroyed.
+	/// name. The leftover instance is then destroyed, unless it was itself moved under m_Target.
 	/// </summary>
 	public void		SetParts( GameObject child )
 	{
@@ -137,7 +137,7 @@ public class CharacterTest : MonoBehaviour
 		
 			foreach( MeshRenderer mr in mrs )
 			{
-				Transform trans = getchild( mr.transform.parent.name );
+				Transform trans = mr.transform.parent != null ? getchild( mr.transform.parent.name ) : null;
 
 				// Captured before reparenting, because assigning parent keeps the world pose and
 				// rewrites the local values.
@@ -181,7 +181,8 @@ public class CharacterTest : MonoBehaviour
 				sr.useLightProbes		= true;
 			}
 
-			Destroy( newChild );
+			if( newChild.transform.parent == null )
+				Destroy( newChild );
 
 		}
 	}
