@@ -178,19 +178,40 @@ public class ChatClient : MonoBehaviour
                 byte[] src_nickname = Encoding.Unicode.GetBytes(NetDataManager.Instance.userName);
                 packet.WriteByte((byte)(src_nickname.Length + 2));
                 packet.Write(src_nickname, 0, src_nickname.Length);
+                packet.WriteByte(0);            //'\0'
+                packet.WriteByte(0);            //'\0'
 
                 // dest user nickname string
                 byte[] dest_nickname = Encoding.Unicode.GetBytes(NetDataManager.Instance.userName);
                 packet.WriteByte((byte)(dest_nickname.Length + 2));
                 packet.Write(dest_nickname, 0, dest_nickname.Length);
+                packet.WriteByte(0);            //'\0'
+                packet.WriteByte(0);            //'\0'
 
                 // chat string
                 byte[] strMsg = Encoding.Unicode.GetBytes(msg);
                 packet.WriteByte((byte)(strMsg.Length + 2));
                 packet.Write(strMsg, 0, strMsg.Length);
+                packet.WriteByte(0);            //'\0'
+                packet.WriteByte(0);            //'\0'
             }
 
-            ns.Write(packet.ToArray(), 0, (int)packet.Length);
+            char[] ckey1 = { 'a', 'b', 'c', 'd' };
+            char[] paseskey1 = getkey(ckey1);
+
+            byte[] data_arr1 = rc4(packet.ToArray(), paseskey1);
+
+            MemoryStream ms = new MemoryStream();
+
+            int size = data_arr1.Length + 4;
+            ms.Write(BitConverter.GetBytes(size), 0, 4);
+            ms.WriteByte((byte)paseskey1[0]);
+            ms.WriteByte((byte)paseskey1[1]);
+            ms.WriteByte((byte)paseskey1[2]);
+            ms.WriteByte((byte)paseskey1[3]);
+            ms.Write(data_arr1, 0, data_arr1.Length);
+
+            ns.Write(ms.ToArray(), 0, (int)ms.Length);
             ns.Flush();
         }
         catch (Exception)
