@@ -393,7 +393,7 @@ internal class ChattingUI : GamePopupUI
             }
 
             UILabel tLabel = transform.FindChild("Chat Window/Input/Label").GetComponent<UILabel>();
-            string str = tLabel.text;
+            string str = NGUIText.StripSymbols(transform.FindChild("Chat Window/Input").GetComponent<UIInput>().value);
             // The input is cleared before the duplicate check, so a refused repeat is also lost
             // from the box.
             transform.FindChild("Chat Window/Input").GetComponent<UIInput>().value = string.Empty;
@@ -462,13 +462,14 @@ internal class ChattingUI : GamePopupUI
 
         if (DontChatSend == true)
         {
-            // DontChatTimer is never reset here, so after the first ban ends later bans end on the
-            // next step.
+            // DontChatTimer counts the ban down and is restored to its full length when the ban
+            // ends.
             DontChatTimer -= Time.deltaTime;
 
             if (DontChatTimer < 0f)
             {
                 DontChatSend = false;
+                DontChatTimer = 30f;
                 chatProtectCount = 0;
                 chatTimer = 5f;
             }
