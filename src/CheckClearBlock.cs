@@ -37,6 +37,7 @@ public class CheckClearBlock : FsmStateAction
 		// the target is missing.
 		m_ZoneTimer = goZoneTimer.Value.GetComponent<ZoneTimer>();
 		m_bOpen = true;
+		m_bHaveOrClearCondition = false;
 		
 		GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
 		if (go == null)
@@ -64,6 +65,7 @@ public class CheckClearBlock : FsmStateAction
 		// or연산을 갖고 있으면 하나만 충족하면된다. 
 		if(m_bHaveOrClearCondition)
 		{
+			m_bOpen = false;
 			for(int i = 0; i < m_ZoneClearCondition.m_ClearConditionList.Count; ++i)
 			{
 				ClearContionValue contion = m_ZoneClearCondition.m_ClearConditionList[i];
