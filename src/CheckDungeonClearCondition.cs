@@ -105,6 +105,7 @@ public class CheckDungeonClearCondition : FsmStateAction
 		// or연산을 갖고 있으면 하나만 충족하면된다. 
 		if(m_bHaveOrClearCondition)
 		{
+			m_bOpen = false;
 			for(int i = 0; i < m_ClearCondition.m_ClearConditionList.Count; ++i)
 			{
 				ClearContionValue contion = m_ClearCondition.m_ClearConditionList[i];
