@@ -101,7 +101,7 @@ public class CollectBinaryInfo
 	}
 
 	/// <summary>
-	/// Packs bits most-significant first within each byte. For example, 10 bits give 2 bytes.
+	/// Packs bits least-significant first within each byte. For example, 10 bits give 2 bytes.
 	/// </summary>
 	public static byte[] ToByteArray(System.Collections.BitArray _bits)
 	{
@@ -114,7 +114,7 @@ public class CollectBinaryInfo
 		
 		for (int i = 0; i < _bits.Count; i++)
 		{
-			if (_bits[i]) bytes[byteIndex] |= (byte)(1 << (7 - bitIndex));
+			if (_bits[i]) bytes[byteIndex] |= (byte)(1 << bitIndex);
 
 			bitIndex++;
 			if (bitIndex == 8) {
