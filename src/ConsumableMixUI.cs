@@ -360,7 +360,8 @@ class ConsumableMixUI : GamePopupUI
 
 		// Only the first material is checked for an owned equip instance; its inventory id is sent
 		// as EquipIDX, otherwise 0.
-		Item firstMixItem = gamemanager.Instance.itemlist[mixData.metCode[0]];
+		Item firstMixItem;
+		gamemanager.Instance.itemlist.TryGetValue(mixData.metCode[0], out firstMixItem);
 
 		long mixItemIdx = 0;
 
