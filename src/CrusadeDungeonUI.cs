@@ -110,9 +110,8 @@ class CrusadeDungeonUI : DungeonUI
 						PacketPrisonResultReq packetgiveup = new PacketPrisonResultReq();
 
 						packetgiveup.Floor = (byte)NetDataManager.Instance.SelectDungeonFloor;
-						// Giving up marks the floor cleared here, but OnResult sends 0 for the
-						// same case.
-						packetgiveup.isClear = (byte)1;
+						// Giving up marks the floor not cleared, matching what OnResult sends.
+						packetgiveup.isClear = (byte)0;
 						packetgiveup.Enemy1HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[0]);
 						packetgiveup.Enemy2HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[1]);
 						packetgiveup.Enemy3HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[2]);
