@@ -25,9 +25,10 @@ public class CsRenderQueOrder : MonoBehaviour
 		{
 			if(particleMaterial != null)
 			{
-				// Once play time has started the queue is fixed, so the component deletes itself.
+				// Once play time has started the queue is set a last time, then the component deletes itself.
 				if(Time.timeSinceLevelLoad > 0.0f)
 				{
+					particleMaterial.renderQueue = particleRenderQueue;
 					Destroy(this);
 				}
 				else
