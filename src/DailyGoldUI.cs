@@ -32,6 +32,9 @@ public class DailyGoldUI : MonoBehaviour {
 			transform.FindChild ("LabelPanel/PastDaytext").gameObject.SetActive (false);
 		}
 		else {
+			transform.FindChild ("BtnPanel/Submit").gameObject.SetActive (true);
+			transform.FindChild ("LabelPanel/PastDay").gameObject.SetActive (true);
+			transform.FindChild ("LabelPanel/PastDaytext").gameObject.SetActive (true);
 			transform.FindChild ("LabelPanel/PastDay").GetComponent<UILabel> ().text = m_iPastGoldDate.ToString ();
 
 			if (NetDataManager.Instance.bDailyGoldReward == 0) {
