@@ -14,6 +14,7 @@ public class DownLoadApk : MonoBehaviour
 	public string apkURL;
 
 	bool m_IsOK = false;
+	bool m_VersionError = false;
 
 	void OnDestroy()
 	{
@@ -33,6 +34,7 @@ public class DownLoadApk : MonoBehaviour
 		if (www.error != null)
 		{
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(201377), OkPopUpClickOn);
+            m_VersionError = true;
             yield break;
 		}
 
@@ -85,6 +87,9 @@ public class DownLoadApk : MonoBehaviour
 	IEnumerator Load()
 	{
 		yield return StartCoroutine(ApkVerSionAndCheck());
+
+		if (m_VersionError)
+			yield break;
 
 		m_IsOK = false;
 
