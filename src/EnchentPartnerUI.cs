@@ -173,6 +173,9 @@ internal class EnchentPartnerUI : GamePopupUI
         }
         else
         {
+            if (mEnchentItem == null)
+                return;
+
             PetData MaterialdData = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
 
 			//해당 펫이 최대레벨 일때
