@@ -118,8 +118,8 @@ public class Endarasa : Enemy
         Vector3 direction = rotation * Vector3.forward;
         Vector3 target = transform.position + (direction * 10f);
         bool isSuccess = false;
-        // Tries random headings until a ray from 5 units above the target, cast 10 units down,
-        // hits one of the listed layers. The loop does not end if no heading ever hits.
+        // Tries random headings, one a frame, until a ray from 5 units above the target, cast 10
+        // units down, hits one of the listed layers.
         do
         {
             rotation = Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0, 360), 0));
@@ -131,6 +131,10 @@ public class Endarasa : Enemy
             if (Physics.Raycast(target + new Vector3(0, 5f, 0), Vector3.down, 10f, layerMask))
             {
                 isSuccess = true;
+            }
+            else
+            {
+                yield return null;
             }
         }
         while (isSuccess == false);
@@ -188,6 +192,10 @@ public class Endarasa : Enemy
             if (Physics.Raycast(target + new Vector3(0, 5f, 0), Vector3.down, 10f, 1 << LayerMask.NameToLayer("GROUND")))
             {
                 isSuccess = true;
+            }
+            else
+            {
+                yield return null;
             }
         }
         while (isSuccess == false);
