@@ -2062,9 +2062,8 @@ public class Enemy :	Actor
 
 		for(int i = 0; i < m_MaxSummon; i++)
 		{
-			// GetComponent is called before the null check, so a null slot throws an exception
-			// here.
-			Actor sactor = m_SummonObj[i].GetComponent<Actor>();
+			// An empty or destroyed slot gives a null actor.
+			Actor sactor = m_SummonObj[i] != null ? m_SummonObj[i].GetComponent<Actor>() : null;
 
 			if(m_SummonObj[i] != null)
 			{
