@@ -146,9 +146,9 @@ public class EnemyAi : MonoBehaviour
 		num = m_Enemy.m_attacktype;
 		// m_attacktype picks the clip, e.g. 2 gives "attack02"; only single-digit types fit this
 		// "attack0" pattern.
-		base.name = GetAnimationName(new StringBuilder().AppendFormat("attack0{0}", num).ToString());
-		animControler.Play(base.name);
-		attackanimationname = base.name;
+		string animationName = GetAnimationName(new StringBuilder().AppendFormat("attack0{0}", num).ToString());
+		animControler.Play(animationName);
+		attackanimationname = animationName;
 	}
 
 	public virtual void Attack_Update()
