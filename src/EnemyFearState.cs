@@ -41,8 +41,8 @@ public class EnemyFearState : FsmStateAction
         m_Enemy.animControler.Play("run01");
 
         //공포시 이동
-        m_FearMove.x = Random.Range(0, 7);
-        m_FearMove.z = Random.Range(0, 7);
+        m_FearMove.x = Random.Range(-6, 7);
+        m_FearMove.z = Random.Range(-6, 7);
 
         Quaternion _rot = new Quaternion(0, 0, 0, 0);
 
@@ -80,8 +80,8 @@ public class EnemyFearState : FsmStateAction
         }
         else
         {
-            m_FearMove.x = Random.Range(0, 7);
-            m_FearMove.z = Random.Range(0, 7);
+            m_FearMove.x = Random.Range(-6, 7);
+            m_FearMove.z = Random.Range(-6, 7);
         }
 
         // Decays the move toward zero by 5*dt of the gap each frame. For example, at 60 fps it
