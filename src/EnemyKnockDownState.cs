@@ -88,14 +88,13 @@ public class EnemyKnockDownState : FsmStateAction
         {
             float speed = m_Enemy.knockbackdistance * Time.deltaTime;
             Transform target = m_Enemy.GetComponent<Enemy>().m_Attacker.transform;
-            Vector3 direct = target.position - m_Enemy.transform.position;
-            // The direction points toward the attacker, so the enemy slides toward it while facing
+            Vector3 direct = m_Enemy.transform.position - target.position;
+            // The direction points away from the attacker, so the enemy slides back while facing
             // it.
             BiUtil.MoveTo(m_Enemy.gameObject, direct.normalized * speed);
             m_Enemy.transform.LookAt(new Vector3(target.position.x, m_Enemy.transform.position.y, target.position.z));
-            // Each frame this multiplies by 0.5*dt, about 0.008 at 60 fps. The distance falls
-            // almost to zero after one frame.
-            m_Enemy.knockbackdistance *= 0.5f * Time.deltaTime;
+            // This halves the distance each second, independent of frame rate.
+            m_Enemy.knockbackdistance *= Mathf.Pow(0.5f, Time.deltaTime);
         }
     }
 
