@@ -18,7 +18,7 @@ public class EnemyRebirthPassiveState : FsmStateAction
 		m_PlayMakerFSM = Fsm.GameObject.GetComponent<PlayMakerFSM>();
 		m_Enemy = Fsm.GameObject.transform.parent.GetComponent<Enemy>();
 		m_Animation = Fsm.GameObject.transform.parent.GetComponent<Animation>();
-		// The layer change is undone only by the normal rebirth path, which sets it back to Enemy.
+		// The layer change is undone in Rebirth, which sets it back to Enemy.
 		m_goParent.layer = LayerMask.NameToLayer("Pet");
 
 		m_AniStart = false;
@@ -114,6 +114,7 @@ public class EnemyRebirthPassiveState : FsmStateAction
 		m_Enemy.RebirthReSet();
 		m_Enemy.ClearActorState(E_ACTOR_STATE.Death);
 		m_Enemy.m_IsStart = true;
+		m_goParent.layer = LayerMask.NameToLayer("Enemy");
 		m_Enemy.m_searchtype = Enemy.SearchType.LocalCheck;
 
 		if (m_Enemy.gameObject.GetComponentInChildren<FS_ShadowSimple>())
