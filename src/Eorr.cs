@@ -213,8 +213,8 @@ public class Eorr : Pet
 
         for( int i=0; i < m_Data.SkillID.Length ; ++i ) {
 
-            // The level always comes from m_SkillLV[1], whichever skill index is being checked.
-            PatnerActiveSkillData data=DataLoader.m_PatnerActiveSkillDataList.GetData( m_Data.SkillID[i], m_SkillLV[1] );
+            // The level comes from the same skill index that is being checked.
+            PatnerActiveSkillData data=DataLoader.m_PatnerActiveSkillDataList.GetData( m_Data.SkillID[i], m_SkillLV[i] );
 
             if( data == null ) continue;
 
