@@ -44,6 +44,11 @@ class EquipShopUI : GamePopupUI {
         NetDataManager.Instance.jipsySaleList.Remove( 2 );
         // Stops a sell-by-grade chain left running from an earlier open.
         StopCoroutine("WaitGradeTrade");
+        bGradeTrade = false;
+        gt_idList.Clear();
+        if (m_DelayPopup != null)
+            BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(m_DelayPopup.name);
+        m_DelayPopup = null;
 
         if(RequstItemList())
         {
