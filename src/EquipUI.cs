@@ -100,6 +100,7 @@ internal class EquipUI : GamePopupUI
 	public override void Open()
 	{
         StopCoroutine("WaitGradeTrade");
+        bGradeTrade = false;
 
         if (TutorialManager.Instance.bTutorialMode)
         {
@@ -1166,8 +1167,9 @@ internal class EquipUI : GamePopupUI
             }
         }
 		
-		// If no equip entry matched, item is still null and a null is added to the house list.
-		NetDataManager.Instance.item[(byte)ItemType.HOUSE].items.Add(item);
+		// If no equip entry matched, item is still null and nothing is added to the house list.
+		if (item != null)
+			NetDataManager.Instance.item[(byte)ItemType.HOUSE].items.Add(item);
 		ResetEQ(mSelectEQItem.EqPos, 0);
 
 	}
@@ -1371,7 +1373,7 @@ internal class EquipUI : GamePopupUI
                 }
                 else
                 {
-                    NetDataManager.Instance.item[(int)ItemType.DORMAN].items[count].Count -= mSaleCount;
+                    NetDataManager.Instance.item[(int)ItemType.DORMAN].items[count].Count -= (mSaleCount > 0) ? mSaleCount : (short)1;
 
                     if( NetDataManager.Instance.item[(int)ItemType.DORMAN].items[count].Count <= 0 )
                     {
