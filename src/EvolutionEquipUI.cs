@@ -262,6 +262,8 @@ internal class EvolutionEquipUI : GamePopupUI
 		if (item.maxLevel <= this.mTempSelect.ItemLV && item.grade < 6 && item.grade > 0)
 		{
 			(this.mInventory[1] as JewelyItemInventory).sortGrade = item.grade;
+			this.mSelectGem = null;
+			this.DetachSocket(this.mGemSlotOBJ);
 			this.mSelectEQ = this.mTempSelect;
 			this.AttachSocket(this.mEquipSlotOBJ, item, invenItem);
 			this.DetachSocket(this.mResoultSlotOBJ);
