@@ -521,7 +521,7 @@ internal class EvolutionPartnerUI : GamePopupUI
                     PetData petData = DataLoader.m_PetDataList.GetData(data.nextCode);
                     // Same Code on both cards switches the screen into over-evolution mode. That
                     // changes the request sent in OnClickEnchentStart and the Btn_Str caption.
-                    // DetachSocket is the only place that clears it again.
+                    // A different-Code material or DetachSocket clears it again.
                     mIsOverEvol = true;
                     resultIcon.mainTexture = this.LoadTexture("Icon/" + petData.iconFileName);
                     resultName.text = this.mSelectPartner.AbilityLV.ToString() + "." + BiSingleton<UIMgr>.Instance.PartnerName(petData.Name);
@@ -532,6 +532,8 @@ internal class EvolutionPartnerUI : GamePopupUI
                 else
                 {
                     resultIcon.mainTexture = LoadTexture("Icon/imgQuestion");
+                    mIsOverEvol = false;
+                    base.transform.FindChild("Itembox1/Btn_Str/Str").GetComponent<UILabel>().text = BiLocalization.Get(100800);
                 }
             }
         }
