@@ -32,6 +32,7 @@ class GachaUI : GamePopupUI
 	private GameObject mTreasure = null;
 	private int mSelectIndex = 0;
 	List<GachaTempData> mGachaData = new List<GachaTempData>();
+	private List<int> mClipingIndex = new List<int>();
 	private bool mTouchStoneState;
 	private bool waitforbGacha;
 
@@ -92,6 +93,7 @@ class GachaUI : GamePopupUI
 	private void InitImageCliping()
 	{
 		List<ItemCliping.ItemInfo> tx = new List<ItemCliping.ItemInfo>();
+		mClipingIndex.Clear();
 		
 		for (int i = 0; i < mGachaData.Count; i++)
 		{
@@ -106,8 +108,8 @@ class GachaUI : GamePopupUI
 			string grade = string.Empty;
 
 			// Type 1 entries with target "영웅" are skipped with continue, so the clipping list can
-			// be shorter than mGachaData. The selected index then no longer matches mGachaData for
-			// later entries.
+			// be shorter than mGachaData. mClipingIndex maps each list position back to its
+			// mGachaData index.
 			if (mGachaData[i].gachaType == 1)
 			{
 				if (mGachaData[i].target == "인연")
@@ -242,6 +244,7 @@ class GachaUI : GamePopupUI
 			}
 
 			tx.Add(new ItemCliping.ItemInfo(EVENT.DONTEVENT, sName, sSplName, selSpriteName, selButtonName, kName, string.Empty,grade, true,0,0));
+			mClipingIndex.Add(i);
 		}
 
 		mItemCliping.Init("UIRenewal/GaCha_MoveParant", tx.ToArray());
@@ -270,7 +273,7 @@ class GachaUI : GamePopupUI
 	{
 		if (!waitforbGacha)
 		{
-			mSelectIndex = selectindex;
+			mSelectIndex = mClipingIndex[selectindex];
 			TryReGacha = false;
 			OnClickGachaStart();
 		}
@@ -552,6 +555,7 @@ class GachaUI : GamePopupUI
 		{
 			waitforbGacha = false;
 		}
+		TryReGacha = false;
 		Destroy(mCongratulation);
 	}
 
