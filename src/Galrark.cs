@@ -133,9 +133,8 @@ public class Galrark : EnemyPet
             if (m_par[i] == null)
                 continue;
 
-            // Pets already dead or reviving are skipped, which also skips the target if it still
-            // has either flag.
-            if (m_par[i].GetComponent<Pet>().IsActorState(E_ACTOR_STATE.Death | E_ACTOR_STATE.Rebirth))
+            // Pets already dead or reviving are skipped, other than the target itself.
+            if (m_par[i] != goRebirth && m_par[i].GetComponent<Pet>().IsActorState(E_ACTOR_STATE.Death | E_ACTOR_STATE.Rebirth))
             {
                 continue;
             }
