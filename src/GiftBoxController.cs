@@ -223,6 +223,13 @@ public partial class GiftBoxController : BaseController
     {
 		int boxLine = 40;
 
+		if (nowPage > 1)
+		{
+			Transform listPanel = transform.FindChild("CardClipingPanel/ListPanel");
+			Vector3 pos = listPanel.localPosition;
+			listPanel.localPosition = new Vector3(pos.x + (nowPage - 1) * 600.0f, pos.y, pos.z);
+		}
+
 		nowPage = 1;
 
 		float pageLine = boxLine / 16.0f;
@@ -402,6 +409,7 @@ public partial class GiftBoxController : BaseController
         if (nowPage == 1)
         {
             transform.FindChild("BtnPanel/BeforeBtn").gameObject.SetActive(false);
+            transform.FindChild("BtnPanel/NextBtn").gameObject.SetActive(true);
         }
         else if (nowPage == maxPage)
         {
