@@ -80,7 +80,7 @@ public class Grafell_Skill01 : MonoBehaviour
 		}
 		// The radius grows linearly to 10 at half of m_DestroyTime: with 10 s, 2.5 s gives 5, and
 		// 5 s or later gives 10.
-		m_SphereCollider.radius = 10f * Mathf.Min(m_time * 0.5f / m_DestroyTime, 1f);
+		m_SphereCollider.radius = 10f * Mathf.Min(m_time * 2f / m_DestroyTime, 1f);
 		// Strictly greater, so a tick needs a little over 0.5 s of frames.
 		if (!(m_DamageTicktime > m_DamageTick))
 		{
