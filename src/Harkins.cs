@@ -133,8 +133,8 @@ public class Harkins : Pet
         // The volley begins at -AtkAngle and fans toward +AtkAngle.
         float range=-(data.AtkAngle);
 
-        // The step divides the fan into 4 gaps. With AtkAngle 30 the arrows fly at -30, -15, 0, 15
-        // and 30.
+        // The step divides the fan into one gap fewer than the arrow count. With five arrows and
+        // AtkAngle 30 the arrows fly at -30, -15, 0, 15 and 30. A single arrow flies straight ahead.
         float width=(data.AtkAngle*2.0f)/(4.0f);
 
         int arrowshower=0;
@@ -144,6 +144,11 @@ public class Harkins : Pet
         for( int i=0; i<3 ; ++i )
             if( data.Buff[i]==54 )
                 arrowshower=(int)data.BuffValue[i];
+
+        if( arrowshower > 1 )
+            width=(data.AtkAngle*2.0f)/(float)(arrowshower-1);
+        else
+            range=0.0f;
      
         for( int i=0 ; i<arrowshower ; ++i ) {
         
