@@ -669,9 +669,18 @@ public class Hawkeye : Hero
         if (skillType == 3)
         {
             SplashEffectRepeat item2 = shotobj.AddComponent<SplashEffectRepeat>();
-            item2.cSkillDamageInfo = damageinfo;
-            // For skillType 3, item2 holds the same SkillDamageInfo reference as item, so this 0.3
-            // multiplier also lowers the first component's damage.
+            SkillDamageInfo damageinfo2 = new SkillDamageInfo();
+            damageinfo2.Damage = damageinfo.Damage;
+            damageinfo2.DamageType = damageinfo.DamageType;
+            damageinfo2.eEffectType = damageinfo.eEffectType;
+            damageinfo2.m_eTeam = damageinfo.m_eTeam;
+            damageinfo2.nEffectLifeTime = damageinfo.nEffectLifeTime;
+            damageinfo2.nEffectValue = damageinfo.nEffectValue;
+            damageinfo2.TargetType = damageinfo.TargetType;
+            damageinfo2.goShotter = damageinfo.goShotter;
+            item2.cSkillDamageInfo = damageinfo2;
+            // For skillType 3, item2 holds its own SkillDamageInfo copy, so this 0.3 multiplier
+            // lowers only item2's damage.
             item2.cSkillDamageInfo.Damage = item2.cSkillDamageInfo.Damage * 0.3f;
             item2.repeattime = 1f;
             item2.startdelaytime =0.8f;
