@@ -40,8 +40,7 @@ public class Heretic : Enemy
                 return;
 		    }
 		
-		    // The range check is against the nearest actor, while the damage below goes to
-		    // m_target.
+		    // The range check and the damage below both use the nearest actor.
 		    if (Vector3.Distance(transform.position, target.gameObject.transform.position) <= skill.mobskilldata.SearchRange * 1.0f) 
             {
                 // damagerate is a percentage plus any buff rate; for example weapon damage 200
@@ -49,9 +48,8 @@ public class Heretic : Enemy
                 float dmg = m_fWeaponDamage  * (skill.mobskilldata.damagerate  + m_fAddBuffWeaponDamageRate)* 0.01f;
 			    SkillDamageInfo info = new SkillDamageInfo();
                 info.Set(skill, gameObject, m_eTeam, dmg, gameObject.transform.forward);
-			    // Damage goes to m_target, not to the nearest actor found above; that actor only
-			    // gates whether the hit happens.
-			    m_target.GetComponent<Actor>().OnSkillDameage(info, true, true);	
+			    // Damage goes to the nearest actor found above, the same one that passed the range check.
+			    target.OnSkillDameage(info, true, true);	
 		    }     
         }
         else 
