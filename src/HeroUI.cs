@@ -738,6 +738,7 @@ internal class HeroUI : GamePopupUI
 			}
 			gamemanager.Instance.bLobbyInit = true;
 			UIModel.Delete(mUIModel);
+			mUIModel = null;
 			if (RequstItemList())
 			{
 				Reset();
@@ -784,6 +785,7 @@ internal class HeroUI : GamePopupUI
 			}
 			gamemanager.Instance.bLobbyInit = true;
 			UIModel.Delete(mUIModel);
+			mUIModel = null;
 			if (RequstItemList())
 			{
 				Reset();
