@@ -12,10 +12,16 @@ public class HunterBombArrow : ShotObject
     public float fWeaponDamage = 0.0f;
     public float fDamageRate = 0.0f;
     private Vector3 vDamagePos = new Vector3();
+    private int nPendingBlasts = 0;
 
     void Start()
     {
-        Destroy(gameObject, m_limit);
+        Invoke("DestroySelf", m_limit);
+    }
+
+    private void DestroySelf()
+    {
+        Destroy(gameObject);
     }
 
     void Update()
@@ -95,11 +101,13 @@ public class HunterBombArrow : ShotObject
     }
 
     /// <summary>
-    /// The coroutine runs on this object, so it only fires if the delay ends before the m_limit
-    /// destroy from Start.
+    /// The coroutine runs on this object, so the m_limit destroy from Start is put off until the
+    /// last pending blast has fired.
     /// </summary>
     IEnumerator DelayDamage(float delay, float fDamage)
     {
+        CancelInvoke("DestroySelf");
+        nPendingBlasts++;
         yield return new WaitForSeconds(delay);
         GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect("GrandFirestrike_Hit01");
         obj.transform.position = vDamagePos;
@@ -126,5 +134,8 @@ public class HunterBombArrow : ShotObject
                 targets[i].OnSkillDameage(cSkillDamageInfo);
             }
         }
+
+        if (--nPendingBlasts == 0)
+            Destroy(gameObject);
     }
 }

@@ -183,6 +183,7 @@ namespace UnityEngine
         {
             s_Invokes.Add(new PendingInvoke { owner = this, method = methodName, due = Time.time + time });
         }
+        public void CancelInvoke(string methodName) { s_Invokes.RemoveAll(p => p.owner == this && p.method == methodName); }
         void CancelInvokes() { if (s_Invokes.Count > 0) s_Invokes.RemoveAll(p => p.owner == this); }
 
         internal static void RunInvokes()
