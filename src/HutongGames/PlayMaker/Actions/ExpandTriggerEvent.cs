@@ -90,24 +90,27 @@ namespace HutongGames.PlayMaker.Actions
 						// Counts pets that are alive, have a script, and are not flagged to skip
 						// the start trigger.
 						int nEnter = 0;
+						int nDeadEntered = 0;
 						for(int i = 0; i < gamemanager.Instance.localplayer.m_lstPet.Count; i++)
 						{
 							if(gamemanager.Instance.localplayer.m_lstPet[i] == null)
 								continue;
 							if(gamemanager.Instance.localplayer.m_lstPet[i].script == null)
 								continue;
-							if(gamemanager.Instance.localplayer.m_lstPet[i].script.IsActorState(E_ACTOR_STATE.Death) == true)
+							if(gamemanager.Instance.localplayer.m_lstPet[i].script.IsActorState(E_ACTOR_STATE.Death) == true || gamemanager.Instance.localplayer.m_lstPet[i].script.m_hp <= 0f)
+							{
+								if(m_EnterList.Contains(gamemanager.Instance.localplayer.m_lstPet[i].script.gameObject))
+									nDeadEntered ++;
 								continue;
-							if(gamemanager.Instance.localplayer.m_lstPet[i].script.m_hp <= 0f)
-								continue;
+							}
 							if (gamemanager.Instance.localplayer.m_lstPet[i].script.IsActorState(E_ACTOR_STATE.NotCheckStartTrigger) == true)
 								continue;
 							nEnter ++;
 						}
 						
-						// Fires once the distinct entrants equal the live pets plus the player.
+						// Fires once the distinct entrants, less dead pets among them, equal the live pets plus the player.
 						// With 2 live pets it fires on the third entrant.
-						if(m_EnterList.Count == nEnter + 1)
+						if(m_EnterList.Count - nDeadEntered == nEnter + 1)
 						{
 							base.Fsm.Event(this.sendEvent);
 						}
