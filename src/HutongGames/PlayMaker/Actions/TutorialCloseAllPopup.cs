@@ -30,6 +30,8 @@ namespace HutongGames.PlayMaker.Actions
                     break;
                 }
             }
+
+            Finish();
         }
     }
 }
