@@ -45,13 +45,15 @@ public class IOCPClient : MonoBehaviour
 
     void OnDestroy()
     {
+        recevie = null;
+        closeSocket();
     }
 
     void recivedata()
     {
 		int size = 0;
 
-        while (true)
+        while (recevie != null)
         {
 			if(socket_ready == false)
 			{
@@ -88,8 +90,15 @@ public class IOCPClient : MonoBehaviour
 						tempbuffer = new byte[ 8192 ];
 					}
 
-                    size = ns.Read(tempbuffer, 0, 4);
-                    if (size > 0)
+                    size = 0;
+                    while (size < 4)
+                    {
+                        int headsize = ns.Read(tempbuffer, size, 4 - size);
+                        if (headsize <= 0)
+                            break;
+                        size += headsize;
+                    }
+                    if (size == 4)
                     {
 						Networker.Instance.mIOCPClient.TimeOut = 10.0f;
                         MemoryStream ms = new MemoryStream();
@@ -136,7 +145,8 @@ public class IOCPClient : MonoBehaviour
                 }
                 catch (Exception)
                 {
-                    break;
+                    Thread.Sleep(30);
+                    continue;
                 }
 
             }
