@@ -75,10 +75,11 @@ public class Ikaile : Pet {
     /// </summary>
     void onAttack( int type ) {
         // While lightning mode is on, the normal arrow is replaced by the prepared chain bolt.
-        if (m_isLighting)
+        if (m_isLighting && LightingObj != null)
         {
             LightingObj.GetComponent<lighting>().visible = true;
             LightingObj.layer = LayerMask.NameToLayer("GoInDungeon");
+            LightingObj = null;
         }
         else
         {
