@@ -105,6 +105,7 @@ public class InvitePopup : MonoBehaviour
         gamemanager.Instance.bSoloPlay = false;
         questStartRequst = true;
         int selectID = NetDataManager.Instance.questPeerUserList[userSelectState].CharacterIDX;
+        userSelectChaID = NetDataManager.Instance.questPeerUserList[userSelectState].AccountIDX;
 
         PlayerBinaryData buff = new PlayerBinaryData();
         buff.deserialize(NetDataManager.Instance.questPeerUserList[userSelectState].buff);
@@ -124,7 +125,7 @@ public class InvitePopup : MonoBehaviour
             return;
         }
         //선택한 플레이어가 교우이면서 쿨타임중이였을 경우.
-        if (NetDataManager.Instance.questPeerUserList[userSelectState].GetType() == typeof(QuestPeerFriendList))
+        if (userSelectState >= 0 && NetDataManager.Instance.questPeerUserList[userSelectState].GetType() == typeof(QuestPeerFriendList))
         {
             QuestPeerFriendList selectedFriendPeerList = (QuestPeerFriendList)NetDataManager.Instance.questPeerUserList[userSelectState];
             if (selectedFriendPeerList.CoolTime > 0)
