@@ -214,6 +214,8 @@ public class Item
 
         clone.maxLevel = maxLevel;
         clone.isSelected = isSelected;
+        clone.gradeSprite = gradeSprite;
+        clone.isCanMake = isCanMake;
 		
 		return clone;
 	}
