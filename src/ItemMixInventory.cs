@@ -74,8 +74,7 @@ public class ItemMixInventory : BaseInventory
         List<Item> MixItem = new List<Item>();
         List<Item> NoMixItem = new List<Item>();
 
-        // In this mode isCanMake is never written, so rows show whatever value an earlier pass
-        // left on the shared Item.
+        // In this mode isCanMake is written from the material check alone.
         if (isconsumableMix)
         {
             List<Item> MixItem_Use = new List<Item>();
@@ -113,6 +112,7 @@ public class ItemMixInventory : BaseInventory
                         }
                     }
 
+                    item.isCanMake = bCheck;
                     if (bCheck == true)
                         MixItem_Use.Add(item);
                     else
