@@ -101,6 +101,8 @@ public class Jargon : Enemy
 
         if (m_hp <= 0)
         {
+            if (m_ai.GetComponent<EnemyAi>().attackanimationname == GetAnimationName("skill01_2run"))
+                Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
             m_ai.SendEvent("DIE");
             return;
         }
