@@ -54,9 +54,10 @@ public class JewelyItemInventory : BaseInventory
 
             for (int i = 0; i < it.Value.items.Count; ++i)
             {
-                // The indexer throws when a code is missing from itemlist, so the later
-                // ContainsKey check is never reached for such items.
-                Item item = gamemanager.Instance.itemlist[it.Value.items[i].code];
+                // Items whose code is missing from itemlist are skipped here.
+                Item item;
+                if (gamemanager.Instance.itemlist.TryGetValue(it.Value.items[i].code, out item) == false)
+                    continue;
 
                 if (item == null || item.type != mItemType)
                     continue;
