@@ -297,6 +297,14 @@ public class JipsySaleItemInventory : BaseInventory
                     main.transform.FindChild(strItemPrice).GetComponent<UILabel>().text = string.Empty;
                 }
 
+                foreach (string childName in new string[] { "Sold", "Gold", "Gem" })
+                {
+                    if (main.transform.FindChild(childName) != null)
+                    {
+                        main.transform.FindChild(childName).gameObject.SetActive(false);
+                    }
+                }
+
                 continue;
             }
 
