@@ -109,6 +109,8 @@ public class Joma : Enemy
                 m_Cur_Skill02_Life_Time += Time.deltaTime;
                 if(m_Cur_Skill02_Life_Time > 2 || Vector3.Distance(transform.position, m_vBasePos) > 5)
                 {
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"), false);
+                    Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
                     animationName = GetAnimationName("skill02return");
 
                     animControler.Play(animationName);
