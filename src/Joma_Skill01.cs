@@ -50,8 +50,8 @@ public class Joma_Skill01 : MonoBehaviour
             {
                 if (m_MobSkillData != null && m_MobSkillData.mobskilldata != null)
                 {
-                    // m_fDamage includes the buff rate, but OnTriggerEnter computes its own damage
-                    // from m_fWeaponDamage.
+                    // m_fDamage includes the buff rate and is the base damage OnTriggerEnter
+                    // passes to GetDamageCalc.
                     m_fDamage = actor.m_fWeaponDamage * (m_MobSkillData.mobskilldata.damagerate + m_GoShooter.GetComponent<Actor>().m_fAddBuffWeaponDamageRate) * 0.01f;
                 }
                 
@@ -112,7 +112,7 @@ public class Joma_Skill01 : MonoBehaviour
             if (other.gameObject.GetComponent<Actor>().m_eTeam != m_Enemy.m_eTeam)
             {
                 bool bCrit = false;
-                float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc(m_Enemy.m_fWeaponDamage, ref bCrit, E_DAMAGE_TYPE.Physical, m_GoShooter);
+                float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc(m_fDamage, ref bCrit, E_DAMAGE_TYPE.Physical, m_GoShooter);
 
                 SkillDamageInfo info = new SkillDamageInfo();
                 Vector3 dir = Quaternion.Euler(0, 45, 0) * m_GoShooter.transform.forward;
