@@ -94,7 +94,7 @@ public class Joma_Skill04 : MonoBehaviour {
             if (other.gameObject.GetComponent<Actor>().m_eTeam != m_Enemy.m_eTeam)
             {
                 bool bCrit = false;
-                float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc(m_Enemy.m_fWeaponDamage, ref bCrit, E_DAMAGE_TYPE.Physical, m_GoShooter);
+                float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc(m_fDamage, ref bCrit, E_DAMAGE_TYPE.Physical, m_GoShooter);
 
                 SkillDamageInfo info = new SkillDamageInfo();
                 Vector3 dir = Quaternion.Euler(0, 45, 0) * m_GoShooter.transform.forward;
