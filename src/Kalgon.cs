@@ -333,8 +333,9 @@ public class Kalgon : Enemy {
             actors[i].OnSkillDameage(info, true, true);
         }
 
-        // The doubling runs on every cast with no cap, so after three casts the damage is 8 times
-        // its starting value. It also applies to ally actors, active or not.
+        // Each cast doubles the damage CalcAbility gives, so repeated casts do not compound. It
+        // also applies to ally actors, active or not.
+        CalcAbility();
         m_fWeaponDamage *= 2f;
         for (int i = 0; i < actors.Count; i++)
         {
