@@ -50,9 +50,8 @@ public class Kalgon_Skill04 : MonoBehaviour {
             m_fDamage = m_Enemy.m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
         }
         
-        // This removes only this component after 5 s, not the GameObject, so the collision child
-        // stays in the scene.
-        Destroy(this, 5);
+        // This removes the whole GameObject after 5 s, including the collision child.
+        Destroy(gameObject, 5);
     }
     
     // Update is called once per frame
