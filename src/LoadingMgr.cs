@@ -415,7 +415,7 @@ class LoadingMgr : BiSingleton<LoadingMgr>
         {
             if (m_SaveOBJList.ElementAt(i).Key.IndexOf(name) != -1)
             {
-                m_SaveOBJList.Remove(name);
+                m_SaveOBJList.Remove(m_SaveOBJList.ElementAt(i--).Key);
             }
         }
     }
