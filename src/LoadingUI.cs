@@ -164,9 +164,8 @@ class LoadingUI : UIContainer
 			int randomNum = 0;
 			string randomBG = null;
 			
-			// Only indexes 0 to 2 are chosen whatever the array length, so _loadingTexture needs
-			// at least three entries.
-			randomNum = UnityEngine.Random.Range(0, 3);
+			// Any index of _loadingTexture may be chosen.
+			randomNum = UnityEngine.Random.Range(0, _loadingTexture.Length);
 			
 			randomBG = _loadingTexture[randomNum];
 			
