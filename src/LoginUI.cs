@@ -238,7 +238,7 @@ internal class LoginUI : UIContainer
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001),
                 (OkPopupUI.Button button) =>
                 {
-                    this.Invoke("GoTitle", 0.5f);
+                    this.Invoke("InvokeGoTitle", 0.5f);
                 });
             return false;
         }
@@ -268,12 +268,16 @@ internal class LoginUI : UIContainer
     {
         if (button == OkPopupUI.Button.OK)
         {
-            this.Invoke("GoTitle", 0.5f);
+            this.Invoke("InvokeGoTitle", 0.5f);
         }
         else
         {
             Application.Quit();
         }
+    }
+    private void InvokeGoTitle()
+    {
+        GoTitle();
     }
     public static void GoTitle()
     {
@@ -329,7 +333,7 @@ internal class LoginUI : UIContainer
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001),
                                                     (OkPopupUI.Button button) =>
                                                     {
-                                                        this.Invoke("GoTitle", 0.5f);
+                                                        this.Invoke("InvokeGoTitle", 0.5f);
                                                     });
             return;
         }
@@ -467,7 +471,7 @@ internal class LoginUI : UIContainer
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001),
                 (OkPopupUI.Button button) =>
                 {
-                    this.Invoke("GoTitle", 0.5f);
+                    this.Invoke("InvokeGoTitle", 0.5f);
                 });
             return;
         }
@@ -684,7 +688,7 @@ internal class LoginUI : UIContainer
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001),
                                                     (OkPopupUI.Button button) =>
                                                     {
-                                                        this.Invoke("GoTitle", 0.5f);
+                                                        this.Invoke("InvokeGoTitle", 0.5f);
                                                     });
             return;
         }
@@ -1079,7 +1083,7 @@ internal class LoginUI : UIContainer
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001),
                 (OkPopupUI.Button button) =>
                 {
-                    this.Invoke("GoTitle", 0.5f);
+                    this.Invoke("InvokeGoTitle", 0.5f);
                 });
             return;
         }
