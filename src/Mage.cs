@@ -131,7 +131,9 @@ public class Mage : Hero {
     /// </summary>
     private void OnDisable()
     {
-        StopAcainLazer();
+        if (m_action == Actor.Action.AcaneBeamReady || m_action == Actor.Action.AcaneBeam)
+            releaselazerobject();
+        this.m_eSKILL_COMPELET = E_SKILL_COMPELET.End;
     }
 
     /// <summary>
@@ -951,7 +953,7 @@ public class Mage : Hero {
 
     /// <summary>
     /// Basic-attack projectile at 8 units per second along the flattened facing. The buffed Damage
-    /// is computed but the raw weapon damage is what gets assigned.
+    /// is what gets assigned.
     /// </summary>
     void onAttack() {
         float Damage = m_fWeaponDamage + m_fWeaponDamage * this.m_fAddBuffWeaponDamageRate * 0.01f;
@@ -967,7 +969,7 @@ public class Mage : Hero {
         shotobj.m_dir = new Vector3(dir.x, 0, dir.z);
         shotobj.m_speed = 8f;
         shotobj.goShotter = gameObject;
-        shotobj.m_dameage = m_fWeaponDamage;
+        shotobj.m_dameage = Damage;
     }
 
 
