@@ -77,6 +77,11 @@ public class Magron : Enemy
 				m_ai.GetComponent<EnemyAi>().attackanimationname = anim;
 				return;
 			}
+			if (anim == "skill02cycle")
+			{
+				Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"), false);
+				Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy"), false);
+			}
 			////////////////////////////////////////////////////////////////////////
 
 			m_ai.SendEvent("ATTACK_COMPLETED");
