@@ -75,8 +75,8 @@ public class Magron_Skill03 : MonoBehaviour
 		
 		
 		
-		// The impact effect is made now and its particles are stopped, then it is moved and played
-		// on landing. Its Magron_Skill01_2 adds its own delayed burst once it is running.
+		// The impact effect is made now, its particles are stopped and it is kept inactive, then it is
+		// moved, activated and played on landing. Its Magron_Skill01_2 adds its own delayed burst once it is running.
 		m_HitEffect = BiSingleton<EffectMgr>.Instance.GetEffect("Magron_Skill01_Magma01", true);
 		m_HitEffect.layer = LayerMask.NameToLayer("GoInDungeon");
 		m_HitParticles = m_HitEffect.GetComponentsInChildren<ParticleSystem>();
@@ -86,6 +86,7 @@ public class Magron_Skill03 : MonoBehaviour
 		{
 			m_HitParticles[i].Stop();
 		}
+		m_HitEffect.SetActive(false);
 	}
 	
 	void Update ()
@@ -130,6 +131,7 @@ public class Magron_Skill03 : MonoBehaviour
 	void ExplosionPosion()
 	{
 		m_HitEffect.transform.position = this.transform.position;
+		m_HitEffect.SetActive(true);
 		for(int i=0; i< m_HitParticles.Length; i++)
 			{
 				m_HitParticles[i].Play();
