@@ -80,7 +80,7 @@ public class Magron_Skill04 : MonoBehaviour
 			if( other.gameObject.GetComponent<Actor>().m_eTeam != m_Enemy.m_eTeam )
 			{
 				bool isCri = false;
-				float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc( m_Enemy.m_fWeaponDamage, ref isCri, E_DAMAGE_TYPE.Physical, m_GoShooter, null, null, null );
+				float fDamage = other.gameObject.GetComponent<Actor>().GetDamageCalc( m_fDamage, ref isCri, E_DAMAGE_TYPE.Physical, m_GoShooter, null, null, null );
 				SkillDamageInfo sskill = new SkillDamageInfo();
 				// The hit direction is the shooter's forward turned 45 degrees about the vertical
 				// axis.
