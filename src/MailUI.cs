@@ -14,8 +14,8 @@ internal class MailUI : GamePopupUI
 	private int mCurrentMailCount = 0;
 	/// <summary>
 	/// Set true by the single-mail claim button and false by delete; OnRecivePacket only refreshes
-	/// inventory or partners while it is true. The claim-all path and OkCancleClick never change
-	/// it.
+	/// inventory or partners while it is true. The claim-all path sets it false and OkCancleClick
+	/// never changes it.
 	/// </summary>
 	private bool bYes = false;
 	/// <summary>
@@ -413,8 +413,8 @@ internal class MailUI : GamePopupUI
 		mMailItem = null;
 		mMailList[readState].Msg = BiLocalization.Get(mMailList[readState].Msg);
 
-		// Types 5, 7 and 13 have no case here, so the popup keeps the text and icon of the last
-		// mail opened. Type 10 turns on the icon without setting its sprite.
+		// Types without a case here show only the message, with no value or icon. Type 10 turns
+		// on the icon without setting its sprite.
 		switch (mMailList[readState].Type)
 		{
 			#region 골드(0)
@@ -583,6 +583,13 @@ internal class MailUI : GamePopupUI
 				break;
 			#endregion
 
+			default:
+				reciveContent.text = mMailList[readState].Msg;
+				lb_Value.text = string.Empty;
+				itemTexture.gameObject.SetActive(false);
+				itemIcon.gameObject.SetActive(false);
+				break;
+
 			#region 일반 장비 인벤토리(16)
 			case 16:
 				// The texture is shown before the item lookup, so if the item is missing the last
@@ -699,8 +706,9 @@ internal class MailUI : GamePopupUI
 		else if (go.name == "TakeItAll")
 		{
 			// Sends one claim per mail in a loop and skips types 11, 12 and 6, which are the
-			// equipment, partner and capped friend-point mails. bYes is not set, so these claims
+			// equipment, partner and capped friend-point mails. bYes is cleared, so these claims
 			// never open item or partner detail popups.
+			bYes = false;
 			bool oCheck = false;
 			for (int i = 0; i < mMailList.Count; ++i)
 			{
@@ -766,9 +774,9 @@ internal class MailUI : GamePopupUI
 			Net.PacketMailListReq req = new Net.PacketMailListReq();
 			Networker.Instance.mIOCPClient.send(req);
 			// For type 1, mMailItem.type picks the inventory to reload: type 0 reloads list 1,
-			// anything else list 3. mMailItem is null if the item was not in the table when the
-			// mail was opened.
-			if (NetDataManager.Instance.MailreadType == 1 && bYes)
+			// anything else list 3. No reload is asked when mMailItem is null because the item was
+			// not in the table when the mail was opened.
+			if (NetDataManager.Instance.MailreadType == 1 && bYes && mMailItem != null)
 			{
 				if ((int)mMailItem.type == 0)
 				{
