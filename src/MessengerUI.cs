@@ -270,6 +270,8 @@ internal class MessengerUI : GamePopupUI
 				return result;
 			}
 		}
+		AllReqRP = false;
+		AllAnsRP = false;
 		return result;
 	}
 
