@@ -36,7 +36,8 @@ public class MinimapRotate : MonoBehaviour
 		if(_MapIcons == null)
 		{
 			_MapIcons  = GameObject.Find("_MapIcons");
-			_MapIcons.transform.localEulerAngles = new Vector3(0f, 0f, fAngle);	
+			if(_MapIcons != null)
+				_MapIcons.transform.localEulerAngles = new Vector3(0f, 0f, fAngle);	
 		}
 		
 		if(_MiniMapTexture == null)
