@@ -84,21 +84,19 @@ public class MonsterSkillDataList : TableData
 			data.attacktick = System.Convert.ToSingle(reader.GetString("AtkTic"));
 
 			data.effecttype[0] = System.Convert.ToInt32(reader.GetString("Buff1"));
-            // The BuffValue cells go through Convert.ToInt32 before being stored as floats, so a
-            // decimal cell such as "1.5" does not parse here even though the field is a float.
-            data.effectvalue[0] = System.Convert.ToInt32(reader.GetString("Buff1Value"));
+            data.effectvalue[0] = System.Convert.ToSingle(reader.GetString("Buff1Value"));
             data.effectlifetime[0] = System.Convert.ToSingle(reader.GetString("Buff1Time"));
             data.effecttic[0] = System.Convert.ToSingle(reader.GetString("Buff1Tic"));
             data.effecttarget[0] = System.Convert.ToInt32(reader.GetString("Buff1Target"));
 
             data.effecttype[1] = System.Convert.ToInt32(reader.GetString("Buff2"));
-            data.effectvalue[1] = System.Convert.ToInt32(reader.GetString("Buff2Value"));
+            data.effectvalue[1] = System.Convert.ToSingle(reader.GetString("Buff2Value"));
             data.effectlifetime[1] = System.Convert.ToSingle(reader.GetString("Buff2Time"));
             data.effecttic[1] = System.Convert.ToSingle(reader.GetString("Buff2Tic"));
             data.effecttarget[1] = System.Convert.ToInt32(reader.GetString("Buff2Target"));
 
             data.effecttype[2] = System.Convert.ToInt32(reader.GetString("Buff3"));
-            data.effectvalue[2] = System.Convert.ToInt32(reader.GetString("Buff3Value"));
+            data.effectvalue[2] = System.Convert.ToSingle(reader.GetString("Buff3Value"));
             data.effectlifetime[2] = System.Convert.ToSingle(reader.GetString("Buff3Time"));
             data.effecttic[2] = System.Convert.ToSingle(reader.GetString("Buff3Tic"));
             data.effecttarget[2] = System.Convert.ToInt32(reader.GetString("Buff3Target"));
