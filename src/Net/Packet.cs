@@ -389,8 +389,8 @@ namespace Net
             CriDef = (ushort)data.CriDef;
             CoolDown = (ushort)data.CoolDown;
 
-            Atk += (ushort)(Atk * data.PerAtk / 10000f);
-            Def += (ushort)(Def * data.PerDef / 10000f);
+            Atk += (int)(Atk * data.PerAtk / 10000f);
+            Def += (int)(Def * data.PerDef / 10000f);
             Str += (ushort)(Str * data.PerStr / 10000f);
             Dex += (ushort)(Dex * data.PerDex / 10000f);
             Vit += (ushort)(Vit * data.PerVit / 10000f);
