@@ -35,6 +35,14 @@ namespace Net
             PacketReader r = new PacketReader(buff);
 
             r.Read(out WorldBossChk);
+
+            short __count;
+            r.Read(out __count);
+            eventList = new EventList[__count];
+            for (int i = 0; i < __count; i++)
+            {
+                eventList[i] = new EventList(r);
+            }
         }
     }
 }

@@ -34,7 +34,7 @@ namespace GameServer
             h[3091] = DailyCubicReward;
             h[3092] = CollectSet;
             h[3093] = (s, id, b) => new Ans(id).Raw(s.Acc.Collect, 400);   // CollectGetAns {byte[400]}
-            h[3094] = (s, id, b) => new Ans(id).B(0);                       // EventCheckAns {byte WorldBossChk}
+            h[3094] = (s, id, b) => new Ans(id).B(0).S(0);                  // EventCheckAns {byte WorldBossChk, short count, EventList[]}
             h[3095] = KakaoRemoveAccount;
             h[3116] = GuestChange;
             h[3999] = GiveMeCubic;
