@@ -23,6 +23,7 @@ namespace Net
             PacketWriter writer = new PacketWriter();
             writer.writeProtocol(getid());
             writer.Write(type);
+            if (deckListInfo != null)
             foreach (DeckListInfo item in deckListInfo)
             {
                 item.serialize(writer);
