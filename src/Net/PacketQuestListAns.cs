@@ -34,6 +34,8 @@ namespace Net
           {
               i.serialize(w);
           }
+        w.Write(this.ChallengerChance);
+        w.Write(this.ChallengerCharType);
         return w.getFlushedBuffer(out length);
       }
       public override void deserialize(byte[] buff)
