@@ -246,9 +246,9 @@ namespace Net
             w.Write(EXP);
             w.Write(APCost);
             w.Write(ClearCnt);
-            // ChargeCnt is written for every quest, while the reader expects it only for 8xxx
-            // codes.
-            w.Write(ChargeCnt);
+            // ChargeCnt is written only for 8xxx codes, matching the reader.
+            if (QuestCode / 1000 == 8)
+                w.Write(ChargeCnt);
         }
     }
     /// <summary>
@@ -271,11 +271,11 @@ namespace Net
             bFriend = true;
         }
         /// <summary>
-        /// This hides the base serialize with new instead of overriding it, so a call through a
-        /// QuestPeerUserList reference runs the base version, and this one writes only CoolTime.
+        /// This overrides the base serialize, writing the shared fields first and CoolTime after them.
         /// </summary>
-        public new void serialize(PacketWriter w)
+        public override void serialize(PacketWriter w)
         {
+            base.serialize(w);
             w.Write(CoolTime);
         }
     }
