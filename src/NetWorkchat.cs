@@ -38,6 +38,8 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 	public bool InviteActive;
 	string InviteSender;
 	bool mFirstConnect;
+	byte[] m_ReceiveRemain = new byte[0];
+	volatile bool m_bDisConnectRequest;
 	
 	private enum CHAT_TYPE
     {
@@ -53,8 +55,8 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 	
 	public override void Init()
 	{
-		m_PacketSendQueue 		= new Queue( );
-		m_PacketReceiveQueue 	= new Queue( );
+		m_PacketSendQueue 		= Queue.Synchronized( new Queue( ) );
+		m_PacketReceiveQueue 	= Queue.Synchronized( new Queue( ) );
 		UnityEngine.Object.DontDestroyOnLoad( gameObject );
 
 		base.Init();
@@ -97,6 +99,7 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 		
 		m_Stream = new IPacketStream();
         m_ReceiveByte = new byte[8192];
+		m_ReceiveRemain = new byte[0];
 		
 		m_ServerIp 	= IPAddress.Parse( ip );
 		m_ServerPort= port;
@@ -395,7 +398,7 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 			}
 			try
 			{
-				iSize += m_Socket.Send(send_packet.packet_data, 0, send_packet.packet_data.Length, SocketFlags.None);
+				iSize += m_Socket.Send(send_packet.packet_data, iSize, send_packet.packet_data.Length - iSize, SocketFlags.None);
                 if (0 == iSize)
                 {
                     break;
@@ -481,8 +484,10 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 			SocketClose();
 			return;
 		}
-		byte[]	receive_packet = new byte[Receive_Size];
-		Buffer.BlockCopy(m_ReceiveByte, 0, receive_packet, 0, Receive_Size);
+		byte[]	receive_packet = new byte[m_ReceiveRemain.Length + Receive_Size];
+		Buffer.BlockCopy(m_ReceiveRemain, 0, receive_packet, 0, m_ReceiveRemain.Length);
+		Buffer.BlockCopy(m_ReceiveByte, 0, receive_packet, m_ReceiveRemain.Length, Receive_Size);
+		Receive_Size += m_ReceiveRemain.Length;
 
 		//여러패킷
 		do
@@ -501,6 +506,10 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 
 			if (Cutsize < 0 || Cutsize > Receive_Size - CutHead)
 			{
+				if (Cutsize < 0)
+				{
+					Receive_Size = 0;
+				}
 				break;
 			}
 	
@@ -531,6 +540,8 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 			Buffer.BlockCopy(receive_packet, Cutsize, receive_packet, 0, Receive_Size);
 			
 		}while(0 < Receive_Size);
+		m_ReceiveRemain = new byte[Receive_Size];
+		Buffer.BlockCopy(receive_packet, 0, m_ReceiveRemain, 0, Receive_Size);
 		sendflag = false;
 	}
 
@@ -566,7 +577,7 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 				}
 				else if ( sockete.SocketErrorCode == SocketError.ConnectionReset )
 				{
-					DisConnect();
+					m_bDisConnectRequest = true;
 					break;
 				}	
 			}
@@ -575,6 +586,11 @@ public class NetWorkChat : NetWorkSocket<NetWorkChat>
 
 	void Update()
 	{
+		if( m_bDisConnectRequest )
+		{
+			m_bDisConnectRequest = false;
+			DisConnect();
+		}
 		if( false == mFirstConnect )
 		{
 			return;
