@@ -96,8 +96,8 @@ public class NormalQuestUI : QuestUI
 			if( !m_DcQuest.ContainsKey(m_PageIndex + 1) )
 			{
 				// 개방 레벨을 체크해서 막기
-				QuestRankName qrn = DataLoader.m_QuestRankNameList.GetData(1, m_PageIndex);
-				if( qrn.OpenLv > NetDataManager.Instance.userData.ClanLV )
+				QuestRankName qrn = DataLoader.m_QuestRankNameList.GetData(1, m_PageIndex + 1);
+				if( qrn != null && qrn.OpenLv > NetDataManager.Instance.userData.ClanLV )
 				{
 					string strMsg = new System.Text.StringBuilder().AppendFormat( BiLocalization.Get( 201204 ), qrn.OpenLv ).ToString();
 					BiSingleton<UIMgr>.Instance.OpenOKPopup(strMsg, null);
