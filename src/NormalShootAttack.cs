@@ -7,6 +7,7 @@ using UnityEngine;
 class NormalShootAttack : MonoBehaviour {
     float m_WeaponDamage;
     Actor m_Shooter;
+    bool m_bHit;
 
     public E_DAMAGE_TYPE m_eDamageType;
 
@@ -45,6 +46,8 @@ class NormalShootAttack : MonoBehaviour {
 	
     void Attack(Actor target)
     {
+        if (m_bHit)
+            return;
         if (target.m_eTeam == m_Shooter.m_eTeam)
             return;
         //대미지 적용시킨다 
@@ -64,7 +67,8 @@ class NormalShootAttack : MonoBehaviour {
         float dameage = target.GetDamageCalc(Damage, ref bCritical, m_eDamageType, m_Shooter.gameObject);
         
         target.OnDamage(dameage, bCritical, disstun, dpwstun, dirstun, m_Shooter.gameObject);
-        // One hit only, since the object is removed right after.
+        // One hit only; later calls are ignored until the object is removed.
+        m_bHit = true;
         Destroy(gameObject);
     }
 
