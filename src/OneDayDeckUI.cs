@@ -527,7 +527,7 @@ public class OneDayDeckUI : GamePopupUI
 			{
 				PetData data = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
 				// A saved partner whose Style is not the day's class is loaded as an empty slot.
-				if (data.Style != NetDataManager.Instance.DailyCharType)
+				if (data == null || data.Style != NetDataManager.Instance.DailyCharType)
 				{
 					OneDayDeckUI.m_EquipPartner.Add(null);
 						continue;
