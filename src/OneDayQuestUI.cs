@@ -80,9 +80,9 @@ public class OneDayQuestUI : QuestUI
 
    public override void SelectQuestBtn(int EventIndex)
 	{
-		// Returns early when the current page holds no quests or the selected index is outside the
-		// quest objects.
-		if (!this.m_DcQuest.ContainsKey(this.m_PageIndex) || this.m_LstQuestObj.Count <= this.m_SelQuestIndex)
+		// Returns early when the current page holds no quests or the tapped index is outside the
+		// page's quests or the quest objects.
+		if (!this.m_DcQuest.ContainsKey(this.m_PageIndex) || this.m_DcQuest[this.m_PageIndex].Count <= EventIndex || this.m_LstQuestObj.Count <= EventIndex)
 		{
 			return;
 		}
