@@ -300,12 +300,10 @@ class OptionUI : GamePopupUI
         }
         else if (go.name == "BtnLogout")
         {
-            BiSingleton<UIMgr>.Instance.OpenOKCancelPopup("로그아웃 하시겠습니까?", OkPopUpLogout);
             BiSingleton<UIMgr>.Instance.OpenOKCancelPopup( BiLocalization.Get(Localize.KEY.OPTION_USERLOGOUT), OkPopUpLogout);
         }
         else if (go.name == "BtnOut")
         {
-            BiSingleton<UIMgr>.Instance.OpenOKCancelPopup("게임을 탈퇴하실 경우 모든 게임데이터 및 \n결제 상품이 삭제되며 복구가 불가능합니다. \n 정말 탈퇴하시겠습니까?", OkPopUpUnregister);
             BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(BiLocalization.Get(Localize.KEY.OPTION_USERUNREGISTER), OkPopUpUnregister);
         }
         else if (go.name == "BtnRufuse")
