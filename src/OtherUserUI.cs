@@ -117,7 +117,7 @@ public class OtherUserUI : GamePopupUI
 		gamemanager.Instance.prevscene = gamemanager.Instance.currentscene;
 		gamemanager.Instance.currentscene = "Arena00";
 		gamemanager.Instance.addscene = "BattleMode";
-		Application.LoadLevel("loadingscene.StartLoad();sceneloader");
+		loadingscene.StartLoad();
 	}
 
 	/// <summary>
