@@ -463,6 +463,11 @@ public class PartnerDetailUI : UIContainer
 						_LevelUpBtn.gameObject.SetActive(true);
 						
 						PatnerActiveSkillData _Data = DataLoader.m_PatnerActiveSkillDataList.GetData(mPetData.SkillID[index]);
+						if(_Data == null)
+						{
+							_LevelUpBtn.gameObject.SetActive(false);
+							return;
+						}
 						int _Price = _Data.price + ((lv-1)*_Data.UpPrice);
 						
 						_LevelUpBtn.FindChild("Lab_Count").GetComponent<UILabel>().text = _Price.ToString();
@@ -482,6 +487,8 @@ public class PartnerDetailUI : UIContainer
 			// In template mode there is no PartnerInfo, so the skill is described at level 1.
 			int lv = mPartener == null ? 1 : mPartener.SkillLV[index];
 			PatnerActiveSkillData _Data = DataLoader.m_PatnerActiveSkillDataList.GetData(mPetData.SkillID[index], lv);
+			if(_Data == null)
+				return;
 			
 			
 			StringBuilder _SB = new StringBuilder();	
@@ -786,7 +793,7 @@ public class PartnerDetailUI : UIContainer
 		
 		
 		// The highlight and description are refreshed before the icon loop below. A skill without
-		// data only has its icon hidden here, while UpdateSkillLabel has already used that data.
+		// data only has its icon hidden here, and UpdateSkillLabel leaves its labels empty.
 		SelectSkillIcon(selectskill_idx);
 		
 		for(int i = 0; i < mSkillOBJ.Length; i++)
@@ -1106,6 +1113,7 @@ public class PartnerDetailUI : UIContainer
 	/// </summary>
 	public void InitItem(PetData partner, ButtonInfo[] buttonInfo, string info="")
 	{
+		mPartener = null;
 		if(mButtonInfo == null && buttonInfo != null)
 		{
 			mButtonInfo = buttonInfo;
@@ -1287,11 +1295,11 @@ public class PartnerDetailUI : UIContainer
 		{
 			// Takes the partner again from the shared data after a level-up answer. If its level
 			// still equals the one saved when sending, the cached value has not changed yet; in
-			// any case of mismatch the level is set to the saved value plus one, so the screen
+			// that case the level is set to the saved value plus one, so the screen
 			// shows one step above the old level.
 			mPartener = NetDataManager.Instance.FinePartner(mPartener.IDX);
 
-			if(mPartener.SkillLV[selectskill_idx] != mLocalSkillLevel)
+			if(mPartener.SkillLV[selectskill_idx] == mLocalSkillLevel)
 				{
 				short tempLV = (short)(mLocalSkillLevel+1);
 				mPartener.SkillLV[selectskill_idx] = (short)tempLV;
