@@ -125,6 +125,8 @@ internal class PartnerEquipUI : GamePopupUI
 	{
 		// Stops a grade trade left running from an earlier open, so no further deletes go out.
 		StopCoroutine("WaitGradeTrade");
+		bGradeTrade = false;
+		gt_idList.Clear();
 		
 		// The tutorial resets at once without loading data. Otherwise Reset waits until
 		// RequestPartner reports that everything is loaded.
@@ -596,7 +598,7 @@ internal class PartnerEquipUI : GamePopupUI
 
 							if (mItemInventory.IsDisablePart(item.partstype) || (int)item.ownerjob != petData.Style)
 							{
-								if (eqItem.ownerjob != gamemanager.Job_Type.IS_JOB_JOB_10)
+								if (item.ownerjob != gamemanager.Job_Type.IS_JOB_JOB_10)
 								{
 									itemUI.InitItem(mTempSelectItem, null, string.Empty);
 								}
