@@ -193,6 +193,7 @@ public class Partner_Popup : BaseController {
        
         // Dragging the model panel turns the model; DragDoing only reacts when the drag source is
         // named "Model".
+        UIEventListenerSM.Get(transform.FindChild("AniPanel/ModelPanel").gameObject).onDrag -= DragDoing;
         UIEventListenerSM.Get(transform.FindChild("AniPanel/ModelPanel").gameObject).onDrag += DragDoing;
        
 
@@ -327,10 +328,10 @@ public class Partner_Popup : BaseController {
     {
     
 
-        // Repeated here because ReSetPartner can run before Start has run BtnSet. Each call adds
-        // another DragDoing handler, so opening the popup several times makes one drag turn the
-        // model several times.
+        // Repeated here because ReSetPartner can run before Start has run BtnSet. The handler is
+        // removed before it is added, so only one DragDoing handler stays registered.
         rotateParantOBJ = transform.FindChild("AniPanel/ModelPanel/RotateParantOBJ").gameObject;
+        UIEventListenerSM.Get(transform.FindChild("AniPanel/ModelPanel").gameObject).onDrag -= DragDoing;
         UIEventListenerSM.Get(transform.FindChild("AniPanel/ModelPanel").gameObject).onDrag += DragDoing;
         this.partnerInfo = partnerInfo;
         this.targetSlot = targetSlot;
@@ -480,6 +481,19 @@ public class Partner_Popup : BaseController {
 
         string modelname = PD.EngName;
 
+        // Pets whose PetType is not 1 use models from the Enemy subfolder.
+        if (PD.PetType != 1)
+        {
+            modelname = "Enemy/" + modelname;
+        }
+
+        // A missing resource falls back to the "Bulkan" model, and the name is set to "Bulkan"
+        // as well, so all such pets share one cached object.
+        if (Resources.Load("Pet/" + modelname) == null)
+        {
+            modelname = "Bulkan";
+        }
+
         GameObject foundCharacterOBJ = null;
 
 
@@ -502,19 +516,6 @@ public class Partner_Popup : BaseController {
 
         if (foundCharacterOBJ == null)
         {
-            // Pets whose PetType is not 1 use models from the Enemy subfolder.
-            if (PD.PetType != 1)
-            {
-                modelname = "Enemy/" + modelname;
-            }
-
-            // A missing resource falls back to the "Bulkan" model, and the name is set to "Bulkan"
-            // as well, so all such pets share one cached object.
-            if (Resources.Load("Pet/" + modelname) == null)
-            {
-                modelname = "Bulkan";
-            }
-
             //리소르에서 불러온다
             partnerOBJ = GameObject.Instantiate(Resources.Load("Pet/" + modelname)) as GameObject;
             partnerOBJ.SetActive(false);
