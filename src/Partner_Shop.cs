@@ -86,6 +86,8 @@ public class Partner_Shop : BaseController
     {
         // Stops a pending grade trade step so reopening the screen does not send another delete.
         StopCoroutine("WaitGradeTrade");
+        bGradeTrade = false;
+        gt_idList.Clear();
         // Drops the cached sale list of type 1 so RequstItemList fetches a fresh one on every
         // open.
         NetDataManager.Instance.jipsySaleList.Remove(1);
