@@ -274,9 +274,8 @@ public class PetAI : MonoBehaviour {
 
         GameObject minTargets = m_targets_visible[0];
 
-        // The first candidate is measured from the pet, but the rest are measured from pos. The
-        // comparison therefore mixes two reference points.
-        Vector3 tar = minTargets.transform.position - transform.position;
+        // Every candidate is measured from pos.
+        Vector3 tar = minTargets.transform.position - pos;
         float distance = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
 
         for (int i = 1; i < m_targets_visible.Count; i++) {
@@ -314,9 +313,8 @@ public class PetAI : MonoBehaviour {
 
         GameObject minTargets = m_targets_visible[0];
 
-        // The first candidate is measured from the pet and the others from the parent when one
-        // exists, so the nearest pick depends on this mix.
-        Vector3 tar = (Vector3)minTargets.transform.position - transform.position;
+        // Every candidate is measured from the parent when one exists, otherwise from the pet.
+        Vector3 tar = (Vector3)minTargets.transform.position - (parent != null ? parent.transform.position : transform.position);
         float distance = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
 
         for (int i = 1; i < m_targets_visible.Count; i++) {
