@@ -313,9 +313,8 @@ public class PetAI2 : MonoBehaviour {
 		} else {
 			NavMeshHit hit;
 			if(NavMesh.FindClosestEdge(targetPos, out hit, -1)) {
-				// This uses parent without a null check, so it needs a parent whenever the direct
-				// path fails.
-				if(Vector3.Distance(parent.transform.position, hit.position) < dist) {
+				// The edge is only used when a parent exists and the edge lies near it.
+				if(parent != null && Vector3.Distance(parent.transform.position, hit.position) < dist) {
 					bSuccess = NavMesh.CalculatePath(mActor.transform.position, hit.position, 255, mPath);
 					if(bSuccess) {
 						mCurPathIndex = 1;
