@@ -45,7 +45,7 @@ public class PlayPrefabsLoder
 	
 	public void SetInt(string _key, string value)
 	{
-		SetValue(_key, value, secret, SetType.Int);
+		SetValue(_key, int.Parse(value), secret, SetType.Int);
 	}
 	
 	public int GetInt(string _key)
@@ -55,7 +55,7 @@ public class PlayPrefabsLoder
 	
 	public void SetFloat(string _key, string value)
 	{
-		SetValue(_key, value, secret, SetType.Float);
+		SetValue(_key, float.Parse(value), secret, SetType.Float);
 	}
 	
 	public float GetFloat(string _key)
