@@ -1941,7 +1941,7 @@ public class Player : Actor
             fDamage += (fDamage * goAttacker.GetComponent<Actor>().m_CriticalDamage * 0.01f);
             if (goAttacker.GetComponent<Player>() != null)
             {
-                fDamage -= (fDamage * goAttacker.GetComponent<Player>().m_CriDef);
+                fDamage -= (fDamage * m_CriDef);
             }
         }
 
