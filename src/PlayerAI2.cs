@@ -199,8 +199,8 @@ public class PlayerAI2 : MonoBehaviour {
 		
 
 	/// <summary>
-	/// Advances one corner per frame but moves at most speed * deltaTime towards it, so corners are
-	/// skipped before they are reached.
+	/// Moves at most speed * deltaTime towards the current corner and advances to the next corner
+	/// once it is reached.
 	/// </summary>
 	private void UpdateMove(){
         mIsMove = false;
@@ -228,7 +228,8 @@ public class PlayerAI2 : MonoBehaviour {
                 //=============================================
 
 
-				mCurPathIndex++;
+				if (transform.position == targetPos)
+					mCurPathIndex++;
                 mIsMove = true;
 			}
 			else
@@ -360,7 +361,7 @@ public class PlayerAI2 : MonoBehaviour {
 		// two allies don't stack on one foe.
 		if (GetComponent<Player> ().m_egoflag && GetComponent<Player> ().m_action == Actor.Action.Move) {
 			//나를 제외한 나머지 PLAYERAI를 찾자
-			PlayerAi[] aiLists = FindObjectsOfType (typeof(PlayerAi)) as PlayerAi[];
+			PlayerAI2[] aiLists = FindObjectsOfType (typeof(PlayerAI2)) as PlayerAI2[];
 			for(int i=0;i< aiLists.Length;i++){
 				//같은 애가 나오면 계속
 				if(aiLists[i]==this){
