@@ -134,8 +134,8 @@ public class PlayerBinaryData
 			writer.Write(activeskillsLevel[i]);
 		}
 
-		// Versions before 12 carry four passive skills, later ones five.
-		if (ver < 12)
+		// Versions before 13 carry four passive skills, later ones five.
+		if (ver < 13)
 		{
 			for (int i = 0; i < 4; ++i)
 			{
