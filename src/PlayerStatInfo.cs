@@ -21,15 +21,14 @@ public class PlayerStatInfo
 		
 		CharStatusData cdata = DataLoader.m_CharStatusDataList.GetData((int)type);
 		
-		// Without inventory bag 2 all fields stay at their defaults, class stats included.
-		if ( NetDataManager.Instance.item.ContainsKey(2) == false )
+		// Without inventory bag 2 only class and level stats are filled.
+		InventoryItemList ininventory = null;
+		if ( NetDataManager.Instance.item.ContainsKey(2) == true )
 		{
-			return result;
+			ininventory = NetDataManager.Instance.item[2];
 		}
 		
-		InventoryItemList ininventory = NetDataManager.Instance.item[2];
-		
-		for ( int j = 0; j < ininventory.items.Count; ++j )
+		for ( int j = 0; ininventory != null && j < ininventory.items.Count; ++j )
 		{	
             Net.InventoryItem inventory = ininventory.items[j];
 
@@ -82,8 +81,8 @@ public class PlayerStatInfo
                     result.AtkSpeed += (int)(jem.AttackSpeed * 100);
                 }
 
-                result.Atk += (int)item.attak;
-                result.Def += (int)item.defence;
+                result.Atk += (int)item.attak * 100;
+                result.Def += (int)item.defence * 100;
             }
 		}
 
@@ -113,9 +112,7 @@ public class PlayerStatInfo
 		result.PoisP = (int)(cdata.Ability[8]*100);
 		result.PearP = (int)(cdata.Ability[9]*100);
 		
-		// Atk and Def already hold gem amounts ×100; this multiplies the whole sum by 100 again.
-		result.Atk*=100;
-		result.Def*=100;
+		// Atk and Def already hold item and gem amounts ×100.
 		result.HP *=100;
 		
 		return result;
