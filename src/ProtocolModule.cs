@@ -123,7 +123,12 @@ public class Protocolmodule
 
             // 패킷 수신 후 처리 시작.
             byte[] stream;
-            stream = stream = m_DataList.Dequeue();
+            lock (m_DataList)
+            {
+                if (m_DataList.Count == 0)
+                    break;
+                stream = m_DataList.Dequeue();
+            }
 
             if (stream == null || stream.Length < 8)
                 continue;
