@@ -16,8 +16,8 @@ class QuestFailedPopupUI : UIContainer
     {
         SetBtn();
 
-        // Indexes itemlist by each collected item id; Open later fills one slot per entry, in the
-        // same order.
+        // Indexes itemlist by each collected item id; Open later fills one slot per entry, up to
+        // the slot count, in the same order.
         for (int i = 0; i < DungeonPlayInfo.m_lstGetItem.Count; i++)
         {
             Item data = gamemanager.Instance.itemlist[DungeonPlayInfo.m_lstGetItem[i]];
@@ -210,8 +210,8 @@ class QuestFailedPopupUI : UIContainer
 
     void ItemImageResetReward()
     {
-        // Six slots are cleared to the empty icon every time, because more than six collected
-        // items would go past the slot list in the loop below.
+        // Six slots are cleared to the empty icon every time; the loop below fills only as many
+        // collected items as there are slots.
         for (int i = 0; i < 6; i++) //0~5번까지 슬롯정리
         {
             ItemListOBJ[i].transform.FindChild("Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/NoneIcon");
@@ -219,7 +219,7 @@ class QuestFailedPopupUI : UIContainer
             ItemListOBJ[i].transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
         }
 
-        for (int i = 0; i < ItemList.Count; i++)
+        for (int i = 0; i < ItemList.Count && i < ItemListOBJ.Count; i++)
         {
             // A null entry or id 0 leaves its slot empty, but the slot is still used up, so later
             // items keep their own index.
