@@ -14,7 +14,8 @@ public class QuestListPanel : InfinityItemBase
 
         }
         catch { }
-        UIEventListenerSM.Get(gameObject).onClick += _questgamestart.OnClick;
+        if (_questgamestart != null)
+            UIEventListenerSM.Get(gameObject).onClick += _questgamestart.OnClick;
     }
 
     public override void InfiniteItem_DataSet(int num)
