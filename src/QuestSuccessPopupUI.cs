@@ -1471,7 +1471,7 @@ class QuestSuccessPopupUI : UIContainer
 			ItemListOBJ[i].transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
 		}
 		
-		for(int i = 0 ; i < ItemList.Count ; i++)
+		for(int i = 0 ; i < ItemList.Count && i < ItemListOBJ.Count ; i++)
 		{
 			if(ItemList[i] == null || ItemList[i].id == 0)
 				continue;
@@ -2106,6 +2106,7 @@ class QuestSuccessPopupUI : UIContainer
 	{
 		NetDataManager.Instance.frienddata = null;
 		gamemanager.Instance.bSoloPlay = true;
+		userSelectChaID = 0;
 		selectQuest = gamemanager.Instance.currentQuest;
 
 		gamemanager.Instance.continueCount --;
