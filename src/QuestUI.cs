@@ -543,9 +543,9 @@ public class QuestUI : GamePopupUI {
         }
 
         if (gamemanager.Instance.m_IsDirectQuestPopup) {
-            // This compares the key count with the grade number, not key existence. With grades 1
-            // to 3 present, grade 2 is used, while grade 3 falls back to the highest key.
-            if (m_DcQuest.Count > gamemanager.Instance.m_DirectQuestGrade) {
+            // This compares the key count with the grade number and also requires the grade key to
+            // exist. With grades 1 to 3 present, grade 2 is used, while grade 3 falls back to the highest key.
+            if (m_DcQuest.Count > gamemanager.Instance.m_DirectQuestGrade && m_DcQuest.ContainsKey(gamemanager.Instance.m_DirectQuestGrade)) {
                 m_PageIndex = gamemanager.Instance.m_DirectQuestGrade;
             }
             else {
