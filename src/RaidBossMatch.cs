@@ -340,9 +340,9 @@ public class RaidBossMatch : MonoBehaviour
             gamemanager.Instance.m_RaidBossHitDamage = 0;
             gamemanager.Instance.raidbossCurHp = 1;
             gamemanager.Instance.raidbossid = gamemanager.Instance.raidBossInfo.bossCode;
-            // Boss code for the party request comes from field [0] of the party string, which
-            // holds the quest code, while the solo path sends raidBossInfo.bossCode.
-            friendPacket.BossCode = int.Parse (mPartyMemArr [0]);
+            // Boss code for the party request comes from raidBossInfo.bossCode, as on the solo
+            // path.
+            friendPacket.BossCode = gamemanager.Instance.raidBossInfo.bossCode;
             Networker.Instance.mIOCPClient.send(friendPacket);
         }
 
