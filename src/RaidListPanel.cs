@@ -13,7 +13,8 @@ public class RaidListPanel : InfinityItemBase
             _raidgamestart = BiSingleton<UIMgr>.Instance.currentPopup.GetComponentInChildren<Raid_GameStart>();
         }
         catch { }
-        UIEventListenerSM.Get(gameObject).onClick += _raidgamestart.DoingClick;
+        if (_raidgamestart != null)
+            UIEventListenerSM.Get(gameObject).onClick += _raidgamestart.DoingClick;
     }
 
     public override void InfiniteItem_DataSet(int num)
