@@ -60,7 +60,16 @@ public class Rakusan : Enemy
 	
 	public override void UpdateAttack()
 	{
-		if( m_hp <= 0 ) {m_ai.SendEvent("DIE"); return;}
+		if( m_hp <= 0 )
+		{
+			if( GetAnimationName( m_ai.GetComponent<EnemyAi>().attackanimationname ) == "skill02cycle" )
+			{
+				Physics.IgnoreLayerCollision( LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player") , false );
+				Physics.IgnoreLayerCollision( LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy") , false );
+			}
+			m_ai.SendEvent("DIE");
+			return;
+		}
 		
 		string pAnimName = GetAnimationName( m_ai.GetComponent<EnemyAi>().attackanimationname );
 		if( pAnimName == null )
