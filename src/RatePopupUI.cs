@@ -57,7 +57,9 @@ class RatePopupUI : UIContainer
             return false;
 
         // Parsed with the current culture, matching how Close wrote it with DateTime.ToString.
-        System.DateTime pretime = System.Convert.ToDateTime(dateTime);
+        System.DateTime pretime;
+        if (!System.DateTime.TryParse(dateTime, out pretime))
+            return false;
         System.DateTime nowtime = System.DateTime.Now;
 
         if ((pretime - System.DateTime.Now).Ticks < 0)
