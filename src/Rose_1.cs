@@ -13,6 +13,7 @@ public class Rose_1 : Pet {
 
     GameObject cloneRes;
     SkillDamageInfo cSkillDamageInfo;
+    float m_fSkillBaseDamage;
 
     public override void PrevInit()
     {
@@ -150,6 +151,7 @@ public class Rose_1 : Pet {
 
             cSkillDamageInfo = new SkillDamageInfo();
             cSkillDamageInfo.Set(cPatnerActiveSkillData, gameObject, m_eTeam, fDamage, gameObject.transform.forward);
+            m_fSkillBaseDamage = fDamage;
         }
         else
             Debug.LogWarning("** m_Data is null");
@@ -179,10 +181,9 @@ public class Rose_1 : Pet {
                     {
                         if (cSkillDamageInfo != null)
                         {
-                            // The result is written back into the shared cSkillDamageInfo, so each
-                            // later target in this loop starts from the damage already worked out
-                            // for the one before.
-                            cSkillDamageInfo.Damage = actor.GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue);
+                            // The result is written back into the shared cSkillDamageInfo, but each
+                            // target starts from the skill's saved base damage.
+                            cSkillDamageInfo.Damage = actor.GetDamageCalc((int)m_fSkillBaseDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue);
                             actor.OnSkillDameage(cSkillDamageInfo, true, true);
 
                             //스킬에 디버프가 포함되는것이 있다면 
