@@ -226,6 +226,8 @@ public class Runa : Pet
     // skill 데미지 효과가 발생하고 싶을때 Animation Pro에 Event호출 해주세요. 함수는 animation 이랑 같아야함
     void onRunSkill02()
     {
+        if (mLightingObj == null)
+            return;
         lighting li = mLightingObj.GetComponent<lighting>();
         li.visible = true;
     }
@@ -241,9 +243,10 @@ public class Runa : Pet
         E_TEAM eTeam = (this.m_eTeam == 0) ? E_TEAM.Team1 : E_TEAM.Team0;
 
 
-        // _TargetActor is used below without a null check, so there must be an enemy within
-        // AtkArea when this runs.
+        // When no enemy is within AtkArea, _TargetActor is null and the skill does nothing.
         Actor _TargetActor = BiSingleton<ZoneMng>.Instance.GetMinHpActor(this, eTeam, cPatnerActiveSkillData.AtkArea);
+        if (_TargetActor == null)
+            return;
 
         // Applies every buff slot from the skill row. Only the damage-over-time slot gets the head
         // hit effect.
