@@ -86,6 +86,14 @@ public class SearchPetUI : GamePopupUI
         // instead of passing the packet around.
         if (Net.PacketCH_UserPetInfoAns.getid() == packet)
         {
+            for (int s = 0; s < 4; s++)
+            {
+                Transform slot = transform.FindChild("Itembox1/Model" + s);
+                slot.FindChild("Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/NoneIcon");
+                slot.FindChild("Lab_Top/Level").GetComponent<UILabel>().text = string.Empty;
+                slot.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
+                slot.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
+            }
             for (int i = 0; i < NetDataManager.Instance.ch_PetInfo.chuserpetinfo.Length; i++)
             {
                 // Server EqPosition is 1-based (1..4) while the scene objects are Model0..Model3,
@@ -435,6 +443,10 @@ public class SearchPetUI : GamePopupUI
         // petIndex defaults to 0, so if no pet has EqPosition equal to SelectSlot, the first pet's
         // items are searched.
         int petIndex = 0;
+        if (petinfo.chuserpetinfo.Length == 0)
+        {
+            return;
+        }
 
         for (int j = 0; j < NetDataManager.Instance.ch_PetInfo.chuserpetinfo.Length; j++)
         {
