@@ -148,10 +148,13 @@ public class ServerSelectUI : UIContainer
 
     /// <summary>
     /// isChangeSeason and selectSeason must be set before ReStart, which runs last. If nothing was
-    /// ever selected, selectIndex is still -1 and GetSeasonNum indexes with -1.
+    /// ever selected, selectIndex is still -1 and the season is not changed.
     /// </summary>
     private void ChangeSeasonStart()
     {
+        if (selectIndex < 0)
+            return;
+
         BiUtil.ClearPrefabs_ChangeServer();
         gamemanager.Instance.isChangeSeason = true;
         gamemanager.Instance.selectSeason = GetSeasonNum(selectIndex);
