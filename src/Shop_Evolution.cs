@@ -382,8 +382,8 @@ public class Shop_Evolution : BaseController
 	
 	void EvolStart()
 	{
-		// When the list is not empty, its first entry always replaces any target chosen by drag.
-		if(InvenList.Count != 0)
+		// When no target was chosen by drag and the list is not empty, its first entry is used.
+		if(targetItem == null && InvenList.Count != 0)
 		{
 			targetItem = InvenList[0];
 		}
