@@ -115,6 +115,7 @@ public class ShotAttack : MonoBehaviour
     void OnDisable()
     {
         m_limitTime = 2.0f;
+        m_finish = false;
         m_time = 0.0f;
 
         if (goShotter != null)
@@ -186,8 +187,12 @@ public class ShotAttack : MonoBehaviour
                             }
                         }
                     }
-                    removeobject();
-                    return;
+                    if (penetrate == false)
+                    {
+                        removeobject();
+                        return;
+                    }
+                    removeflag = true;
                 }
             }
 
