@@ -94,9 +94,9 @@ public class ShotObject : MonoBehaviour
                 {
                     if (cSkillDamageInfo != null)
                     {
-                        // The shared skill info's Damage is replaced by the calculated value and
-                        // not restored, so a second hit by a penetrating shot starts from the
-                        // already calculated figure.
+                        // The shared skill info's Damage is replaced by the calculated value for
+                        // this hit and restored afterwards, so each hit starts from the base figure.
+                        var fBaseDamage = cSkillDamageInfo.Damage;
                         cSkillDamageInfo.Damage = targetActor.GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter,  cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue);
 
                         if (fireballhit != null)
@@ -111,6 +111,7 @@ public class ShotObject : MonoBehaviour
                         {
                             targetActor.OnSkillDameage(cSkillDamageInfo, true, isSkillShake);
                         }
+                        cSkillDamageInfo.Damage = fBaseDamage;
                     }
                     else
                     {
