@@ -32,10 +32,10 @@ public class SkeletonLord : Enemy
 		}
 		else
 		{
-			if( pAnimName == "skill01" && attackmovingflag )
+			if( pAnimName == "skill01" && attackmovingflag && skilltarget != null )
 			{
 				// Moves a fraction of the remaining horizontal gap each frame, so the boss slows
-				// as it closes in. skilltarget must be set while the flag is on.
+				// as it closes in. No move happens while skilltarget is unset.
 				Vector3 pos = skilltarget.transform.position;
 				pos-=transform.position;
 				pos*=Time.deltaTime;
@@ -132,8 +132,9 @@ public class SkeletonLord : Enemy
 		
 		else
 		{
-			// With no candidates, the boss turns toward the previous target, which has to exist.
-			lookenemy(skilltarget.gameObject);
+			// With no candidates, the boss turns toward the previous target, if there is one.
+			if( skilltarget != null )
+				lookenemy(skilltarget.gameObject);
 		}
 	}
 }
