@@ -813,10 +813,15 @@ internal class SkillBase : TextureLoader
 
     /// <summary>
     /// Shows or hides a tree's plus button with the same level-cap rule used for the base entry in
-    /// ResetLeanSkillButtonActive. It always reads the active lists.
+    /// ResetLeanSkillButtonActive. It reads the active lists and hides the button on other tabs.
     /// </summary>
     private void ResetPluseSkillbuttonActive(GameObject _go, int _buylistindex)
     {
+        if (this.TabState != 0)
+        {
+            _go.gameObject.SetActive(false);
+            return;
+        }
         int index = _buylistindex * 5;
         Net.BuySkillList list = NetDataManager.Instance.skillActiveBuyList[index];
         int num2 = 0;
