@@ -51,7 +51,7 @@ public class SkillDamageInfo
     {
         DamageType = _skillInfo.DamageType;
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < skillinfo.MAX_SKILL_EFFECT; ++i)
         {
             eEffectType[i] = _skillInfo.eEffectType[i];
             nEffectValue[i] = _skillInfo.nEffectValue[i];
@@ -69,6 +69,11 @@ public class SkillDamageInfo
         m_eTeam = _skillInfo.m_eTeam;
         Damage = _skillInfo.Damage;
         AttackerForward = _skillInfo.AttackerForward;
+        DamageRate = _skillInfo.DamageRate;
+        bCritical = _skillInfo.bCritical;
+        skillid = _skillInfo.skillid;
+        bDamageMotion = _skillInfo.bDamageMotion;
+        m_skillinfo = _skillInfo.m_skillinfo;
     }
 
     /// <summary>
