@@ -129,7 +129,7 @@ public class SoundManager : BiSingleton<SoundManager>
 
                 //  사운드 끔.
                 if (m_bEffectSound == false)
-                    return;
+                    continue;
 
                 // 20미터 떨어진 사운드는 듣지못하게 끔.
                 if (gamemanager.Instance != null &&
