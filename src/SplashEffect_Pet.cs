@@ -28,7 +28,7 @@ public class SplashEffect_Pet : MonoBehaviour {
 
 	/// <summary>
 	/// If there is no shooter or pet, setup stops early and the skill data stays null, so Update
-	/// would fail on first use.
+	/// deals no damage and only removes the effect.
 	/// </summary>
 	public void Start () {
         // 스킬을 사용한 유저 가져옴
@@ -77,7 +77,7 @@ public class SplashEffect_Pet : MonoBehaviour {
         {
             List<Actor> actorlist = ZoneMng.Instance.GetAllActor();
 
-            if (actorlist != null)
+            if (actorlist != null && m_PatnerActiveSkillData != null)
             {
                 Pet pet = goShotter.GetComponent<Pet>();
 
