@@ -41,7 +41,7 @@ public class Tao : Pet
             NavMeshPath path = new NavMeshPath();
             // Moves only when NavMesh finds a path to the next step, which is m_speed * deltaTime
             // * 10 ahead, so the dash stops at walls. 255 is the area mask.
-            if (NavMesh.CalculatePath(transform.position, transform.position + transform.forward * m_speed * Time.deltaTime * 10.0f, 255, path))
+            if (NavMesh.CalculatePath(transform.position, transform.position + transform.forward * m_speed * Time.deltaTime * 10.0f, 255, path) && path.status == NavMeshPathStatus.PathComplete)
             {
                 transform.position += transform.forward * m_speed * Time.deltaTime * 10.0f;
             }

@@ -11,6 +11,7 @@ namespace UnityEngine
         {
             if (path == null) return false;
             path.m_Corners = new[] { sourcePosition, targetPosition };
+            path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
 
@@ -25,10 +26,14 @@ namespace UnityEngine
     {
         internal Vector3[] m_Corners = new Vector3[0];
 
+        public NavMeshPathStatus status { get; internal set; }
+
         public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
 
         public void ClearCorners() { m_Corners = new Vector3[0]; }
     }
+
+    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
 
     public struct NavMeshHit
     {
