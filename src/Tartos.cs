@@ -49,9 +49,12 @@ public class Tartos : Enemy
 		{
 			m_damageTick -= Time.deltaTime;
 			bossskill bossskill = m_skills.getskillfromanimation("skill03");
-			Vector3 vector = m_TargetSkill03.transform.position - base.transform.position;
-			vector.Normalize();
-			BiUtil.MoveTo(base.gameObject, vector * m_speed * 1f * Time.deltaTime);
+			if (m_TargetSkill03 != null)
+			{
+				Vector3 vector = m_TargetSkill03.transform.position - base.transform.position;
+				vector.Normalize();
+				BiUtil.MoveTo(base.gameObject, vector * m_speed * 1f * Time.deltaTime);
+			}
 			// damagerate is a percentage, e.g. weapon damage 200 with damagerate 150 gives 200 *
 			// 150 * 0.01 = 300.
 			float damage = (float)m_fWeaponDamage * bossskill.mobskilldata.damagerate * 0.01f;
