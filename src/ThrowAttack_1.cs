@@ -85,10 +85,11 @@ public class ThrowAttack_1 : MonoBehaviour {
 			//에너미 스크립트가 있으면.
 			if(actor != null) {
                 
-                // cSkillDamageInfo is shared, so Damage is overwritten with the result after
-                // defense, and the next hit takes that reduced value as its base.
+                // cSkillDamageInfo is shared, so Damage holds the result after defense only for
+                // this hit and is then put back to its base value.
                 if (cSkillDamageInfo != null)
                 {
+                    var fBaseDamage = cSkillDamageInfo.Damage;
                     //상대방의 방어력에 따른 데미지 계산
                     cSkillDamageInfo.Damage = actor.GetDamageCalc((int)cSkillDamageInfo.Damage,
                                                                     ref cSkillDamageInfo.bCritical,
@@ -98,6 +99,7 @@ public class ThrowAttack_1 : MonoBehaviour {
                                                                     cSkillDamageInfo.nEffectLifeTime,
                                                                     cSkillDamageInfo.nEffectValue);
                     actor.OnSkillDameage(cSkillDamageInfo);
+                    cSkillDamageInfo.Damage = fBaseDamage;
                 }
                 else
                 {
