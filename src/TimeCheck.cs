@@ -75,13 +75,13 @@ internal class TimeCheck : BiSingleton< TimeCheck >
 
 		for( int i = 0; i < Instance.m_LocalTime[ key ].m_Log.Count;++i )
 		{
-			// Seconds (0–59) and Milliseconds (0–999) are separate components joined without
-			// padding. For example, 1 s 50 ms prints as "1.50" and 61 s prints as "1.0".
-			string strtime = Instance.m_LocalTime[ key ].m_Log[i].span.Seconds + "." +  Instance.m_LocalTime[ key ].m_Log[i].span.Milliseconds;
+			// Whole seconds in total and Milliseconds (0–999) padded to three digits.
+			// For example, 1 s 50 ms prints as "1.050" and 61 s prints as "61.000".
+			string strtime = (long)Instance.m_LocalTime[ key ].m_Log[i].span.TotalSeconds + "." +  Instance.m_LocalTime[ key ].m_Log[i].span.Milliseconds.ToString( "D3" );
 			Debug.LogError( Instance.m_LocalTime[ key ].m_Log[i].log + "( " + strtime  + " )" );
 		}
 		System.TimeSpan time = System.DateTime.Now- Instance.m_LocalTime[key].m_STime;
-		string strEndtime = time.Seconds + "." +  time.Milliseconds;
+		string strEndtime = (long)time.TotalSeconds + "." +  time.Milliseconds.ToString( "D3" );
 		Debug.LogError("======================" + strEndtime + "=========================" );
 		// Removed, so a later Set on this key does nothing until StartCheck runs again.
 		Instance.m_LocalTime.Remove( key );
