@@ -408,7 +408,7 @@ public class Tracking
 			}
 
 			strLog = "Raidboss";
-		} else if(gamemanager.Instance.m_eGameMode == E_GAME_MODE.RAIDBOSS) {
+		} else if(gamemanager.Instance.m_eGameMode == E_GAME_MODE.BATTLE) {
 			strLog = "Arena";
 		} else if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.DUNGEON || gamemanager.Instance.m_eGameMode == E_GAME_MODE.ELITE || gamemanager.Instance.m_eGameMode == E_GAME_MODE.CHALLENGE) {
 			if (gamemanager.Instance.currentQuest != null) {
