@@ -91,9 +91,9 @@ public class TurnAroundBullet : StraightBullet
             case E_BULLET_TUNAROUND_STEP.Back:
                 {
                     float distance = Vector3.Distance(m_BasePos, transform.position);
-                    // An exact distance of 0 is rarely reached while moving, so this destroy may
-                    // not fire; the bullet can pass its origin.
-                    if (distance <= 0f)
+                    // The bullet is destroyed once it reaches or passes its origin along the
+                    // original heading.
+                    if (distance <= 0f || Vector3.Dot(transform.position - m_BasePos, m_BaseDir) <= 0f)
                     {
                         GameObject.Destroy(gameObject, 0.2f);
                     }
