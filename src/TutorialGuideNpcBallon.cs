@@ -18,6 +18,11 @@ public class TutorialGuideNpcBallon : FsmStateAction
 			go.AddComponent<TutorialNpcRoot>();
 			go.AddComponent<NpcBallon>();
 		}
+		else
+		{
+			Finish();
+			return;
+		}
 
 		// The balloon is built only once and reused on later entries.
 		if(go.GetComponent<NpcBallon>().talkBallon == null)
