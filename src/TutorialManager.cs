@@ -801,10 +801,10 @@ public class TutorialManager : MonoBehaviour
                 temp.Add(0);
                 temp.Add(0);
                 temp.Add(0);
-                // One list instance is added under both the skill code and the skill level
-                // entries. A change made through either dictionary shows in the other.
+                // The skill code and the skill level entries each get their own list, so a change
+                // made through one dictionary does not show in the other.
                 NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, temp);
-                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, temp);
+                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, new List<int>(temp));
                 break;
             case 6:
                 {
