@@ -70,7 +70,8 @@ public class UnderDgFormUI : GamePopupUI
         // The model prefab name is the job name followed by "Dummy".
         mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
         // Picks the dungeon entry with the same job as the current character. If none matches,
-        // SelectUnderDungeonPlayerList keeps its earlier value.
+        // SelectUnderDungeonPlayerList stays null.
+        gamemanager.Instance.SelectUnderDungeonPlayerList = null;
         for (int i = 0; i < NetDataManager.Instance.underDungeonPlayerList.Length; i++)
         {
             if (NetDataManager.Instance.underDungeonPlayerList[i] != null)
@@ -751,6 +752,7 @@ public class UnderDgFormUI : GamePopupUI
         gamemanager.Instance.bLobbyInit = true;
 
         UIModel.Delete(mUIModel);
+        mUIModel = null;
 
         if (RequestData())
             Reset();
@@ -802,6 +804,7 @@ public class UnderDgFormUI : GamePopupUI
         // The model is rebuilt for the new job. PlayerSet recreates it when mUIModel is null and
         // otherwise reuses it with MakeUserChar.
         UIModel.Delete(mUIModel);
+        mUIModel = null;
 
         if (RequestData())
             Reset();
