@@ -154,11 +154,12 @@ public class UnderDungeonUI : GamePopupUI
 		}
 		else
 		{
-			NetDataManager.Instance.SelectDungeonFloor = NetDataManager.Instance.CurrentDungeonFloor;
-			EnemySlotSet(NetDataManager.Instance.CurrentDungeonFloor);
-			StartCoroutine(Scroll_Dungeon(NetDataManager.Instance.CurrentDungeonFloor));
+			int floor = Mathf.Min(NetDataManager.Instance.CurrentDungeonFloor, mDungeonSlot.Count);
+			NetDataManager.Instance.SelectDungeonFloor = floor;
+			EnemySlotSet(floor);
+			StartCoroutine(Scroll_Dungeon(floor));
 			
-			mDungeonSlot[NetDataManager.Instance.CurrentDungeonFloor - 1].transform.FindChild("Box_Prison").GetComponent<UISprite>().spriteName = "Box_Prison-Screen";
+			mDungeonSlot[floor - 1].transform.FindChild("Box_Prison").GetComponent<UISprite>().spriteName = "Box_Prison-Screen";
 		}
 		base.Reset ();
 	}
@@ -192,8 +193,8 @@ public class UnderDungeonUI : GamePopupUI
 					else if(i == NetDataManager.Instance.underDungeonFloorList.Length-1 && NetDataManager.Instance.underDungeonFloorList[i].Cleared == 1)
 					{
 						// When every floor is cleared, the current floor becomes one past the
-						// last. With ten floors that gives 11, which Reset then uses to index
-						// mDungeonSlot[10].
+						// last. With ten floors that gives 11, which Reset limits to the last
+						// slot when it selects and scrolls.
 						NetDataManager.Instance.CurrentDungeonFloor = i + 1 + 1;
 					}
 				}
