@@ -102,8 +102,8 @@ public class Astrad : Enemy
                 Vector3 direction = rotation * Vector3.forward;
                 Vector3 target = transform.position + direction * Random.Range(1.0f, cMobSkillData.mobskilldata.attackrage);
                 bool isSuccess = false;
-                // Retries random points until a downward ray from 5 above the point finds GROUND
-                // within 10 units; the loop has no retry limit.
+                // Retries random points, one a frame, until a downward ray from 5 above the point
+                // finds GROUND within 10 units.
                 do
                 {
                     rotation = Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0, 360), 0));
@@ -112,6 +112,10 @@ public class Astrad : Enemy
                     if (Physics.Raycast(target + new Vector3(0, 5.0f, 0), Vector3.down, 10.0f, 1 << LayerMask.NameToLayer("GROUND")))
                     {
                         isSuccess = true;
+                    }
+                    else
+                    {
+                        yield return null;
                     }
 
                 } while (!isSuccess);
