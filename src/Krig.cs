@@ -96,8 +96,7 @@ public class Krig : EnemyPet
                         buff.fSkillVal = (float)cPatnerActiveSkillData.BuffValue[j];
                         buff.eDamageType = (E_DAMAGE_TYPE)cPatnerActiveSkillData.DamageType;
                         buff.fGapTime = (float)cPatnerActiveSkillData.BuffTic[j];
-                        // Skill id comes from slot 1, while the data read here is from slot 2.
-                        buff.nSkillID = gamemanager.Instance.GetPetSkill(this.gameObject, 1).id;
+                        buff.nSkillID = nSkillID;
                         buff.eType = (E_BUFF_TYPE)cPatnerActiveSkillData.Buff[j];
 
                         if (buff.eType == E_BUFF_TYPE.Defence)
