@@ -269,8 +269,7 @@ public class Pet : Player
 
 
     /// <summary>
-    /// Applies this pet's passive-type skills as buffs. Note that every skill is looked up with the
-    /// level in m_SkillLV[1], not its own slot.
+    /// Applies this pet's passive-type skills as buffs, each looked up at its own slot's level.
     /// </summary>
     public virtual void OnPassive()
     {
@@ -281,7 +280,7 @@ public class Pet : Player
 
         for (int i = 0; i < m_Data.SkillID.Length; ++i)
         {
-            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
             if (cPatnerActiveSkillData == null)
             {
                 continue;
