@@ -92,13 +92,13 @@ public class Ankara : EnemyPet
 
     /// <summary>
     /// Every passive skill listed in m_Data.SkillID attaches one "passive" effect 0.2 units above
-    /// the pet. The level is always taken from m_SkillLV[1], whatever the slot.
+    /// the pet. The level is taken from the skill's own slot.
     /// </summary>
     public override void OnPassive()
     {
         for (int i = 0; i < m_Data.SkillID.Length; i++)
         {
-            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
             if (cPatnerActiveSkillData == null)
             {
                 continue;
