@@ -131,9 +131,8 @@ public class Masha : Pet
 	{
 	   for (int i = 0; i < m_Data.SkillID.Length; ++i)
 		{
-			// Each skill ID is looked up with the level of slot 1, whatever i is; IDs with no row
-			// at that level are skipped.
-			PatnerActiveSkillData attacker = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+			// Each skill ID is looked up with the level of its own slot; IDs with no row are skipped.
+			PatnerActiveSkillData attacker = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
 		   
 			if (attacker == null)
 				continue;
