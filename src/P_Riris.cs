@@ -139,10 +139,10 @@ public class P_Riris : EnemyPet
     public override void OnPassive()
     {
 
-        // Each skill is looked up with the level of slot 1.
+        // Each skill is looked up with the level of its own slot.
         for (int i = 0; i < m_Data.SkillID.Length; ++i)
         {
-            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+            PatnerActiveSkillData cPatnerActiveSkillData = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
             if (cPatnerActiveSkillData == null) continue;
             E_PET_SKILL_TYPE skilltype = (E_PET_SKILL_TYPE)cPatnerActiveSkillData.SkillType;
             if (skilltype != E_PET_SKILL_TYPE.Passive) continue;
