@@ -253,7 +253,7 @@ public class Parkon : Pet
 	{
 		for (int i = 0; i < m_Data.SkillID.Length; ++i)
 		{
-			PatnerActiveSkillData attacker = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+			PatnerActiveSkillData attacker = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
 			
 			if (attacker == null)
 				continue;
