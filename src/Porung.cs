@@ -54,8 +54,8 @@ public class Porung : EnemyPet {
 	{
 		for (int i = 0; i < m_Data.SkillID.Length; i++) 
 		{
-            // Every skill slot is looked up at the level of slot 1, not at its own level.
-            PatnerActiveSkillData skilldata = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+            // Every skill slot is looked up at its own level.
+            PatnerActiveSkillData skilldata = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
 			if (skilldata == null)
 				continue;
 			
