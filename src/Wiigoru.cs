@@ -146,7 +146,7 @@ public class Wiigoru : EnemyPet {
 
 		for (int i = 0; i < m_Data.SkillID.Length; i++) 
 		{
-			PatnerActiveSkillData skilldata = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[1]);
+			PatnerActiveSkillData skilldata = DataLoader.m_PatnerActiveSkillDataList.GetData(m_Data.SkillID[i], m_SkillLV[i]);
 			if (skilldata == null)
 				continue;
 			
