@@ -621,10 +621,10 @@ public class BaseBossAi : MonoBehaviour {
 		m_CurFearTime = 0.0f;
 		animation.Play("walk01");
 		
-		// Random.Range with ints returns 0 to 6, so the flee direction only has non-negative X and
-		// Z. A (0,0) roll is re-rolled next frame by the else branch.
-		m_FearMove.x = UnityEngine.Random.Range(0, 7);
-		m_FearMove.z = UnityEngine.Random.Range (0, 7);	
+		// Random.Range with ints returns -6 to 6 on each of X and Z. A (0,0) roll is re-rolled next
+		// frame by the else branch.
+		m_FearMove.x = UnityEngine.Random.Range(-6, 7);
+		m_FearMove.z = UnityEngine.Random.Range (-6, 7);	
 		
 		Quaternion lookRotation = new Quaternion(0,0,0,0);			
 		lookRotation.eulerAngles = new Vector3(0.0f, -Mathf.Atan2(m_FearMove.z, m_FearMove.x) * 180 / Mathf.PI + 90, 0.0f);                   
@@ -652,8 +652,8 @@ public class BaseBossAi : MonoBehaviour {
 		}
 		else
 		{
-			m_FearMove.x = UnityEngine.Random.Range(0, 7);
-			m_FearMove.z = UnityEngine.Random.Range (0, 7);			
+			m_FearMove.x = UnityEngine.Random.Range(-6, 7);
+			m_FearMove.z = UnityEngine.Random.Range (-6, 7);			
 		}
 		
 		// The flee speed decays each frame and is re-rolled once below 0.2, which makes the
