@@ -66,6 +66,8 @@ class NaviAI : BaseAI
 	Actor IsMoveActor()
 	{
 		List<Actor>	pList		= GetCurZoneMonster(false);          // 주변의 모든 Actor를 가지고 온다.
+		if (pList == null)
+			return null;
 		List<Actor> closeList		= new List<Actor>();
 		for (int i = 0; i < pList.Count; i++)
 		{
