@@ -1239,8 +1239,8 @@ public class Pet : Player
         SetAction(Action.knockDown);
     }
     /// <summary>
-    /// Each frame the pet slides back along the navmesh. The distance then becomes 0.5·deltaTime of
-    /// itself, so at 60fps it drops by about 120× per frame and stops almost at once.
+    /// Each frame the pet slides back along the navmesh. The distance then halves each second,
+    /// independent of frame rate.
     /// </summary>
     public override void updateKnockDown()
     {
@@ -1252,7 +1252,7 @@ public class Pet : Player
             if (_path.corners.Length > 0)
                 transform.position = _path.corners[_path.corners.Length - 1];
 
-            knockbackdistance *= 0.5f * Time.deltaTime;
+            knockbackdistance *= Mathf.Pow(0.5f, Time.deltaTime);
         }
     }
 
