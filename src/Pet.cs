@@ -176,7 +176,7 @@ public class Pet : Player
             damage = damage + (damage * goAttacker.GetComponent<Actor>().m_CriticalDamage * 0.01f);
             if (goAttacker.GetComponent<Player>() != null)
             {
-                damage -= damage * goAttacker.GetComponent<Player>().m_CriDef;
+                damage -= damage * m_CriDef;
             }
         }
         switch (eDamageType)
