@@ -77,6 +77,24 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void DefendersCriticalDefenceCutsAPlayersCriticalHit()
+	{
+		EnsureGameManager();
+		Player attacker = MakeHero("attacker", 10);
+		Player defender = MakeHero("defender", 10);
+		// Both critical rolls hit and add nothing, so only the critical defence changes the damage.
+		attacker.m_CriticalChance = 1000f;
+		attacker.m_CriticalDamage = 0f;
+		defender.m_CriDef = 0.5f;
+
+		bool critical = false;
+		float damage = defender.GetDamageCalc(1000f, ref critical, E_DAMAGE_TYPE.Physical, attacker.gameObject, null, null, null);
+
+		Assert.True(critical);
+		Assert.Equal(500f, damage, 2);
+	}
+
+	[Fact]
 	public void DefenceNeverCutsMoreThanSeventyPercent()
 	{
 		EnsureGameManager();
