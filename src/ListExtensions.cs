@@ -24,12 +24,11 @@ public static class ListExtensions
 	}
 
 	/// <summary>
-	/// Shuffles in place with 100 random swaps, so it is not a uniform shuffle; an empty list
-	/// throws on indexing.
+	/// Shuffles in place with 100 random swaps, so it is not a uniform shuffle.
 	/// </summary>
 	public static void Shuffle<T>(this List<T> source)
 	{
-		for (int i = 0; i < 100; i++)
+		for (int i = 0; i < 100 && source.Count > 0; i++)
 		{
 			int index = Random.Range(0, source.Count);
 			int index2 = Random.Range(0, source.Count);
