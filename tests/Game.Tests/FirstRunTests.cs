@@ -175,6 +175,26 @@ public class FirstRunTests
 	}
 
 	[Fact]
+	public void AVersionCheckThatFailsShowsItsClosingPopupAndGoesNoFurther()
+	{
+		Boot();
+		try
+		{
+			// Nothing listens at the web root: scene 0 cannot read the version file.
+			DqGlobal.FtpRoot = "http://127.0.0.1:" + FreePort();
+			Device.LoadScene(Program.FirstScene);
+			Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 30), "no popup" + LogTail());
+			Assert.Equal(BiLocalization.Get(201377), Text("OkPopupUI/LabelPanel/Text"));
+			Frames(30);
+			Assert.True(At("AppStart") == null, "the patch scene loaded after the version check failed");
+		}
+		finally
+		{
+			Leave();
+		}
+	}
+
+	[Fact]
 	public void ALostConnectionIsTriedThreeTimesThenTheReconnectPopupShows()
 	{
 		try
