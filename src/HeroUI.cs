@@ -163,6 +163,7 @@ internal class HeroUI : GamePopupUI
 	public override void Open()
 	{
 		StopCoroutine("WaitGradeTrade");
+		bGradeTrade = false;
 		if (TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 2)
 		{
 			Reset();
