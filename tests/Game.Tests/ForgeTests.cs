@@ -278,6 +278,33 @@ public class ForgeTests
 		o.WriteLine(ForgeHarness.Do("screen"));
 	}
 
+	[Fact]
+	public void AnotherItemPutToEvolveTakesOffTheStoneChosenForTheFirst()
+	{
+		GameServer.Account acc = Boot();
+		acc.ClanLV = 6; NetDataManager.Instance.userData.ClanLV = 6;
+		GameServer.ItemRec fine = acc.Items.Single(r => r.Code == 117101);   // grade 2
+		GameServer.ItemRec gloves = Grant(115015);                           // grade 1: max level 3
+		GameServer.ItemRec stone = Grant(300018);                            // the grade-2 evolution stone
+		lock (GameServer.World.Sync) { fine.LV = 4; gloves.LV = 3; }
+		ForgeHarness.OpenPopUp("ForgeUI");
+		ForgeHarness.Do("tap " + Root + "/ForgeUI/Btn_Rhm-Kind/Rhm4");
+		PressItem(Evolve + "/Itembox2", SlotOf(Evolve + "/Itembox2", fine));
+		ForgeHarness.Do("tap " + Root + "/ItemDetailUI/Btn_Kind/Button#0");
+		ForgeHarness.Do("tap " + Evolve + "/Asset/View/View2");
+		ForgeHarness.Do("press " + Evolve + "/Itembox3/Item#0");
+		ForgeHarness.Do("release " + Evolve + "/Itembox3/Item#0");
+
+		// The grade-1 gloves in the weapon's place: the grade-2 stone goes with the weapon; Evolve asks for a stone, sends nothing.
+		ForgeHarness.Do("tap " + Evolve + "/Asset/View/View1");
+		PressItem(Evolve + "/Itembox2", SlotOf(Evolve + "/Itembox2", gloves));
+		ForgeHarness.Do("tap " + Root + "/ItemDetailUI/Btn_Kind/Button#0");
+		o.WriteLine(ForgeHarness.Do("tap " + Evolve + "/Itembox1/Btn_Str"));
+		Assert.Equal(BiLocalization.Get(100313), Label(Root + "/OkPopupUI/LabelPanel/Text"));
+		Assert.Contains(acc.Items, r => r == stone);
+		Assert.Equal(115015, gloves.Code);
+	}
+
 	/// <summary>The socket and evolve screens are left by their back button (GamePopupUI's Btn_Back), to the forge.</summary>
 	[Theory]
 	[InlineData("Rhm3", "WorkEquipUI")]
