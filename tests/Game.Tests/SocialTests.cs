@@ -518,6 +518,28 @@ public class SocialTests
 		}
 	}
 
+	// A burst after the first ban has run out is refused too: each ban lasts its 30 seconds.
+	[Fact]
+	public void ASecondBurstOfChatIsRefusedAsTheFirstWas()
+	{
+		Boot();
+		Do("tap " + Menu + "/Top_Right/Ani_0/Btn_Chat");
+		Assert.Equal("ChattingUI", ForgeHarness.Top);
+		string cw = Root + "/ChattingUI/Chat Window";
+		foreach (string burst in new[] { "a", "b" })
+		{
+			ForgeHarness.Do(ForgeHarness.Log, "wait 31", true);
+			foreach (string n in new[] { "1", "2", "3", "4" })
+			{
+				Do("type " + cw + "/Input " + burst + n);
+				Do("tap " + Root + "/ChattingUI/Btn_Input");
+			}
+			Assert.EndsWith("You are sending too fast. Please wait a moment.", Label(cw + "/TextList/Label"));
+			Assert.DoesNotContain(burst + "4", Label(cw + "/TextList/Label"));
+		}
+		Close("ChattingUI");
+	}
+
 	// ---------------------------------------------------------------- chat after a restart
 
 	[Fact]
