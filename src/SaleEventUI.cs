@@ -56,7 +56,11 @@ internal class SaleEventUI : GamePopupUI
 		{
 			return true;
 		}
-		System.DateTime dateTime = System.Convert.ToDateTime(@string);
+		System.DateTime dateTime;
+		if (!System.DateTime.TryParse(@string, out dateTime))
+		{
+			return false;
+		}
 		// Opens only once the stored next-allowed time has passed.
 		if ((dateTime - System.DateTime.Now).Ticks < 0)
 		{
