@@ -985,7 +985,7 @@ public class Berserker : Hero
 			// range.
 			if (tempdist < 5)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1335,7 +1335,7 @@ public class Berserker : Hero
 			
 			if (tempdist < m_SkillInfo.AddEffectRange) 
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1380,7 +1380,7 @@ public class Berserker : Hero
 			float tempdist = Mathf.Sqrt(tempf1.x * tempf1.x + tempf1.z * tempf1.z);
 			if (tempdist < Obj.GetComponent<SphereCollider>().radius)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1422,7 +1422,7 @@ public class Berserker : Hero
 			float tempdist = Mathf.Sqrt(tempf1.x * tempf1.x + tempf1.z * tempf1.z);
 			if (tempdist < Obj.GetComponent<SphereCollider>().radius)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1467,7 +1467,7 @@ public class Berserker : Hero
 			float distance = Mathf.Sqrt((pos.x * pos.x) + (pos.z * pos.z));
 			if (distance < obj.GetComponent<SphereCollider>().radius)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1512,7 +1512,7 @@ public class Berserker : Hero
 			float tempdist = Mathf.Sqrt(tempf1.x * tempf1.x + tempf1.z * tempf1.z);
 			if (tempdist < Obj.GetComponent<SphereCollider>().radius)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
@@ -1552,7 +1552,7 @@ public class Berserker : Hero
 			float tempdist = Mathf.Sqrt(tempf1.x * tempf1.x + tempf1.z * tempf1.z);
 			if (tempdist < Obj.GetComponent<SphereCollider>().radius)
 			{
-				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)cSkillDamageInfo.Damage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
+				cSkillDamageInfo.Damage = objs[i].GetDamageCalc((int)fDamage, ref cSkillDamageInfo.bCritical, cSkillDamageInfo.DamageType, cSkillDamageInfo.goShotter, cSkillDamageInfo.eEffectType, cSkillDamageInfo.nEffectLifeTime, cSkillDamageInfo.nEffectValue); //실제 상대 방어력 계산
 				objs[i].OnSkillDameage(cSkillDamageInfo, true, true);
 			}
 		}
