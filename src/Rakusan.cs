@@ -90,6 +90,11 @@ public class Rakusan : Enemy
 			}
 			else
 			{
+				if( pAnimName == "skill02cycle" )
+				{
+					Physics.IgnoreLayerCollision( LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player") , false );
+					Physics.IgnoreLayerCollision( LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Enemy") , false );
+				}
 				m_ai.SendEvent("ATTACK_COMPLETED");
 			}
 		}
