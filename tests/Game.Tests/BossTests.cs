@@ -462,6 +462,35 @@ public class BossTests
 	}
 
 	[Fact]
+	public void TheBerserkersHarvestTakesTheSameHpFromEachGoblinItReaches()
+	{
+		// Harvest (30600) alone on auto, no criticals, the goblins' defence at its cap (70%): one strike (onHarverstDamage)
+		// takes about the same HP (OnSkillDameage adds +-10%) from each goblin within 5 of him, each from the skill's damage.
+		global::Player hero = Dungeon.Enter(3, 1001, 0, 30600, true);
+		hero.m_hp = hero.m_fullhp = 1e6f;
+		hero.m_CriticalChance = -1000f;
+		HoldBackBlows(hero);
+		Dungeon.Do("tap " + Dungeon.Auto);
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 20f), "zone 1 starts");
+		System.Collections.Generic.List<Enemy> goblins = Dungeon.Monsters(1);
+		foreach (Enemy g in goblins)
+		{
+			g.m_hp = g.m_fullhp = 1e7f;
+			g.m_fDefence = 1e6f;
+		}
+		float[] was = goblins.Select(g => g.m_hp).ToArray();
+		System.Collections.Generic.List<float> lost = null;
+		Assert.True(Dungeon.RunUntil(() =>
+		{
+			hero.m_mp = hero.m_fullmp;
+			lost = goblins.Select((g, i) => was[i] - g.m_hp).Where(l => l > 0f).ToList();
+			was = goblins.Select(g => g.m_hp).ToArray();
+			return lost.Count >= 2;
+		}, 60f), "one strike reaches two goblins");
+		Assert.InRange(lost.Min() / lost.Max(), 0.8f, 1f);
+	}
+
+	[Fact]
 	public void TheHolyGuardiansCloneFightsBesideTheHero()
 	{
 		// Holy guardian (10400) alone on auto: its clip's onHolyGuardian copies the hero under the friend AI (PlayerAI2, the
