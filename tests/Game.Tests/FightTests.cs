@@ -41,6 +41,28 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheMagesBoltCarriesHerWeaponDamageBuff()
+	{
+		// A weapon damage buff of 100% (m_fAddBuffWeaponDamageRate, as a WeaponDamageSec buff raises it), no criticals, a
+		// goblin of her level without defence: her bolt takes twice her weapon damage, less OnDamage's 0-20%.
+		global::Player hero = Dungeon.Enter(2, 1001);
+		Enemy goblin = EnterZone1().First();
+		hero.m_CriticalChance = -1000f;
+		hero.m_fAddBuffWeaponDamageRate = 100f;
+		goblin.m_fDefence = 0f;
+		goblin.m_Level = hero.m_Level;
+		goblin.m_hp = goblin.m_fullhp = 100000f;
+		Vector3 at = goblin.transform.position;
+		hero.transform.position = at + new Vector3(0f, 0f, -1.5f);
+		hero.transform.LookAt(new Vector3(at.x, hero.transform.position.y, at.z));
+		Dungeon.Do("press " + Dungeon.Attack);
+		bool hit = Dungeon.RunUntil(() => goblin.m_hp < goblin.m_fullhp, 3f);
+		Dungeon.Do("release " + Dungeon.Attack);
+		Assert.True(hit, "the bolt hits the goblin");
+		Assert.InRange(goblin.m_fullhp - goblin.m_hp, 1.5f * hero.m_fWeaponDamage, 2f * hero.m_fWeaponDamage + 1f);
+	}
+
+	[Fact]
 	public void EnemyGraphGoesToKnockBackAndBackThenDies()
 	{
 		Dungeon.Enter(1, 1001);
