@@ -239,16 +239,15 @@ internal class SkillBase : TextureLoader
                     };
                     NetDataManager.Instance.skillActiveBuyList.Add(list2);
                 }
-                // The same list instance is stored as both the owned codes and the owned levels,
-                // so writing a level (as NewOkPopUpClickOn does) also changes the matching code
-                // slot.
+                // The owned codes and the owned levels each get their own list, so writing a level
+                // (as NewOkPopUpClickOn does) leaves the matching code slot as it is.
                 List<int> item = new List<int>();
                 item.Add(0);
                 item.Add(0);
                 item.Add(0);
                 item.Add(0);
                 NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, item);
-                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, item);
+                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, new List<int>(item));
             }
             this.Reset();
         }
@@ -505,8 +504,7 @@ internal class SkillBase : TextureLoader
     }
 
     /// <summary>
-    /// In the tutorial, confirming sets the first owned level to 1 locally (which also writes the
-    /// first owned code; see Open) and sends no request.
+    /// In the tutorial, confirming sets the first owned level to 1 locally and sends no request.
     /// </summary>
     private void NewOkPopUpClickOn(OkPopupUI.Button state)
     {
