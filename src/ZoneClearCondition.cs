@@ -178,10 +178,10 @@ public class ZoneClearCondition : ObjectInfo
 			}
 		}
 
-		// Only true results set bSucces, which already starts true, so this OR path always ends
-		// true, even with no passing entry.
+		// In the OR path one passing entry is enough.
 		if (bOrSubConditionCheck)
 		{
+			bSucces = false;
 			for (int i = 0; i < m_ClearConditionList.Count; ++i)
 			{
 				var Value = m_ClearConditionList[i];
