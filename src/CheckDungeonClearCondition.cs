@@ -86,6 +86,7 @@ public class CheckDungeonClearCondition : FsmStateAction
 		m_DungeonTimer = goTimer.Value.GetComponent<DungeonTimer>();
 		m_bOpen = true;
 		m_bTimeOver = false;
+		m_bHaveOrClearCondition = false;
 		
 		m_ClearCondition = go.GetComponent<DungeonClearCondition>();
 		// and와 or가 섞인 조건문은 미지원.
