@@ -110,15 +110,13 @@ public class BaronQuestUI : QuestUI
 	/// </param>
 	public override void SelectQuestBtn (int EventIndex)									// 안에서 데이터 바뀜
 	{
-		// Leaves the current selection untouched when the page has no quest list or the stored
-		// index is outside the list objects.
-		if(m_DcQuest.ContainsKey(m_PageIndex) == false || m_LstQuestObj.Count <= m_SelQuestIndex){ return; }
+		// Leaves the current selection untouched when the page has no quest list or the tapped
+		// index is outside the page's quests or the list objects.
+		if(m_DcQuest.ContainsKey(m_PageIndex) == false || m_DcQuest[m_PageIndex].Count <= EventIndex || m_LstQuestObj.Count <= EventIndex){ return; }
 
 		m_PreSelQuestIndex = m_SelQuestIndex;
 		m_SelQuestIndex = EventIndex;
 
-		// Reads the quest by the new EventIndex, which is not range-checked against this page's
-		// list.
 		Net.Quest tQuest = m_DcQuest[m_PageIndex][m_SelQuestIndex];
 		SetRankTitle (tQuest);
 		SetSelectQuestInfo (tQuest);
