@@ -57,6 +57,16 @@ public class QuestTests : IDisposable
 		Assert.Equal(QuestBench.Acc.Idx * 10 + 2, QuestBench.Acc.SelectedHero);
 	}
 
+	[Fact]
+	public void TheNextRankNamesItsOpeningClanLevel()
+	{
+		QuestBench.Boot();
+		OpenList("Btn_Normal");
+		Assert.Equal("NormalQuestUI", QuestBench.Top);
+		Show("tap " + Normal + "Quest/Indicator/Btn_Right");
+		Assert.Equal("Opens at clan level 10.", QuestBench.Label(Ok + "LabelPanel/Text"));
+	}
+
 	// ---- helpers ----
 
 	const string Elite = Root + "EliteQuestUI/";
