@@ -183,6 +183,19 @@ public class ChallengeTests
 		Assert.Equal("Not enough cubic.", Label("UIMgr/UI Root/OkPopupUI/LabelPanel/Text"));
 	}
 
+	[Fact]
+	public void UnderDungeonWithEveryFloorClearedSelectsTheLastFloor()
+	{
+		OpenHub(40);
+		object prison = typeof(GameServer.Battles).GetMethod("P", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { ForgeHarness.Acc });
+		byte[] cleared = (byte[])prison.GetType().GetField("Cleared").GetValue(prison);
+		for (int f = 0; f < cleared.Length; f++) cleared[f] = 1;
+		ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm4");
+		Assert.Equal(10, NetDataManager.Instance.SelectDungeonFloor);
+		ForgeHarness.Do("tap " + Under + "/Status/Btn_Start");
+		Assert.Equal("That floor is already cleared.", Label("UIMgr/UI Root/OkPopupUI/LabelPanel/Text"));
+	}
+
 	/// <summary>
 	/// A floor of the under-dungeon: the team screen (UnderDgFormUI: PrisonPartnerGetListReq, PrisonPlayerInfoReq with
 	/// the saved HP), one partner put in, CRUSADER mode on map Prison01 with the five enemy partners (CrusadeMode: saved
