@@ -45,11 +45,11 @@ public class RaidWiatUI : UIContainer
 	public void SetWaitStartPacket(string info)
 	{
 		RiadPartyInfo = info;
-		// The party string is comma separated: index 0 is the quest/boss code, and member slots
+		// The party string is comma separated: index 0 is the quest code, and member slots
 		// start at 3, 6 and 9, each holding an id followed by a name and a clan level.
 		mPartyMemArr = RiadPartyInfo.Split(',');
 		PacketRaidBossMatchInfoFriendsReq p = new PacketRaidBossMatchInfoFriendsReq (); 
-		p.BossCode = int.Parse(mPartyMemArr [0]);
+		p.BossCode = DataLoader.m_QuestDataList.GetData(int.Parse(mPartyMemArr [0])).boossid;
 		// Damage is reset to zero and current HP set to 1 before the match answer arrives, so the
 		// raid starts from a known state.
 		gamemanager.Instance.m_RaidBossHitDamage = 0;
