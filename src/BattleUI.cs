@@ -431,6 +431,7 @@ internal class BattleUI : GamePopupUI
     private void CreateUIModel()
     {
         UIModel.Delete(this.mUIModel);
+        this.mUIModel = null;
 
         if (this.mUIModel == null)
         {
