@@ -133,22 +133,7 @@ public class ChatClient : MonoBehaviour
                 packet.WriteByte((byte)commonData);
             }
 
-            char[] ckey1 = { 'a', 'b', 'c', 'd' };
-            char[] paseskey1 = getkey(ckey1);
-
-            byte[] data_arr1 = rc4(packet.ToArray(), paseskey1);
-
-            MemoryStream ms = new MemoryStream();
-
-            int size = data_arr1.Length + 4;
-            ms.Write(BitConverter.GetBytes(size), 0, 4);
-            ms.WriteByte((byte)paseskey1[0]);
-            ms.WriteByte((byte)paseskey1[1]);
-            ms.WriteByte((byte)paseskey1[2]);
-            ms.WriteByte((byte)paseskey1[3]);
-            ms.Write(data_arr1, 0, data_arr1.Length);
-
-            ns.Write(ms.ToArray(), 0, (int)ms.Length);
+            SendFrame(packet);
             ns.Flush();
         }
         catch (Exception)
@@ -196,27 +181,33 @@ public class ChatClient : MonoBehaviour
                 packet.WriteByte(0);            //'\0'
             }
 
-            char[] ckey1 = { 'a', 'b', 'c', 'd' };
-            char[] paseskey1 = getkey(ckey1);
-
-            byte[] data_arr1 = rc4(packet.ToArray(), paseskey1);
-
-            MemoryStream ms = new MemoryStream();
-
-            int size = data_arr1.Length + 4;
-            ms.Write(BitConverter.GetBytes(size), 0, 4);
-            ms.WriteByte((byte)paseskey1[0]);
-            ms.WriteByte((byte)paseskey1[1]);
-            ms.WriteByte((byte)paseskey1[2]);
-            ms.WriteByte((byte)paseskey1[3]);
-            ms.Write(data_arr1, 0, data_arr1.Length);
-
-            ns.Write(ms.ToArray(), 0, (int)ms.Length);
+            SendFrame(packet);
             ns.Flush();
         }
         catch (Exception)
         {
         }
+    }
+
+    // Sends a packet as login does: a 4-byte size, the 4-byte key, then the RC4 body.
+    void SendFrame(MemoryStream packet)
+    {
+        char[] ckey1 = { 'a', 'b', 'c', 'd' };
+        char[] paseskey1 = getkey(ckey1);
+
+        byte[] data_arr1 = rc4(packet.ToArray(), paseskey1);
+
+        MemoryStream ms = new MemoryStream();
+
+        int size = data_arr1.Length + 4;
+        ms.Write(BitConverter.GetBytes(size), 0, 4);
+        ms.WriteByte((byte)paseskey1[0]);
+        ms.WriteByte((byte)paseskey1[1]);
+        ms.WriteByte((byte)paseskey1[2]);
+        ms.WriteByte((byte)paseskey1[3]);
+        ms.Write(data_arr1, 0, data_arr1.Length);
+
+        ns.Write(ms.ToArray(), 0, (int)ms.Length);
     }
 
     void Start()
