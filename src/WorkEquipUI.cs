@@ -55,7 +55,7 @@ class WorkEquipUI : GamePopupUI
     /// Client slot index from 0 to 2, with -1 meaning no slot is selected. It is set directly
     /// because SelectSlot(-1) returns before assigning it.
     /// </summary>
-    int mSelectSlotIdx = 0; // 0~2 << client index
+    int mSelectSlotIdx = -1; // 0~2 << client index
 
     public bool isPartner
     {
