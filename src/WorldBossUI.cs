@@ -81,8 +81,12 @@ internal class WorldBossUI : GamePopupUI
 
         ResetPartnerList();
 
-        // The list is cleared so CharacterListSet takes its first-time path and connects the four
-        // slots again.
+        // The slots get their original names back and the list is cleared, so CharacterListSet
+        // takes its first-time path and connects the four slots again.
+        for (int i = 0; i < mMyCharacterOBJList.Count; ++i)
+        {
+            mMyCharacterOBJList[i].name = "Character" + i;
+        }
         mMyCharacterOBJList.Clear();
         CharacterListSet();                                                 //캐릭터 정보창
 
@@ -354,6 +358,7 @@ internal class WorldBossUI : GamePopupUI
     void SetWorldBoss()
     {
         mMainButton.SetActive(true);
+        mMainButton.name = "Btn_Start";
 
         // Stops any earlier countdown before a new one starts, so two timers never write to
         // mTimeLebel at once.
