@@ -163,7 +163,7 @@ public class eagle : MonoBehaviour
     }
     void processdownhillNormalAtt()
     {
-        if (downhilltarget == null) { return; }
+        if (downhilltarget == null) { action = EagleAction.Normal; return; }
         
         Vector3 dir = downhilltarget.transform.position - transform.position;
         dir.Normalize();
@@ -233,7 +233,7 @@ public class eagle : MonoBehaviour
 
     void processdownhillattack()
     {
-        if (downhilltarget == null) { return; }
+        if (downhilltarget == null) { action = EagleAction.Normal; return; }
 
         Vector3 dir = downhilltarget.transform.position - transform.position;
         dir.Normalize();
@@ -294,6 +294,7 @@ public class eagle : MonoBehaviour
     {
         if (targetpos == null)
         {
+            action = EagleAction.Normal;
             return;
         }
         
