@@ -160,8 +160,15 @@ public class PacketReader : BinaryReader
 
 	public string readLongString()
 	{
-		int length = this.ReadUInt16() - 2;
-		return Encoding.Unicode.GetString(this.ReadBytes(length));
+		int length = this.ReadUInt16();
+		string ret = string.Empty;
+		if (length != 0)
+		{
+			ret = Encoding.Unicode.GetString(this.ReadBytes(length - 2));
+			this.ReadBytes(2);
+		}
+
+		return ret;
 	}
 
 	public void skip(int length)
