@@ -1442,10 +1442,10 @@ public class gamemanager : MonoBehaviour
 				}
 				else
 				{
-					// The faked HP falls by the real accumulated hits, but m_RaidBossHitDamage is
-					// never cleared on this path, so the same total is subtracted again every
-					// second.
+					// The faked HP falls by the real accumulated hits, and m_RaidBossHitDamage is
+					// cleared afterwards, so each second only the new hits are subtracted.
 					TutorialBossHP -= m_RaidBossHitDamage;
+					m_RaidBossHitDamage = 0;
 					Net.PacketRaidBossGetDamageAns _packetRaidBossGetDamageData = new Net.PacketRaidBossGetDamageAns();
 					Net.RaidBossGetDamage _raidBossGetDamage = new Net.RaidBossGetDamage();
 					_raidBossGetDamage.AIDX = 0;
@@ -2955,7 +2955,7 @@ public class gamemanager : MonoBehaviour
 				}
 				else if (component2.m_SummonerId != 0)
 				{
-					StatsData statsData2 = GetStatsData(component2.m_SummonerId, component2.m_eTeam, instanceID);
+					StatsData statsData2 = FindStatsDataByPetCode(component2.m_SummonerId, component2.m_eTeam);
 					if (statsData2 != null)
 					{
 						statsData2.damage += Convert.ToDouble(damage);
@@ -2971,6 +2971,19 @@ public class gamemanager : MonoBehaviour
 				}
 			}
 		}
+	}
+
+	private StatsData FindStatsDataByPetCode(int code, E_TEAM team)
+	{
+		for (int i = 0; i < Instance.statsList.Count; i++)
+		{
+			StatsData statsData = Instance.statsList[i];
+			if (statsData.petcode == code && statsData.team == team)
+			{
+				return statsData;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>
