@@ -237,13 +237,13 @@ public class Guardian : Hero
             GetBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack).fLifeTime = GetBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack).fBaseLifeTime;
         }
 
-        if (IsBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack))
+        if (IsBuff(E_BUFF_TYPE.HolyWeaponDamageCaseBaseAttack) && mHolySwardSkill != null)
         {
             //어느스킬인지 알려줘야되므로 랩핑하여 처리한다. 
             for (int j = 0; j < skillinfo.MAX_SKILL_EFFECT; j++)
             {
                 // mHolySwardSkill is set in onHolySword and cleared in RemoveHolyEffect. This loop
-                // reads it whenever the buff is active, whether or not the sword is still out.
+                // reads it only while the buff is active and the skill data is still set.
                 if (mHolySwardSkill.eEffectType[j] == E_SKILL_EFFECT_TYPE.KillDecCoolTime)//특정스킬 쿨타임 감소
                 {
                     gamemanager.Instance.SkillDelayShortening(mHolySwardSkill.engname, mHolySwardSkill.nEffectValue[j]);
@@ -1084,7 +1084,7 @@ public class Guardian : Hero
                 if (IsBuff(E_BUFF_TYPE.AddDamagePerEnemyHpCaseBaseAttack) && UnityEngine.Random.Range(0, 100) < 5)
                 {
                     //추가로 스킬에 대한 추가 데미지 처리를 한다.                     
-                    float maxhp = m_fullhp;
+                    float maxhp = item.m_object.GetComponent<Actor>().m_hp;
                     //오프라인(허수아비)던전 전용
                     if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.BATTLE)
                     {
@@ -1103,9 +1103,9 @@ public class Guardian : Hero
 
                             if (dicMobSkillData.effecttype[j] == 12)//방어구 관통 스킬데이터
                             {
-                                // effectvalue is a percentage divisor, e.g. full hp 1000 with a
+                                // effectvalue is a percentage divisor, e.g. hp 1000 with a
                                 // value of 50 gives 2000.
-                                maxhp = m_fullhp / (dicMobSkillData.effectvalue[j] * 0.01f); //추가 
+                                maxhp = item.m_object.GetComponent<Actor>().m_hp / (dicMobSkillData.effectvalue[j] * 0.01f); //추가 
                             }
                         }
                     }
@@ -1588,8 +1588,9 @@ public class Guardian : Hero
         // the animation events always see a list built around the hero's current position. Only
         // the Idle, Move, Dodge, Dameage, Fear, Levitation, knockDown, knockBack, skill and
         // AttackedPull states reach this line, because the Attack1-3 and LightRush states return
-        // early.
-        checktarget(2);
+        // early. Holy light and holy shield keep the targets chosen when the skill began.
+        if (m_action != Actor.Action.HolyShiled && m_action != Actor.Action.HolyLight)
+            checktarget(2);
 
         //해당 state 중력 적용
         if (m_CharacterController != null && !m_CharacterController.isGrounded)
