@@ -280,7 +280,12 @@ public class putnum : MonoBehaviour {
 
         if (gameObject.GetComponent<MeshRenderer>() != null)
         {
+            Material mat = gameObject.GetComponent<MeshRenderer>().material;
             gameObject.GetComponent<MeshRenderer>().material = null;
+            if (mat != null)
+            {
+                Destroy(mat);
+            }
         }
 
         if (_onDestory != null)
