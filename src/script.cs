@@ -108,6 +108,7 @@ public class script : MonoBehaviour
                 string[] word2 = parsing2.Split(token);
                 vec = new Vector3(float.Parse(word[1]), float.Parse(word[2]), float.Parse(word[3]));
                 rot = new Vector3(float.Parse(word2[1]), float.Parse(word2[2]), float.Parse(word2[3]));
+                StartCoroutine(_CreateObject(words[1], words[2], vec, Quaternion.Euler(rot)));
                 break;
 
             case "endinit":
