@@ -200,8 +200,8 @@ public class EnemyAvoidAllyState : FsmStateAction
 		m_Enemy.animControler.Play(AnimationName);
 
 		m_avoidtime = 0;
-		// Counts consecutive ally avoidances; the eleventh entry sends AVOID_ALLY_DELAY instead of
-		// moving on, and OnExit resets the count.
+		// Counts ally avoidances since the entrance (EnemyComeState) or the last delay; the eleventh
+		// entry sends AVOID_ALLY_DELAY instead of moving on and resets the count.
 		m_Enemy.allyAvoidCount ++;
 		if (m_Enemy.allyAvoidCount > 10f)
 		{
@@ -250,7 +250,6 @@ public class EnemyAvoidAllyState : FsmStateAction
 		m_Enemy.avoidcharacter = false;
 		m_Enemy.charactertoavoid = null;
 		m_avoidtime = 0;
-		m_Enemy.allyAvoidCount = 0f;
 	}
 }
 
@@ -633,10 +632,13 @@ public class EnemyDamageState : FsmStateAction
 		BiUtil.MoveTo(m_Enemy.gameObject, dameagedir.normalized, m_Enemy.m_speed);
 		dameagedelta = dameagedelta * 0.25f;
 
-        // Without a hit animation the state never ends by itself here; only the death check can
-        // leave it.
+        // Without a hit animation the state ends after one knockback step.
         if (!m_IsExistAni)
+        {
+            dameagedir = new Vector3(0.0f,0.0f,0.0f);
+            m_PlayMakerFSM.SendEvent("DAMEAGE_END");
             return;
+        }
 
         // 공격 딜레이 끝나네 공격 시작.
         float fAttackSpeed = 0;
