@@ -177,6 +177,33 @@ public class FightTests
 	}
 
 	[Fact]
+	public void HolyShieldHitsTheFoeItTurnedTo()
+	{
+		// Three foes in reach; beginSkill (lookenemy) turns him to the one nearest their middle and keeps only that one.
+		global::Player hero = Dungeon.Enter(1, 1001, 0, 10201, true);
+		hero.m_hp = hero.m_fullhp = 1e6f;
+		Vector3 p = hero.transform.position, f = hero.transform.forward, r = hero.transform.right;
+		Vector3[] at = { p + f * 1.2f - r * 1.2f, p + f * 1.5f, p + f * 1.2f + r * 1.2f };
+		Actor[] foes = new Actor[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject go = (GameObject)Object.Instantiate(Resources.Load("Data/Pc/Mage"));
+			go.transform.position = at[i];
+			BiSingleton<ZoneMng>.Instance.AddPlayer(go);
+			foes[i] = go.GetComponent<Actor>();
+			foes[i].SetTeam(E_TEAM.Red);
+			foes[i].m_hp = foes[i].m_fullhp = 1e6f;
+		}
+		Engine.Step(2);
+		Dungeon.Do("press " + Dungeon.UI + "Bot_Right/Ani_3/Skill#0");
+		bool hit = Dungeon.RunUntil(() => foes[1].m_hp < 1e6f, 3f);
+		Dungeon.Do("release " + Dungeon.UI + "Bot_Right/Ani_3/Skill#0");
+		Assert.True(hit, "the shield hit lands on the foe he faces (" + foes[0].m_hp + ", " + foes[1].m_hp + ", " + foes[2].m_hp + ")");
+		Assert.Equal(1e6f, foes[0].m_hp);
+		Assert.Equal(1e6f, foes[2].m_hp);
+	}
+
+	[Fact]
 	public void TheServersHeroStaysOnHisFeetUnderTheFirstGoblinBlows()
 	{
 		// The hero's numbers as the server stand-in answers CharacterStatusReq, read as DungeonMode reads them: his
