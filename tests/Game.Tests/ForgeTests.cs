@@ -350,6 +350,25 @@ public class ForgeTests
 		Assert.Equal(200001, NetDataManager.Instance.item[1].items.Single(x => x.id == rare.Id).Socket1);
 	}
 
+	/// <summary>Opened from the hero screen's Socket button with the item set, no slot is selected: a gem with no empty
+	/// socket gets the game's message, not the offer to replace socket 1's gem.</summary>
+	[Fact]
+	public void AGemWithNoEmptySocketAndNoSlotSelectedIsRefused()
+	{
+		Boot(5);
+		GameServer.ItemRec rare = Grant(117201);     // its three sockets locked: none empty
+		GameServer.ItemRec ruby = Grant(200001, 2);
+		ForgeHarness.OpenPopUp("HeroUI");
+		PressItem(Hero + "/Itembox2", SlotOf(Hero + "/Itembox2", rare));
+		ForgeHarness.Do("tap " + Root + "/ItemDetailUI#1/Btn_Kind/Button#2");
+		Assert.Equal("WorkEquipUI", ForgeHarness.Top);
+		ForgeHarness.Do("tap " + Work + "/Asset/View/View2");
+		o.WriteLine(ForgeHarness.Do("press " + Work + "/Itembox3/Item#0") + ForgeHarness.Do("release " + Work + "/Itembox3/Item#0"));
+		Assert.Null(UnityEngine.Player.FindPath(Root + "/OkCanclePopupUI"));
+		Assert.Equal(BiLocalization.Get(100333), Label(Root + "/OkPopupUI/LabelPanel/Text"));
+		Assert.Equal(2, ruby.Count);
+	}
+
 	[Fact]
 	public void ALockedBagPageIsBoughtWholeForAHundredCubic()
 	{
