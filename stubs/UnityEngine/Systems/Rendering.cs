@@ -27,6 +27,7 @@ namespace UnityEngine
         [NonSerialized] Dictionary<string, object> m_Props = new Dictionary<string, object>();
         Shader m_Shader;
         int m_RenderQueue = -1;
+        [NonSerialized] internal Renderer m_Owner;   // the renderer whose material getter made this copy
 
         public Material(Shader shader) { m_Shader = shader; name = ""; }
         internal Material() : this(Shader.Find("Diffuse")) { }
@@ -151,28 +152,31 @@ namespace UnityEngine
         public bool useLightProbes;
 
         // One material until told otherwise (the art's materials are not here). As in Unity, reading material(s)
-        // gives this renderer its own copies first, so changing them leaves other copies of the object alone.
+        // gives this renderer its own copies first (of the materials shared with other copies of the object or
+        // assigned to it, such as a loaded asset), so changing or destroying them leaves the others alone.
         Material[] Mats
         {
             get
             {
-                if (m_Materials == null) { m_Materials = new[] { new Material() }; m_OwnMaterials = true; }
-                if (!m_OwnMaterials)
-                {
-                    var own = new Material[m_Materials.Length];
-                    for (int i = 0; i < own.Length; i++) own[i] = m_Materials[i] != null ? new Material(m_Materials[i]) : null;
-                    m_Materials = own;
-                    m_OwnMaterials = true;
-                }
-                for (int i = 0; i < m_Materials.Length; i++) if (m_Materials[i] == null) m_Materials[i] = new Material();
-                return m_Materials;
+                Material[] m = OwnArray();
+                for (int i = 0; i < m.Length; i++)
+                    if (m[i] == null || m[i].m_Owner != this) { m[i] = m[i] == null ? new Material() : new Material(m[i]); m[i].m_Owner = this; }
+                return m;
             }
+        }
+
+        Material[] OwnArray()
+        {
+            if (m_Materials == null) m_Materials = new Material[1];
+            else if (!m_OwnMaterials) m_Materials = (Material[])m_Materials.Clone();
+            m_OwnMaterials = true;
+            return m_Materials;
         }
 
         public Material material
         {
             get { Material[] m = Mats; return m.Length > 0 ? m[0] : null; }
-            set { Material[] m = Mats; if (m.Length == 0) m_Materials = new[] { value }; else m[0] = value; m_OwnMaterials = true; }
+            set { Material[] m = OwnArray(); if (m.Length == 0) m_Materials = new[] { value }; else m[0] = value; }
         }
 
         public Material[] materials
