@@ -235,6 +235,23 @@ public class BossTests
 	}
 
 	[Fact]
+	public void TheEagleComesBackWhenItsDiveTargetIsGone()
+	{
+		// The eagle's plain dive (Hawkeye.EagleNormalAttack: DownHillAttack) at a goblin that the zone takes out of the
+		// world mid-dive (ZoneMng.Del destroys a monster marked GameObjectDestroy): the bird goes back to following the
+		// Hunter (Normal) instead of hanging where the dive left it until the next one.
+		System.Collections.Generic.List<Enemy> goblins;
+		Hawkeye hero = HunterOnAuto(0, out goblins);
+		global::eagle bird = hero.eagle.GetComponent<global::eagle>();
+		Assert.True(Dungeon.RunUntil(() => bird.action == global::eagle.EagleAction.DownHillAttack, 10f), "the eagle dives");
+		Enemy prey = bird.downhilltarget.GetComponent<Enemy>();
+		prey.AddActorState(E_ACTOR_STATE.GameObjectDestroy);
+		BiSingleton<ZoneMng>.Instance.Del(1, eObjectType.Monster, prey.gameObject);
+		Assert.True(Dungeon.RunUntil(() => bird.downhilltarget == null && bird.action == global::eagle.EagleAction.Normal, 1f),
+			"the eagle gives up the dive (" + bird.action + ")");
+	}
+
+	[Fact]
 	public void TheHuntersInvigorationQuickensHisAttacks()
 	{
 		// Invigoration (40800, clip skill05) strikes nothing: beginSkill's CheckSkillToApplyMe gives the Hunter its row's
