@@ -135,6 +135,36 @@ public class TutorialTests
 	}
 
 	/// <summary>
+	/// Step 13's raid counts the boss's HP on the device (gamemanager.SendRaidBossHitDamage, every second): 300 of hits
+	/// take 300 off it once, not again each second after.
+	/// </summary>
+	[Fact]
+	public void TheTutorialRaidBossLosesEachHitOnce()
+	{
+		Dungeon.Boot();
+		gamemanager gm = gamemanager.Instance;
+		if (NetDataManager.Instance.userData == null)
+			NetDataManager.Instance.userData = new Net.PacketWorldLoginAns { NickName = "Tester", ClanLV = 1 };
+		TutorialManager.Instance.bTutorialMode = true;
+		DungeonManager.m_eGameState = E_GAME_STATE.Ing;
+		try
+		{
+			gm.TutorialBossHP = 10000f;
+			gm.m_RaidBossHitDamage = 300;
+			gm.StartSendRaidBossHItDamage();
+			Dungeon.RunUntil(() => false, 3.5f);
+			Assert.Equal(9700f, gm.TutorialBossHP);
+		}
+		finally
+		{
+			gm.StopSendRaidBossHitDamage();
+			gm.m_RaidBossHitDamage = 0;
+			DungeonManager.m_eGameState = E_GAME_STATE.None;
+			TutorialManager.Instance.bTutorialMode = false;
+		}
+	}
+
+	/// <summary>
 	/// A step's clear (the graphs' TutorialClearRequest) credits each step passed its own reward, the one the popup shows
 	/// (TutorialManager's six): steps 1-3 clear on the device alone, so step 4's clear brings their rewards with its own
 	/// (120 + 180 + 200 + 250 gold, 11 + 15 + 20 + 25 EXP); a step past the six gets none.
