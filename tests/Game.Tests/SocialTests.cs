@@ -434,6 +434,16 @@ public class SocialTests
 		return done();
 	}
 
+	// ChattingUI counts the lines in fixed 5-second windows (its FixedUpdate): a burst starts as a window does, so
+	// that its lines fall in one window however many frames the answers before it took.
+	static void ToChatWindowStart()
+	{
+		UIContainer ui = BiSingleton<UIMgr>.Instance.currentPopup;
+		System.Reflection.FieldInfo timer = ui.GetType().GetField("chatTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		// Frames run without a pause here, so the game socket's 10-second idle time-out is held off, as Pump's keepAlive does.
+		do { Networker.Instance.mIOCPClient.TimeOut = 10f; Engine.Step(1); } while ((float)timer.GetValue(ui) < 5f);
+	}
+
 	[Fact]
 	public void ChatLinesGoBothWaysBadWordsAreMaskedAndTheFourthLineInFiveSecondsIsRefused()
 	{
@@ -488,6 +498,7 @@ public class SocialTests
 
 				// Too fast: after three lines in five seconds the fourth is refused, for 30 seconds.
 				for (int i = 0; i < 210; i++) Engine.Step(1);
+				ToChatWindowStart();
 				heard.Clear();
 				foreach (string line in new[] { "one", "two", "three", "four" })
 				{
@@ -529,6 +540,7 @@ public class SocialTests
 		foreach (string burst in new[] { "a", "b" })
 		{
 			ForgeHarness.Do(ForgeHarness.Log, "wait 31", true);
+			ToChatWindowStart();
 			foreach (string n in new[] { "1", "2", "3", "4" })
 			{
 				Do("type " + cw + "/Input " + burst + n);
