@@ -17,7 +17,7 @@ public class TextureLoader : UIBehaviour
 		if(mTexture.TryGetValue(path, out tex) == false)
 		{
 			// 텍스쳐 읽기
-			tex = LoadTextureEncrypt(path);
+			tex = LoadTextureResource(path);
 
 			// 텍스쳐를 캐시한다
 			if(tex != null)
@@ -38,7 +38,7 @@ public class TextureLoader : UIBehaviour
 	/// fileName is relative to Resources/Data/Texture. Returns null if the file is missing or is
 	/// not a texture. Nothing is decrypted.
 	/// </summary>
-	public static Texture2D LoadTextureEncrypt(string fileName)
+	public static Texture2D LoadTextureResource(string fileName)
 	{
 		Texture2D texture = null;
 
@@ -47,9 +47,9 @@ public class TextureLoader : UIBehaviour
 		return texture;
 	}
 	
-	protected Sprite LoadSpriteEncrypt(string fileName)
+	protected Sprite LoadSpriteResource(string fileName)
 	{
-		Texture2D texture = LoadTextureEncrypt(fileName);
+		Texture2D texture = LoadTextureResource(fileName);
 		
 		if(texture != null)
 			return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1);

@@ -11,7 +11,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			// Loads the texture by the name held in texturename and sets it on the UITexture.
-			texture.mainTexture = TextureLoader.LoadTextureEncrypt(this.texturename.ToString());
+			texture.mainTexture = TextureLoader.LoadTextureResource(this.texturename.ToString());
 			
 			Finish();
 		}
