@@ -32,26 +32,26 @@ internal class SkillBase : TextureLoader
         if (this.buyBaseSelectState != -1)
         {
             int index;
-            List<skillinfo> list = new List<skillinfo>();
+            List<skillinfo> baseSkills = new List<skillinfo>();
             for (index = 0; index < this.skilBuyList.Count; index++)
             {
                 if (this.skilBuyList[index].baseSkill != null)
                 {
-                    list.Add(this.skilBuyList[index].baseSkill);
+                    baseSkills.Add(this.skilBuyList[index].baseSkill);
                 }
             }
-            int num2 = -1;
+            int ownedIndex = -1;
             for (index = 0; index < this.mylinfoList.Count; index++)
             {
                 // Finds the owned skill whose ParentID is the selected tree's base id. If none is
                 // found, nothing changes.
-                if (this.mylinfoList[index].ParentID == list[this.buyBaseSelectState].id)
+                if (this.mylinfoList[index].ParentID == baseSkills[this.buyBaseSelectState].id)
                 {
-                    num2 = index;
+                    ownedIndex = index;
                     break;
                 }
             }
-            if (num2 == -1)
+            if (ownedIndex == -1)
             {
                 return;
             }
@@ -59,25 +59,25 @@ internal class SkillBase : TextureLoader
             {
                 for (index = 0; index < this.battleSkillList.Count; index++)
                 {
-                    if (this.battleSkillList[index] == this.mylinfoList[num2].id)
+                    if (this.battleSkillList[index] == this.mylinfoList[ownedIndex].id)
                     {
                         this.battleSkillList[index] = 0;
                     }
                 }
                 // The redraw that follows reloads battleSkillList from NetDataManager, so this
                 // local change is not kept unless something else saves it.
-                this.battleSkillList[this.myBattleSkillState] = this.mylinfoList[num2].id;
+                this.battleSkillList[this.myBattleSkillState] = this.mylinfoList[ownedIndex].id;
             }
             else
             {
                 for (index = 0; index < this.battleSkillList.Count; index++)
                 {
-                    if (this.battleSkillList[index] == this.mylinfoList[num2].id)
+                    if (this.battleSkillList[index] == this.mylinfoList[ownedIndex].id)
                     {
                         this.battleSkillList[index] = 0;
                     }
                 }
-                this.battleSkillList[this.myBattleSkillState] = this.mylinfoList[num2].id;
+                this.battleSkillList[this.myBattleSkillState] = this.mylinfoList[ownedIndex].id;
             }
             this.MyBattleSkillReset();
             this.BattleSkillSet();
@@ -118,24 +118,24 @@ internal class SkillBase : TextureLoader
     {
         GameObject go = this.transform.FindChild("Btn_Learn").gameObject;
         UIEventListenerSM.Get(go).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-        GameObject gameObject = this.transform.FindChild("My_Skill").gameObject;
-        this.skillTreeOBJ = this.SetChildBtnList(gameObject, "SkillTreeIcon");
-        GameObject obj3 = this.transform.FindChild("SkillBox").gameObject;
-        this.skillBuyListOBJ = this.SetChildBtnList(obj3, "SkillList");
+        GameObject mySkill = this.transform.FindChild("My_Skill").gameObject;
+        this.skillTreeOBJ = this.SetChildBtnList(mySkill, "SkillTreeIcon");
+        GameObject skillBox = this.transform.FindChild("SkillBox").gameObject;
+        this.skillBuyListOBJ = this.SetChildBtnList(skillBox, "SkillList");
         this.skillBuyListPlusOBJ.Clear();
         for (int i = 0; i < this.skillBuyListOBJ.Count; i++)
         {
-            Transform transform = this.skillBuyListOBJ[i].transform.FindChild("Btn_Plus");
-            if (transform != null)
+            Transform plusButton = this.skillBuyListOBJ[i].transform.FindChild("Btn_Plus");
+            if (plusButton != null)
             {
-                UIEventListenerSM.Get(transform.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-                UIEventListenerSM.Get(transform.gameObject).Count = i;
-                this.skillBuyListPlusOBJ.Add(transform.gameObject);
+                UIEventListenerSM.Get(plusButton.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+                UIEventListenerSM.Get(plusButton.gameObject).Count = i;
+                this.skillBuyListPlusOBJ.Add(plusButton.gameObject);
             }
         }
         this.transform.FindChild("BattleSkill").gameObject.SetActive(false);
-        GameObject obj4 = this.transform.FindChild("BattleSkill").gameObject;
-        this.battleSkillOBJ = this.SetChildBtnList(obj4, "SkillList");
+        GameObject battleSkill = this.transform.FindChild("BattleSkill").gameObject;
+        this.battleSkillOBJ = this.SetChildBtnList(battleSkill, "SkillList");
     }
 
     public void Init()
@@ -151,7 +151,7 @@ internal class SkillBase : TextureLoader
     /// </summary>
     private int HaveSkillCheck(int code)
     {
-        bool flag = false;
+        bool isOwned = false;
         if (this.TabState == 0)
         {
             for (int i = 0; i < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; i++)
@@ -160,7 +160,7 @@ internal class SkillBase : TextureLoader
                 {
                     if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] == code)
                     {
-                        flag = true;
+                        isOwned = true;
                     }
                     else if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] != code)
                     {
@@ -170,7 +170,7 @@ internal class SkillBase : TextureLoader
                         if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i].ToString()[3] == code.ToString()[3])
                         {
                             code = NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i];
-                            flag = true;
+                            isOwned = true;
                         }
                     }
                 }
@@ -184,7 +184,7 @@ internal class SkillBase : TextureLoader
                 {
                     if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] == code)
                     {
-                        flag = true;
+                        isOwned = true;
                     }
                     else if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] != code)
                     {
@@ -193,7 +193,7 @@ internal class SkillBase : TextureLoader
                             if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j].ToString()[3] == code.ToString()[3])
                             {
                                 code = NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j];
-                                flag = true;
+                                isOwned = true;
                             }
                         }
                     }
@@ -201,7 +201,7 @@ internal class SkillBase : TextureLoader
             }
         }
         // When no owned code matches, 0 is returned, even if code itself was nonzero.
-        if (!flag)
+        if (!isOwned)
         {
             code = 0;
         }
@@ -224,30 +224,30 @@ internal class SkillBase : TextureLoader
                 // is already present.
                 NetDataManager.Instance.myActiveSkillCode.Remove(gamemanager.Instance.localplayer.player);
                 NetDataManager.Instance.myActiveSkillLevel.Remove(gamemanager.Instance.localplayer.player);
-                List<int> list = new List<int>();
+                List<int> skillCodes = new List<int>();
                 for (int i = 0; i < DataLoader.m_CharacterSkill.GetCharacterSkill().skills.Length; i++)
                 {
-                    list.Add(DataLoader.m_CharacterSkill.GetCharacterSkill().skills[i].id);
+                    skillCodes.Add(DataLoader.m_CharacterSkill.GetCharacterSkill().skills[i].id);
                 }
-                for (int j = 0; j < list.Count; j++)
+                for (int j = 0; j < skillCodes.Count; j++)
                 {
-                    Net.BuySkillList list2 = new Net.BuySkillList {
-                        SkillCode = list[j],
+                    Net.BuySkillList buySkill = new Net.BuySkillList {
+                        SkillCode = skillCodes[j],
                         ReqLV = 1,
                         Price = 0,
                         MaxLV = 4
                     };
-                    NetDataManager.Instance.skillActiveBuyList.Add(list2);
+                    NetDataManager.Instance.skillActiveBuyList.Add(buySkill);
                 }
                 // The owned codes and the owned levels each get their own list, so writing a level
                 // (as NewOkPopUpClickOn does) leaves the matching code slot as it is.
-                List<int> item = new List<int>();
-                item.Add(0);
-                item.Add(0);
-                item.Add(0);
-                item.Add(0);
-                NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, item);
-                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, new List<int>(item));
+                List<int> emptySlots = new List<int>();
+                emptySlots.Add(0);
+                emptySlots.Add(0);
+                emptySlots.Add(0);
+                emptySlots.Add(0);
+                NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, emptySlots);
+                NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, new List<int>(emptySlots));
             }
             this.Reset();
         }
@@ -277,9 +277,9 @@ internal class SkillBase : TextureLoader
             this.buySubSelectState = count;
             this.SkillTreeReset();
             Vector3 localPosition = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
-            GameObject obj2 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj2.transform.localPosition = new Vector3(localPosition.x, obj2.transform.localPosition.y, obj2.transform.localPosition.z);
-            obj2.SetActive(true);
+            GameObject selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.transform.localPosition = new Vector3(localPosition.x, selectMark.transform.localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
         }
         else if (go.name == "SkillList")
         {
@@ -318,14 +318,14 @@ internal class SkillBase : TextureLoader
                 }
             }
             this.SkillTreeReset();
-            Vector3 vector = this.skillBuyListOBJ[this.buyBaseSelectState].transform.localPosition;
-            GameObject obj3 = this.transform.FindChild("SkillBox/Select").gameObject;
-            obj3.transform.localPosition = new Vector3(obj3.transform.localPosition.x, vector.y, obj3.transform.localPosition.z);
-            obj3.SetActive(true);
-            vector = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
-            obj3 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj3.transform.localPosition = new Vector3(vector.x, obj3.transform.localPosition.y, obj3.transform.localPosition.z);
-            obj3.SetActive(true);
+            Vector3 localPosition = this.skillBuyListOBJ[this.buyBaseSelectState].transform.localPosition;
+            GameObject selectMark = this.transform.FindChild("SkillBox/Select").gameObject;
+            selectMark.transform.localPosition = new Vector3(selectMark.transform.localPosition.x, localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
+            localPosition = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
+            selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.transform.localPosition = new Vector3(localPosition.x, selectMark.transform.localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
         }
         else if (go.name == "Btn_Plus")
         {
@@ -336,14 +336,14 @@ internal class SkillBase : TextureLoader
                 this.buyBaseSelectState = count;
                 this.buySubSelectState = 0;
                 this.SkillTreeReset();
-                Vector3 vector2 = this.skillBuyListOBJ[this.buyBaseSelectState].transform.localPosition;
-                GameObject obj4 = this.transform.FindChild("SkillBox/Select").gameObject;
-                obj4.transform.localPosition = new Vector3(obj4.transform.localPosition.x, vector2.y, obj4.transform.localPosition.z);
-                obj4.SetActive(true);
-                vector2 = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
-                obj4 = this.transform.FindChild("My_Skill/Select").gameObject;
-                obj4.transform.localPosition = new Vector3(vector2.x, obj4.transform.localPosition.y, obj4.transform.localPosition.z);
-                obj4.SetActive(true);
+                Vector3 localPosition = this.skillBuyListOBJ[this.buyBaseSelectState].transform.localPosition;
+                GameObject selectMark = this.transform.FindChild("SkillBox/Select").gameObject;
+                selectMark.transform.localPosition = new Vector3(selectMark.transform.localPosition.x, localPosition.y, selectMark.transform.localPosition.z);
+                selectMark.SetActive(true);
+                localPosition = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
+                selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+                selectMark.transform.localPosition = new Vector3(localPosition.x, selectMark.transform.localPosition.y, selectMark.transform.localPosition.z);
+                selectMark.SetActive(true);
                 skillinfo info = null;
                 // The plus button always works on the base entry (sub 0) of the active list,
                 // whatever TabState is.
@@ -358,8 +358,8 @@ internal class SkillBase : TextureLoader
                     {
                         if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] != 0)
                         {
-                            skillinfo info2 = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i]);
-                            if ((info2 != null) && (info == info2))
+                            skillinfo ownedInfo = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i]);
+                            if ((ownedInfo != null) && (info == ownedInfo))
                             {
                                 // Stops here so that no learn request is sent.
                                 BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100560), null);
@@ -376,20 +376,20 @@ internal class SkillBase : TextureLoader
             // Nothing happens while no tree is selected (index -1).
             if (this.buyBaseSelectState != -1)
             {
-                skillinfo info3 = null;
+                skillinfo info = null;
                 if (this.TabState == 0)
                 {
                     int nAssistSkillCnt = this.buyBaseSelectState * 5;
                     nAssistSkillCnt += this.buySubSelectState;
-                    info3 = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt].SkillCode);
-                    if ((info3 != null) && (this.buySubSelectState != 0))
+                    info = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt].SkillCode);
+                    if ((info != null) && (this.buySubSelectState != 0))
                     {
                         for (int i = 0; i < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; i++)
                         {
                             if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] != 0)
                             {
-                                skillinfo info4 = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i]);
-                                if ((info4 != null) && (info3 == info4))
+                                skillinfo ownedInfo = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i]);
+                                if ((ownedInfo != null) && (info == ownedInfo))
                                 {
                                     BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100560), null);
                                     return;
@@ -404,13 +404,13 @@ internal class SkillBase : TextureLoader
                     nAssistSkillCnt += this.buySubSelectState;
                     // Passive duplicates are compared by name, not by reference, because
                     // PassiveSkillinfoLoad builds a new skillinfo on every call.
-                    info3 = this.PassiveSkillinfoLoad(NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt].SkillCode);
+                    info = this.PassiveSkillinfoLoad(NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt].SkillCode);
                     for (int j = 0; j < NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player].Count; j++)
                     {
                         if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] != 0)
                         {
-                            skillinfo info5 = this.PassiveSkillinfoLoad(NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j]);
-                            if (((info3 != null) && (info5 != null)) && (info3.name == info5.name))
+                            skillinfo ownedInfo = this.PassiveSkillinfoLoad(NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j]);
+                            if (((info != null) && (ownedInfo != null)) && (info.name == ownedInfo.name))
                             {
                                 BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100560), null);
                                 return;
@@ -422,9 +422,9 @@ internal class SkillBase : TextureLoader
                 {
                     TutorialManager.Instance.SendFINISHED_thisState();
                 }
-                // info3 is null when the skill lookup fails, or when TabState is neither 0 nor 1;
+                // info is null when the skill lookup fails, or when TabState is neither 0 nor 1;
                 // this line then throws NullReferenceException.
-                string str = info3.name + "\n\n" + BiLocalization.Get(100561);
+                string str = info.name + "\n\n" + BiLocalization.Get(100561);
                 BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(str, new OkPopupUI.OkPopUpClickOn(this.NewOkPopUpClickOn));
             }
         }
@@ -439,8 +439,8 @@ internal class SkillBase : TextureLoader
         int i;
         for (i = 0; i < this.battleSkillOBJ.Count; i++)
         {
-            UITexture component = this.battleSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>();
-            component.mainTexture = base.LoadTexture("Icon/NoneIcon");
+            UITexture icon = this.battleSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>();
+            icon.mainTexture = base.LoadTexture("Icon/NoneIcon");
         }
         for (i = 0; i < this.battleSkillList.Count; i++)
         {
@@ -459,8 +459,8 @@ internal class SkillBase : TextureLoader
                 {
                     if (i < this.battleSkillOBJ.Count)
                     {
-                        UITexture texture2 = this.battleSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>();
-                        texture2.mainTexture = base.LoadTexture("Icon/" + info.iconname);
+                        UITexture icon = this.battleSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>();
+                        icon.mainTexture = base.LoadTexture("Icon/" + info.iconname);
                     }
                     continue;
                 }
@@ -493,10 +493,10 @@ internal class SkillBase : TextureLoader
             {
                 if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] != 0)
                 {
-                    skillinfo info2 = this.PassiveSkillinfoLoad(NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j]);
-                    if (info2 != null)
+                    skillinfo info = this.PassiveSkillinfoLoad(NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j]);
+                    if (info != null)
                     {
-                        this.mylinfoList.Add(info2);
+                        this.mylinfoList.Add(info);
                     }
                 }
             }
@@ -600,7 +600,7 @@ internal class SkillBase : TextureLoader
     {
         if (this.buyBaseSelectState != -1)
         {
-            int item = 0;
+            int skillCode = 0;
             if (this.TabState == 0)
             {
                 // An upgrade (sub > 0) is refused while the tree's owned slot is 0, which means
@@ -612,19 +612,19 @@ internal class SkillBase : TextureLoader
                 }
                 int nAssistSkillCnt = this.buyBaseSelectState * 5;
                 nAssistSkillCnt += this.buySubSelectState;
-                item = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt].SkillCode;
+                skillCode = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt].SkillCode;
             }
             else
             {
                 // Passive upgrades skip the owned-base check that active ones have.
                 int index = this.buyBaseSelectState * 4;
                 index += this.buySubSelectState;
-                item = NetDataManager.Instance.skillPasiveBuyList[index].SkillCode;
+                skillCode = NetDataManager.Instance.skillPasiveBuyList[index].SkillCode;
             }
             Net.PacketSkillLearnReq packet = new Net.PacketSkillLearnReq {
                 CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX
             };
-            packet.LearnSkillCode = item;
+            packet.LearnSkillCode = skillCode;
             Networker.Instance.mIOCPClient.send(packet, false);
         }
     }
@@ -676,20 +676,20 @@ internal class SkillBase : TextureLoader
         if (this.skillBuyListOBJ.Count > 0)
         {
             Vector3 localPosition = this.skillBuyListOBJ[this.myBattleSkillState].transform.localPosition;
-            GameObject obj2 = this.transform.FindChild("SkillBox/Select").gameObject;
-            obj2.transform.localPosition = new Vector3(obj2.transform.localPosition.x, localPosition.y, obj2.transform.localPosition.z);
-            obj2.SetActive(true);
+            GameObject selectMark = this.transform.FindChild("SkillBox/Select").gameObject;
+            selectMark.transform.localPosition = new Vector3(selectMark.transform.localPosition.x, localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
             localPosition = this.skillTreeOBJ[this.buySubSelectState].transform.localPosition;
-            obj2 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj2.transform.localPosition = new Vector3(localPosition.x, obj2.transform.localPosition.y, obj2.transform.localPosition.z);
-            obj2.SetActive(true);
+            selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.transform.localPosition = new Vector3(localPosition.x, selectMark.transform.localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
         }
         else
         {
-            GameObject obj3 = this.transform.FindChild("SkillBox/Select").gameObject;
-            obj3.SetActive(false);
-            obj3 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj3.SetActive(false);
+            GameObject selectMark = this.transform.FindChild("SkillBox/Select").gameObject;
+            selectMark.SetActive(false);
+            selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.SetActive(false);
         }
         this.ResetLeanSkillButtonActive();
     }
@@ -701,8 +701,8 @@ internal class SkillBase : TextureLoader
     /// </summary>
     private void ResetLeanSkillButtonActive()
     {
-        Transform transform = this.transform.FindChild("Btn_Learn");
-        if (transform != null)
+        Transform learnButton = this.transform.FindChild("Btn_Learn");
+        if (learnButton != null)
         {
             int nAssistSkillCnt;
             if (this.TabState == 0)
@@ -710,33 +710,33 @@ internal class SkillBase : TextureLoader
                 nAssistSkillCnt = this.buyBaseSelectState * 5;
                 // Indexes with buyBaseSelectState without checking it, so this throws when no tree
                 // is selected (-1) or the buy list is empty.
-                Net.BuySkillList list = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt];
+                Net.BuySkillList baseEntry = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt];
                 int index = 0;
                 for (int j = 0; j < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; j++)
                 {
-                    if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j] == list.SkillCode)
+                    if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j] == baseEntry.SkillCode)
                     {
                         index = j;
                         break;
                     }
                 }
-                bool flag = (list.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
+                bool _bIsReqLV = (baseEntry.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
                 if (this.buySubSelectState == 0)
                 {
-                    int num3 = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][this.buyBaseSelectState];
-                    int num4 = (NetDataManager.Instance.playCharacter.LV - list.ReqLV) + 1;
-                    if (!flag && (num3 < num4))
+                    int ownedLevel = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][this.buyBaseSelectState];
+                    int levelCap = (NetDataManager.Instance.playCharacter.LV - baseEntry.ReqLV) + 1;
+                    if (!_bIsReqLV && (ownedLevel < levelCap))
                     {
-                        transform.gameObject.SetActive(true);
+                        learnButton.gameObject.SetActive(true);
                     }
                     else
                     {
-                        transform.gameObject.SetActive(false);
+                        learnButton.gameObject.SetActive(false);
                     }
                 }
                 else
                 {
-                    bool flag2 = true;
+                    bool notOwned = true;
                     nAssistSkillCnt = this.buyBaseSelectState * 5;
                     nAssistSkillCnt += this.buySubSelectState;
                     skillinfo info = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt].SkillCode);
@@ -747,7 +747,7 @@ internal class SkillBase : TextureLoader
                             skillinfo info2 = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][k]);
                             if (info == info2)
                             {
-                                flag2 = false;
+                                notOwned = false;
                                 break;
                             }
                         }
@@ -755,24 +755,24 @@ internal class SkillBase : TextureLoader
                     // An upgrade is offered only when the base is owned (slot nonzero), the same
                     // skill is not already owned, and the level requirement of the tree's base
                     // entry is met.
-                    if ((((NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count > this.buyBaseSelectState) && (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][this.buyBaseSelectState] != 0)) && flag2) && !flag)
+                    if ((((NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count > this.buyBaseSelectState) && (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][this.buyBaseSelectState] != 0)) && notOwned) && !_bIsReqLV)
                     {
-                        transform.gameObject.SetActive(true);
+                        learnButton.gameObject.SetActive(true);
                     }
                     else
                     {
-                        transform.gameObject.SetActive(false);
+                        learnButton.gameObject.SetActive(false);
                     }
                 }
             }
             else if (this.TabState == 1)
             {
                 nAssistSkillCnt = this.buyBaseSelectState * 4;
-                Net.BuySkillList list2 = NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt];
+                Net.BuySkillList baseEntry = NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt];
                 // For passives the level requirement comes from the tree's first entry, not the
                 // selected one.
-                bool _bIsReqLV = (list2.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
-                bool flag4 = true;
+                bool _bIsReqLV = (baseEntry.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
+                bool notOwned = true;
                 nAssistSkillCnt = this.buyBaseSelectState * 4;
                 nAssistSkillCnt += this.buySubSelectState;
                 for (int i = 0; i < NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player].Count; i++)
@@ -781,18 +781,18 @@ internal class SkillBase : TextureLoader
                     {
                         if (NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt].SkillCode == NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][i])
                         {
-                            flag4 = false;
+                            notOwned = false;
                             break;
                         }
                     }
                 }
-                if (flag4 && !_bIsReqLV)
+                if (notOwned && !_bIsReqLV)
                 {
-                    transform.gameObject.SetActive(true);
+                    learnButton.gameObject.SetActive(true);
                 }
                 else
                 {
-                    transform.gameObject.SetActive(false);
+                    learnButton.gameObject.SetActive(false);
                 }
             }
         }
@@ -802,10 +802,10 @@ internal class SkillBase : TextureLoader
     {
         if (this.skillBuyListOBJ.Count != 0)
         {
-            GameObject obj2 = this.transform.FindChild("SkillBox/Select").gameObject;
+            GameObject selectMark = this.transform.FindChild("SkillBox/Select").gameObject;
             Vector3 localPosition = this.skillBuyListOBJ[this.buyBaseSelectState].transform.localPosition;
-            obj2.transform.localPosition = new Vector3(obj2.transform.localPosition.x, localPosition.y, obj2.transform.localPosition.z);
-            obj2.SetActive(true);
+            selectMark.transform.localPosition = new Vector3(selectMark.transform.localPosition.x, localPosition.y, selectMark.transform.localPosition.z);
+            selectMark.SetActive(true);
         }
     }
 
@@ -821,20 +821,20 @@ internal class SkillBase : TextureLoader
             return;
         }
         int index = _buylistindex * 5;
-        Net.BuySkillList list = NetDataManager.Instance.skillActiveBuyList[index];
-        int num2 = 0;
+        Net.BuySkillList baseEntry = NetDataManager.Instance.skillActiveBuyList[index];
+        int ownedSlot = 0;
         for (int i = 0; i < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; i++)
         {
-            if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] == list.SkillCode)
+            if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][i] == baseEntry.SkillCode)
             {
-                num2 = i;
+                ownedSlot = i;
                 break;
             }
         }
-        bool _bIsReqLV = (list.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
-        int num3 = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][_buylistindex];
-        int num4 = (NetDataManager.Instance.playCharacter.LV - list.ReqLV) + 1;
-        if (!_bIsReqLV && (num3 < num4))
+        bool _bIsReqLV = (baseEntry.ReqLV > NetDataManager.Instance.playCharacter.LV) ? true : false;
+        int ownedLevel = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][_buylistindex];
+        int levelCap = (NetDataManager.Instance.playCharacter.LV - baseEntry.ReqLV) + 1;
+        if (!_bIsReqLV && (ownedLevel < levelCap))
         {
             _go.gameObject.SetActive(true);
         }
@@ -851,24 +851,24 @@ internal class SkillBase : TextureLoader
     /// </summary>
     public List<GameObject> SetChildBtnList(GameObject Parant, string BtnName)
     {
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> buttons = new List<GameObject>();
         for (int i = 0; i < Parant.transform.childCount; i++)
         {
             if (Parant.transform.FindChild(BtnName + i) != null)
             {
-                GameObject gameObject = Parant.transform.FindChild(BtnName + i).gameObject;
-                gameObject.name = BtnName;
-                if (gameObject.GetComponent<Collider>() != null)
+                GameObject child = Parant.transform.FindChild(BtnName + i).gameObject;
+                child.name = BtnName;
+                if (child.GetComponent<Collider>() != null)
                 {
                     // Uses += rather than =, so calling BtnSet more than once adds OnClick again
                     // and one click then fires it several times.
-                    UIEventListenerSM.Get(gameObject).onClick += new UIEventListener.VoidDelegate(this.OnClick);
-                    UIEventListenerSM.Get(gameObject).Count = i;
+                    UIEventListenerSM.Get(child).onClick += new UIEventListener.VoidDelegate(this.OnClick);
+                    UIEventListenerSM.Get(child).Count = i;
                 }
-                list.Add(gameObject);
+                buttons.Add(child);
             }
         }
-        return list;
+        return buttons;
     }
 
     /// <summary>
@@ -877,7 +877,7 @@ internal class SkillBase : TextureLoader
     /// </summary>
     private void SkillBuyListReset()
     {
-        Transform transform = base.transform.FindChild("SkillBox");
+        Transform skillBox = base.transform.FindChild("SkillBox");
         for (int i = 0; i < this.skillBuyListOBJ.Count; i++)
         {
             this.skillBuyListOBJ[i].SetActive(false);
@@ -900,7 +900,7 @@ internal class SkillBase : TextureLoader
                             this.ResetPluseSkillbuttonActive(this.skillBuyListPlusOBJ[j], j);
                         }
                         int index = 0;
-                        Net.BuySkillList list = new Net.BuySkillList();
+                        Net.BuySkillList baseEntry = new Net.BuySkillList();
                         if (this.TabState == 0)
                         {
                             index = j * 5;
@@ -908,7 +908,7 @@ internal class SkillBase : TextureLoader
                             {
                                 continue;
                             }
-                            list = NetDataManager.Instance.skillActiveBuyList[index];
+                            baseEntry = NetDataManager.Instance.skillActiveBuyList[index];
                         }
                         else if (this.TabState == 1)
                         {
@@ -917,10 +917,10 @@ internal class SkillBase : TextureLoader
                             {
                                 continue;
                             }
-                            list = NetDataManager.Instance.skillPasiveBuyList[index];
+                            baseEntry = NetDataManager.Instance.skillPasiveBuyList[index];
                         }
-                        bool flag = (list.ReqLV <= NetDataManager.Instance.playCharacter.LV) ? true : false;
-                        if (flag)
+                        bool isLevelMet = (baseEntry.ReqLV <= NetDataManager.Instance.playCharacter.LV) ? true : false;
+                        if (isLevelMet)
                         {
                             this.skillBuyListOBJ[j].transform.FindChild("Black").gameObject.SetActive(false);
                         }
@@ -928,58 +928,58 @@ internal class SkillBase : TextureLoader
                         {
                             this.skillBuyListOBJ[j].transform.FindChild("Black").gameObject.SetActive(true);
                         }
-                        UITexture component = this.skillBuyListOBJ[j].transform.FindChild("Skill/Skill").GetComponent<UITexture>();
-                        bool flag2 = false;
+                        UITexture icon = this.skillBuyListOBJ[j].transform.FindChild("Skill/Skill").GetComponent<UITexture>();
+                        bool isOwned = false;
                         // The length check uses the active owned list even on the passive tab.
                         if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count <= j)
                         {
-                            flag2 = false;
+                            isOwned = false;
                         }
                         else if (this.TabState == 0)
                         {
                             if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j] != 0)
                             {
-                                flag2 = true;
+                                isOwned = true;
                             }
                         }
                         else if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] != 0)
                         {
-                            flag2 = true;
+                            isOwned = true;
                         }
-                        if (!flag)
+                        if (!isLevelMet)
                         {
                             // Trees whose level requirement is not met show the "_gr" icon variant
                             // and a gray tint.
                             string filepath = this.skilBuyList[j].baseSkill.iconname + "_gr";
-                            component.mainTexture = base.LoadTexture("Icon/" + filepath);
+                            icon.mainTexture = base.LoadTexture("Icon/" + filepath);
                         }
                         else
                         {
-                            component.mainTexture = base.LoadTexture("Icon/" + this.skilBuyList[j].baseSkill.iconname);
+                            icon.mainTexture = base.LoadTexture("Icon/" + this.skilBuyList[j].baseSkill.iconname);
                         }
-                        Color color = flag ? Color.white : Color.gray;
-                        component.color = color;
+                        Color color = isLevelMet ? Color.white : Color.gray;
+                        icon.color = color;
                         skillinfo info = this.skilBuyList[j].baseSkill;
                         if (this.TabState == 0)
                         {
                             int id = this.skilBuyList[j].baseSkill.id;
-                            int num4 = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][j];
+                            int ownedLevel = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][j];
                             SkillLevel data = DataLoader.m_SkillLevelList.GetData(id);
-                            if (num4 > 0)
+                            if (ownedLevel > 0)
                             {
-                                this.skillBuyListOBJ[j].transform.FindChild("Name0").GetComponent<UILabel>().text = info.name + " Lv" + num4;
+                                this.skillBuyListOBJ[j].transform.FindChild("Name0").GetComponent<UILabel>().text = info.name + " Lv" + ownedLevel;
                             }
                             else
                             {
                                 this.skillBuyListOBJ[j].transform.FindChild("Name0").GetComponent<UILabel>().text = info.name;
                             }
-                            string str3 = BiLocalization.Get(100563);
+                            string upgradeName = BiLocalization.Get(100563);
                             for (int i = 0; i < this.skilBuyList[j].skillInfoList.Count; i++)
                             {
                                 if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j] == this.skilBuyList[j].skillInfoList[i].id)
                                 {
-                                    str3 = this.skilBuyList[j].skillInfoList[i].name;
-                                    component.mainTexture = base.LoadTexture("Icon/" + this.skilBuyList[j].skillInfoList[i].iconname);
+                                    upgradeName = this.skilBuyList[j].skillInfoList[i].name;
+                                    icon.mainTexture = base.LoadTexture("Icon/" + this.skilBuyList[j].skillInfoList[i].iconname);
                                     // Redraws the tree panel once for each row that owns an
                                     // upgrade, because the detail view depends on the owned code.
                                     this.SkillTreeReset();
@@ -990,14 +990,14 @@ internal class SkillBase : TextureLoader
                             // default text rather than naming the base.
                             if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j] == this.skilBuyList[j].baseSkill.id)
                             {
-                                str3 = BiLocalization.Get(100563);
+                                upgradeName = BiLocalization.Get(100563);
                             }
                             this.skillBuyListOBJ[j].transform.FindChild("SpeStatus").GetComponent<UILabel>().gameObject.SetActive(true);
-                            this.skillBuyListOBJ[j].transform.FindChild("SpeStatus").GetComponent<UILabel>().text = str3;
+                            this.skillBuyListOBJ[j].transform.FindChild("SpeStatus").GetComponent<UILabel>().text = upgradeName;
                         }
                         else
                         {
-                            int code = list.SkillCode;
+                            int code = baseEntry.SkillCode;
                             if (NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j] > 0)
                             {
                                 code = NetDataManager.Instance.myPasiveSkillCode[gamemanager.Instance.localplayer.player][j];
@@ -1016,7 +1016,7 @@ internal class SkillBase : TextureLoader
                                     this.skillBuyListOBJ[j].transform.FindChild("SpeStatus").GetComponent<UILabel>().gameObject.SetActive(true);
                                     this.skillBuyListOBJ[j].transform.FindChild("SpeStatus").GetComponent<UILabel>().text = passiveSkill.name;
                                 }
-                                component.mainTexture = base.LoadTexture("Icon/" + passiveSkill.tiericon);
+                                icon.mainTexture = base.LoadTexture("Icon/" + passiveSkill.tiericon);
                             }
                         }
                         this.skillBuyListOBJ[j].SetActive(true);
@@ -1048,11 +1048,11 @@ internal class SkillBase : TextureLoader
                 this.skillTreeOBJ[i].SetActive(false);
             }
         }
-        int num2 = (this.TabState == 1) ? 4 : this.skillTreeOBJ.Count;
+        int slotCount = (this.TabState == 1) ? 4 : this.skillTreeOBJ.Count;
         for (i = 0; i < this.skillTreeOBJ.Count; i++)
         {
-            Transform transform = this.skillTreeOBJ[i].transform.FindChild("Skill");
-            UITexture texture = transform.GetComponent<UITexture>();
+            Transform skillSlot = this.skillTreeOBJ[i].transform.FindChild("Skill");
+            UITexture texture = skillSlot.GetComponent<UITexture>();
             texture.mainTexture = base.LoadTexture("Icon/NoneIcon");
             if (this.buyBaseSelectState == -1)
             {
@@ -1091,15 +1091,15 @@ internal class SkillBase : TextureLoader
             }
             else
             {
-                string str2 = this.skilBuyList[this.buyBaseSelectState].skillInfoList[i].iconname + "_gr";
-                texture.mainTexture = base.LoadTexture("Icon/" + str2);
+                string filepath = this.skilBuyList[this.buyBaseSelectState].skillInfoList[i].iconname + "_gr";
+                texture.mainTexture = base.LoadTexture("Icon/" + filepath);
             }
         }
         string _skillName = string.Empty;
-        string str3 = string.Empty;
+        string levelText = string.Empty;
         string _intro = string.Empty;
-        int num3 = 0;
-        int num4 = 0;
+        int price = 0;
+        int reqLevel = 0;
         if ((this.buyBaseSelectState != -1) && (this.buySubSelectState != -1))
         {
             // Works on a clone, because CalcSkillInfo changes the info to match the owned level
@@ -1115,58 +1115,58 @@ internal class SkillBase : TextureLoader
             {
                 _skillName = _info.name;
                 _intro = _info.intro;
-                num3 = _info.price;
+                price = _info.price;
                 if (lev > 0)
                 {
-                    str3 = "Lv." + lev.ToString();
+                    levelText = "Lv." + lev.ToString();
                 }
                 int nAssistSkillCnt = 0;
-                Net.BuySkillList list = null;
+                Net.BuySkillList buyEntry = null;
                 if (this.TabState == 0)
                 {
                     nAssistSkillCnt = this.buyBaseSelectState * 5;
                     nAssistSkillCnt += this.buySubSelectState;
-                    list = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt];
-                    num3 = list.Price;
+                    buyEntry = NetDataManager.Instance.skillActiveBuyList[nAssistSkillCnt];
+                    price = buyEntry.Price;
                     // For active skills the required level shown grows with the owned level: ReqLV
                     // 10 with level 2 owned shows 12.
-                    num4 = list.ReqLV + lev;
+                    reqLevel = buyEntry.ReqLV + lev;
                 }
                 else if (this.TabState == 1)
                 {
                     nAssistSkillCnt = this.buyBaseSelectState * 4;
                     nAssistSkillCnt += this.buySubSelectState;
-                    list = NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt];
-                    num4 = list.ReqLV;
+                    buyEntry = NetDataManager.Instance.skillPasiveBuyList[nAssistSkillCnt];
+                    reqLevel = buyEntry.ReqLV;
                 }
             }
-            Transform transform = this.transform.FindChild("Label");
-            if (transform != null)
+            Transform labelRoot = this.transform.FindChild("Label");
+            if (labelRoot != null)
             {
-                transform.FindChild("Lab_Name").GetComponent<UILabel>().text = _skillName + str3;
-                transform.FindChild("Lab_Name").GetComponent<UILabel>().MakePixelPerfect();
-                transform.gameObject.SetActive(true);
-                transform.FindChild("Status/Status_Count/Count0").GetComponent<UILabel>().text = num4.ToString();
+                labelRoot.FindChild("Lab_Name").GetComponent<UILabel>().text = _skillName + levelText;
+                labelRoot.FindChild("Lab_Name").GetComponent<UILabel>().MakePixelPerfect();
+                labelRoot.gameObject.SetActive(true);
+                labelRoot.FindChild("Status/Status_Count/Count0").GetComponent<UILabel>().text = reqLevel.ToString();
                 // Negative prices are shown as 0.
-                if (num3 < 0)
+                if (price < 0)
                 {
-                    num3 = 0;
+                    price = 0;
                 }
-                transform.FindChild("Status/Status_Count/Count1").GetComponent<UILabel>().text = num3.ToString();
+                labelRoot.FindChild("Status/Status_Count/Count1").GetComponent<UILabel>().text = price.ToString();
                 // The intro is a format string. With a damage rate the placeholders are {0}=rate
                 // and {1}-{3}=effects; without one they are {0}-{2}=effects. nEffectValue needs at
                 // least three items.
                 if (_info.DamageRate != 0f)
                 {
                     StringBuilder builder = new StringBuilder().AppendFormat(_intro, new object[] { _info.DamageRate, _info.nEffectValue[0], _info.nEffectValue[1], _info.nEffectValue[2] });
-                    string str5 = builder.ToString();
-                    transform.FindChild("Status/Word").GetComponent<UILabel>().text = str5;
+                    string wordText = builder.ToString();
+                    labelRoot.FindChild("Status/Word").GetComponent<UILabel>().text = wordText;
                 }
                 else
                 {
                     StringBuilder builder2 = new StringBuilder().AppendFormat(_intro, new object[] { _info.nEffectValue[0], _info.nEffectValue[1], _info.nEffectValue[2] });
-                    string str6 = builder2.ToString();
-                    transform.FindChild("Status/Word").GetComponent<UILabel>().text = str6;
+                    string wordText = builder2.ToString();
+                    labelRoot.FindChild("Status/Word").GetComponent<UILabel>().text = wordText;
                 }
             }
             this.ResetLeanSkillSelectImage();
@@ -1200,8 +1200,8 @@ internal class SkillBase : TextureLoader
         {
             this.SkillBuyListReset();
             this.SkillTreeReset();
-            GameObject obj2 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj2.SetActive(false);
+            GameObject selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.SetActive(false);
             this.BattleSkillSet();
             this.MyBattleSkillReset();
         }
@@ -1209,8 +1209,8 @@ internal class SkillBase : TextureLoader
         {
             this.SkillBuyListReset();
             this.SkillTreeReset();
-            GameObject obj3 = this.transform.FindChild("My_Skill/Select").gameObject;
-            obj3.SetActive(false);
+            GameObject selectMark = this.transform.FindChild("My_Skill/Select").gameObject;
+            selectMark.SetActive(false);
             this.BattleSkillSet();
             this.MyBattleSkillReset();
         }
@@ -1219,7 +1219,7 @@ internal class SkillBase : TextureLoader
     private void skillBuyListDataSet()
     {
         this.skilBuyList.Clear();
-        int item = 0;
+        int groupCount = 0;
         // Entries are grouped in the order they arrive: the first of every run of five (active) or
         // four (passive) becomes the tree's baseSkill. A code that does not resolve is skipped
         // without advancing the counter, so one missing entry shifts every later tree boundary.
@@ -1228,22 +1228,22 @@ internal class SkillBase : TextureLoader
         {
             for (int i = 0; i < NetDataManager.Instance.skillActiveBuyList.Count; i++)
             {
-                skillinfo second = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.skillActiveBuyList[i].SkillCode);
-                if (second != null)
+                skillinfo info = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.skillActiveBuyList[i].SkillCode);
+                if (info != null)
                 {
-                    if (item == 0)
+                    if (groupCount == 0)
                     {
                         tree = new SkillTree {
-                            baseSkill = second
+                            baseSkill = info
                         };
                     }
-                    tree.skillInfoList.Add(second);
-                    item++;
+                    tree.skillInfoList.Add(info);
+                    groupCount++;
                     // A trailing group with fewer than five resolved skills is never added, so
                     // skilBuyList.Count can be smaller than the buy list divided by five.
-                    if (item == 5)
+                    if (groupCount == 5)
                     {
-                        item = 0;
+                        groupCount = 0;
                         this.skilBuyList.Add(tree);
                     }
                     continue;
@@ -1254,20 +1254,20 @@ internal class SkillBase : TextureLoader
         {
             for (int j = 0; j < NetDataManager.Instance.skillPasiveBuyList.Count; j++)
             {
-                skillinfo info2 = this.PassiveSkillinfoLoad(NetDataManager.Instance.skillPasiveBuyList[j].SkillCode);
-                if (info2 != null)
+                skillinfo info = this.PassiveSkillinfoLoad(NetDataManager.Instance.skillPasiveBuyList[j].SkillCode);
+                if (info != null)
                 {
-                    if (item == 0)
+                    if (groupCount == 0)
                     {
                         tree = new SkillTree {
-                            baseSkill = info2
+                            baseSkill = info
                         };
                     }
-                    tree.skillInfoList.Add(info2);
-                    item++;
-                    if (item == 4)
+                    tree.skillInfoList.Add(info);
+                    groupCount++;
+                    if (groupCount == 4)
                     {
-                        item = 0;
+                        groupCount = 0;
                         this.skilBuyList.Add(tree);
                     }
                     continue;
@@ -1297,11 +1297,11 @@ internal class SkillBase : TextureLoader
         // for the local player, so removing only one of them still triggers a reload.
         if (!NetDataManager.Instance.myActiveSkillCode.ContainsKey(gamemanager.Instance.localplayer.player) || !NetDataManager.Instance.myPasiveSkillCode.ContainsKey(gamemanager.Instance.localplayer.player))
         {
-            Net.PacketSkillOwnListReq req2 = new Net.PacketSkillOwnListReq {
+            Net.PacketSkillOwnListReq ownListPacket = new Net.PacketSkillOwnListReq {
                 CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX,
                 Readtype = 1
             };
-            Networker.Instance.mIOCPClient.send(req2, false);
+            Networker.Instance.mIOCPClient.send(ownListPacket, false);
             return false;
         }
         // Returns true only after Reset has run on complete data. Callers that call Reset
