@@ -688,11 +688,11 @@ public class gamemanager : MonoBehaviour
 	private Transform getchild(GameObject Body, string name)
 	{
 		Transform[] componentsInChildren = Body.GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			if (transform.name == name)
+			if (child.name == name)
 			{
-				return transform;
+				return child;
 			}
 		}
 		return null;
@@ -719,15 +719,15 @@ public class gamemanager : MonoBehaviour
 		char[] separator = new char[1] { ',' };
 		while (true)
 		{
-			string text = stringReader.ReadLine();
-			if (text == null)
+			string line = stringReader.ReadLine();
+			if (line == null)
 			{
 				break;
 			}
-			if (text.Length != 0)
+			if (line.Length != 0)
 			{
-				string[] array = text.Split(separator);
-				eventlist.Add(int.Parse(array[0]), new eventscriptlisttoken(int.Parse(array[1]), array[2]));
+				string[] fields = line.Split(separator);
+				eventlist.Add(int.Parse(fields[0]), new eventscriptlisttoken(int.Parse(fields[1]), fields[2]));
 			}
 		}
 		stringReader.Close();
@@ -867,81 +867,80 @@ public class gamemanager : MonoBehaviour
 		}
 		set
 		{
-			Light[] array = (Light[])UnityEngine.Object.FindObjectsOfType(typeof(Light));
-			foreach (Light obj in array)
+			Light[] lights = (Light[])UnityEngine.Object.FindObjectsOfType(typeof(Light));
+			foreach (Light light in lights)
 			{
 				// Every light is reset first, so switching options never keeps shadows or masks
 				// from the previous setting.
-				obj.cullingMask = 0;
-				if (obj.name == "UILight")
+				light.cullingMask = 0;
+				if (light.name == "UILight")
 				{
-					obj.shadows = LightShadows.None;
+					light.shadows = LightShadows.None;
 					// UILight is limited to the UIModel layer, so UI models are lit apart from the
 					// world.
-					obj.cullingMask = 1 << LayerMask.NameToLayer("UIModel");
+					light.cullingMask = 1 << LayerMask.NameToLayer("UIModel");
 				}
 				else
 				{
-					obj.shadows = LightShadows.None;
-					obj.cullingMask = LayerMask.NameToLayer("Everything");
+					light.shadows = LightShadows.None;
+					light.cullingMask = LayerMask.NameToLayer("Everything");
 					// The & 0x1F keeps the shift count in 0..31. NameToLayer returns -1 for an
 					// unknown name, and -1 & 0x1F is 31, so bit 31 would be cleared.
-					obj.cullingMask &= ~(1 << (LayerMask.NameToLayer("UIModel") & 0x1F));
+					light.cullingMask &= ~(1 << (LayerMask.NameToLayer("UIModel") & 0x1F));
 				}
 			}
 			if (value == 1)
 			{
-				Light[] array2 = array;
-				foreach (Light light in array2)
+				foreach (Light light in lights)
 				{
 					if (light.name != "UILight")
 					{
 						light.shadows = LightShadows.Hard;
 					}
 				}
-				Actor[] array3 = UnityEngine.Object.FindObjectsOfType<Actor>();
-				foreach (Actor actor in array3)
+				Actor[] actors = UnityEngine.Object.FindObjectsOfType<Actor>();
+				foreach (Actor actor in actors)
 				{
 					actor.SimpleShadowSet(false);
 				}
-				GameObject gameObject = GameObject.Find("shadow_manager");
-				if (gameObject != null)
+				GameObject shadowManager = GameObject.Find("shadow_manager");
+				if (shadowManager != null)
 				{
-					for (int k = 0; k < gameObject.transform.childCount; k++)
+					for (int k = 0; k < shadowManager.transform.childCount; k++)
 					{
-						gameObject.transform.GetChild(k).gameObject.SetActive(false);
+						shadowManager.transform.GetChild(k).gameObject.SetActive(false);
 					}
 				}
 			}
 			else if (value == 0)
 			{
-				Actor[] array4 = UnityEngine.Object.FindObjectsOfType<Actor>();
-				foreach (Actor actor2 in array4)
+				Actor[] actors = UnityEngine.Object.FindObjectsOfType<Actor>();
+				foreach (Actor actor in actors)
 				{
-					actor2.SimpleShadowSet(true);
+					actor.SimpleShadowSet(true);
 				}
-				GameObject gameObject2 = GameObject.Find("shadow_manager");
-				if (gameObject2 != null)
+				GameObject shadowManager = GameObject.Find("shadow_manager");
+				if (shadowManager != null)
 				{
-					for (int l = 0; l < gameObject2.transform.childCount; l++)
+					for (int l = 0; l < shadowManager.transform.childCount; l++)
 					{
-						gameObject2.transform.GetChild(l).gameObject.SetActive(true);
+						shadowManager.transform.GetChild(l).gameObject.SetActive(true);
 					}
 				}
 			}
 			else if (value == 2)
 			{
-				Actor[] array5 = UnityEngine.Object.FindObjectsOfType<Actor>();
-				foreach (Actor actor3 in array5)
+				Actor[] actors = UnityEngine.Object.FindObjectsOfType<Actor>();
+				foreach (Actor actor in actors)
 				{
-					actor3.SimpleShadowSet(false);
+					actor.SimpleShadowSet(false);
 				}
-				GameObject gameObject3 = GameObject.Find("shadow_manager");
-				if (gameObject3 != null)
+				GameObject shadowManager = GameObject.Find("shadow_manager");
+				if (shadowManager != null)
 				{
-					for (int m = 0; m < gameObject3.transform.childCount; m++)
+					for (int m = 0; m < shadowManager.transform.childCount; m++)
 					{
-						gameObject3.transform.GetChild(m).gameObject.SetActive(false);
+						shadowManager.transform.GetChild(m).gameObject.SetActive(false);
 					}
 				}
 			}
@@ -1351,46 +1350,46 @@ public class gamemanager : MonoBehaviour
 		}
 		// jobname has an empty string at index 0 so that jobname[job] lines up with Job_Type,
 		// which starts at 1.
-		GameObject gameObject = BiSingleton<LoadingMgr>.Instance.LoadResource("04.Models/", "Pc/" + jobname[job] + "-", true, false) as GameObject;
-		if (gameObject == null)
+		GameObject playerObject = BiSingleton<LoadingMgr>.Instance.LoadResource("04.Models/", "Pc/" + jobname[job] + "-", true, false) as GameObject;
+		if (playerObject == null)
 		{
 			return null;
 		}
-		gameObject.GetComponent<Player>().m_IsCalcAbility = false;
-		gameObject.GetComponent<Player>().characterIDX = id;
-		gameObject.GetComponent<Player>().m_enablecontrol = false;
-		gameObject.transform.position = pos;
-		gameObject.transform.eulerAngles = new Vector3(0f, rot, 0f);
-		gameObject.GetComponent<Player>().username = nick;
-		gameObject.AddComponent<CapsuleCollider>();
+		playerObject.GetComponent<Player>().m_IsCalcAbility = false;
+		playerObject.GetComponent<Player>().characterIDX = id;
+		playerObject.GetComponent<Player>().m_enablecontrol = false;
+		playerObject.transform.position = pos;
+		playerObject.transform.eulerAngles = new Vector3(0f, rot, 0f);
+		playerObject.GetComponent<Player>().username = nick;
+		playerObject.AddComponent<CapsuleCollider>();
 		// The capsule is a trigger, so remote players can be detected but never push or block
 		// anyone.
-		gameObject.GetComponent<CapsuleCollider>().isTrigger = true;
-		gameObject.GetComponent<CapsuleCollider>().radius = 0.5f;
-		gameObject.GetComponent<CapsuleCollider>().height = 2f;
-		gameObject.GetComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
-		gameObject.AddComponent<Spline>();
-		gameObject.GetComponent<Spline>().tangentMode = Spline.TangentMode.UseNormalizedTangents;
+		playerObject.GetComponent<CapsuleCollider>().isTrigger = true;
+		playerObject.GetComponent<CapsuleCollider>().radius = 0.5f;
+		playerObject.GetComponent<CapsuleCollider>().height = 2f;
+		playerObject.GetComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
+		playerObject.AddComponent<Spline>();
+		playerObject.GetComponent<Spline>().tangentMode = Spline.TangentMode.UseNormalizedTangents;
 		for (int i = 0; i < 8; i++)
 		{
-			gameObject.GetComponent<Player>().changepartsarray[i] = custume[i];
+			playerObject.GetComponent<Player>().changepartsarray[i] = custume[i];
 		}
-		gameObject.GetComponent<Player>().Load(false);
+		playerObject.GetComponent<Player>().Load(false);
 		GameObject original = Resources.Load("UIItem/UserName") as GameObject;
-		gameObject.GetComponent<Player>().NameObject = (UnityEngine.Object.Instantiate(original) as GameObject);
-		gameObject.GetComponent<Player>().NameObject.GetComponent<UILabel>().text = nick;
-		gameObject.GetComponent<Player>().NameObject.GetComponent<nameTag>().putpos = gameObject.transform.FindChild("HUD");
-		gameObject.GetComponent<Player>().NameObject.layer = LayerMask.NameToLayer("UI");
-		// Scales screen pixels to a 720-pixel-tall UI space. On a 1080-pixel-tall screen num is
+		playerObject.GetComponent<Player>().NameObject = (UnityEngine.Object.Instantiate(original) as GameObject);
+		playerObject.GetComponent<Player>().NameObject.GetComponent<UILabel>().text = nick;
+		playerObject.GetComponent<Player>().NameObject.GetComponent<nameTag>().putpos = playerObject.transform.FindChild("HUD");
+		playerObject.GetComponent<Player>().NameObject.layer = LayerMask.NameToLayer("UI");
+		// Scales screen pixels to a 720-pixel-tall UI space. On a 1080-pixel-tall screen uiScale is
 		// 0.667, so a point 540 px above the centre is placed 360 units up.
-		float num = 720f / (float)Screen.height;
-		Vector3 vector = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(gameObject.transform.position);
+		float uiScale = 720f / (float)Screen.height;
+		Vector3 namePosition = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(playerObject.transform.position);
 		// Screen points are measured from the bottom-left corner, while the name root is centred,
 		// so half the screen size is subtracted before scaling.
-		vector = new Vector3(vector.x - (float)Screen.width * 0.5f, vector.y - (float)Screen.height * 0.5f, 10f) * num;
-		gameObject.GetComponent<Player>().NameObject.transform.parent = BiSingleton<UIMgr>.Instance.nameRoot;
-		gameObject.GetComponent<Player>().NameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject.GetComponent<Player>().NameObject.transform.localPosition = vector;
+		namePosition = new Vector3(namePosition.x - (float)Screen.width * 0.5f, namePosition.y - (float)Screen.height * 0.5f, 10f) * uiScale;
+		playerObject.GetComponent<Player>().NameObject.transform.parent = BiSingleton<UIMgr>.Instance.nameRoot;
+		playerObject.GetComponent<Player>().NameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+		playerObject.GetComponent<Player>().NameObject.transform.localPosition = namePosition;
 		// This sets the depth on the loaded prefab itself, not on the new instance, so it affects
 		// tags created after this one.
 		original.GetComponent<UIWidget>().depth = -1;
@@ -1398,9 +1397,9 @@ public class gamemanager : MonoBehaviour
 		// can find it and destroy it later.
 		if (Networker.Instance.players.ContainsKey(id))
 		{
-			Networker.Instance.players[id].gameObject = gameObject;
+			Networker.Instance.players[id].gameObject = playerObject;
 		}
-		return gameObject.GetComponent<Player>();
+		return playerObject.GetComponent<Player>();
 	}
 
 	public void StartSendRaidBossHItDamage()
@@ -1531,12 +1530,12 @@ public class gamemanager : MonoBehaviour
 		playerBinaryData.custume[7] = characterListCharacterInfo.RightWeaponCode;
 		playerBinaryData.custume[3] = characterListCharacterInfo.ShoulderItemCode;
 		playerBinaryData.custume[5] = characterListCharacterInfo.UpperItemCode;
-		List<int> list = new List<int>();
+		List<int> activeCodes = new List<int>();
 		if (NetDataManager.Instance.myActiveSkillCode.ContainsKey(type))
 		{
 			for (int j = 0; j < NetDataManager.Instance.myActiveSkillCode[type].Count; j++)
 			{
-				list.Add(NetDataManager.Instance.myActiveSkillCode[type][j]);
+				activeCodes.Add(NetDataManager.Instance.myActiveSkillCode[type][j]);
 			}
 		}
 		else
@@ -1544,49 +1543,49 @@ public class gamemanager : MonoBehaviour
 			// A job with no active skills known gets four empty slots.
 			for (int k = 0; k < 4; k++)
 			{
-				list.Add(0);
+				activeCodes.Add(0);
 			}
 		}
 		for (int l = 0; l < 4; l++)
 		{
 			playerBinaryData.activeskills[l] = 0;
 		}
-		for (int m = 0; m < list.Count; m++)
+		for (int m = 0; m < activeCodes.Count; m++)
 		{
-			if (list[m] == 0)
+			if (activeCodes[m] == 0)
 			{
 				continue;
 			}
-			skillinfo skill = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(list[m]);
+			skillinfo skill = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(activeCodes[m]);
 			// The level falls back to 1 when the skill data or its code cannot be found.
-			int num = 1;
+			int skillLevel = 1;
 			if (skill != null)
 			{
 				for (int n = 0; n < NetDataManager.Instance.myActiveSkillCode[type].Count; n++)
 				{
 					if (skill.id == NetDataManager.Instance.myActiveSkillCode[type][n])
 					{
-						num = NetDataManager.Instance.myActiveSkillLevel[type][n];
+						skillLevel = NetDataManager.Instance.myActiveSkillLevel[type][n];
 						break;
 					}
 				}
 			}
 			// m indexes the four active slots, so a list longer than four would go past the
 			// arrays.
-			playerBinaryData.activeskills[m] = (short)list[m];
-			playerBinaryData.activeskillsLevel[m] = (byte)num;
+			playerBinaryData.activeskills[m] = (short)activeCodes[m];
+			playerBinaryData.activeskillsLevel[m] = (byte)skillLevel;
 		}
-		List<int> list2 = new List<int>();
+		List<int> passiveCodes = new List<int>();
 		if (NetDataManager.Instance.myPasiveSkillCode.ContainsKey(type))
 		{
-			for (int num2 = 0; num2 < NetDataManager.Instance.myPasiveSkillCode[type].Count; num2++)
+			for (int i = 0; i < NetDataManager.Instance.myPasiveSkillCode[type].Count; i++)
 			{
-				list2.Add(NetDataManager.Instance.myPasiveSkillCode[type][num2]);
+				passiveCodes.Add(NetDataManager.Instance.myPasiveSkillCode[type][i]);
 			}
 		}
-		for (int num3 = 0; num3 < list2.Count; num3++)
+		for (int i = 0; i < passiveCodes.Count; i++)
 		{
-			playerBinaryData.passiveskills[num3] = (short)list2[num3];
+			playerBinaryData.passiveskills[i] = (short)passiveCodes[i];
 		}
 		Net.PacketCharacterStatusAns characterState = NetDataManager.Instance.GetCharacterState(characterListCharacterInfo.CharacterIDX);
 		playerBinaryData.userData = new Net.CharacterBinaryData(characterState);
@@ -1641,10 +1640,10 @@ public class gamemanager : MonoBehaviour
 		{
 			return;
 		}
-		PlayerBinaryData obj = MakeBinaryInfo(Instance.localplayer.player);
-		PartnerBinaryData obj2 = MakeBinaryInfoPet();
+		PlayerBinaryData playerData = MakeBinaryInfo(Instance.localplayer.player);
+		PartnerBinaryData partnerData = MakeBinaryInfoPet();
 		byte b = 0;
-		if (obj.IsDiff(Instance.playerbindata) || obj2.IsDiff(Instance.petbindata))
+		if (playerData.IsDiff(Instance.playerbindata) || partnerData.IsDiff(Instance.petbindata))
 		{
 			// Type 3 sends both buffers together, even when only one of them changed.
 			b = 3;
@@ -1653,15 +1652,15 @@ public class gamemanager : MonoBehaviour
 		{
 			Net.PacketAccounSetBINReq packetAccounSetBINReq = new Net.PacketAccounSetBINReq();
 			packetAccounSetBINReq.Type = b;
-			byte[] array = obj.serialize();
-			byte[] array2 = obj2.serialize();
-			Buffer.BlockCopy(array, 0, packetAccounSetBINReq.buffer, 0, array.Length);
-			Buffer.BlockCopy(array2, 0, packetAccounSetBINReq.partnerBuffer, 0, array2.Length);
+			byte[] playerBuffer = playerData.serialize();
+			byte[] partnerBuffer = partnerData.serialize();
+			Buffer.BlockCopy(playerBuffer, 0, packetAccounSetBINReq.buffer, 0, playerBuffer.Length);
+			Buffer.BlockCopy(partnerBuffer, 0, packetAccounSetBINReq.partnerBuffer, 0, partnerBuffer.Length);
 			Networker.Instance.mIOCPClient.send(packetAccounSetBINReq);
 			// The new snapshots are kept only after the send, so a later call compares against
 			// what was sent.
-			Instance.playerbindata = obj;
-			Instance.petbindata = obj2;
+			Instance.playerbindata = playerData;
+			Instance.petbindata = partnerData;
 		}
 	}
 
@@ -1779,10 +1778,10 @@ public class gamemanager : MonoBehaviour
 			{
 				if (Instance.skillinfoList[j] != null)
 				{
-					GameObject gameObject = new GameObject();
-					gameObject.AddComponent<TestUserSlotSkillInfo>();
-					gameObject.GetComponent<TestUserSlotSkillInfo>().SetData(Instance.skillinfoList[j]);
-					gameObject.name = new StringBuilder().AppendFormat("_TestUserSlotSkillInfo_{0}", j).ToString();
+					GameObject slotInfoObject = new GameObject();
+					slotInfoObject.AddComponent<TestUserSlotSkillInfo>();
+					slotInfoObject.GetComponent<TestUserSlotSkillInfo>().SetData(Instance.skillinfoList[j]);
+					slotInfoObject.name = new StringBuilder().AppendFormat("_TestUserSlotSkillInfo_{0}", j).ToString();
 				}
 			}
 		}
@@ -1834,11 +1833,11 @@ public class gamemanager : MonoBehaviour
 		{
 			if (Instance.skillinfoList[i] != null)
 			{
-				float num = Instance.localplayer.m_fDecCoolDown * 0.01f;
+				float decRate = Instance.localplayer.m_fDecCoolDown * 0.01f;
 				// Cuts cooldown by m_fDecCoolDown percent. A 10 s skill with 20 becomes 10 - 10 ×
 				// 0.2 = 8 s.
-				float num2 = Instance.skillinfoList[i].Cooltime - Instance.skillinfoList[i].Cooltime * num;
-				mCoolTime.Add(Instance.skillinfoList[i].engname, new CoolTime(num2, true));
+				float skillCoolTime = Instance.skillinfoList[i].Cooltime - Instance.skillinfoList[i].Cooltime * decRate;
+				mCoolTime.Add(Instance.skillinfoList[i].engname, new CoolTime(skillCoolTime, true));
 			}
 		}
 	}
@@ -1909,32 +1908,32 @@ public class gamemanager : MonoBehaviour
 			{
 				continue;
 			}
-			Transform transform = item.Value.button.transform;
-			if (transform.FindChild("CoolTimeIconImage") != null)
+			Transform buttonTransform = item.Value.button.transform;
+			if (buttonTransform.FindChild("CoolTimeIconImage") != null)
 			{
-				UISprite component = transform.FindChild("CoolTimeIconImage").GetComponent<UISprite>();
+				UISprite coolTimeIcon = buttonTransform.FindChild("CoolTimeIconImage").GetComponent<UISprite>();
 				// Fill shows the share left. 3 s remaining of 8 s gives 0.375. maxCoolTime must
 				// not be 0.
 				float fillAmount = item.Value.currentCoolTime / item.Value.maxCoolTime;
-				component.fillAmount = fillAmount;
+				coolTimeIcon.fillAmount = fillAmount;
 			}
-			Transform transform2 = transform.FindChild("Screen");
+			Transform screenEffect = buttonTransform.FindChild("Screen");
 			// The animation plays once per reset of isEffectShow, not every frame.
-			if (transform2 != null && !item.Value.isEffectShow)
+			if (screenEffect != null && !item.Value.isEffectShow)
 			{
 				item.Value.isEffectShow = true;
-				if (transform2.animation != null && transform2.animation.GetClip("skill1_cooldowndone") != null)
+				if (screenEffect.animation != null && screenEffect.animation.GetClip("skill1_cooldowndone") != null)
 				{
 					// A clip already playing is rewound to 0 so it restarts instead of carrying
 					// on.
-					if (transform2.animation.IsPlaying("skill1_cooldowndone"))
+					if (screenEffect.animation.IsPlaying("skill1_cooldowndone"))
 					{
-						transform2.animation["skill1_cooldowndone"].time = 0f;
-						transform2.animation.Play("skill1_cooldowndone");
+						screenEffect.animation["skill1_cooldowndone"].time = 0f;
+						screenEffect.animation.Play("skill1_cooldowndone");
 					}
 					else
 					{
-						transform2.animation.Play("skill1_cooldowndone");
+						screenEffect.animation.Play("skill1_cooldowndone");
 					}
 				}
 			}
@@ -2062,18 +2061,18 @@ public class gamemanager : MonoBehaviour
 			UnityEngine.Object.Destroy(Instance.localplayer.gameObject);
 			Instance.localplayer = null;
 			Instance.CharacterPartsReset(index);
-			GameObject gameObject = BiSingleton<LoadingMgr>.Instance.LoadResourceDirectAB("04.Models/", "Pc/" + Instance.jobname[Instance.m_selectedcharacter] + "-", true, false) as GameObject;
-			Player component = gameObject.GetComponent<Player>();
-			CharacterController characterController = gameObject.AddComponent<CharacterController>();
+			GameObject playerObject = BiSingleton<LoadingMgr>.Instance.LoadResourceDirectAB("04.Models/", "Pc/" + Instance.jobname[Instance.m_selectedcharacter] + "-", true, false) as GameObject;
+			Player player = playerObject.GetComponent<Player>();
+			CharacterController characterController = playerObject.AddComponent<CharacterController>();
 			characterController.center = new Vector3(0f, 1f, 0f);
 			characterController.radius = 0.5f;
 			characterController.height = 2f;
 			for (int i = 0; i < 8; i++)
 			{
-				component.changepartsarray[i] = Instance.localplayerparts[i];
+				player.changepartsarray[i] = Instance.localplayerparts[i];
 			}
-			component.Load(false);
-			Instance.localplayer = component;
+			player.Load(false);
+			Instance.localplayer = player;
 			Instance.localplayer.transform.position = position;
 			Instance.localplayer.transform.rotation = rotation;
 		}
@@ -2554,9 +2553,9 @@ public class gamemanager : MonoBehaviour
 	public Vector3 RotatePosition(Vector3 orgVec, Vector3 tarVec, float angle)
 	{
 		Vector3 result = default(Vector3);
-		float num = angle * (float)Math.PI / 180f;
-		float x = (tarVec.x - orgVec.x) * Mathf.Cos(num) - (tarVec.z - orgVec.z) * Mathf.Sin(num) + orgVec.x;
-		float z = (tarVec.x - orgVec.x) * Mathf.Sin(num) + (tarVec.z - orgVec.z) * Mathf.Cos(num) + orgVec.z;
+		float radian = angle * (float)Math.PI / 180f;
+		float x = (tarVec.x - orgVec.x) * Mathf.Cos(radian) - (tarVec.z - orgVec.z) * Mathf.Sin(radian) + orgVec.x;
+		float z = (tarVec.x - orgVec.x) * Mathf.Sin(radian) + (tarVec.z - orgVec.z) * Mathf.Cos(radian) + orgVec.z;
 		result = new Vector3(x, tarVec.y, z);
 		return result;
 	}
@@ -2943,31 +2942,31 @@ public class gamemanager : MonoBehaviour
 	{
 		if (!(attacker == null) && Instance.statsList.Count != 0)
 		{
-			Player component = attacker.GetComponent<Player>();
-			Pet component2 = attacker.GetComponent<Pet>();
+			Player attackerPlayer = attacker.GetComponent<Player>();
+			Pet attackerPet = attacker.GetComponent<Pet>();
 			int instanceID = attacker.GetInstanceID();
-			if (component2 != null)
+			if (attackerPet != null)
 			{
-				StatsData statsData = GetStatsData(component2.m_Data.ID, component2.m_eTeam, instanceID);
+				StatsData statsData = GetStatsData(attackerPet.m_Data.ID, attackerPet.m_eTeam, instanceID);
 				if (statsData != null)
 				{
 					statsData.damage += Convert.ToDouble(damage);
 				}
-				else if (component2.m_SummonerId != 0)
+				else if (attackerPet.m_SummonerId != 0)
 				{
-					StatsData statsData2 = FindStatsDataByPetCode(component2.m_SummonerId, component2.m_eTeam);
-					if (statsData2 != null)
+					StatsData summonerStats = FindStatsDataByPetCode(attackerPet.m_SummonerId, attackerPet.m_eTeam);
+					if (summonerStats != null)
 					{
-						statsData2.damage += Convert.ToDouble(damage);
+						summonerStats.damage += Convert.ToDouble(damage);
 					}
 				}
 			}
-			else if ((bool)component)
+			else if ((bool)attackerPlayer)
 			{
-				StatsData statsData3 = GetStatsData(component.player, component.m_eTeam, instanceID);
-				if (statsData3 != null)
+				StatsData statsData = GetStatsData(attackerPlayer.player, attackerPlayer.m_eTeam, instanceID);
+				if (statsData != null)
 				{
-					statsData3.damage += Convert.ToDouble(damage);
+					statsData.damage += Convert.ToDouble(damage);
 				}
 			}
 		}
