@@ -80,7 +80,7 @@ public class Tartos : Enemy
 
 	private void OnSkill_01()
 	{
-		int num = 0;
+		int effectIndex = 0;
 		Transform[] effectposition = GetComponent<EffectChild>().effectposition;
 		string[] effects = GetComponent<EffectChild>().effects;
 		bossskill skillAni = m_skills.getskillfromanimation("skill01");
@@ -91,7 +91,7 @@ public class Tartos : Enemy
 		{
 			lookenemy(maxDistanceSkillTargets.gameObject);
 		}
-		GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[num], effectposition[num].position, effectposition[num].rotation, true);
+		GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[effectIndex], effectposition[effectIndex].position, effectposition[effectIndex].rotation, true);
 		// The projectile reads its damage and direction from Shooter in Start, so it must be set
 		// right after spawning.
 		effect.GetComponent<Tartos_Skill01>().Shooter = base.gameObject;
@@ -101,25 +101,25 @@ public class Tartos : Enemy
 	private void OnSkill_02()
 	{
 		bossskill skillAni = m_skills.getskillfromanimation("skill02");
-		int num = 2;
+		int effectIndex = 2;
 		Transform[] effectposition = GetComponent<EffectChild>().effectposition;
 		string[] effects = GetComponent<EffectChild>().effects;
 		if (skillAni != null && skillAni.mobskilldata != null)
 		{
-			float num2 = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+			float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
 			List<Actor> distanceActors = BiSingleton<ZoneMng>.Instance.GetDistanceActors(this, skillAni.mobskilldata.SearchRange);
 			for (int i = 0; i < distanceActors.Count; i++)
 			{
 				// Uses the third effect slot; one ground effect is spawned per actor found in
 				// SearchRange.
-				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[num], effectposition[num].position, effectposition[num].rotation, true);
+				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[effectIndex], effectposition[effectIndex].position, effectposition[effectIndex].rotation, true);
 				effect.layer = LayerMask.NameToLayer("GoInDungeon");
 				// Lifted 0.1 units so the effect sits just above the target's ground position.
 				effect.transform.position = distanceActors[i].transform.position + new Vector3(0f, 0.1f, 0f);
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num2, -distanceActors[i].transform.forward);
+				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, -distanceActors[i].transform.forward);
 				bool isCri = false;
-				skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(num2, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+				skillDamageInfo.Damage = distanceActors[i].GetDamageCalc(damage, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 				distanceActors[i].OnSkillDameage(skillDamageInfo, true, true);
 			}
 		}

@@ -57,11 +57,11 @@ public class Viper : Enemy
 			{
 				for (int i = 0; i < distanceActors.Count; i++)
 				{
-					float num = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+					float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 					bool isCri = false;
-					skillDamageInfo.Damage = distanceActors[i].GetComponent<Actor>().GetDamageCalc(num, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+					skillDamageInfo.Damage = distanceActors[i].GetComponent<Actor>().GetDamageCalc(damage, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 					distanceActors[i].GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 				}
 			}
@@ -74,18 +74,18 @@ public class Viper : Enemy
 		if (index == 2)
 		{
 			// Index 2 reads the skill02 data, so it does exactly the same as index 1.
-			bossskill skillAni2 = m_skills.getskillfromanimation("skill02");
-			List<Actor> distanceActors2 = BiSingleton<ZoneMng>.Instance.GetDistanceActors(this, 8f);
-			if (skillAni2 != null && skillAni2.mobskilldata != null)
+			bossskill skillAni = m_skills.getskillfromanimation("skill02");
+			List<Actor> distanceActors = BiSingleton<ZoneMng>.Instance.GetDistanceActors(this, 8f);
+			if (skillAni != null && skillAni.mobskilldata != null)
 			{
-				for (int j = 0; j < distanceActors2.Count; j++)
+				for (int j = 0; j < distanceActors.Count; j++)
 				{
-					float num2 = (float)m_fWeaponDamage * skillAni2.mobskilldata.damagerate * 0.01f;
-					SkillDamageInfo skillDamageInfo2 = new SkillDamageInfo();
-					skillDamageInfo2.Set(skillAni2, base.gameObject, m_eTeam, num2, base.gameObject.transform.forward);
-					bool isCri2 = false;
-					skillDamageInfo2.Damage = distanceActors2[j].GetComponent<Actor>().GetDamageCalc(num2, ref isCri2, skillDamageInfo2.DamageType, base.gameObject, skillDamageInfo2.eEffectType, skillDamageInfo2.nEffectLifeTime, skillDamageInfo2.nEffectValue);
-					distanceActors2[j].GetComponent<Actor>().OnSkillDameage(skillDamageInfo2, true, true);
+					float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
+					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
+					bool isCri = false;
+					skillDamageInfo.Damage = distanceActors[j].GetComponent<Actor>().GetDamageCalc(damage, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+					distanceActors[j].GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 				}
 			}
 			else

@@ -82,11 +82,11 @@ public class Wraith : Enemy
 		{
 			// Active buff rate adds percentage points, e.g. damagerate 120 plus 30 gives weapon
 			// damage * 1.5.
-			float num = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+			float damage = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 			SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-			skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+			skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 			bool isCri = false;
-			skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(num, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+			skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(damage, ref isCri, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 			m_target.GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 			// The beam spawns only when the damage lands; without a target there is neither damage
 			// nor beam.

@@ -28,9 +28,9 @@ public class Zombie : Enemy
 			// event fires.
 			if (Vector3.Distance(base.transform.position, m_target.gameObject.transform.position) <= skillAni.mobskilldata.SearchRange)
 			{
-				float num = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+				float damage = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 				// Damage goes to the target without a GetDamageCalc pass, unlike the other
 				// enemies.
 				m_target.GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
