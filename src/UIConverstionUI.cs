@@ -68,13 +68,13 @@ public class GuideDialog : UIContainer
                 // Clamped to at least 1 so the delay stays finite. At 40 each character waits
                 // 0.025 s, and 0.1 s after '.', newline, '!' or '?'.
                 m_charsPerSecond = Mathf.Max(1f, this.m_charsPerSecond);
-                float num = 1f / this.m_charsPerSecond;
+                float delay = 1f / this.m_charsPerSecond;
                 char c = this.m_LstTalk[this.m_IndexTalk][this.mOffset];
                 if (c == '.' || c == '\n' || c == '!' || c == '?')
                 {
-                    num *= 4f;
+                    delay *= 4f;
                 }
-                this.mNextChar = RealTime.time + num;
+                this.mNextChar = RealTime.time + delay;
 
                 // The pre-increment shows the character just timed.
                 this.m_TutorialController.SetTalk(this.m_LstTalk[this.m_IndexTalk].Substring(0, ++this.mOffset));

@@ -25,10 +25,10 @@ private void Update() {
 /// scaleHeight is set.
 /// </summary>
 public void UpdateScale() {
-    float num = 1.7777778f;
-    float num2 = (float)Screen.width / (float)Screen.height;
-    float num3 = num2 / num;
-    float y = scaleHeight ? num3 : 1f;
-    base.transform.localScale = new Vector3(num3, y, num3);
+    float baseAspect = 1.7777778f;
+    float screenAspect = (float)Screen.width / (float)Screen.height;
+    float factor = screenAspect / baseAspect;
+    float y = scaleHeight ? factor : 1f;
+    base.transform.localScale = new Vector3(factor, y, factor);
 }
 }

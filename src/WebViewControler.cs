@@ -116,15 +116,15 @@ public void Init(string keyName) {
 /// </summary>
 private Rect GetViewRect() {
     Vector3[] localCorners = mUIPanel.localCorners;
-    float num = (float)Screen.height / 720f;
-    float num2 = (float)Screen.width / 1280f;
+    float heightScale = (float)Screen.height / 720f;
+    float widthScale = (float)Screen.width / 1280f;
     Vector3 position = base.transform.position;
     position = BiSingleton<UIMgr>.Instance.currentCamera.WorldToScreenPoint(position);
     // WorldToScreenPoint measures y from the bottom, while the web view margins use a top-left
     // origin, so y is flipped.
     position.y = (float)Screen.height - position.y;
-    float x = Mathf.Abs(localCorners[2].x - localCorners[0].x) * num2;
-    float y = Mathf.Abs(localCorners[2].y - localCorners[0].y) * num;
+    float x = Mathf.Abs(localCorners[2].x - localCorners[0].x) * widthScale;
+    float y = Mathf.Abs(localCorners[2].y - localCorners[0].y) * heightScale;
     float x2 = position.x - x / 2f;
     float y2 = position.y - y / 2f;
     return new Rect(x2, y2, x, y);
@@ -184,28 +184,28 @@ public void Close() {
 /// </summary>
 public static string ToJSonCode(System.Type type, object[] data) {
     System.Reflection.FieldInfo[] fields = type.GetFields();
-    string[] array = new string[fields.Length];
+    string[] pairs = new string[fields.Length];
     for (int i = 0;i < fields.Length; i++)     {
-        array[i] += "\"" + fields[i].Name.ToString() + "\":\"";
+        pairs[i] += "\"" + fields[i].Name.ToString() + "\":\"";
     }
     for (int j = 0;j < data.Length; j++)     {
         for (int k = 0;k < fields.Length; k++)         {
             object value = fields[k].GetValue(data[j]);
-            array[k] += value.ToString();
+            pairs[k] += value.ToString();
         }
         if (j != data.Length - 1) {
             for (int l = 0;l < fields.Length; l++) {
-                array[l] += ",";
+                pairs[l] += ",";
             }
         }
     }
     for (int m = 0;m < fields.Length; m++)     {
-        array[m] += "\"";
+        pairs[m] += "\"";
     }
     string text = string.Empty;
-    for (int n = 0;n < array.Length; n++)     {
-        text += array[n];
-        if (n != array.Length - 1) {
+    for (int n = 0;n < pairs.Length; n++)     {
+        text += pairs[n];
+        if (n != pairs.Length - 1) {
             text += ",";
         }
     }
