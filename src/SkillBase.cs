@@ -744,8 +744,8 @@ internal class SkillBase : TextureLoader
                     {
                         if (NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][k] != 0)
                         {
-                            skillinfo info2 = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][k]);
-                            if (info == info2)
+                            skillinfo ownedInfo = DataLoader.m_CharacterSkill.GetCharacterSkill().GetSkill(NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][k]);
+                            if (info == ownedInfo)
                             {
                                 notOwned = false;
                                 break;
@@ -1164,8 +1164,8 @@ internal class SkillBase : TextureLoader
                 }
                 else
                 {
-                    StringBuilder builder2 = new StringBuilder().AppendFormat(_intro, new object[] { _info.nEffectValue[0], _info.nEffectValue[1], _info.nEffectValue[2] });
-                    string wordText = builder2.ToString();
+                    StringBuilder builder = new StringBuilder().AppendFormat(_intro, new object[] { _info.nEffectValue[0], _info.nEffectValue[1], _info.nEffectValue[2] });
+                    string wordText = builder.ToString();
                     labelRoot.FindChild("Status/Word").GetComponent<UILabel>().text = wordText;
                 }
             }
