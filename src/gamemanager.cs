@@ -1170,13 +1170,13 @@ public class gamemanager : MonoBehaviour
 	}
 	public CharacterPushType getpushdata(Job_Type job, string action)
 	{
-		Dictionary<string, CharacterPushType> value;
-		if (m_characterpushtype.TryGetValue(job, out value))
+		Dictionary<string, CharacterPushType> pushTypes;
+		if (m_characterpushtype.TryGetValue(job, out pushTypes))
 		{
-			CharacterPushType value2;
-			if (value.TryGetValue(action, out value2))
+			CharacterPushType pushType;
+			if (pushTypes.TryGetValue(action, out pushType))
 			{
-				return value2;
+				return pushType;
 			}
 			return null;
 		}
@@ -2365,14 +2365,14 @@ public class gamemanager : MonoBehaviour
 	{
 		if ((bool)gameObject)
 		{
-			Pet component = gameObject.GetComponent<Pet>();
-			if ((bool)component)
+			Pet pet = gameObject.GetComponent<Pet>();
+			if ((bool)pet)
 			{
 				if (TestManager.Instance.AITest)
 				{
-					return component.GetComponent<PetAI2>().skillList[index];
+					return pet.GetComponent<PetAI2>().skillList[index];
 				}
-				return component.GetComponent<PetAI>().skillList[index];
+				return pet.GetComponent<PetAI>().skillList[index];
 			}
 		}
 		return null;
@@ -2382,18 +2382,18 @@ public class gamemanager : MonoBehaviour
 	{
 		if (TestManager.Instance.AITest)
 		{
-			PetAI2 component = gameObject.GetComponent<PetAI2>();
-			if (component != null)
+			PetAI2 ai = gameObject.GetComponent<PetAI2>();
+			if (ai != null)
 			{
-				return component.skillList;
+				return ai.skillList;
 			}
 		}
 		else
 		{
-			PetAI component2 = gameObject.GetComponent<PetAI>();
-			if (component2 != null)
+			PetAI ai = gameObject.GetComponent<PetAI>();
+			if (ai != null)
 			{
-				return component2.skillList;
+				return ai.skillList;
 			}
 		}
 		return null;
@@ -2442,18 +2442,18 @@ public class gamemanager : MonoBehaviour
 		{
 			if (TestManager.Instance.AITest)
 			{
-				PlayerAI2 component = gameObject.GetComponent<PlayerAI2>();
-				if (component != null)
+				PlayerAI2 ai = gameObject.GetComponent<PlayerAI2>();
+				if (ai != null)
 				{
-					component.addskill(skillName);
+					ai.addskill(skillName);
 				}
 			}
 			else
 			{
-				PlayerAi component2 = gameObject.GetComponent<PlayerAi>();
-				if (component2 != null)
+				PlayerAi ai = gameObject.GetComponent<PlayerAi>();
+				if (ai != null)
 				{
-					component2.addskill(skillName);
+					ai.addskill(skillName);
 				}
 			}
 		}
@@ -2465,18 +2465,18 @@ public class gamemanager : MonoBehaviour
 		{
 			if (TestManager.Instance.AITest)
 			{
-				PlayerAI2 component = gameObject.GetComponent<PlayerAI2>();
-				if (component != null)
+				PlayerAI2 ai = gameObject.GetComponent<PlayerAI2>();
+				if (ai != null)
 				{
-					component.sortskill();
+					ai.sortskill();
 				}
 			}
 			else
 			{
-				PlayerAi component2 = gameObject.GetComponent<PlayerAi>();
-				if (component2 != null)
+				PlayerAi ai = gameObject.GetComponent<PlayerAi>();
+				if (ai != null)
 				{
-					component2.sortskill();
+					ai.sortskill();
 				}
 			}
 		}
@@ -2488,18 +2488,18 @@ public class gamemanager : MonoBehaviour
 		{
 			if (TestManager.Instance.AITest)
 			{
-				PlayerAI2 component = gameObject.GetComponent<PlayerAI2>();
-				if (component != null)
+				PlayerAI2 ai = gameObject.GetComponent<PlayerAI2>();
+				if (ai != null)
 				{
-					return component.skills;
+					return ai.skills;
 				}
 			}
 			else
 			{
-				PlayerAi component2 = gameObject.GetComponent<PlayerAi>();
-				if (component2 != null)
+				PlayerAi ai = gameObject.GetComponent<PlayerAi>();
+				if (ai != null)
 				{
-					return component2.skills;
+					return ai.skills;
 				}
 			}
 		}
@@ -2528,18 +2528,18 @@ public class gamemanager : MonoBehaviour
 		{
 			if (TestManager.Instance.AITest)
 			{
-				PlayerAI2 component = gameObject.GetComponent<PlayerAI2>();
-				if (component != null)
+				PlayerAI2 ai = gameObject.GetComponent<PlayerAI2>();
+				if (ai != null)
 				{
-					return component.checkvisibleattack();
+					return ai.checkvisibleattack();
 				}
 			}
 			else
 			{
-				PlayerAi component2 = gameObject.GetComponent<PlayerAi>();
-				if (component2 != null)
+				PlayerAi ai = gameObject.GetComponent<PlayerAi>();
+				if (ai != null)
 				{
-					return component2.checkvisibleattack();
+					return ai.checkvisibleattack();
 				}
 			}
 		}
@@ -2564,10 +2564,10 @@ public class gamemanager : MonoBehaviour
 	{
 		if (Instance.LocalFriendPlayer != null)
 		{
-			PlayerAI2 component = Instance.LocalFriendPlayer.GetComponent<PlayerAI2>();
-			if (component != null)
+			PlayerAI2 ai = Instance.LocalFriendPlayer.GetComponent<PlayerAI2>();
+			if (ai != null)
 			{
-				component.parent = parent;
+				ai.parent = parent;
 			}
 		}
 	}
@@ -2589,9 +2589,9 @@ public class gamemanager : MonoBehaviour
 	{
 		try
 		{
-			UILabel component = trans.FindChild(objname).GetComponent<UILabel>();
-			component.text = BiLocalization.Get(key);
-			component.overflowMethod = UILabel.Overflow.ShrinkContent;
+			UILabel label = trans.FindChild(objname).GetComponent<UILabel>();
+			label.text = BiLocalization.Get(key);
+			label.overflowMethod = UILabel.Overflow.ShrinkContent;
 		}
 		catch (Exception)
 		{
@@ -2863,11 +2863,11 @@ public class gamemanager : MonoBehaviour
 			{
 				if (Instance.battlePlayer.m_lstPet[j] != null)
 				{
-					PetData data2 = DataLoader.m_PetDataList.GetData(Instance.battlePlayer.m_lstPet[j].code);
-					int lv2 = Instance.battlePlayer.m_lstPet[j].Lv;
-					// data2 is passed without a null check; a pet code missing from the table
+					PetData data = DataLoader.m_PetDataList.GetData(Instance.battlePlayer.m_lstPet[j].code);
+					int lv = Instance.battlePlayer.m_lstPet[j].Lv;
+					// data is passed without a null check; a pet code missing from the table
 					// reaches AddStatsData as null.
-					AddStatsData(E_TEAM.Red, data2, lv2);
+					AddStatsData(E_TEAM.Red, data, lv);
 				}
 			}
 		}
@@ -2875,11 +2875,11 @@ public class gamemanager : MonoBehaviour
 		{
 			for (int k = 0; k < Instance.m_CrusaderData.enemyCode.Length; k++)
 			{
-				PetData data3 = DataLoader.m_PetDataList.GetData(Instance.m_CrusaderData.enemyCode[k]);
-				if (data3 != null)
+				PetData data = DataLoader.m_PetDataList.GetData(Instance.m_CrusaderData.enemyCode[k]);
+				if (data != null)
 				{
 					int enemyLV = Instance.m_CrusaderData.enemyLV;
-					AddStatsData(E_TEAM.Red, data3, enemyLV);
+					AddStatsData(E_TEAM.Red, data, enemyLV);
 				}
 			}
 		}
