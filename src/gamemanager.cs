@@ -1157,16 +1157,16 @@ public class gamemanager : MonoBehaviour
 	/// </summary>
 	public string getparam(string type, string param)
 	{
-		string text = param.Remove(0, type.Length + 1);
-		if (text.Length == 0)
+		string value = param.Remove(0, type.Length + 1);
+		if (value.Length == 0)
 		{
 			return "0";
 		}
-		if (text == " ")
+		if (value == " ")
 		{
 			return "0";
 		}
-		return text;
+		return value;
 	}
 	public CharacterPushType getpushdata(Job_Type job, string action)
 	{
@@ -1196,13 +1196,13 @@ public class gamemanager : MonoBehaviour
 		streamReader.ReadLine();
 		while (true)
 		{
-			string text = streamReader.ReadLine();
-			if (text == null)
+			string line = streamReader.ReadLine();
+			if (line == null)
 			{
 				break;
 			}
 			CharacterPushType characterPushType = new CharacterPushType();
-			characterPushType.read(text);
+			characterPushType.read(line);
 			if (m_characterpushtype.ContainsKey(characterPushType.job))
 			{
 				m_characterpushtype[characterPushType.job].Add(characterPushType.Action, characterPushType);
@@ -1229,13 +1229,13 @@ public class gamemanager : MonoBehaviour
 		streamReader.ReadLine();
 		while (true)
 		{
-			string text = streamReader.ReadLine();
-			if (text == null)
+			string line = streamReader.ReadLine();
+			if (line == null)
 			{
 				break;
 			}
 			Item item = new Item();
-			item.read(text);
+			item.read(line);
 			itemlist.Add(item.id, item);
 		}
 		stream.Close();
@@ -1260,8 +1260,8 @@ public class gamemanager : MonoBehaviour
 	/// </summary>
 	private int SortOhterPlayer(OtherPlayer lhs, OtherPlayer rhs)
 	{
-		Vector3 vector = new Vector3(localplayer.transform.position.x, 0f, localplayer.transform.position.z);
-		return Vector3.Distance(vector, new Vector3(lhs.position.x, 0f, lhs.position.z)).CompareTo(Vector3.Distance(vector, new Vector3(rhs.position.x, 0f, rhs.position.z)));
+		Vector3 playerPosition = new Vector3(localplayer.transform.position.x, 0f, localplayer.transform.position.z);
+		return Vector3.Distance(playerPosition, new Vector3(lhs.position.x, 0f, lhs.position.z)).CompareTo(Vector3.Distance(playerPosition, new Vector3(rhs.position.x, 0f, rhs.position.z)));
 	}
 
 	/// <summary>
