@@ -60,9 +60,9 @@ public static class ForgeHarness
 		// The previous test's popups are closed (UIMgr and the other singletons live on, as in the game).
 		UIMgr ui = UnityEngine.Object.FindObjectOfType(typeof(UIMgr)) as UIMgr;
 		if (ui != null) ui.CloseAllPopup();
-		Start("Forge17", Path.Combine(Path.GetTempPath(), "forge17-data"), Log);
+		Start("ForgeBench", Path.Combine(Path.GetTempPath(), "forgebench-data"), Log);
 		Acc = NewAccount("forge", "Smith");
-		Load("Forge17");
+		Load("ForgeBench");
 		SignIn(Acc);
 		InTown(false);
 	}

@@ -20,14 +20,14 @@ public static class PartnerBench
 	public static void Boot(Action<GameServer.Account> setup = null)
 	{
 		Log = new StringWriter();
-		ForgeHarness.Start("Partner18", Path.Combine(Path.GetTempPath(), "partner18-data-" + Environment.ProcessId), Log);
+		ForgeHarness.Start("PartnerBench", Path.Combine(Path.GetTempPath(), "partnerbench-data-" + Environment.ProcessId), Log);
 		if (Directory.Exists(Engine.DataPath)) Directory.Delete(Engine.DataPath, true);
 		UnityEngine.PlayerPrefs.DeleteAll();   // a fresh device
 		s_Boots++;
 		Acc = ForgeHarness.NewAccount("partner", "Tamer");
 		// What the account has earned before this run (clan level, partners from the shop), as its server state.
 		if (setup != null) lock (GameServer.World.Sync) setup(Acc);
-		ForgeHarness.Load("Partner18");
+		ForgeHarness.Load("PartnerBench");
 		ForgeHarness.SignIn(Acc);
 		// Town() does what GameUI's Btn_Partner / Btn_Illust / Btn_Shop do: OpenPopUp("PartnerUI" / "PartnerCollectionUI" / "ShopUI", true).
 		ForgeHarness.InTown(true);

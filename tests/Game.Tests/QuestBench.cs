@@ -33,7 +33,7 @@ public static class QuestBench
 	public static void Boot()
 	{
 		if (s_res == null) { s_res = Engine.ResourcesPath; s_scenes = Engine.ScenesPath; s_data = Engine.DataPath; s_out = Engine.Out; }
-		ForgeHarness.Start("Quest15", Path.Combine(Path.GetTempPath(), "quest15-data-" + Guid.NewGuid().ToString("N").Substring(0, 6)), Log);
+		ForgeHarness.Start("QuestBench", Path.Combine(Path.GetTempPath(), "questbench-data-" + Guid.NewGuid().ToString("N").Substring(0, 6)), Log);
 		lock (GameServer.World.Sync)
 		{
 			if (Helper == null)
@@ -50,7 +50,7 @@ public static class QuestBench
 			UnityEngine.Object.DestroyImmediate(((loadingscene)o).gameObject);
 		if (gamemanager.Instance != null) gamemanager.Instance.StopAllCoroutines();
 		UnityEngine.Time.timeScale = 1f;
-		ForgeHarness.Load("Quest15");
+		ForgeHarness.Load("QuestBench");
 
 		// The patch step's part (AppStart): the map data from the web server into persistentDataPath/Table, then
 		// DungeonMap.Load opens it.
