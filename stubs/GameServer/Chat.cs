@@ -76,7 +76,7 @@ namespace GameServer
                                 me.Room = -1;
                                 break;
                             default:
-                                a = Ans.Error(id, -1);
+                                a = Ans.Error(id, (int)Networker.ErrorType.IS_GE_ERROR);
                                 break;
                         }
                     }

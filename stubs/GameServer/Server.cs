@@ -209,7 +209,7 @@ namespace GameServer
             if (!Handlers.TryGetValue(id, out h))
             {
                 Console.WriteLine("[server] no handler for id {0}", id);
-                return Ans.Error(id, -1);
+                return Ans.Error(id, (int)Networker.ErrorType.IS_GE_ERROR);
             }
             try
             {
@@ -223,7 +223,7 @@ namespace GameServer
             catch (Exception e)
             {
                 Console.WriteLine("[server] id {0} failed: {1}", id, e);
-                return Ans.Error(id, -1);
+                return Ans.Error(id, (int)Networker.ErrorType.IS_GE_ERROR);
             }
         }
 
