@@ -100,7 +100,7 @@ namespace GameServer
         {
             PacketCharacterStatusReq q = Framing.Req<PacketCharacterStatusReq>(body);
             Hero h = s.Acc.Hero(q.CharacterIDX);
-            return Stats(new Ans(id), h.LV, 0, HeroStatsPercent, s.Acc.Items.Where(r => r.Inv == 2 && r.HeroIdx == h.Idx));
+            return Stats(new Ans(id), h.LV, 0, HeroStatsPercent, s.Acc.Items.Where(r => r.Inv == (byte)E_INVEN_REG_TYPE.Equip && r.HeroIdx == h.Idx));
         }
 
         // 3023 ItemStatusReq {int CharacterIDX} -> {int Atk, int Def, int HP, short n, n x EQItemStatus (no fields)}

@@ -36,7 +36,7 @@ namespace GameServer
         {
             PacketInventoryItemListReq q = Framing.Req<PacketInventoryItemListReq>(body);
             Hero hero = s.Acc.Hero(q.CharacterIDX);
-            List<ItemRec> list = s.Acc.Items.Where(r => r.Inv == q.type && r.PartnerIdx == 0 && (q.type != 2 || r.HeroIdx == hero.Idx)).ToList();
+            List<ItemRec> list = s.Acc.Items.Where(r => r.Inv == q.type && r.PartnerIdx == 0 && (q.type != (byte)E_INVEN_REG_TYPE.Equip || r.HeroIdx == hero.Idx)).ToList();
             Ans a = new Ans(id).B(q.type).S(list.Count);
             foreach (ItemRec r in list) Write(a, r, q.type);
             return a;
@@ -64,19 +64,19 @@ namespace GameServer
             PacketItemEQUIPReq q = Framing.Req<PacketItemEQUIPReq>(body);
             Account a = s.Acc;
             Hero h = a.Hero(q.CharacterIDX);
-            ItemRec worn = a.Items.FirstOrDefault(r => r.Inv == 2 && r.HeroIdx == h.Idx && r.EqPos == q.slotOnEquip);
+            ItemRec worn = a.Items.FirstOrDefault(r => r.Inv == (byte)E_INVEN_REG_TYPE.Equip && r.HeroIdx == h.Idx && r.EqPos == q.slotOnEquip);
             if (q.itemIDX != 0)
             {
                 ItemRec it = a.Item(q.itemIDX);
-                if (it == null || it.Inv == 3) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+                if (it == null || it.Inv == (byte)E_INVEN_REG_TYPE.General) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
                 if (it == worn) return new Ans(id);
-                if (worn != null) { worn.Inv = 1; worn.HeroIdx = 0; worn.EqPos = 0; }
-                it.Inv = 2; it.HeroIdx = h.Idx; it.EqPos = q.slotOnEquip; it.PartnerIdx = 0;
+                if (worn != null) { worn.Inv = (byte)E_INVEN_REG_TYPE.Inven; worn.HeroIdx = 0; worn.EqPos = 0; }
+                it.Inv = (byte)E_INVEN_REG_TYPE.Equip; it.HeroIdx = h.Idx; it.EqPos = q.slotOnEquip; it.PartnerIdx = 0;
             }
             else if (worn != null)
             {
-                if (a.Items.Count(r => r.Inv == 1) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
-                worn.Inv = 1; worn.HeroIdx = 0; worn.EqPos = 0;
+                if (a.Items.Count(r => r.Inv == (byte)E_INVEN_REG_TYPE.Inven) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
+                worn.Inv = (byte)E_INVEN_REG_TYPE.Inven; worn.HeroIdx = 0; worn.EqPos = 0;
             }
             return new Ans(id);
         }
@@ -89,8 +89,8 @@ namespace GameServer
             Account a = s.Acc;
             ItemRec it = a.Item(q.itemIDX);
             int n = Math.Max(1, (int)q.count);
-            if (it == null || (it.Inv == 3 && it.Count < n)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
-            if (q.DeleteType == 1) a.Gold += World.PriceOf(it.Code) * (it.Inv == 3 ? n : 1);
+            if (it == null || (it.Inv == (byte)E_INVEN_REG_TYPE.General && it.Count < n)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
+            if (q.DeleteType == 1) a.Gold += World.PriceOf(it.Code) * (it.Inv == (byte)E_INVEN_REG_TYPE.General ? n : 1);
             World.Take(a, it, n);
             return new Ans(id).I(a.Gold);
         }
@@ -146,8 +146,8 @@ namespace GameServer
             {
                 int code = recipe.metCode[i], n = recipe.metCount[i];
                 if (code == 0 || n <= 0) continue;
-                ItemRec m = World.InvOf(code) == 1 ? (q.EquipIDX != 0 && a.Item(q.EquipIDX) != null && a.Item(q.EquipIDX).Code == code ? a.Item(q.EquipIDX) : a.Items.FirstOrDefault(r => r.Inv == 1 && r.Code == code))
-                                                   : a.Items.FirstOrDefault(r => r.Inv == 3 && r.Code == code && r.Count >= n);
+                ItemRec m = World.InvOf(code) == (byte)E_INVEN_REG_TYPE.Inven ? (q.EquipIDX != 0 && a.Item(q.EquipIDX) != null && a.Item(q.EquipIDX).Code == code ? a.Item(q.EquipIDX) : a.Items.FirstOrDefault(r => r.Inv == (byte)E_INVEN_REG_TYPE.Inven && r.Code == code))
+                                                   : a.Items.FirstOrDefault(r => r.Inv == (byte)E_INVEN_REG_TYPE.General && r.Code == code && r.Count >= n);
                 if (m == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CRAFT_MATE_LACK);
                 use.Add(new KeyValuePair<ItemRec, int>(m, n));
             }
@@ -275,7 +275,7 @@ namespace GameServer
         {
             PacketItemGradeDelReq q = Framing.Req<PacketItemGradeDelReq>(body);
             Account a = s.Acc;
-            foreach (ItemRec r in a.Items.Where(x => x.Inv == 1 && World.GradeOf(x.Code) == q.Grade).ToList())
+            foreach (ItemRec r in a.Items.Where(x => x.Inv == (byte)E_INVEN_REG_TYPE.Inven && World.GradeOf(x.Code) == q.Grade).ToList())
             {
                 a.Gold += World.PriceOf(r.Code);
                 a.Items.Remove(r);

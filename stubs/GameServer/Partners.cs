@@ -161,7 +161,7 @@ namespace GameServer
             Account a = s.Acc;
             PartnerRec p = a.Partner(q.PartnerIDX);
             if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
-            foreach (ItemRec r in a.Items.Where(x => x.PartnerIdx == p.Id)) { r.PartnerIdx = 0; r.EqPos = 0; r.Inv = 1; }
+            foreach (ItemRec r in a.Items.Where(x => x.PartnerIdx == p.Id)) { r.PartnerIdx = 0; r.EqPos = 0; r.Inv = (byte)E_INVEN_REG_TYPE.Inven; }
             a.Partners.Remove(p);
             int[] t;
             a.Gold += Table.TryGetValue(p.Code, out t) ? t[2] : 0;
@@ -190,9 +190,9 @@ namespace GameServer
             if (p == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_IDX_ERROR);
             ItemRec worn = a.Items.FirstOrDefault(r => r.PartnerIdx == p.Id && r.EqPos == q.Eqpart);
             ItemRec it = q.EQItemIDX == 0 ? null : a.Item(q.EQItemIDX);
-            if (q.EQItemIDX != 0 && (it == null || it.Inv == 3)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
-            if (worn != null && worn != it) { worn.PartnerIdx = 0; worn.EqPos = 0; worn.Inv = 1; }
-            if (it != null) { it.PartnerIdx = p.Id; it.EqPos = q.Eqpart; it.Inv = 1; it.HeroIdx = 0; }
+            if (q.EQItemIDX != 0 && (it == null || it.Inv == (byte)E_INVEN_REG_TYPE.General)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_IDXERROR);
+            if (worn != null && worn != it) { worn.PartnerIdx = 0; worn.EqPos = 0; worn.Inv = (byte)E_INVEN_REG_TYPE.Inven; }
+            if (it != null) { it.PartnerIdx = p.Id; it.EqPos = q.Eqpart; it.Inv = (byte)E_INVEN_REG_TYPE.Inven; it.HeroIdx = 0; }
             return new Ans(id);
         }
 

@@ -93,7 +93,7 @@ namespace GameServer
             if (quest == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_QUEST_CODE_ERR);
             // A stage may drop equipment and partners: a full bag or partner list refuses it (QuestSuccessPopupUI's
             // retry/next and Networker.OnErrorDetail offer the shops on these answers).
-            if (a.Items.Count(r => r.Inv == 1) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
+            if (a.Items.Count(r => r.Inv == (byte)E_INVEN_REG_TYPE.Inven) >= a.MaxInven) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_INVEN_FULL);
             if (a.Partners.Count >= a.MaxPartner) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_PARTNER_FULL);
             if (a.AP < quest[3]) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_AP_LACK);
             a.AP -= quest[3];

@@ -227,7 +227,7 @@ namespace GameServer
             Account o = World.FindNick(q.NickName);
             if (o == null) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_CHARACTER_NOTFOUND);
             Hero h = o.Hero(o.SelectedHero);
-            List<ItemRec> worn = o.Items.Where(r => r.Inv == 2 && r.HeroIdx == h.Idx).ToList();
+            List<ItemRec> worn = o.Items.Where(r => r.Inv == (byte)E_INVEN_REG_TYPE.Equip && r.HeroIdx == h.Idx).ToList();
             Ans a = new Ans(id).S(o.ClanLV).B(h.Job).S(h.LV).S(worn.Count);
             foreach (ItemRec it in worn) Gear(a, it);
             return a;

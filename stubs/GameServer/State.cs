@@ -229,8 +229,8 @@ namespace GameServer
         public static byte InvOf(int code)
         {
             string[] t;
-            if (ItemTable.TryGetValue(code, out t)) return (byte)(t[0] == "Equi" ? 1 : 3);
-            return (byte)(code >= 100000 && code < 200000 ? 1 : 3);
+            if (ItemTable.TryGetValue(code, out t)) return (byte)(t[0] == "Equi" ? E_INVEN_REG_TYPE.Inven : E_INVEN_REG_TYPE.General);
+            return (byte)(code >= 100000 && code < 200000 ? E_INVEN_REG_TYPE.Inven : E_INVEN_REG_TYPE.General);
         }
 
         public static int PartsOf(int code)
@@ -303,12 +303,12 @@ namespace GameServer
                 int[] set = s_startSet[job - 1];
                 for (int p = 0; p < set.Length; p++)
                     if (set[p] != 0)
-                        a.Items.Add(new ItemRec { Id = NewId(), Code = set[p], Inv = 2, HeroIdx = h.Idx, EqPos = (short)p });
+                        a.Items.Add(new ItemRec { Id = NewId(), Code = set[p], Inv = (byte)E_INVEN_REG_TYPE.Equip, HeroIdx = h.Idx, EqPos = (short)p });
             }
             a.SelectedHero = a.Heroes[0].Idx;
             a.Partners.Add(new PartnerRec { Id = NewId(), Code = PartnerCodes[0], EqPos = 1 });
             a.Collect[0] = 1;   // the partner book (a byte per PartnerData row, in order) holds that first partner
-            a.Items.Add(new ItemRec { Id = NewId(), Code = 117101, Inv = 1 });
+            a.Items.Add(new ItemRec { Id = NewId(), Code = 117101, Inv = (byte)E_INVEN_REG_TYPE.Inven });
             ByLogin[login] = a;
             ByIdx[a.Idx] = a;
             return a;
@@ -328,18 +328,18 @@ namespace GameServer
                 c.Count += Math.Max(1, count);
                 return null;
             }
-            if (InvOf(code) == 1)
+            if (InvOf(code) == (byte)E_INVEN_REG_TYPE.Inven)
             {
                 ItemRec r = null;
                 for (int i = 0; i < Math.Max(1, count); i++)
                 {
-                    r = new ItemRec { Id = NewId(), Code = code, Inv = 1 };
+                    r = new ItemRec { Id = NewId(), Code = code, Inv = (byte)E_INVEN_REG_TYPE.Inven };
                     a.Items.Add(r);
                 }
                 return r;
             }
-            ItemRec s = a.Items.FirstOrDefault(x => x.Inv == 3 && x.Code == code);
-            if (s == null) { s = new ItemRec { Id = NewId(), Code = code, Inv = 3, Count = 0 }; a.Items.Add(s); }
+            ItemRec s = a.Items.FirstOrDefault(x => x.Inv == (byte)E_INVEN_REG_TYPE.General && x.Code == code);
+            if (s == null) { s = new ItemRec { Id = NewId(), Code = code, Inv = (byte)E_INVEN_REG_TYPE.General, Count = 0 }; a.Items.Add(s); }
             s.Count = (short)Math.Min(short.MaxValue, s.Count + Math.Max(1, count));
             return s;
         }
@@ -348,7 +348,7 @@ namespace GameServer
         public static bool Take(Account a, ItemRec r, int count)
         {
             if (r == null) return false;
-            if (r.Inv == 3 && r.Count > Math.Max(1, count)) { r.Count -= (short)Math.Max(1, count); return true; }
+            if (r.Inv == (byte)E_INVEN_REG_TYPE.General && r.Count > Math.Max(1, count)) { r.Count -= (short)Math.Max(1, count); return true; }
             a.Items.Remove(r);
             return true;
         }
@@ -374,7 +374,7 @@ namespace GameServer
         {
             int[] w = new int[8];
             foreach (ItemRec r in a.Items)
-                if (r.Inv == 2 && r.HeroIdx == h.Idx && r.EqPos >= 0 && r.EqPos < 8) w[r.EqPos] = r.Code;
+                if (r.Inv == (byte)E_INVEN_REG_TYPE.Equip && r.HeroIdx == h.Idx && r.EqPos >= 0 && r.EqPos < 8) w[r.EqPos] = r.Code;
             return w;
         }
     }
