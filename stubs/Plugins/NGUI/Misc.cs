@@ -109,8 +109,7 @@ public class UIFollowTarget : MonoBehaviour
 		Camera game = gameCamera != null ? gameCamera : Camera.main;
 		if (game == null) return;
 		Vector3 vp = game.WorldToViewportPoint(target.position);
-		Vector3 p = uiCamera.ViewportToWorldPoint(vp);
-		transform.position = p;
+		transform.position = uiCamera.ViewportToWorldPoint(vp);
 		Vector3 lp = transform.localPosition;
 		transform.localPosition = new Vector3((float)System.Math.Round(lp.x), (float)System.Math.Round(lp.y), 0f);
 	}
