@@ -1,5 +1,5 @@
 // Stand-in for the NGUI "infinite list" add-on (InfiniteListPopulator and InfiniteItemBehavior), with
-// the members MessengerUI, MessengerUI.2, QuestDetailUI and InfinityItemBase call. The add-on keeps a
+// the members MessengerUI, MessangerListKakao, QuestDetailUI and InfinityItemBase call. The add-on keeps a
 // few pooled rows and recycles them while scrolling; this stand-in makes one row per data index: a copy
 // of the row prefab (Resources path) under the row parent, stacked downwards cellHeight apart, each with
 // an InfiniteItemBehavior whose itemDataIndex is its data index (the game's rows read it in Start).

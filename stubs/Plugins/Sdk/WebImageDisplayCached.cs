@@ -1,5 +1,5 @@
 // Stand-in for the "web image display (cached)" add-on: a component that shows the picture at imageUrl
-// on the UITexture of its object, with the members MessengerUI.2 calls. ReSetTexture shows mDefault at
+// on the UITexture of its object, with the members MessangerListKakao calls. ReSetTexture shows mDefault at
 // once, then downloads imageUrl (WWW; kept in a cache by address) and shows it when it arrives; an empty
 // address or a failed download leaves mDefault.
 using System.Collections;
