@@ -90,10 +90,10 @@ namespace UnityEngine
             Time.realtimeSinceStartup += FrameTime;
             Input.BeginFrame();
             float dt = FrameTime * Time.timeScale;
-            float frameTime = Time.time + dt;
+            float frameEnd = Time.time + dt;
 
             MonoBehaviour.RunPendingStarts();
-            while (Time.fixedDeltaTime > 0 && Time.s_FixedTime + Time.fixedDeltaTime <= frameTime + 1e-6f)
+            while (Time.fixedDeltaTime > 0 && Time.s_FixedTime + Time.fixedDeltaTime <= frameEnd + 1e-6f)
             {
                 Time.s_FixedTime += Time.fixedDeltaTime;
                 Time.time = Time.s_FixedTime;
@@ -102,7 +102,7 @@ namespace UnityEngine
                 Guard(s_PhysicsStep);
                 Coroutine.Run(Coroutine.Phase.Fixed);
             }
-            Time.time = frameTime;
+            Time.time = frameEnd;
             Time.deltaTime = dt;
 
             MonoBehaviour.RunAll("Update");
