@@ -90,7 +90,7 @@ namespace GameServer
             ItemRec it = a.Item(q.itemIDX);
             int n = Math.Max(1, (int)q.count);
             if (it == null || (it.Inv == (byte)E_INVEN_REG_TYPE.General && it.Count < n)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_ITEM_CNTERROR);
-            if (q.DeleteType == 1) a.Gold += World.PriceOf(it.Code) * (it.Inv == (byte)E_INVEN_REG_TYPE.General ? n : 1);
+            if (q.DeleteType == (byte)ItemDelType.seal) a.Gold += World.PriceOf(it.Code) * (it.Inv == (byte)E_INVEN_REG_TYPE.General ? n : 1);
             World.Take(a, it, n);
             return new Ans(id).I(a.Gold);
         }
