@@ -58,7 +58,7 @@ namespace GameServer
         static Ans Paid(HashSet<int> paid, bool over, Session s, short id)
         {
             if (!over || !paid.Add(s.Acc.Idx)) return Ans.Error(id, (int)Networker.ErrorType.IS_CE_LIMIT_MAX);
-            Social.Send(s.Acc, id == 3096 ? 14 : 4, id == 3096 ? "Arena season reward" : "World boss reward", 100);
+            Social.Send(s.Acc, id == 3096 ? (int)MAIL_TYPE.MT_PVPABILITY_SEND : (int)MAIL_TYPE.MT_PGOLD_SEND, id == 3096 ? "Arena season reward" : "World boss reward", 100);
             return null;
         }
 

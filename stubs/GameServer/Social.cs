@@ -49,16 +49,16 @@ namespace GameServer
             if (!a.Welcomed)
             {
                 a.Welcomed = true;                                // the welcome mail goes out once
-                Send(a, 13, "Welcome to the stand-in server.", 0);
+                Send(a, (int)MAIL_TYPE.MT_MSG, "Welcome to the stand-in server.", 0);
                 Send(a, 2, "A gift of gold.", 1000);
-                Send(a, 1, "A weapon for the road.", 117101);      // one mail of each kind the mailbox takes
-                Send(a, 8, "Some AP.", 5);
-                Send(a, 9, "Some BP.", 2);
-                Send(a, 10, "Some SP.", 3);
+                Send(a, (int)MAIL_TYPE.MT_ITEMSEND, "A weapon for the road.", 117101);      // one mail of each kind the mailbox takes
+                Send(a, (int)MAIL_TYPE.MT_AP_SEND, "Some AP.", 5);
+                Send(a, (int)MAIL_TYPE.MT_BP_SEND, "Some BP.", 2);
+                Send(a, (int)MAIL_TYPE.MT_SP_SEND, "Some SP.", 3);
                 Send(a, 6, "Friend points.", 100);
-                Send(a, 14, "Arena points.", 20);
-                Send(a, 15, "Dungeon points.", 30);
-                Send(a, 1, "A monster card for the Hollow.", 500115);   // a card for the Hollow's boxes
+                Send(a, (int)MAIL_TYPE.MT_PVPABILITY_SEND, "Arena points.", 20);
+                Send(a, (int)MAIL_TYPE.MT_PVEABILITY_SEND, "Dungeon points.", 30);
+                Send(a, (int)MAIL_TYPE.MT_ITEMSEND, "A monster card for the Hollow.", 500115);   // a card for the Hollow's boxes
             }
             Ans r = new Ans(id).S(a.Mails.Count);
             foreach (MailRec m in a.Mails)
