@@ -168,17 +168,17 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	protected virtual void InitQuestInfo()
 	{
-		Transform transform = base.transform.FindChild("Top_Right/Ani_1/Stage/Lab_Stage");
-		if ((bool)transform)
+		Transform stageLabelTransform = base.transform.FindChild("Top_Right/Ani_1/Stage/Lab_Stage");
+		if ((bool)stageLabelTransform)
 		{
-			UILabel component = transform.GetComponent<UILabel>();
+			UILabel stageLabel = stageLabelTransform.GetComponent<UILabel>();
 			if (gamemanager.Instance.currentQuest != null)
 			{
-				component.text = gamemanager.Instance.currentQuest.m_name;
+				stageLabel.text = gamemanager.Instance.currentQuest.m_name;
 			}
 			else
 			{
-				component.text = string.Empty;
+				stageLabel.text = string.Empty;
 			}
 		}
 		if (DungeonManager.isTimout)
@@ -220,11 +220,11 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		{
 			// A potion heals 30% of full HP plus a bonus share from m_PosionP. Example: full HP
 			// 1000 and m_PosionP 0.5 give 300 + 150 = 450, capped at full HP.
-			float num = localplayer.m_fullhp * 0.3f;
+			float baseHeal = localplayer.m_fullhp * 0.3f;
 			// Dead or zero-HP actors are never healed, so a potion cannot revive anyone.
 			if (localplayer.m_hp > 0f && !localplayer.IsActorState(E_ACTOR_STATE.Death))
 			{
-				localplayer.m_hp += num + num * localplayer.m_PosionP;
+				localplayer.m_hp += baseHeal + baseHeal * localplayer.m_PosionP;
 				if (localplayer.m_hp > localplayer.m_fullhp)
 				{
 					localplayer.m_hp = localplayer.m_fullhp;
@@ -239,26 +239,26 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			{
 				continue;
 			}
-			Actor component = petList[i].GetComponent<Actor>();
-			float num2 = component.m_fullhp * 0.3f;
-			if (component.m_hp > 0f && !component.IsActorState(E_ACTOR_STATE.Death))
+			Actor pet = petList[i].GetComponent<Actor>();
+			float petBaseHeal = pet.m_fullhp * 0.3f;
+			if (pet.m_hp > 0f && !pet.IsActorState(E_ACTOR_STATE.Death))
 			{
 				// Pets and the friend use the player's m_PosionP bonus, not their own.
-				component.m_hp += num2 + num2 * localplayer.m_PosionP;
-				if (component.m_hp > component.m_fullhp)
+				pet.m_hp += petBaseHeal + petBaseHeal * localplayer.m_PosionP;
+				if (pet.m_hp > pet.m_fullhp)
 				{
-					component.m_hp = component.m_fullhp;
+					pet.m_hp = pet.m_fullhp;
 				}
-				ResiveDamege(component.gameObject, BattleOBJType.Pet);
+				ResiveDamege(pet.gameObject, BattleOBJType.Pet);
 			}
 		}
 		Actor localFriendPlayer = gamemanager.Instance.LocalFriendPlayer;
 		if (localFriendPlayer != null && localFriendPlayer.gameObject.activeInHierarchy)
 		{
-			float num3 = localFriendPlayer.m_fullhp * 0.3f;
+			float friendBaseHeal = localFriendPlayer.m_fullhp * 0.3f;
 			if (localFriendPlayer.m_hp > 0f && !localFriendPlayer.IsActorState(E_ACTOR_STATE.Death))
 			{
-				localFriendPlayer.m_hp += num3 + num3 * localplayer.m_PosionP;
+				localFriendPlayer.m_hp += friendBaseHeal + friendBaseHeal * localplayer.m_PosionP;
 				if (localFriendPlayer.m_hp > localFriendPlayer.m_fullhp)
 				{
 					localFriendPlayer.m_hp = localFriendPlayer.m_fullhp;
@@ -271,12 +271,12 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	public void SetGoal(List<string> goalList)
 	{
-		Transform transform = base.transform.FindChild("Top_Right/Ani_1/Mission0");
+		Transform missionSlot = base.transform.FindChild("Top_Right/Ani_1/Mission0");
 		// A null list, or a missing mission label, leaves the goal text as it was. Init calls this
 		// with null.
-		if (goalList != null && !(transform == null) && !(transform.FindChild("Lab_Mission") == null))
+		if (goalList != null && !(missionSlot == null) && !(missionSlot.FindChild("Lab_Mission") == null))
 		{
-			UILabel component = transform.FindChild("Lab_Mission").GetComponent<UILabel>();
+			UILabel missionLabel = missionSlot.FindChild("Lab_Mission").GetComponent<UILabel>();
 			for (int i = 0; i < goalList.Count; i++)
 			{
 				if (!string.IsNullOrEmpty(goalList[i]))
@@ -286,11 +286,10 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 					// text was already there.
 					if (i == 0)
 					{
-						component.text = goalList[i];
+						missionLabel.text = goalList[i];
 						continue;
 					}
-					UILabel uILabel = component;
-					uILabel.text = uILabel.text + "\n" + goalList[i];
+					missionLabel.text = missionLabel.text + "\n" + goalList[i];
 				}
 			}
 		}
@@ -298,30 +297,30 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	private void BtnSet()
 	{
-		GameObject gameObject = base.transform.FindChild("Bot_Right/Ani_3").gameObject;
-		SetChildBtn(gameObject);
-		GameObject gameObject2 = base.transform.FindChild("Bottom/Ani_4").gameObject;
-		SetChildBtn(gameObject2);
+		GameObject skillButtons = base.transform.FindChild("Bot_Right/Ani_3").gameObject;
+		SetChildBtn(skillButtons);
+		GameObject bottomButtons = base.transform.FindChild("Bottom/Ani_4").gameObject;
+		SetChildBtn(bottomButtons);
 		UIEventListenerSM.Get(base.transform.FindChild("Bot_Right/Ani_3/Btn0").gameObject).onPress = OnPress;
 		UIEventListenerSM.Get(base.transform.FindChild("Bot_Right/Ani_3/Btn1").gameObject).onPress = OnPress;
 		gamemanager.Instance.mCoolTime["Dodge"].button = base.transform.FindChild("Bot_Right/Ani_3/Btn1").gameObject;
-		for (int i = 0; i < gameObject.transform.childCount; i++)
+		for (int i = 0; i < skillButtons.transform.childCount; i++)
 		{
 			// Only children named Skill0, Skill1 and so on are wired. The loop runs up to
 			// childCount, so the numbering must stay below the child count.
-			Transform transform = gameObject.transform.FindChild("Skill" + i);
-			if (transform != null)
+			Transform skillButton = skillButtons.transform.FindChild("Skill" + i);
+			if (skillButton != null)
 			{
 				// Every skill button is renamed to "Skill" so OnPress can match them by name.
 				// Count keeps the index into skillinfoList.
-				transform.gameObject.name = "Skill";
-				UIEventListenerSM.Get(transform.gameObject).onPress = OnPress;
-				UIEventListenerSM.Get(transform.gameObject).Count = i;
+				skillButton.gameObject.name = "Skill";
+				UIEventListenerSM.Get(skillButton.gameObject).onPress = OnPress;
+				UIEventListenerSM.Get(skillButton.gameObject).Count = i;
 				if (i < gamemanager.Instance.skillinfoList.Count && gamemanager.Instance.skillinfoList[i] != null)
 				{
 					// The mCoolTime key must already exist for each skill's engname, otherwise the
 					// indexer throws.
-					gamemanager.Instance.mCoolTime[gamemanager.Instance.skillinfoList[i].engname].button = transform.gameObject;
+					gamemanager.Instance.mCoolTime[gamemanager.Instance.skillinfoList[i].engname].button = skillButton.gameObject;
 				}
 			}
 		}
@@ -331,27 +330,27 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	private void JopImageSet()
 	{
-		UISprite component = base.transform.FindChild("Bot_Right/Ani_3/Btn0/Sprite").GetComponent<UISprite>();
-		string text = string.Empty;
+		UISprite attackSprite = base.transform.FindChild("Bot_Right/Ani_3/Btn0/Sprite").GetComponent<UISprite>();
+		string jobSprite = string.Empty;
 		// Any job not listed leaves the sprite name empty.
 		switch (gamemanager.Instance.localplayer.player)
 		{
 		case gamemanager.Job_Type.IS_JOB_GUARDIAN:
-			text = "Bg_Quest1";
+			jobSprite = "Bg_Quest1";
 			break;
 		case gamemanager.Job_Type.IS_JOB_MAGE:
-			text = "Bg_Quest4";
+			jobSprite = "Bg_Quest4";
 			break;
 		case gamemanager.Job_Type.IS_JOB_BERSERKER:
-			text = "Bg_Quest3";
+			jobSprite = "Bg_Quest3";
 			break;
 		case gamemanager.Job_Type.IS_JOB_HUNTER:
-			text = "Bg_Quest2";
+			jobSprite = "Bg_Quest2";
 			break;
 		}
-		component.spriteName = text;
-		UITexture component2 = base.transform.FindChild("Top_Left/Ani_0/Model0/Model").GetComponent<UITexture>();
-		component2.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.localplayer.player));
+		attackSprite.spriteName = jobSprite;
+		UITexture portrait = base.transform.FindChild("Top_Left/Ani_0/Model0/Model").GetComponent<UITexture>();
+		portrait.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.localplayer.player));
 	}
 
 	private void LabelSet()
@@ -380,9 +379,9 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			}
 			// This reads the button that BtnSet stored, so a skill whose button was never wired
 			// fails here.
-			Transform transform = gamemanager.Instance.mCoolTime[gamemanager.Instance.skillinfoList[i].engname].button.transform;
-			UITexture component = transform.FindChild("Skill").GetComponent<UITexture>();
-			component.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.skillinfoList[i].iconname);
+			Transform skillButton = gamemanager.Instance.mCoolTime[gamemanager.Instance.skillinfoList[i].engname].button.transform;
+			UITexture skillIcon = skillButton.FindChild("Skill").GetComponent<UITexture>();
+			skillIcon.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.skillinfoList[i].iconname);
 			// Both branches add the same keys to m_DicSkillSlotID and m_DicSkillSlotLevel with
 			// Add. Those dictionaries must not hold the engname already, or Add throws. The only
 			// difference is that keystatus gets a NonPress entry the first time.
@@ -391,30 +390,30 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				gamemanager.Instance.keystatus.Add(gamemanager.Instance.skillinfoList[i].engname, gamemanager.keyStatus.NonPress);
 				// The level stays 0 when the skill id is not among the active skill codes for this
 				// job.
-				int num = 0;
+				int newSkillLevel = 0;
 				for (int j = 0; j < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; j++)
 				{
 					if (gamemanager.Instance.skillinfoList[i].id == NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][j])
 					{
-						num = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][j];
+						newSkillLevel = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][j];
 						break;
 					}
 				}
 				gamemanager.Instance.localplayer.m_DicSkillSlotID.Add(gamemanager.Instance.skillinfoList[i].engname, gamemanager.Instance.skillinfoList[i].id);
-				gamemanager.Instance.localplayer.m_DicSkillSlotLevel.Add(gamemanager.Instance.skillinfoList[i].engname, num);
+				gamemanager.Instance.localplayer.m_DicSkillSlotLevel.Add(gamemanager.Instance.skillinfoList[i].engname, newSkillLevel);
 				continue;
 			}
-			int num2 = 0;
+			int skillLevel = 0;
 			for (int k = 0; k < NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player].Count; k++)
 			{
 				if (gamemanager.Instance.skillinfoList[i].id == NetDataManager.Instance.myActiveSkillCode[gamemanager.Instance.localplayer.player][k])
 				{
-					num2 = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][k];
+					skillLevel = NetDataManager.Instance.myActiveSkillLevel[gamemanager.Instance.localplayer.player][k];
 					break;
 				}
 			}
 			gamemanager.Instance.localplayer.m_DicSkillSlotID.Add(gamemanager.Instance.skillinfoList[i].engname, gamemanager.Instance.skillinfoList[i].id);
-			gamemanager.Instance.localplayer.m_DicSkillSlotLevel.Add(gamemanager.Instance.skillinfoList[i].engname, num2);
+			gamemanager.Instance.localplayer.m_DicSkillSlotLevel.Add(gamemanager.Instance.skillinfoList[i].engname, skillLevel);
 		}
 	}
 
@@ -422,49 +421,49 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 	{
 		mPetDieShader = Shader.Find("Unlit/Transparent Gray");
 		mPetDefaultShader = Shader.Find("Unlit/Transparent Colored");
-		Transform transform = base.transform.FindChild("Top_Left/Ani_0/Model0");
-		for (int i = 0; i < transform.childCount; i++)
+		Transform partnerPanel = base.transform.FindChild("Top_Left/Ani_0/Model0");
+		for (int i = 0; i < partnerPanel.childCount; i++)
 		{
 			// Child count only bounds the search. Slots are found by the name "Partner" + index,
 			// so the numbering must be contiguous from 0.
-			Transform transform2 = base.transform.FindChild("Top_Left/Ani_0/Model0/Partner" + i);
-			if (transform2 == null)
+			Transform partnerSlot = base.transform.FindChild("Top_Left/Ani_0/Model0/Partner" + i);
+			if (partnerSlot == null)
 			{
 				continue;
 			}
-			UITexture component = transform2.FindChild("Texture").GetComponent<UITexture>();
+			UITexture partnerIcon = partnerSlot.FindChild("Texture").GetComponent<UITexture>();
 			// An empty slot, or a pet without table data, shows the placeholder icon with an empty
 			// bar, level and grade.
 			if (gamemanager.Instance.localplayer.m_lstPet.Count <= i || gamemanager.Instance.localplayer.m_lstPet[i] == null)
 			{
-				component.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
-				transform2.FindChild("HP").GetComponent<UISlider>().value = 0f;
-				transform2.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
-				transform2.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
+				partnerIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 0f;
+				partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
+				partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
 				continue;
 			}
 			PetData data = DataLoader.m_PetDataList.GetData(gamemanager.Instance.localplayer.m_lstPet[i].code);
 			if (data == null)
 			{
-				component.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
-				transform2.FindChild("HP").GetComponent<UISlider>().value = 0f;
-				transform2.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
-				transform2.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
+				partnerIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 0f;
+				partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
+				partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
 				continue;
 			}
-			component.mainTexture = (Texture)LoadTexture("Icon/" + data.iconFileName);
-			transform2.FindChild("HP").GetComponent<UISlider>().value = 1f;
-			transform2.FindChild("Lab_Lev").GetComponent<UILabel>().text = gamemanager.Instance.localplayer.m_lstPet[i].Lv.ToString();
-			transform2.FindChild("Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(data.Grade);
+			partnerIcon.mainTexture = (Texture)LoadTexture("Icon/" + data.iconFileName);
+			partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 1f;
+			partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = gamemanager.Instance.localplayer.m_lstPet[i].Lv.ToString();
+			partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(data.Grade);
 		}
 	}
 
 	public void SetPartnerLevel(int nSlot, int nlevel)
 	{
-		Transform transform = base.transform.FindChild("Top_Left/Ani_0/Model0/Partner" + nSlot);
-		if (!(transform == null))
+		Transform partnerSlot = base.transform.FindChild("Top_Left/Ani_0/Model0/Partner" + nSlot);
+		if (!(partnerSlot == null))
 		{
-			transform.FindChild("Lab_Lev").GetComponent<UILabel>().text = nlevel.ToString();
+			partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = nlevel.ToString();
 		}
 	}
 
@@ -498,8 +497,8 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 	{
 		if (base.transform.FindChild("Bot_Right/Ani_3/Btn_Hp") != null)
 		{
-			UILabel component = base.transform.FindChild("Bot_Right/Ani_3/Btn_Hp/Label").GetComponent<UILabel>();
-			component.text = postion.Count.ToString();
+			UILabel countLabel = base.transform.FindChild("Bot_Right/Ani_3/Btn_Hp/Label").GetComponent<UILabel>();
+			countLabel.text = postion.Count.ToString();
 		}
 	}
 
@@ -534,40 +533,39 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	private void ArrowSet()
 	{
-		GameObject gameObject = gamemanager.Instance.localplayer.GetComponent<Player>().gameObject;
-		Quaternion quaternion = Quaternion.Euler(new Vector3(0f, gameObject.transform.localRotation.eulerAngles.y, 0f));
+		GameObject playerObject = gamemanager.Instance.localplayer.GetComponent<Player>().gameObject;
+		Quaternion playerYaw = Quaternion.Euler(new Vector3(0f, playerObject.transform.localRotation.eulerAngles.y, 0f));
 		// The marker is spawned 1 unit in front of the player along its yaw, 0.1 above it, tilted
 		// 90° to lie flat, and parented so it follows the player.
-		GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("arrow"), gameObject.transform.position + quaternion * new Vector3(0f, 0f, 1f) + new Vector3(0f, 0.1f, 0f), Quaternion.Euler(new Vector3(90f, gameObject.transform.localRotation.eulerAngles.y, 0f)));
-		gameObject2.transform.parent = gameObject.transform;
-		Mage component = gameObject.GetComponent<Mage>();
-		if (component != null)
+		GameObject arrow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("arrow"), playerObject.transform.position + playerYaw * new Vector3(0f, 0f, 1f) + new Vector3(0f, 0.1f, 0f), Quaternion.Euler(new Vector3(90f, playerObject.transform.localRotation.eulerAngles.y, 0f)));
+		arrow.transform.parent = playerObject.transform;
+		Mage mage = playerObject.GetComponent<Mage>();
+		if (mage != null)
 		{
-			component.m_Arrow = gameObject2;
+			mage.m_Arrow = arrow;
 		}
 	}
 
 	protected virtual void FriendSet()
 	{
-		GameObject gameObject = base.transform.FindChild("Top_Left/Ani_0/Model1").gameObject;
+		GameObject friendPanel = base.transform.FindChild("Top_Left/Ani_0/Model1").gameObject;
 		if (gamemanager.Instance.LocalFriendPlayer == null)
 		{
-			gameObject.SetActive(false);
+			friendPanel.SetActive(false);
 			return;
 		}
 		base.transform.FindChild("Top_Left/Ani_0/Model1/HP").gameObject.SetActive(true);
 		base.transform.FindChild("Top_Left/Ani_0/Model1/HP").GetComponent<UISlider>().value = 1f;
-		mFriendLifeTime = gameObject.transform.FindChild("LifeTime").GetComponent<UILabel>();
+		mFriendLifeTime = friendPanel.transform.FindChild("LifeTime").GetComponent<UILabel>();
 		mFriendLifeTime.text = string.Empty;
-		Transform transform = gameObject.transform.FindChild("Texture");
-		UITexture component = transform.GetComponent<UITexture>();
-		component.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.LocalFriendPlayer.player));
-		gameObject.transform.FindChild("Lab_ModelName").GetComponent<UILabel>().text = gamemanager.Instance.FriendName;
-		gameObject.SetActive(true);
+		UITexture friendIcon = friendPanel.transform.FindChild("Texture").GetComponent<UITexture>();
+		friendIcon.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.LocalFriendPlayer.player));
+		friendPanel.transform.FindChild("Lab_ModelName").GetComponent<UILabel>().text = gamemanager.Instance.FriendName;
+		friendPanel.SetActive(true);
 		// Registering the portrait as the friend cooldown button ties the summon cooldown display
 		// to it.
-		gamemanager.Instance.mCoolTime["Friend"].button = gameObject;
-		UIEventListenerSM.Get(gameObject).onClick += OnClick;
+		gamemanager.Instance.mCoolTime["Friend"].button = friendPanel;
+		UIEventListenerSM.Get(friendPanel).onClick += OnClick;
 	}
 
 	protected void OnOptionClose()
@@ -691,8 +689,8 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		int count = UIEventListenerSM.Get(go).Count;
 		if (go.name == "Box_Bot0")
 		{
-			UIContainer uIContainer = BiSingleton<UIMgr>.Instance.OpenPopUp("ChattingUI", true);
-			uIContainer.onClose += ChattingUIClose;
+			UIContainer chattingUI = BiSingleton<UIMgr>.Instance.OpenPopUp("ChattingUI", true);
+			chattingUI.onClose += ChattingUIClose;
 		}
 		else if (go.name == "Model1")
 		{
@@ -706,9 +704,9 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			// The option popup pauses the game, and OnOptionClose resumes it and plays the screen
 			// open again.
 			gamemanager.Instance.OnTimeScale(0f, true);
-			UIContainer uIContainer2 = null;
-			uIContainer2 = ((DqGlobal.ePublishType != E_PUBLISH_TYPE.Weme) ? BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUI", true) : BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUIKakao", true));
-			uIContainer2.onClose += OnOptionClose;
+			UIContainer optionUI = null;
+			optionUI = ((DqGlobal.ePublishType != E_PUBLISH_TYPE.Weme) ? BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUI", true) : BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUIKakao", true));
+			optionUI.onClose += OnOptionClose;
 			ResetGameUI(open: false);
 		}
 		else if (go.name == "Box_Bot2")
@@ -878,45 +876,45 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	private string ChatLength(string chat, int length)
 	{
-		string text = string.Empty;
+		string shortChat = string.Empty;
 		// Text from '[' up to ']' does not count toward the limit, so NGUI colour tags do not
 		// shorten the visible text. The closing ']' itself counts. "..." is added once the limit
 		// is reached and more characters remain.
 		if (chat.Length > length)
 		{
-			bool flag = false;
+			bool inTag = false;
 			int i = 0;
-			int num = 0;
+			int countedLength = 0;
 			for (; i < chat.Length; i++)
 			{
-				if (num < length)
+				if (countedLength < length)
 				{
 					if (chat[i] == '[')
 					{
-						flag = true;
+						inTag = true;
 					}
 					else if (chat[i] == ']')
 					{
-						flag = false;
+						inTag = false;
 					}
-					text += chat[i].ToString();
-					if (!flag)
+					shortChat += chat[i].ToString();
+					if (!inTag)
 					{
-						num++;
+						countedLength++;
 					}
 				}
-				else if (num == length)
+				else if (countedLength == length)
 				{
-					text += "...";
+					shortChat += "...";
 					break;
 				}
 			}
 		}
 		else
 		{
-			text = chat;
+			shortChat = chat;
 		}
-		return text;
+		return shortChat;
 	}
 
 	public void SetSmallChatting(string chat, NORMALCHAT_VALUE _value)
@@ -948,9 +946,9 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				ChatList.Enqueue(chat);
 			}
 			mChatLabel.text = string.Empty;
-			foreach (string chatList in ChatList)
+			foreach (string line in ChatList)
 			{
-				mChatLabel.text += chatList;
+				mChatLabel.text += line;
 				mChatLabel.text += "\n";
 			}
 		}
@@ -958,9 +956,9 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		{
 			// While the panel is hidden, the loop leaves the label showing only the newest line.
 			ChatList.Enqueue(chat);
-			foreach (string chatList2 in ChatList)
+			foreach (string line in ChatList)
 			{
-				mChatLabel.text = chatList2;
+				mChatLabel.text = line;
 			}
 		}
 	}
@@ -973,29 +971,29 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			// is sped up.
 			float num = UnityEngine.Time.deltaTime / gamemanager.Instance.gameSpeed;
 			DungeonManager.mTimeOutTime -= num;
-			string[] array = new string[2];
+			string[] timeParts = new string[2];
 			// Example: 125.7 seconds left gives 2 and 5, shown as "02:05". Negative time shows as
 			// "00:00".
-			int num2 = (int)(DungeonManager.mTimeOutTime / 60f);
-			int num3 = (int)(DungeonManager.mTimeOutTime % 60f);
-			if (num2 < 0)
+			int minutes = (int)(DungeonManager.mTimeOutTime / 60f);
+			int seconds = (int)(DungeonManager.mTimeOutTime % 60f);
+			if (minutes < 0)
 			{
-				num2 = 0;
+				minutes = 0;
 			}
-			if (num3 < 0)
+			if (seconds < 0)
 			{
-				num3 = 0;
+				seconds = 0;
 			}
-			array[0] = num2.ToString();
-			array[1] = num3.ToString();
-			for (int i = 0; i < array.Length; i++)
+			timeParts[0] = minutes.ToString();
+			timeParts[1] = seconds.ToString();
+			for (int i = 0; i < timeParts.Length; i++)
 			{
-				if (int.Parse(array[i]) / 10 == 0)
+				if (int.Parse(timeParts[i]) / 10 == 0)
 				{
-					array[i] = "0" + array[i];
+					timeParts[i] = "0" + timeParts[i];
 				}
 			}
-			string text = array[0] + ":" + array[1];
+			string text = timeParts[0] + ":" + timeParts[1];
 			mTimer.text = text;
 		}
 	}
@@ -1042,18 +1040,18 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		}
 		// The keys are copied first because changing dictionary values while enumerating it
 		// throws.
-		List<string> list = new List<string>(gamemanager.Instance.keystatus.Keys);
-		foreach (string item in list)
+		List<string> keys = new List<string>(gamemanager.Instance.keystatus.Keys);
+		foreach (string key in keys)
 		{
 			// Press and Release each last exactly one frame before becoming Pressing or NonPress.
 			// Input code elsewhere can rely on seeing them only once.
-			if (gamemanager.Instance.keystatus[item] == gamemanager.keyStatus.Press)
+			if (gamemanager.Instance.keystatus[key] == gamemanager.keyStatus.Press)
 			{
-				gamemanager.Instance.keystatus[item] = gamemanager.keyStatus.Pressing;
+				gamemanager.Instance.keystatus[key] = gamemanager.keyStatus.Pressing;
 			}
-			else if (gamemanager.Instance.keystatus[item] == gamemanager.keyStatus.Release)
+			else if (gamemanager.Instance.keystatus[key] == gamemanager.keyStatus.Release)
 			{
-				gamemanager.Instance.keystatus[item] = gamemanager.keyStatus.NonPress;
+				gamemanager.Instance.keystatus[key] = gamemanager.keyStatus.NonPress;
 			}
 		}
 	}
@@ -1064,49 +1062,49 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		{
 			// The ratio is clamped to the range 0 to 1. At 0 the portrait switches to the grey
 			// shader.
-			float num = gamemanager.Instance.localplayer.m_hp / gamemanager.Instance.localplayer.m_fullhp;
-			if (num < 0f)
+			float hpRatio = gamemanager.Instance.localplayer.m_hp / gamemanager.Instance.localplayer.m_fullhp;
+			if (hpRatio < 0f)
 			{
-				num = 0f;
+				hpRatio = 0f;
 			}
-			if (num > 1f)
+			if (hpRatio > 1f)
 			{
-				num = 1f;
+				hpRatio = 1f;
 			}
 			if (mHPTextureUI != null)
 			{
-				UITexture component = base.transform.FindChild("Top_Left/Ani_0/Model0/Model").GetComponent<UITexture>();
-				if (num <= 0f)
+				UITexture portrait = base.transform.FindChild("Top_Left/Ani_0/Model0/Model").GetComponent<UITexture>();
+				if (hpRatio <= 0f)
 				{
-					if (component.shader != mPetDieShader)
+					if (portrait.shader != mPetDieShader)
 					{
-						component.shader = mPetDieShader;
+						portrait.shader = mPetDieShader;
 					}
 					mHPTextureUI.value = 0f;
 					return;
 				}
-				if (component.shader != mPetDefaultShader)
+				if (portrait.shader != mPetDefaultShader)
 				{
-					component.shader = mPetDefaultShader;
+					portrait.shader = mPetDefaultShader;
 				}
 				mHPTextureUI.gameObject.SetActive(true);
-				mHPTextureUI.value = num;
+				mHPTextureUI.value = hpRatio;
 				return;
 			}
 		}
 		else if (type == BattleOBJType.Friend)
 		{
-			UISlider component2 = base.transform.FindChild("Top_Left/Ani_0/Model1/HP").GetComponent<UISlider>();
+			UISlider friendHpBar = base.transform.FindChild("Top_Left/Ani_0/Model1/HP").GetComponent<UISlider>();
 			float value = obj.GetComponent<Player>().m_hp / obj.GetComponent<Player>().m_fullhp;
 			// A friend at zero HP also hides its lifetime and bar, tints the portrait and stops
 			// the summon countdown.
 			if (value <= 0f)
 			{
 				value = 0f;
-				GameObject gameObject = base.transform.FindChild("Top_Left/Ani_0/Model1").gameObject;
-				if (gameObject.transform.FindChild("LifeTime") != null)
+				GameObject friendPanel = base.transform.FindChild("Top_Left/Ani_0/Model1").gameObject;
+				if (friendPanel.transform.FindChild("LifeTime") != null)
 				{
-					gameObject.transform.FindChild("LifeTime").gameObject.SetActive(false);
+					friendPanel.transform.FindChild("LifeTime").gameObject.SetActive(false);
 				}
 				base.transform.FindChild("Top_Left/Ani_0/Model1/Texture").GetComponent<UITexture>().color = new Color(0.15686275f, 0.15686275f, 0.15686275f, 1f);
 				base.transform.FindChild("Top_Left/Ani_0/Model1/HP").gameObject.SetActive(false);
@@ -1116,7 +1114,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			{
 				value = 1f;
 			}
-			component2.value = value;
+			friendHpBar.value = value;
 		}
 		else
 		{
@@ -1124,7 +1122,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			{
 				return;
 			}
-			Pet component3 = obj.GetComponent<Pet>();
+			Pet pet = obj.GetComponent<Pet>();
 			for (int i = 0; i < gamemanager.Instance.localplayer.m_lstPet.Count; i++)
 			{
 				if (gamemanager.Instance.localplayer.m_lstPet[i] == null)
@@ -1137,38 +1135,38 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				{
 					continue;
 				}
-				if (component3.m_Data.ID != gamemanager.Instance.localplayer.m_lstPet[i].code)
+				if (pet.m_Data.ID != gamemanager.Instance.localplayer.m_lstPet[i].code)
 				{
 					continue;
 				}
-				string name = "Top_Left/Ani_0/Model0/Partner" + i;
-				Transform transform = base.transform.FindChild(name);
-				if (transform == null)
+				string slotPath = "Top_Left/Ani_0/Model0/Partner" + i;
+				Transform partnerSlot = base.transform.FindChild(slotPath);
+				if (partnerSlot == null)
 				{
 					continue;
 				}
-				UISlider component4 = transform.FindChild("HP").GetComponent<UISlider>();
-				float num2 = component3.m_hp / component3.m_fullhp;
-				if (num2 < 0f)
+				UISlider petHpBar = partnerSlot.FindChild("HP").GetComponent<UISlider>();
+				float hpRatio = pet.m_hp / pet.m_fullhp;
+				if (hpRatio < 0f)
 				{
-					num2 = 0f;
+					hpRatio = 0f;
 				}
-				if (num2 > 1f)
+				if (hpRatio > 1f)
 				{
-					num2 = 1f;
+					hpRatio = 1f;
 				}
-				component4.value = num2;
-				UITexture component5 = transform.FindChild("Texture").GetComponent<UITexture>();
-				if (component3.m_hp <= 0f)
+				petHpBar.value = hpRatio;
+				UITexture petIcon = partnerSlot.FindChild("Texture").GetComponent<UITexture>();
+				if (pet.m_hp <= 0f)
 				{
-					if (component5.shader != mPetDieShader)
+					if (petIcon.shader != mPetDieShader)
 					{
-						component5.shader = mPetDieShader;
+						petIcon.shader = mPetDieShader;
 					}
 				}
-				else if (component5.shader != mPetDefaultShader)
+				else if (petIcon.shader != mPetDefaultShader)
 				{
-					component5.shader = mPetDefaultShader;
+					petIcon.shader = mPetDefaultShader;
 				}
 			}
 		}
@@ -1176,15 +1174,15 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	public virtual void ReciveEnemyDamege(GameObject obj)
 	{
-		Enemy component = obj.GetComponent<Enemy>();
-		UIPanel component2 = m_EnemyHpPanel.GetComponent<UIPanel>();
-		float value = component.m_hp / component.m_fullhp;
-		UISlider component3 = component2.transform.FindChild("BGPanel/HPBar").GetComponent<UISlider>();
-		component3.value = value;
-		UILabel component4 = component2.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
-		component4.text = component.m_name;
-		component2.alpha = 1f;
-		if (component.m_hp <= 0f)
+		Enemy enemy = obj.GetComponent<Enemy>();
+		UIPanel hpPanel = m_EnemyHpPanel.GetComponent<UIPanel>();
+		float value = enemy.m_hp / enemy.m_fullhp;
+		UISlider hpBar = hpPanel.transform.FindChild("BGPanel/HPBar").GetComponent<UISlider>();
+		hpBar.value = value;
+		UILabel nameLabel = hpPanel.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
+		nameLabel.text = enemy.m_name;
+		hpPanel.alpha = 1f;
+		if (enemy.m_hp <= 0f)
 		{
 			// The bar hides 1 second after a kill unless a later hit clears hpBarHideOn first.
 			hpBarHideOn = true;
@@ -1201,10 +1199,10 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		yield return new WaitForSeconds(1f);
 		if (hpBarHideOn)
 		{
-			UIPanel component = m_EnemyHpPanel.GetComponent<UIPanel>();
-			if ((bool)component)
+			UIPanel hpPanel = m_EnemyHpPanel.GetComponent<UIPanel>();
+			if ((bool)hpPanel)
 			{
-				component.alpha = 0f;
+				hpPanel.alpha = 0f;
 			}
 		}
 	}
@@ -1220,8 +1218,8 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				postionDelay[0] = 0f;
 			}
 			float fillAmount = postionDelay[0] / postionDelay[1];
-			UISprite component = base.transform.FindChild("Bot_Right/Ani_3/Btn_Hp/CoolTimeIconImage").GetComponent<UISprite>();
-			component.fillAmount = fillAmount;
+			UISprite coolTimeIcon = base.transform.FindChild("Bot_Right/Ani_3/Btn_Hp/CoolTimeIconImage").GetComponent<UISprite>();
+			coolTimeIcon.fillAmount = fillAmount;
 		}
 	}
 
@@ -1235,12 +1233,12 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	public virtual void OnFail()
 	{
-		List<string> list = new List<string>(gamemanager.Instance.keystatus.Keys);
-		foreach (string item in list)
+		List<string> keys = new List<string>(gamemanager.Instance.keystatus.Keys);
+		foreach (string key in keys)
 		{
 			// All inputs are forced to Release so no key stays held through the 2-second wait
 			// before the fail popup.
-			gamemanager.Instance.keystatus[item] = gamemanager.keyStatus.Release;
+			gamemanager.Instance.keystatus[key] = gamemanager.keyStatus.Release;
 		}
 		StartCoroutine(DelayFailPopup());
 	}
@@ -1280,8 +1278,8 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 
 	public void ShowBossHPUI(string bossName)
 	{
-		UILabel component = m_EnemyHpPanel.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
-		component.text = bossName;
+		UILabel nameLabel = m_EnemyHpPanel.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
+		nameLabel.text = bossName;
 		StartCoroutine(RaidBossHpUIActive());
 	}
 
@@ -1295,18 +1293,18 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		}
 		yield return new WaitForSeconds(2f);
 		m_EnemyHpPanel.SetActive(true);
-		UIPanel component = m_EnemyHpPanel.GetComponent<UIPanel>();
-		component.alpha = 0f;
-		UISlider bar = component.transform.FindChild("BGPanel/HPBar").GetComponent<UISlider>();
+		UIPanel hpPanel = m_EnemyHpPanel.GetComponent<UIPanel>();
+		hpPanel.alpha = 0f;
+		UISlider bar = hpPanel.transform.FindChild("BGPanel/HPBar").GetComponent<UISlider>();
 		bar.value = 0f;
-		while (component.alpha < 1f)
+		while (hpPanel.alpha < 1f)
 		{
-			component.alpha += 0.3f * UnityEngine.Time.deltaTime;
+			hpPanel.alpha += 0.3f * UnityEngine.Time.deltaTime;
 			bar.value += 0.3f * UnityEngine.Time.deltaTime;
 			yield return null;
 		}
 		bar.value = 1f;
-		component.alpha = 1f;
+		hpPanel.alpha = 1f;
 	}
 
 	private void OptionCreat()
@@ -1334,10 +1332,10 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		// before the null check is reached.
 		for (int i = 0; i < 10; i++)
 		{
-			UITexture component = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + i).GetComponent<UITexture>();
-			if (component != null)
+			UITexture buffIcon = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + i).GetComponent<UITexture>();
+			if (buffIcon != null)
 			{
-				component.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				buffIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
 			}
 		}
 	}
@@ -1348,25 +1346,25 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		// from 0, and any beyond 10 are not shown.
 		InitBuffIcon();
 		Player localplayer = gamemanager.Instance.localplayer;
-		int num = 0;
+		int buffSlot = 0;
 		for (int i = 0; i < localplayer.m_LstBuff.Count; i++)
 		{
 			if (!localplayer.m_LstBuff[i].IsLife())
 			{
 				continue;
 			}
-			if (num > 9)
+			if (buffSlot > 9)
 			{
 				continue;
 			}
 			skillinfo skillInfo = DataLoader.m_CharacterSkill.GetSkillInfo(gamemanager.Instance.localplayer.player, localplayer.m_LstBuff[i].nSkillID);
 			if (skillInfo != null)
 			{
-				UITexture component = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + num).GetComponent<UITexture>();
-				if (component != null)
+				UITexture buffIcon = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + buffSlot).GetComponent<UITexture>();
+				if (buffIcon != null)
 				{
-					component.mainTexture = (Texture)LoadTexture("Icon/" + skillInfo.iconname);
-					num++;
+					buffIcon.mainTexture = (Texture)LoadTexture("Icon/" + skillInfo.iconname);
+					buffSlot++;
 				}
 			}
 		}
