@@ -704,8 +704,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			// The option popup pauses the game, and OnOptionClose resumes it and plays the screen
 			// open again.
 			gamemanager.Instance.OnTimeScale(0f, true);
-			UIContainer optionUI = null;
-			optionUI = ((DqGlobal.ePublishType != E_PUBLISH_TYPE.Weme) ? BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUI", true) : BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUIKakao", true));
+			UIContainer optionUI = ((DqGlobal.ePublishType != E_PUBLISH_TYPE.Weme) ? BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUI", true) : BiSingleton<UIMgr>.Instance.OpenPopUp("OptionUIKakao", true));
 			optionUI.onClose += OnOptionClose;
 			ResetGameUI(open: false);
 		}
@@ -726,8 +725,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		}
 		else if (go.name == "Box_Bot3")
 		{
-			bool value = go.GetComponent<UIToggle>().value;
-			gamemanager.Instance.SetAuto(value);
+			gamemanager.Instance.SetAuto(go.GetComponent<UIToggle>().value);
 		}
 	}
 
@@ -993,8 +991,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 					timeParts[i] = "0" + timeParts[i];
 				}
 			}
-			string text = timeParts[0] + ":" + timeParts[1];
-			mTimer.text = text;
+			mTimer.text = timeParts[0] + ":" + timeParts[1];
 		}
 	}
 
@@ -1139,8 +1136,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				{
 					continue;
 				}
-				string slotPath = "Top_Left/Ani_0/Model0/Partner" + i;
-				Transform partnerSlot = base.transform.FindChild(slotPath);
+				Transform partnerSlot = base.transform.FindChild("Top_Left/Ani_0/Model0/Partner" + i);
 				if (partnerSlot == null)
 				{
 					continue;
