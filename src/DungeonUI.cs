@@ -967,8 +967,8 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		{
 			// deltaTime is divided by gameSpeed so the countdown does not run faster when the game
 			// is sped up.
-			float num = UnityEngine.Time.deltaTime / gamemanager.Instance.gameSpeed;
-			DungeonManager.mTimeOutTime -= num;
+			float elapsed = UnityEngine.Time.deltaTime / gamemanager.Instance.gameSpeed;
+			DungeonManager.mTimeOutTime -= elapsed;
 			string[] timeParts = new string[2];
 			// Example: 125.7 seconds left gives 2 and 5, shown as "02:05". Negative time shows as
 			// "00:00".
