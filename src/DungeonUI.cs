@@ -92,9 +92,9 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		if (gamemanager.Instance.m_eGameMode != E_GAME_MODE.CHALLENGE)
 		{
 			base.transform.FindChild("Bottom/Ani_4/Box_Bot3").GetComponent<UIToggle>().value = false;
-			if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.DUNGEON && gamemanager.Instance.currentQuest.questType != 4)
+			if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.DUNGEON && gamemanager.Instance.currentQuest.questType != (int)QuestType.Boss)
 			{
-				// Normal dungeon quests other than type 4 move the small chat panel to y = 16,
+				// Normal dungeon quests other than boss quests move the small chat panel to y = 16,
 				// keeping its x and z.
 				mSmallObj.transform.localPosition = new Vector3(mSmallObj.transform.localPosition.x, 16f, mSmallObj.transform.localPosition.z);
 			}
@@ -642,7 +642,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		{
 			gamemanager.Instance.OnTimeScale(1f, true);
 		}
-		else if (button == 0)
+		else if (button == OkPopupUI.Button.Close)
 		{
 			gamemanager.Instance.OnTimeScale(1f, true);
 		}
