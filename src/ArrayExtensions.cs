@@ -7,20 +7,20 @@ public static class ArrayExtensions
 	/// </summary>
 	public static T[] Insert<T>(this T[] source, int index, T dest)
 	{
-		T[] array = new T[source.Length + 1];
-		int num = 0;
-		for (int i = 0; i < array.Length; i++)
+		T[] result = new T[source.Length + 1];
+		int sourceIndex = 0;
+		for (int i = 0; i < result.Length; i++)
 		{
 			if (i == index)
 			{
-				array[i] = dest;
+				result[i] = dest;
 			}
 			else
 			{
-				array[i] = source[num++];
+				result[i] = source[sourceIndex++];
 			}
 		}
-		return array;
+		return result;
 	}
 
 	/// <summary>
@@ -29,16 +29,16 @@ public static class ArrayExtensions
 	/// </summary>
 	public static T[] Remove<T>(this T[] source, T value) where T : System.IComparable
 	{
-		T[] array = new T[source.Length - 1];
-		int num = 0;
+		T[] result = new T[source.Length - 1];
+		int kept = 0;
 		for (int i = 0; i < source.Length; i++)
 		{
 			if (source[i].CompareTo(value) != 0)
 			{
-				array[num++] = source[i];
+				result[kept++] = source[i];
 			}
 		}
-		return array;
+		return result;
 	}
 
 	/// <summary>
@@ -46,16 +46,16 @@ public static class ArrayExtensions
 	/// </summary>
 	public static T[] RemoveAt<T>(this T[] source, int index)
 	{
-		T[] array = new T[source.Length - 1];
-		int num = 0;
+		T[] result = new T[source.Length - 1];
+		int kept = 0;
 		for (int i = 0; i < source.Length; i++)
 		{
 			if (i != index)
 			{
-				array[num++] = source[i];
+				result[kept++] = source[i];
 			}
 		}
-		return array;
+		return result;
 	}
 
 	public static bool Contain<T>(this T[] source, T dest) where T : System.IComparable
@@ -72,10 +72,10 @@ public static class ArrayExtensions
 
 	public static T[] Add<T>(this T[] source, T dest)
 	{
-		T[] array = new T[source.Length + 1];
-		System.Array.Copy(source, array, source.Length);
-		array[source.Length] = dest;
-		return array;
+		T[] result = new T[source.Length + 1];
+		System.Array.Copy(source, result, source.Length);
+		result[source.Length] = dest;
+		return result;
 	}
 
 	public static int IndexTo<T>(this T[] source, T dest) where T : System.IComparable
@@ -96,19 +96,19 @@ public static class ArrayExtensions
 	/// </summary>
 	public static T[] Shuffle<T>(this T[] source) where T : new()
 	{
-		T[] array = new T[source.Length];
-		for (int i = 0; i < array.Length; i++)
+		T[] copy = new T[source.Length];
+		for (int i = 0; i < copy.Length; i++)
 		{
-			array[i] = source[i];
+			copy[i] = source[i];
 		}
-		for (int j = 0; j < 100 && array.Length > 0; j++)
+		for (int j = 0; j < 100 && copy.Length > 0; j++)
 		{
-			int num = Random.Range(0, array.Length);
-			int num2 = Random.Range(0, array.Length);
-			T val = array[num];
-			array[num] = array[num2];
-			array[num2] = val;
+			int first = Random.Range(0, copy.Length);
+			int second = Random.Range(0, copy.Length);
+			T swap = copy[first];
+			copy[first] = copy[second];
+			copy[second] = swap;
 		}
-		return array;
+		return copy;
 	}
 }
