@@ -92,13 +92,13 @@ public class Angelica : Pet
                 if(actor.IsActorState(E_ACTOR_STATE.Death))
                     continue;
 
-                float num4 = damageCalc;
+                float healAmount = damageCalc;
 
                 if (base.GetComponent<Actor>().m_eTeam == actor.m_eTeam)
                 {
                     // Healing adds the full amount first and clamps to m_fullhp afterward, so the
                     // HUD shows the unclamped number.
-                    actor.m_hp += num4;
+                    actor.m_hp += healAmount;
 					
 					// 이펙트 설정
 					go_EffectMgr = BiSingleton<EffectMgr>.Instance.GetEffect("Angelica_Skill01", true);
@@ -113,7 +113,7 @@ public class Angelica : Pet
 					}
 					
 					actor.RefreshUIHp();
-                    actor.DamageHud(false, num4, putnum.PutnumType.HealType);
+                    actor.DamageHud(false, healAmount, putnum.PutnumType.HealType);
                 }
             }
 
