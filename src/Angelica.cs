@@ -134,8 +134,6 @@ public class Angelica : Pet
                 if (actor.IsActorState(E_ACTOR_STATE.Death))
                     continue;
 
-                float num4 = damageCalc;
-
                 if (base.GetComponent<Actor>().m_eTeam == actor.m_eTeam)
                 {
                     actor.ClearDeBuf();
