@@ -235,13 +235,13 @@ internal class BattleUI : GamePopupUI
             }
             else
             {
-                int num = NetDataManager.Instance.playCharacter.LV / 10;
-                int num2 = NetDataManager.Instance.playCharacter.LV % 10;
+                int levelTens = NetDataManager.Instance.playCharacter.LV / 10;
+                int levelOnes = NetDataManager.Instance.playCharacter.LV % 10;
 
-                this.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(num);
+                this.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(levelTens);
 
                 this.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").gameObject.SetActive(true);
-                this.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(num2);
+                this.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(levelOnes);
             }
         }
         else if (this.transform.FindChild("Itembox1/Model_Status/LV").GetComponent<UILabel>() != null)
