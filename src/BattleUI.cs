@@ -132,7 +132,7 @@ internal class BattleUI : GamePopupUI
         // that has since been unequipped. Equipped partners are then filled in.
         this.mPartnerSlot.SetActive(true);
 
-        int num = 0;
+        int equippedCount = 0;
 
         for (int i = 0; i < NetDataManager.Instance.myEQPartner.Length; i++)
         {
@@ -174,7 +174,7 @@ internal class BattleUI : GamePopupUI
                 PetData petData = DataLoader.m_PetDataList.GetData(NetDataManager.Instance.myEQPartner[i].Code);
 
                 // A code missing from the pet table leaves the slot empty but still counts it in
-                // num.
+                // equippedCount.
                 if (petData != null)
                 {
                     model.mainTexture = this.LoadTexture("Icon/"+petData.iconFileName);
@@ -203,7 +203,7 @@ internal class BattleUI : GamePopupUI
                     }
                 }
 
-                num++;
+                equippedCount++;
             }
         }
     }
