@@ -52,7 +52,7 @@ public class AngelicaSlave : Pet
     {
         // Heal strength comes from the summoner's skill data set at creation; if it stays null,
         // that is passed on as is.
-        float num = GeAttackDamage(m_parentSkillData);
+        float healAmount = GeAttackDamage(m_parentSkillData);
         
         // 아군 체력이 제일 낮은 사람을 타겟으로 한다.
         Actor actor = BiSingleton<ZoneMng>.Instance.GetMinHpActor(this, base.m_eTeam);
@@ -65,8 +65,8 @@ public class AngelicaSlave : Pet
         if (actor.m_hp <= 0)
             return;
 
-        actor.m_hp += num;
-        actor.CreateHud(num, putnum.PutnumType.HealType);
+        actor.m_hp += healAmount;
+        actor.CreateHud(healAmount, putnum.PutnumType.HealType);
 
         // 이펙트 설정
         GameObject go_EffectMgr = BiSingleton<EffectMgr>.Instance.GetEffect("Angelica_Skill01", true);
