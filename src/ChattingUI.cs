@@ -154,17 +154,17 @@ internal class ChattingUI : GamePopupUI
 
     void BtnSet()
     {
-        Transform tr = transform.FindChild("Btn_Back");
-        UIEventListenerSM.Get(tr.gameObject).onClick = OnClick;
+        Transform backButton = transform.FindChild("Btn_Back");
+        UIEventListenerSM.Get(backButton.gameObject).onClick = OnClick;
 
-        Transform trr = transform.FindChild("Btn_Channel");
-        UIEventListenerSM.Get(trr.gameObject).onClick = OnClick;
+        Transform channelButton = transform.FindChild("Btn_Channel");
+        UIEventListenerSM.Get(channelButton.gameObject).onClick = OnClick;
 
-        Transform trrr = transform.FindChild("Btn_Input");
-        UIEventListenerSM.Get(trrr.gameObject).onClick = OnClick;
+        Transform inputButton = transform.FindChild("Btn_Input");
+        UIEventListenerSM.Get(inputButton.gameObject).onClick = OnClick;
 
-        Transform trrrr = transform.FindChild("Btn_Check");
-        UIEventListenerSM.Get(trrrr.gameObject).onClick = OnClick;
+        Transform checkButton = transform.FindChild("Btn_Check");
+        UIEventListenerSM.Get(checkButton.gameObject).onClick = OnClick;
     }
 
     void InputSet()
