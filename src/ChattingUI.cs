@@ -236,36 +236,36 @@ internal class ChattingUI : GamePopupUI
         str = str.ToLower();
 
         // Only a slash in position 0 counts; "hi /fps" is ordinary chat.
-        int findFirstSpace = str.IndexOf("/");
+        int slashIndex = str.IndexOf("/");
 
-        if (findFirstSpace != 0)
+        if (slashIndex != 0)
             return false;
 
-        string fstr = str;
-        string str2 = string.Empty;
+        string command = str;
+        string argument = string.Empty;
 
-        // "/t 0.5" splits into fstr "/t" and str2 "0.5"; without a space fstr is the whole
-        // lowercased text and str2 stays empty.
+        // "/t 0.5" splits into command "/t" and argument "0.5"; without a space command is the whole
+        // lowercased text and argument stays empty.
         if (str.IndexOf(" ") != -1)
         {
             int index = str.IndexOf(" ");
-            fstr = str.Substring(0, index);
-            str2 = str.Substring(index + 1, str.Length - index - 1);
+            command = str.Substring(0, index);
+            argument = str.Substring(index + 1, str.Length - index - 1);
         }
 
         if (TestManager.Instance.m_UsigCheat == true)
         {
-            if (fstr == "/hideui")
+            if (command == "/hideui")
             {
                 BiSingleton<UIMgr>.Instance.SendEvent("HideUI", null, null);
                 gamemanager.Instance.m_HideUI = !gamemanager.Instance.m_HideUI;
             }
 
-            if (fstr == "/showlog")
+            if (command == "/showlog")
             {
             }
 
-            if (fstr == "/logout")
+            if (command == "/logout")
             {
                 if (NetDataManager.Instance.AccountType == LOGIN_MODE.k_FUID)
                 {
@@ -281,7 +281,7 @@ internal class ChattingUI : GamePopupUI
                 Application.Quit();
             }
 
-            if (fstr == "/refuse")
+            if (command == "/refuse")
             {
                 BiUtil.ClearPrefabs();
 
@@ -336,7 +336,7 @@ internal class ChattingUI : GamePopupUI
                 }
             }
 
-            if (fstr == "/fps")
+            if (command == "/fps")
             {
                 if (HUDFps.go != null)
                 {
@@ -347,15 +347,15 @@ internal class ChattingUI : GamePopupUI
 
             // "/t 2" runs the game at double speed; "/t off" restores 1; other arguments are
             // ignored.
-            if (fstr == "/t")
+            if (command == "/t")
             {
                 float value = 0f;
-                if (float.TryParse(str2, out value))
+                if (float.TryParse(argument, out value))
                 {
                     Time.timeScale = value;
                     TestManager.Instance.ignoreTimeScale = true;
                 }
-                else if(str2 == "off")
+                else if(argument == "off")
                 {
                     Time.timeScale = 1f;
                     TestManager.Instance.ignoreTimeScale = false;
@@ -363,13 +363,13 @@ internal class ChattingUI : GamePopupUI
             }
 
             // 디버그용 구글 로그아웃
-            if (fstr == "/gglogout")
+            if (command == "/gglogout")
             {
                 GoogleManager.Instance.SignOut();
             }
 
             // 디버그용 페이스북 로그아웃
-            if (fstr == "/fblogout")
+            if (command == "/fblogout")
             {
                 Facebookmanager.Logout();
             }
