@@ -963,7 +963,7 @@ public class Networker : MonoBehaviour
 
         // connectFunc stays null, so the popup has no callback, unless a case below sets one.
         OkPopupUI.OkPopUpClickOn connectFunc = null;
-        string text2 = string.Empty;
+        string errorMessage = string.Empty;
         // errorDetail is a short, so every enum case is cast to short. All the enum values fit in
         // that range.
         switch (errorDetail)
@@ -972,59 +972,59 @@ public class Networker : MonoBehaviour
             // it gets a specific text instead, or no popup at all while the tutorial test mode is
             // on.
             case 2:
-                text2 = BiLocalization.Get(100071);
+                errorMessage = BiLocalization.Get(100071);
                 if (id == -Net.PacketTutorialClearAns.getid())
                 {
                     if (TestManager.Instance.m_IsTutorialTest == true)
                         return;
-                    text2 = BiLocalization.Get(100072);
+                    errorMessage = BiLocalization.Get(100072);
                 }
                 break;
             case (short)ErrorType.IS_GE_ERROR:
-                text2 = BiLocalization.Get(100071);
+                errorMessage = BiLocalization.Get(100071);
                 break;
             case (short)ErrorType.IS_GE_REGID_OVERLAP:  // 아이디 중복
-                text2 = BiLocalization.Get(100073);
+                errorMessage = BiLocalization.Get(100073);
                 break;
             case (short)ErrorType.IS_GE_LOGIN_UNREG:
-                text2 = BiLocalization.Get(100074);
+                errorMessage = BiLocalization.Get(100074);
                 break;
             case (short)ErrorType.IS_GE_LOGIN_PASSERROR:
-                text2 = BiLocalization.Get(100075);
+                errorMessage = BiLocalization.Get(100075);
                 break;
             case (short)ErrorType.IS_GE_LOGIN_BLOCK:    // 블럭당한 아이디
-                text2 = BiLocalization.Get(100076);
+                errorMessage = BiLocalization.Get(100076);
                 break;
             case (short)ErrorType.IS_GE_IDX_ERROR:      // Idx를 찾지 못함
-                text2 = BiLocalization.Get(100077);
+                errorMessage = BiLocalization.Get(100077);
                 break;
             case -994:
-                text2 = BiLocalization.Get(100078);
+                errorMessage = BiLocalization.Get(100078);
                 break;
             case (short)ErrorType.IS_GE_NICK_FILTER:
-                text2 = BiLocalization.Get(100079);
+                errorMessage = BiLocalization.Get(100079);
                 break;
             case (short)ErrorType.IS_GE_SERVER_TESTING:   // 준비중
-                text2 = BiLocalization.Get(100080);
+                errorMessage = BiLocalization.Get(100080);
                 break;
             case -984:
-                text2 = BiLocalization.Get(100081);
+                errorMessage = BiLocalization.Get(100081);
                 break;
             case (short)ErrorType.IS_CE_ADDCHARACTER_INPUT:
-                text2 = BiLocalization.Get(100082);
+                errorMessage = BiLocalization.Get(100082);
                 break;
             case (short)ErrorType.IS_CE_ADDCHARACTER_NAME:
-                text2 = BiLocalization.Get(100083);
+                errorMessage = BiLocalization.Get(100083);
                 break;
             case (short)ErrorType.IS_CE_ADDCHARACTER_SLOT:
-                text2 = BiLocalization.Get(100084);
+                errorMessage = BiLocalization.Get(100084);
                 break;
             case (short)ErrorType.IS_CE_INVEN_FULL:
                 // A full inventory is only reported outside a dungeon. Inside a dungeon the method
                 // returns without a popup.
                 if (gamemanager.Instance.m_bInDungeon == false)
                 {
-                    text2 = BiLocalization.Get(100085);
+                    errorMessage = BiLocalization.Get(100085);
                 }
                 else
                     return;
@@ -1032,175 +1032,175 @@ public class Networker : MonoBehaviour
             case (short)ErrorType.IS_CE_STORAGE_FULL:
                 if (gamemanager.Instance.m_bInDungeon == false)
                 {
-                    text2 = BiLocalization.Get(100086);
+                    errorMessage = BiLocalization.Get(100086);
                 }
                 else
                     return;
                 break;
             case (short)ErrorType.IS_CE_GOLD_LACK:
-                text2 = BiLocalization.Get(100087);
+                errorMessage = BiLocalization.Get(100087);
                 break;
             case (short)ErrorType.IS_CE_ITEM_IDXERROR:
-                text2 = BiLocalization.Get(100088);
+                errorMessage = BiLocalization.Get(100088);
                 break;
             case (short)ErrorType.IS_CE_PARTY_EXIST:
-                text2 = BiLocalization.Get(100089);
+                errorMessage = BiLocalization.Get(100089);
                 break;
             case (short)ErrorType.IS_CE_PARTY_FULL:
-                text2 = BiLocalization.Get(100090);
+                errorMessage = BiLocalization.Get(100090);
                 break;
             case (short)ErrorType.IS_CE_PARTY_NOTEXIST:
-                text2 = BiLocalization.Get(100091);
+                errorMessage = BiLocalization.Get(100091);
                 break;
             case (short)ErrorType.IS_CE_CHARACTER_NOTFOUND:
-                text2 = BiLocalization.Get(100092);
+                errorMessage = BiLocalization.Get(100092);
                 break;
             case (short)ErrorType.IS_CE_ITEM_CNTERROR:
-                text2 = BiLocalization.Get(100093);
+                errorMessage = BiLocalization.Get(100093);
                 break;
             case (short)ErrorType.IS_CE_MATCH_NOTLEADER:
-                text2 = BiLocalization.Get(100094);
+                errorMessage = BiLocalization.Get(100094);
                 break;
             case (short)ErrorType.IS_CE_MATCH_MATCHING:
-                text2 = BiLocalization.Get(100095);
+                errorMessage = BiLocalization.Get(100095);
                 break;
             case (short)ErrorType.IS_CE_CHARACTERSEL_SKILL:
-                text2 = BiLocalization.Get(100096);
+                errorMessage = BiLocalization.Get(100096);
                 break;
             case (short)ErrorType.IS_CE_CHARACTERSEL_COS:
-                text2 = BiLocalization.Get(100097);
+                errorMessage = BiLocalization.Get(100097);
                 break;
             case (short)ErrorType.IS_CE_INCHANT_EQ:
-                text2 = BiLocalization.Get(100098);
+                errorMessage = BiLocalization.Get(100098);
                 break;
             case (short)ErrorType.IS_CE_CRAFT_MATE_LACK:
-                text2 = BiLocalization.Get(100099);
+                errorMessage = BiLocalization.Get(100099);
                 break;
             case (short)ErrorType.IS_CE_CHARACTER_LV_LACK:
-                text2 = BiLocalization.Get(100100);
+                errorMessage = BiLocalization.Get(100100);
                 break;
             case (short)ErrorType.IS_CE_ITEM_CLOSESOCKET:
-                text2 = BiLocalization.Get(100101);
+                errorMessage = BiLocalization.Get(100101);
                 break;
             case (short)ErrorType.IS_CE_CHARACTER_IDXERROR:
-                text2 = BiLocalization.Get(100102);
+                errorMessage = BiLocalization.Get(100102);
                 break;
             case (short)ErrorType.IS_CE_PROINT_SENT:
-                text2 = BiLocalization.Get(100103);
+                errorMessage = BiLocalization.Get(100103);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_ALREADY:
-                text2 = BiLocalization.Get(100104);
+                errorMessage = BiLocalization.Get(100104);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_FULL:
-                text2 = BiLocalization.Get(100105);
+                errorMessage = BiLocalization.Get(100105);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_MATCH_SQL1:
-                text2 = BiLocalization.Get(100106);
+                errorMessage = BiLocalization.Get(100106);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_MATCH_SQL2:
-                text2 = BiLocalization.Get(100107);
+                errorMessage = BiLocalization.Get(100107);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_MATCH_CSTAT:
-                text2 = BiLocalization.Get(100108);
+                errorMessage = BiLocalization.Get(100108);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_MATCH_PSTAT:
-                text2 = BiLocalization.Get(100108);
+                errorMessage = BiLocalization.Get(100108);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_MATCH_ICODE:
-                text2 = BiLocalization.Get(100108);
+                errorMessage = BiLocalization.Get(100108);
                 break;
             case (short)ErrorType.IS_CE_QUEST_CODE_ERR:
-                text2 = BiLocalization.Get(100109);
+                errorMessage = BiLocalization.Get(100109);
                 break;
             case (short)ErrorType.IS_CE_CASH_LACK:
-                text2 = BiLocalization.Get(100110);
+                errorMessage = BiLocalization.Get(100110);
                 break;
             case (short)ErrorType.IS_CE_AP_LACK:
-                text2 = BiLocalization.Get(100111);
+                errorMessage = BiLocalization.Get(100111);
                 break;
             case (short)ErrorType.IS_CE_BP_LACK:
-                text2 = BiLocalization.Get(100112);
+                errorMessage = BiLocalization.Get(100112);
                 break;
             case (short)ErrorType.IS_CE_KP_LACK:
-                text2 = BiLocalization.Get(100113);
+                errorMessage = BiLocalization.Get(100113);
                 break;
             case (short)ErrorType.IS_CE_MARKET_CODE_ERR:
-                text2 = BiLocalization.Get(100114);
+                errorMessage = BiLocalization.Get(100114);
                 break;
             case (short)ErrorType.IS_CE_MARKET_COUNT_ERR:
-                text2 = BiLocalization.Get(100115);
+                errorMessage = BiLocalization.Get(100115);
                 break;
             case (short)ErrorType.IS_CE_CODE_ERROR:
-                text2 = BiLocalization.Get(100116);
+                errorMessage = BiLocalization.Get(100116);
                 break;
             case (short)ErrorType.IS_CE_GETREF_CHARACTER:
-                text2 = BiLocalization.Get(100117);
+                errorMessage = BiLocalization.Get(100117);
                 break;
             case (short)ErrorType.IS_CE_LV_LACK:
                 // The same code gets a different text depending on whether the player is in a
                 // dungeon.
                 if (gamemanager.Instance.m_bInDungeon == true)
                 {
-                    text2 = BiLocalization.Get(201131);
+                    errorMessage = BiLocalization.Get(201131);
                 }
                 else
                 {
-                    text2 = BiLocalization.Get(201132);
+                    errorMessage = BiLocalization.Get(201132);
                 }
                 break;
             case (short)ErrorType.IS_CE_LIMIT_MAX:
-                text2 = BiLocalization.Get(100118);
+                errorMessage = BiLocalization.Get(100118);
                 break;
             case (short)ErrorType.IS_CE_JOB_ERROR:
-                text2 = BiLocalization.Get(100119);
+                errorMessage = BiLocalization.Get(100119);
                 break;
             case (short)ErrorType.IS_CE_EQPOS_ERROR:
-                text2 = BiLocalization.Get(100120);
+                errorMessage = BiLocalization.Get(100120);
                 break;
             case (short)ErrorType.IS_CE_IDX_ERROR:
-                text2 = BiLocalization.Get(100121);
+                errorMessage = BiLocalization.Get(100121);
                 break;
             case (short)ErrorType.IS_CE_MONCARD_TIME:
-                text2 = BiLocalization.Get(100122);
+                errorMessage = BiLocalization.Get(100122);
                 break;
             case (short)ErrorType.IS_CE_FIELDDROP_GETITEM:
-                text2 = BiLocalization.Get(100123);
+                errorMessage = BiLocalization.Get(100123);
                 break;
             case (short)ErrorType.IS_CE_CNT_ERROR:
-                text2 = BiLocalization.Get(100124);
+                errorMessage = BiLocalization.Get(100124);
                 break;
             case (short)ErrorType.IS_CE_TYPE_ERROR:
-                text2 = BiLocalization.Get(100125);
+                errorMessage = BiLocalization.Get(100125);
                 break;
             case (short)ErrorType.IS_CE_LEARN_OWNSKILL:
-                text2 = BiLocalization.Get(100126);
+                errorMessage = BiLocalization.Get(100126);
                 break;
             case (short)ErrorType.IS_CE_RAID_REWARD_IDXERR:
-                text2 = BiLocalization.Get(100127);
+                errorMessage = BiLocalization.Get(100127);
                 break;
             case (short)ErrorType.IS_CE_RAID_REWARD_NODIE:
-                text2 = BiLocalization.Get(100128);
+                errorMessage = BiLocalization.Get(100128);
                 break;
             case (short)ErrorType.IS_CE_MONCARD_EQ_OVER:
-                text2 = BiLocalization.Get(100129);
+                errorMessage = BiLocalization.Get(100129);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_RANKP_ERROR:
-                text2 = BiLocalization.Get(100130);
+                errorMessage = BiLocalization.Get(100130);
                 break;
             case (short)ErrorType.IS_CE_SOCKOPT_ERROR:
-                text2 = BiLocalization.Get(100131);
+                errorMessage = BiLocalization.Get(100131);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_GETERROR:
-                text2 = BiLocalization.Get(100132);
+                errorMessage = BiLocalization.Get(100132);
                 break;
             case (short)ErrorType.IS_CE_PARTNER_GETERROR:
-                text2 = BiLocalization.Get(100133);
+                errorMessage = BiLocalization.Get(100133);
                 break;
             case (short)ErrorType.IS_CE_PARTNER_FULL:
                 // A full partner list is reported only outside a dungeon.
                 if (gamemanager.Instance.m_bInDungeon == false)
                 {
-                    text2 = BiLocalization.Get(100134);
+                    errorMessage = BiLocalization.Get(100134);
                 }
                 else
                 {
@@ -1208,146 +1208,146 @@ public class Networker : MonoBehaviour
                 }
                 break;
             case (short)ErrorType.IS_CE_ACC_NICKERROR:
-                text2 = BiLocalization.Get(100135);
+                errorMessage = BiLocalization.Get(100135);
                 break;
             case (short)ErrorType.IS_CE_TIME_OVER:
-                text2 = BiLocalization.Get(100136);
+                errorMessage = BiLocalization.Get(100136);
                 break;
             case (short)ErrorType.IS_CE_TUTO_ERROR:
-                text2 = BiLocalization.Get(100137);
+                errorMessage = BiLocalization.Get(100137);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_INVITEEXIST:
-                text2 = BiLocalization.Get(100138);
+                errorMessage = BiLocalization.Get(100138);
                 break;
             case -2922:
-                text2 = BiLocalization.Get(100139);
+                errorMessage = BiLocalization.Get(100139);
                 break;
             case -2923:
-                text2 = BiLocalization.Get(100140);
+                errorMessage = BiLocalization.Get(100140);
                 break;
             case (short)ErrorType.IS_CE_BATTLE_NOTFOUND:
-                text2 = BiLocalization.Get(100141);
+                errorMessage = BiLocalization.Get(100141);
                 break;
             case (short)ErrorType.IS_CE_RPOINT_LACK:
-                text2 = BiLocalization.Get(100142);
+                errorMessage = BiLocalization.Get(100142);
                 break;
             case (short)ErrorType.IS_CE_INCHANT_MAXLV:
-                text2 = BiLocalization.Get(100143);
+                errorMessage = BiLocalization.Get(100143);
                 break;
             case (short)ErrorType.IS_CE_RAID_NOT_REGIST:
-                text2 = BiLocalization.Get(100144);
+                errorMessage = BiLocalization.Get(100144);
                 break;
             case (short)ErrorType.IS_CE_RAID_REG_EXIST:
-                text2 = BiLocalization.Get(100145);
+                errorMessage = BiLocalization.Get(100145);
                 break;
             case (short)ErrorType.IS_CE_RAID_GET_ITEM:
-                text2 = BiLocalization.Get(100146);
+                errorMessage = BiLocalization.Get(100146);
                 break;
             case (short)ErrorType.IS_CE_RAID_DIE:
                 // This case returns instead of breaking, so no popup is opened for it.
-                text2 = BiLocalization.Get(100147);
+                errorMessage = BiLocalization.Get(100147);
                 return;
             case (short)ErrorType.IS_CE_FRIEND_REQLIST_NOT_MATCH:
-                text2 = BiLocalization.Get(100148);
+                errorMessage = BiLocalization.Get(100148);
                 break;
             case (short)ErrorType.IS_CE_LEADER_CIDX:
-                text2 = BiLocalization.Get(100149);
+                errorMessage = BiLocalization.Get(100149);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_REQLIST_FULL:
-                text2 = BiLocalization.Get(100150);
+                errorMessage = BiLocalization.Get(100150);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_REQ_NAME_NULL:
-                text2 = BiLocalization.Get(100151);
+                errorMessage = BiLocalization.Get(100151);
                 break;
             case (short)ErrorType.IS_CE_FRIEND_REQ_ACCEPT_FRFULL:
-                text2 = BiLocalization.Get(100152);
+                errorMessage = BiLocalization.Get(100152);
                 break;
             case (short)ErrorType.IS_CE_INVALID_PARAMETER:
-                text2 = BiLocalization.Get(100153);
+                errorMessage = BiLocalization.Get(100153);
                 break;
             case (short)ErrorType.IS_CE_RAID_PEOPLE_LACK:
-                text2 = BiLocalization.Get(100154);
+                errorMessage = BiLocalization.Get(100154);
                 break;
             case -2924:
-                text2 = BiLocalization.Get(100155);
+                errorMessage = BiLocalization.Get(100155);
                 break;
             case -2921:
-                text2 = BiLocalization.Get(100156);
+                errorMessage = BiLocalization.Get(100156);
                 break;
             case -2920:
-                text2 = BiLocalization.Get(100157);
+                errorMessage = BiLocalization.Get(100157);
                 break;
             case -2918:
-                text2 = BiLocalization.Get(100158);
+                errorMessage = BiLocalization.Get(100158);
                 break;
             case -2919:
-                text2 = BiLocalization.Get(100159);
+                errorMessage = BiLocalization.Get(100159);
                 break;
             case -2900:
-                text2 = BiLocalization.Get(100160);
+                errorMessage = BiLocalization.Get(100160);
                 break;
             case -2909:
-                text2 = BiLocalization.Get(100161);
+                errorMessage = BiLocalization.Get(100161);
                 break;
             case -2018:
-                text2 = BiLocalization.Get(100162);
+                errorMessage = BiLocalization.Get(100162);
                 break;
             case -2017:
-                text2 = BiLocalization.Get(100163);
+                errorMessage = BiLocalization.Get(100163);
                 break;
             case -2016:
-                text2 = BiLocalization.Get(201349);
+                errorMessage = BiLocalization.Get(201349);
                 break;
             case -2012:
-                text2 = BiLocalization.Get(100164);
+                errorMessage = BiLocalization.Get(100164);
                 break;
             // This code is silenced: no popup is shown.
             case -2013:
                 return;
             case -2015:
-                text2 = BiLocalization.Get(100166);
+                errorMessage = BiLocalization.Get(100166);
                 break;
             case -2008:
-                text2 = BiLocalization.Get(100167);
+                errorMessage = BiLocalization.Get(100167);
                 break;
             case -2005:
-                text2 = BiLocalization.Get(100168);
+                errorMessage = BiLocalization.Get(100168);
                 break;
             case -2904:
-                text2 = BiLocalization.Get(100169);
+                errorMessage = BiLocalization.Get(100169);
                 break;
             case -2905:
-                text2 = BiLocalization.Get(100170);
+                errorMessage = BiLocalization.Get(100170);
                 break;
             case -2906:
-                text2 = BiLocalization.Get(100171);
+                errorMessage = BiLocalization.Get(100171);
                 break;
             case -2907:
-                text2 = BiLocalization.Get(100172);
+                errorMessage = BiLocalization.Get(100172);
                 break;
             case -2908:
-                text2 = BiLocalization.Get(100173);
+                errorMessage = BiLocalization.Get(100173);
                 break;
             case -2910:
-                text2 = BiLocalization.Get(100174);
+                errorMessage = BiLocalization.Get(100174);
                 break;
             case -2912:
-                text2 = BiLocalization.Get(100175);
+                errorMessage = BiLocalization.Get(100175);
                 break;
             case -2913:
-                text2 = BiLocalization.Get(100176);
+                errorMessage = BiLocalization.Get(100176);
                 break;
             case -2914:
-                text2 = BiLocalization.Get(100177);
+                errorMessage = BiLocalization.Get(100177);
                 break;
             case (short)ErrorType.IS_CE_EQUIP_PETLEV_LACK:
-                text2 = BiLocalization.Get(201129);
+                errorMessage = BiLocalization.Get(201129);
                 break;
             case (short)ErrorType.IS_CE_ERROR_BLOCK:
-                text2 = BiLocalization.Get(201139);
+                errorMessage = BiLocalization.Get(201139);
                 break;
             case (short)ErrorType.IS_CE_JOINUSER_SAME:
-                text2 = BiLocalization.Get(100178);
+                errorMessage = BiLocalization.Get(100178);
                 // On this code PopupResult quits the app when OK is pressed. The keep-alive flag
                 // is cleared, and notReconnect is set before closeSocket so the close is not
                 // followed by a reconnect from this client.
@@ -1361,53 +1361,53 @@ public class Networker : MonoBehaviour
                 BiSingleton<NetWorkChat>.Instance.SocketClose();
                 break;
             case (short)ErrorType.IS_CE_ENTERCHANNEL_REJECT:
-                text2 = BiLocalization.Get(100179);
+                errorMessage = BiLocalization.Get(100179);
                 break;
             case -2: // -2  계정인증 코드의 만료
-                text2 = BiLocalization.Get(201140);
+                errorMessage = BiLocalization.Get(201140);
                 break;
             case -3:
-                text2 = BiLocalization.Get(100181);
+                errorMessage = BiLocalization.Get(100181);
                 break;
             case -4:
-                text2 = BiLocalization.Get(100182);
+                errorMessage = BiLocalization.Get(100182);
                 break;
             case -5:
-                text2 = BiLocalization.Get(100183);
+                errorMessage = BiLocalization.Get(100183);
                 break;
             case -6:
-                text2 = BiLocalization.Get(100184);
+                errorMessage = BiLocalization.Get(100184);
                 break;
             case -7:
-                text2 = BiLocalization.Get(100185);
+                errorMessage = BiLocalization.Get(100185);
                 break;
             case -8:
-                text2 = BiLocalization.Get(201143);
+                errorMessage = BiLocalization.Get(201143);
                 break;
             case -9:
-                text2 = BiLocalization.Get(201144);
+                errorMessage = BiLocalization.Get(201144);
                 break;
             case -10:
-                text2 = BiLocalization.Get(201145);
+                errorMessage = BiLocalization.Get(201145);
                 break;
         }
         // Codes with no case, or cases that leave no text, fall back to a raw message. For
         // example, errorDetail -1234 gives "error = -1234".
-        if (text2 == string.Empty || text2.Length == 0)
+        if (errorMessage == string.Empty || errorMessage.Length == 0)
         {
-            text2 = new StringBuilder().AppendFormat("error = {0}", errorDetail).ToString();
+            errorMessage = new StringBuilder().AppendFormat("error = {0}", errorDetail).ToString();
         }
 
         // This packet id always gets text 201146, replacing whatever the switch or the fallback
         // chose.
         if (id == -3084)
         {
-            text2 = BiLocalization.Get(201146);
+            errorMessage = BiLocalization.Get(201146);
         }
         // The popup is opened first and then handed to AddErrPopup. While the loading screen is
         // showing, AddErrPopup hides this popup and queues a copy so that OpenErrPopup can show it
         // again later. Otherwise it stays visible as opened.
-        OkPopupUI container = BiSingleton<UIMgr>.Instance.OpenOKPopup(text2, connectFunc);
+        OkPopupUI container = BiSingleton<UIMgr>.Instance.OpenOKPopup(errorMessage, connectFunc);
 
         /// 꺼진다음 에러메시지를 준비중입니다일때 열림.
         AddErrPopup(container);
