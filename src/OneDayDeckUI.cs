@@ -49,33 +49,33 @@ public class OneDayDeckUI : GamePopupUI
 			base.transform.FindChild("Title/Label").GetComponent<UILabel>().text = BiLocalization.Get(201389);
 		}
 		base.transform.FindChild("Asset/Dialbox/Label").GetComponent<UILabel>().text = BiLocalization.Get(100889);
-		string empty = string.Empty;
+		string jobName = string.Empty;
 		switch (NetDataManager.Instance.DailyCharType)
 		{
 		case 1:
-			empty = "가디언";
+			jobName = "가디언";
 			break;
 		case 2:
-			empty = "메이지";
+			jobName = "메이지";
 			break;
 		case 3:
-			empty = "버서커";
+			jobName = "버서커";
 			break;
 		case 4:
-			empty = "호크아이";
+			jobName = "호크아이";
 			break;
 		}
-		base.transform.FindChild("Itembox2/Status/Label/Lab_Rank").GetComponent<UILabel>().text = new StringBuilder().AppendFormat("{0} {1}", empty, BiLocalization.Get(201421)).ToString();
+		base.transform.FindChild("Itembox2/Status/Label/Lab_Rank").GetComponent<UILabel>().text = new StringBuilder().AppendFormat("{0} {1}", jobName, BiLocalization.Get(201421)).ToString();
 		base.transform.FindChild("Itembox2/Status/Btn_Start/Lab_Challenge").GetComponent<UILabel>().text = BiLocalization.Get(100541);
 	}
 
 	private void PlayerSet()
 	{
-		Transform transform = base.transform.FindChild("Itembox1/Model");
+		Transform modelTransform = base.transform.FindChild("Itembox1/Model");
 		if (this.mUIModel == null)
 		{
 			this.mUIModel = UIModel.Create();
-			this.mUIModel.Init(transform.GetComponent<UITexture>());
+			this.mUIModel.Init(modelTransform.GetComponent<UITexture>());
 		}
 		// The hero model prefab name is the job name with "Dummy" added.
 		this.mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
@@ -104,16 +104,16 @@ public class OneDayDeckUI : GamePopupUI
 			{
 				// Levels of 10 and over use two digit sprites, e.g. LV 27 gives 2 and 7; only two
 				// digits are drawn.
-				int num = NetDataManager.Instance.playCharacter.LV / 10;
-				int num2 = NetDataManager.Instance.playCharacter.LV % 10;
+				int tensDigit = NetDataManager.Instance.playCharacter.LV / 10;
+				int onesDigit = NetDataManager.Instance.playCharacter.LV % 10;
 				if (base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1") != null)
 				{
-					base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(num);
+					base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(tensDigit);
 				}
 				if (base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2") != null)
 				{
 					base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").gameObject.SetActive(true);
-					base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(num2);
+					base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = UIBehaviour.SetNumSpriteName(onesDigit);
 				}
 			}
 		}
@@ -144,18 +144,18 @@ public class OneDayDeckUI : GamePopupUI
 		if (NetDataManager.Instance.GetCharacterState(NetDataManager.Instance.playCharacter.CharacterIDX) == null)
 		{
 			NetDataManager.Instance.characterStatusID = NetDataManager.Instance.playCharacter.CharacterIDX;
-			Net.PacketCharacterStatusReq packet2 = new Net.PacketCharacterStatusReq();
-			packet2.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-			Networker.Instance.mIOCPClient.send(packet2);
+			Net.PacketCharacterStatusReq statusReq = new Net.PacketCharacterStatusReq();
+			statusReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
+			Networker.Instance.mIOCPClient.send(statusReq);
 			return false;
 		}
 		// Inventory type 2 has to be loaded before the screen is built.
 		if (!NetDataManager.Instance.item.ContainsKey(2))
 		{
-			Net.PacketInventoryItemListReq packet3 = new Net.PacketInventoryItemListReq();
-			packet3.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-			packet3.type = 2;
-			Networker.Instance.mIOCPClient.send(packet3);
+			Net.PacketInventoryItemListReq itemListReq = new Net.PacketInventoryItemListReq();
+			itemListReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
+			itemListReq.type = 2;
+			Networker.Instance.mIOCPClient.send(itemListReq);
 			return false;
 		}
 		return true;
@@ -171,19 +171,19 @@ public class OneDayDeckUI : GamePopupUI
 		// partner list has arrived.
 		for (int i = 0; i < NetDataManager.Instance.PartnerData.Length; i++)
 		{
-			bool flag = false;
+			bool isEquipped = false;
 			for (int j = 0; j < OneDayDeckUI.m_EquipPartner.Count; j++)
 			{
 				if (!(OneDayDeckUI.m_EquipPartner[j] == null))
 				{
 					if (NetDataManager.Instance.PartnerData[i].IDX == OneDayDeckUI.m_EquipPartner[j].IDX)
 					{
-						flag = true;
+						isEquipped = true;
 						break;
 					}
 				}
 			}
-			if (!flag)
+			if (!isEquipped)
 			{
 				Net.PartnerInfo partnerInfo = NetDataManager.Instance.PartnerData[i];
 				PetData data = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
@@ -237,53 +237,53 @@ public class OneDayDeckUI : GamePopupUI
 
 	private void BtnSet()
 	{
-		Transform transform = base.transform.FindChild("Asset");
-		this.SetChildBtn(transform.gameObject);
-		Transform transform2 = base.transform.FindChild("Itembox2/Status");
-		this.SetChildBtn(transform2.gameObject);
-		GameObject gameObject = base.transform.FindChild("Itembox2/Page Indicator/Btn_Left").gameObject;
-		UIEventListenerSM.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		GameObject gameObject2 = base.transform.FindChild("Itembox2/Page Indicator/Btn_Right").gameObject;
-		UIEventListenerSM.Get(gameObject2).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		Transform transform3 = base.transform.FindChild("Asset/Gem/GemButton");
-		Transform transform4 = base.transform.FindChild("Asset/Gold/GoldButton");
-		UIEventListenerSM.Get(transform3.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		UIEventListenerSM.Get(transform4.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		Transform transform5 = base.transform.FindChild("Itembox1/ModelParant");
+		Transform assetTransform = base.transform.FindChild("Asset");
+		this.SetChildBtn(assetTransform.gameObject);
+		Transform statusTransform = base.transform.FindChild("Itembox2/Status");
+		this.SetChildBtn(statusTransform.gameObject);
+		GameObject btnLeft = base.transform.FindChild("Itembox2/Page Indicator/Btn_Left").gameObject;
+		UIEventListenerSM.Get(btnLeft).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		GameObject btnRight = base.transform.FindChild("Itembox2/Page Indicator/Btn_Right").gameObject;
+		UIEventListenerSM.Get(btnRight).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		Transform gemButton = base.transform.FindChild("Asset/Gem/GemButton");
+		Transform goldButton = base.transform.FindChild("Asset/Gold/GoldButton");
+		UIEventListenerSM.Get(gemButton.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		UIEventListenerSM.Get(goldButton.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		Transform modelParent = base.transform.FindChild("Itembox1/ModelParant");
 		this.mEQPartnerSlot.Clear();
 		// Only children named "Model0", "Model1", ... become slots, and each is given its index
 		// for onSelectedEQItem.
-		for (int i = 0; i < transform5.childCount; i++)
+		for (int i = 0; i < modelParent.childCount; i++)
 		{
-			if (transform5.FindChild("Model" + i) != null)
+			if (modelParent.FindChild("Model" + i) != null)
 			{
-				GameObject gameObject3 = transform5.FindChild("Model" + i).gameObject;
-				UIEventListenerSM.Get(gameObject3).onClick += new UIEventListener.VoidDelegate(this.onSelectedEQItem);
-				UIEventListenerSM.Get(gameObject3).Count = i;
-				this.mEQPartnerSlot.Add(gameObject3);
+				GameObject slotObject = modelParent.FindChild("Model" + i).gameObject;
+				UIEventListenerSM.Get(slotObject).onClick += new UIEventListener.VoidDelegate(this.onSelectedEQItem);
+				UIEventListenerSM.Get(slotObject).Count = i;
+				this.mEQPartnerSlot.Add(slotObject);
 			}
 		}
-		GameObject gameObject4 = base.transform.FindChild("Itembox1/Model").gameObject;
-		UIEventListenerSM.Get(gameObject4).onDrag += new UIEventListener.VectorDelegate(this.OnDrag);
+		GameObject modelObject = base.transform.FindChild("Itembox1/Model").gameObject;
+		UIEventListenerSM.Get(modelObject).onDrag += new UIEventListener.VectorDelegate(this.OnDrag);
 	}
 
 	private void EQPartnerSlotSet()
 	{
 		for (int i = 0; i < this.mEQPartnerSlot.Count; i++)
 		{
-			GameObject gameObject = this.mEQPartnerSlot[i];
-			UITexture component = gameObject.transform.FindChild("Texture").GetComponent<UITexture>();
-			UILabel component2 = gameObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>();
-			gameObject.transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
-			gameObject.transform.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
-			component.mainTexture = (Texture)this.LoadTexture("Icon/NoneIcon");
-			if (gameObject.transform.FindChild("ProgressBar/Bar") != null)
+			GameObject slotObject = this.mEQPartnerSlot[i];
+			UITexture iconTexture = slotObject.transform.FindChild("Texture").GetComponent<UITexture>();
+			UILabel levelLabel = slotObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>();
+			slotObject.transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
+			slotObject.transform.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
+			iconTexture.mainTexture = (Texture)this.LoadTexture("Icon/NoneIcon");
+			if (slotObject.transform.FindChild("ProgressBar/Bar") != null)
 			{
-				gameObject.transform.FindChild("ProgressBar/Bar").gameObject.SetActive(false);
-				gameObject.transform.FindChild("ProgressBar/Bar").GetComponent<UISlider>().value = 0f;
+				slotObject.transform.FindChild("ProgressBar/Bar").gameObject.SetActive(false);
+				slotObject.transform.FindChild("ProgressBar/Bar").GetComponent<UISlider>().value = 0f;
 			}
-			component.color = Color.white;
-			component2.text = string.Empty;
+			iconTexture.color = Color.white;
+			levelLabel.text = string.Empty;
 			// Assumes m_EquipPartner has at least as many entries as there are slot objects;
 			// LoadEqSlot always fills four.
 			if (OneDayDeckUI.m_EquipPartner[i] != null)
@@ -294,27 +294,27 @@ public class OneDayDeckUI : GamePopupUI
 				{
 					if (data.Style == NetDataManager.Instance.DailyCharType)
 					{
-						gameObject.transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = partnerInfo.AbilityLV.ToString() + ". " + BiSingleton<UIMgr>.Instance.PartnerName(data.Name);
-						gameObject.transform.FindChild("Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(data.Grade);
-						short lV = partnerInfo.LV;
+						slotObject.transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = partnerInfo.AbilityLV.ToString() + ". " + BiSingleton<UIMgr>.Instance.PartnerName(data.Name);
+						slotObject.transform.FindChild("Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(data.Grade);
+						short partnerLevel = partnerInfo.LV;
 						// Level 0 shows no label; a level below the pet's maxLevel shows "+N",
 						// anything else "+Max".
-						if (lV != 0)
+						if (partnerLevel != 0)
 						{
 							if (data.maxLevel>partnerInfo.LV)
 							{
-								component2.text = "+" + lV.ToString();
+								levelLabel.text = "+" + partnerLevel.ToString();
 							}
 							else
 							{
-								component2.text = "+Max";
+								levelLabel.text = "+Max";
 							}
 						}
 						else
 						{
-							gameObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>().text = string.Empty;
+							slotObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>().text = string.Empty;
 						}
-						component.mainTexture = (Texture)this.LoadTexture("Icon/" + data.iconFileName);
+						iconTexture.mainTexture = (Texture)this.LoadTexture("Icon/" + data.iconFileName);
 
 					}
 				}
@@ -363,22 +363,22 @@ public class OneDayDeckUI : GamePopupUI
 
 	private void PartnerDettachEQ(GameObject Obj)
 	{
-		// The last slot holding the selected IDX wins; num stays -1 only if none does, and the
+		// The last slot holding the selected IDX wins; slotIndex stays -1 only if none does, and the
 		// caller always passes an equipped partner.
-		int num = -1;
+		int slotIndex = -1;
 		for (int i = 0; i < OneDayDeckUI.m_EquipPartner.Count; i++)
 		{
 			if (OneDayDeckUI.m_EquipPartner[i] != null)
 			{
 				if (OneDayDeckUI.m_EquipPartner[i].IDX == this.mSelectPartner.IDX)
 				{
-					num = i;
+					slotIndex = i;
 				}
 			}
 		}
-		if (OneDayDeckUI.m_EquipPartner.Count > num)
+		if (OneDayDeckUI.m_EquipPartner.Count > slotIndex)
 		{
-			OneDayDeckUI.m_EquipPartner[num] = null;
+			OneDayDeckUI.m_EquipPartner[slotIndex] = null;
 			this.Reset();
 		}
 	}
@@ -503,26 +503,26 @@ public class OneDayDeckUI : GamePopupUI
 		OneDayDeckUI.m_EquipPartner.Clear();
 		// Slots default to IDX 0 when there is no saved value, or when the saved value does not
 		// split into exactly four entries.
-		long[] array = new long[4];
+		long[] savedIdx = new long[4];
 		string key = "dailyslot_" + NetDataManager.Instance.DailyCharType;
 		if (PlayerPrefs.HasKey(key))
 		{
-			string @string = PlayerPrefs.GetString(key);
-			Debug.Log(">>>>>>>>> value:" + @string);
-			string[] array2 = @string.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			string savedValue = PlayerPrefs.GetString(key);
+			Debug.Log(">>>>>>>>> value:" + savedValue);
+			string[] savedEntries = savedValue.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			// A saved value such as "12,0,0,45" restores slots 0 and 3; an entry that will not
 			// parse stays 0.
-			if (array2.Length == 4)
+			if (savedEntries.Length == 4)
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < savedEntries.Length; i++)
 				{
-					long.TryParse(array2[i], out array[i]);
+					long.TryParse(savedEntries[i], out savedIdx[i]);
 				}
 			}
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < savedIdx.Length; j++)
 		{
-			Net.PartnerInfo partnerInfo = NetDataManager.Instance.FinePartner((long)array[j]);
+			Net.PartnerInfo partnerInfo = NetDataManager.Instance.FinePartner((long)savedIdx[j]);
 			if (partnerInfo != null)
 			{
 				PetData data = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
@@ -540,27 +540,27 @@ public class OneDayDeckUI : GamePopupUI
 	private void SaveEqSlot()
 	{
 		string key = "dailyslot_" + NetDataManager.Instance.DailyCharType;
-		string text = string.Empty;
+		string savedValue = string.Empty;
 		for (int i = 0; i < OneDayDeckUI.m_EquipPartner.Count; i++)
 		{
 			if (OneDayDeckUI.m_EquipPartner[i] == null)
 			{
 				// An empty slot is saved as 0, so the string always holds one entry per slot,
 				// joined by commas.
-				text += 0;
+				savedValue += 0;
 			}
 			else
 			{
-				text += OneDayDeckUI.m_EquipPartner[i].IDX;
+				savedValue += OneDayDeckUI.m_EquipPartner[i].IDX;
 			}
 			if (i != OneDayDeckUI.m_EquipPartner.Count - 1)
 			{
-				text += ",";
+				savedValue += ",";
 			}
 		}
 		Debug.Log(">>>>>>> key :" + key);
-		Debug.Log(">>>>>>> data :" + text);
-		PlayerPrefs.SetString(key, text);
+		Debug.Log(">>>>>>> data :" + savedValue);
+		PlayerPrefs.SetString(key, savedValue);
 		PlayerPrefs.Save();
 	}
 }
