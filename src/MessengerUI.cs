@@ -68,12 +68,12 @@ internal class MessengerUI : GamePopupUI
 
 	public override void Init()
 	{
-		Transform transform = base.transform.FindChild("Btn_Back");
-		UIEventListenerSM.Get(transform.gameObject).onClick = OnClick;
-		Transform transform2 = base.transform.FindChild("Btn_Friend");
-		mTapBtnPanle = SetChildBtnList(transform2.gameObject, "TabBtn");
-		GameObject gameObject = base.transform.FindChild("ChanelUserPanel/SearchPanel/Invite").gameObject;
-		UIEventListenerSM.Get(gameObject).onClick = OnClick;
+		Transform btnBack = base.transform.FindChild("Btn_Back");
+		UIEventListenerSM.Get(btnBack.gameObject).onClick = OnClick;
+		Transform btnFriend = base.transform.FindChild("Btn_Friend");
+		mTapBtnPanle = SetChildBtnList(btnFriend.gameObject, "TabBtn");
+		GameObject btnInvite = base.transform.FindChild("ChanelUserPanel/SearchPanel/Invite").gameObject;
+		UIEventListenerSM.Get(btnInvite).onClick = OnClick;
 		if (DqGlobal.ePublishType == E_PUBLISH_TYPE.Weme)
 		{
 			if (m_KakaoTabBtn != null)
@@ -91,8 +91,8 @@ internal class MessengerUI : GamePopupUI
 		{
 			m_KakaoTabBtn.SetActive(false);
 		}
-		GameObject gameObject2 = base.transform.FindChild("GameFriendPanel").gameObject;
-		this.SetChildBtn(gameObject2);
+		GameObject gameFriendPanel = base.transform.FindChild("GameFriendPanel").gameObject;
+		this.SetChildBtn(gameFriendPanel);
 		this.InitTapPanel();
 		base.Init();
 		// The daily reset has to run before loading. Otherwise yesterday's send list would be
@@ -212,11 +212,11 @@ internal class MessengerUI : GamePopupUI
 	/// </summary>
 	private void InviteDoing()
 	{
-		UIInput component = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
+		UIInput searchInput = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
 		Net.PacketFreindsREQReq packetFreindsREQReq = new Net.PacketFreindsREQReq();
-		packetFreindsREQReq.NickName = component.value;
+		packetFreindsREQReq.NickName = searchInput.value;
 		Networker.Instance.mIOCPClient.send(packetFreindsREQReq, false);
-		mIviteNickName = component.value.ToString();
+		mIviteNickName = searchInput.value.ToString();
 	}
 
 	/// <summary>
@@ -310,7 +310,7 @@ internal class MessengerUI : GamePopupUI
 		}
 		transform.FindChild("GameFriendPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().PextraBuffer = 3;
 		transform.FindChild("GameFriendPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().StartDemo(mGameFriendList.Count, "UIRenewal/Messanger_FriendList");
-		GameObject gameObject = base.transform.FindChild("GameFriendPanel/ClipingPanel/ListPanel").gameObject;
+		GameObject listPanel = base.transform.FindChild("GameFriendPanel/ClipingPanel/ListPanel").gameObject;
 		ClanLevel data = DataLoader.m_ClanLevelList.GetData(NetDataManager.Instance.userData.ClanLV);
 		transform.FindChild("GameFriendPanel/Count/Lab_Count0").GetComponent<UILabel>().text = mGameFriendList.Count.ToString();
 		// Shows the count against the friend limit of the player's clan level, for example "12"
@@ -334,7 +334,7 @@ internal class MessengerUI : GamePopupUI
 		}
 		transform.FindChild("ChanelUserPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().PextraBuffer = 3;
 		transform.FindChild("ChanelUserPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().StartDemo(mOtherUserList.Count, "UIRenewal/Messanger_RecommandList");
-		GameObject gameObject = base.transform.FindChild("ChanelUserPanel/ClipingPanel/ListPanel").gameObject;
+		GameObject listPanel = base.transform.FindChild("ChanelUserPanel/ClipingPanel/ListPanel").gameObject;
 	}
 
 	private void InviteUserListSet()
@@ -356,17 +356,17 @@ internal class MessengerUI : GamePopupUI
 			transform.FindChild("RequestFriendPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().PextraBuffer = 3;
 			transform.FindChild("RequestFriendPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().StartDemo(mInviteList.Count, "UIRenewal/Messanger_RequestList");
 		}
-		GameObject gameObject = base.transform.FindChild("RequestFriendPanel/ClipingPanel/ListPanel").gameObject;
+		GameObject listPanel = base.transform.FindChild("RequestFriendPanel/ClipingPanel/ListPanel").gameObject;
 	}
 
 	private void KakaoUserListSet()
 	{
-		int count = KakaoFriends.Instance.appFriends.Count;
-		int count2 = KakaoFriends.Instance.friends.Count;
+		int appFriendCount = KakaoFriends.Instance.appFriends.Count;
+		int otherFriendCount = KakaoFriends.Instance.friends.Count;
 		transform.FindChild("KakaoUserPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().PextraBuffer = 3;
 		// A single list covers both messenger friend groups. Rows from 0 to appFriends.Count - 1
 		// come first, followed by the other friends.
-		transform.FindChild("KakaoUserPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().StartDemo(count + count2, "UIRenewal/Messanger_KakaoList");
+		transform.FindChild("KakaoUserPanel/ClipingPanel").GetComponent<InfiniteListPopulator>().StartDemo(appFriendCount + otherFriendCount, "UIRenewal/Messanger_KakaoList");
 	}
 
 	private void FixedUpdate()
@@ -382,8 +382,8 @@ internal class MessengerUI : GamePopupUI
 		}
 		else
 		{
-			Net.PacketFreindsREQListReq packetFreindsREQListReq2 = new Net.PacketFreindsREQListReq();
-			Networker.Instance.mIOCPClient.send(packetFreindsREQListReq2, false);
+			Net.PacketFreindsREQListReq packetFreindsREQListReq = new Net.PacketFreindsREQListReq();
+			Networker.Instance.mIOCPClient.send(packetFreindsREQListReq, false);
 		}
 	}
 
@@ -456,8 +456,8 @@ internal class MessengerUI : GamePopupUI
 		}
 		else if (PacketSendInviteAns.getid() == packet)
 		{
-			UIInput component = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
-			BiSingleton<UIMgr>.Instance.OpenOKPopup(new StringBuilder().AppendFormat(BiLocalization.Get(100453), component.value.ToString()).ToString());
+			UIInput searchInput = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
+			BiSingleton<UIMgr>.Instance.OpenOKPopup(new StringBuilder().AppendFormat(BiLocalization.Get(100453), searchInput.value.ToString()).ToString());
 		}
 		else if (PacketSendStaminaAns.getid() == packet)
 		{
@@ -524,9 +524,9 @@ internal class MessengerUI : GamePopupUI
 
 	private void SearchUser()
 	{
-		UIInput component = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
+		UIInput searchInput = base.transform.FindChild("ChanelUserPanel/SearchPanel/Input").GetComponent<UIInput>();
 		Net.PacketOtherUserListReq packetOtherUserListReq = new Net.PacketOtherUserListReq();
-		packetOtherUserListReq.SearchCName = component.value;
+		packetOtherUserListReq.SearchCName = searchInput.value;
 		Networker.Instance.mIOCPClient.send(packetOtherUserListReq, false);
 	}
 
@@ -547,10 +547,10 @@ internal class MessengerUI : GamePopupUI
 		else
 		{
 			temp = false;
-			Net.PacketFreindsREQAcceptReq packetFreindsREQAcceptReq2 = new Net.PacketFreindsREQAcceptReq();
-			packetFreindsREQAcceptReq2.FIDX = mInviteList[mInviteIndex].miAIdx;
-			packetFreindsREQAcceptReq2.Accept = 1;
-			Networker.Instance.mIOCPClient.send(packetFreindsREQAcceptReq2, false);
+			Net.PacketFreindsREQAcceptReq packetFreindsREQAcceptReq = new Net.PacketFreindsREQAcceptReq();
+			packetFreindsREQAcceptReq.FIDX = mInviteList[mInviteIndex].miAIdx;
+			packetFreindsREQAcceptReq.Accept = 1;
+			Networker.Instance.mIOCPClient.send(packetFreindsREQAcceptReq, false);
 		}
 	}
 
@@ -682,16 +682,16 @@ internal class MessengerUI : GamePopupUI
 	public static void LoadUserListSendStamina()
 	{
 		m_LstUser.Clear();
-		int num = 0;
+		int keyIndex = 0;
 		while (true)
 		{
-			if (!BiUtil.HasKey("SendStaminaUser" + num))
+			if (!BiUtil.HasKey("SendStaminaUser" + keyIndex))
 			{
 				break;
 			}
-			string @string = BiUtil.GetString("SendStaminaUser" + num);
-			m_LstUser.Add(@string);
-			num++;
+			string userId = BiUtil.GetString("SendStaminaUser" + keyIndex);
+			m_LstUser.Add(userId);
+			keyIndex++;
 		}
 	}
 
@@ -727,10 +727,10 @@ internal class MessengerUI : GamePopupUI
 	/// </summary>
 	public static bool CheckResetUserListSendStamina()
 	{
-		int @int = BiUtil.GetInt("SendStaminaUserYear", 0);
-		int int2 = BiUtil.GetInt("SendStaminaUserMonth", 0);
-		int int3 = BiUtil.GetInt("SendStaminaUserday", 0);
-		if (DateTime.Now.Year != @int || DateTime.Now.Month != int2 || DateTime.Now.Day != int3)
+		int savedYear = BiUtil.GetInt("SendStaminaUserYear", 0);
+		int savedMonth = BiUtil.GetInt("SendStaminaUserMonth", 0);
+		int savedDay = BiUtil.GetInt("SendStaminaUserday", 0);
+		if (DateTime.Now.Year != savedYear || DateTime.Now.Month != savedMonth || DateTime.Now.Day != savedDay)
 		{
 			return true;
 		}
@@ -746,15 +746,15 @@ internal class MessengerUI : GamePopupUI
 		BiUtil.SetInt("SendStaminaUserYear", DateTime.Now.Year);
 		BiUtil.SetInt("SendStaminaUserMonth", DateTime.Now.Month);
 		BiUtil.SetInt("SendStaminaUserday", DateTime.Now.Day);
-		int num = 0;
+		int keyIndex = 0;
 		while (true)
 		{
-			if (!BiUtil.HasKey("SendStaminaUser" + num))
+			if (!BiUtil.HasKey("SendStaminaUser" + keyIndex))
 			{
 				break;
 			}
-			BiUtil.DeleteKey("SendStaminaUser" + num);
-			num++;
+			BiUtil.DeleteKey("SendStaminaUser" + keyIndex);
+			keyIndex++;
 		}
 		PlayerPrefs.Save();
 		m_LstUser.Clear();
@@ -775,41 +775,41 @@ internal class MessengerUI : GamePopupUI
 		}
 		if (id == -PacketFreindsREQAns.getid())
 		{
-			string empty = string.Empty;
+			string errorMessage = string.Empty;
 			switch (errorDetail)
 			{
 			case -2947:
-				empty = BiLocalization.Get(100132);
+				errorMessage = BiLocalization.Get(100132);
 				break;
 			case -2929:
-				empty = BiLocalization.Get(100151);
+				errorMessage = BiLocalization.Get(100151);
 				break;
 			case -2015:
-				empty = BiLocalization.Get(100166);
+				errorMessage = BiLocalization.Get(100166);
 				break;
 			case -2977:
-				empty = BiLocalization.Get(100105);
+				errorMessage = BiLocalization.Get(100105);
 				break;
 			case -2978:
-				empty = BiLocalization.Get(100104);
+				errorMessage = BiLocalization.Get(100104);
 				break;
 			case -2958:
-				empty = BiLocalization.Get(100121);
+				errorMessage = BiLocalization.Get(100121);
 				break;
 			case -2928:
-				empty = BiLocalization.Get(100152);
+				errorMessage = BiLocalization.Get(100152);
 				break;
 			case -2930:
-				empty = BiLocalization.Get(100150);
+				errorMessage = BiLocalization.Get(100150);
 				break;
 			case -2940:
-				empty = BiLocalization.Get(100138);
+				errorMessage = BiLocalization.Get(100138);
 				break;
 			case -2004:
-				empty = BiLocalization.Get(100201);
+				errorMessage = BiLocalization.Get(100201);
 				break;
 			}
-			BiSingleton<UIMgr>.Instance.OpenOKPopup(empty);
+			BiSingleton<UIMgr>.Instance.OpenOKPopup(errorMessage);
 		}
 	}
 }
