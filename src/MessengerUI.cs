@@ -62,7 +62,7 @@ internal class MessengerUI : GamePopupUI
 
 	private int AllfirendState;
 
-	private bool temp;
+	private bool mInviteAccepted;
 
 	private TimeSpan mBPTs;
 
@@ -375,7 +375,7 @@ internal class MessengerUI : GamePopupUI
 
 	private void SetPacket()
 	{
-		if (temp)
+		if (mInviteAccepted)
 		{
 			Net.PacketFreindsREQListReq packetFreindsREQListReq = new Net.PacketFreindsREQListReq();
 			Networker.Instance.mIOCPClient.send(packetFreindsREQListReq, false);
@@ -531,14 +531,14 @@ internal class MessengerUI : GamePopupUI
 	}
 
 	/// <summary>
-	/// The server protocol uses Accept 0 for accepting and 1 for rejecting. temp records the choice
+	/// The server protocol uses Accept 0 for accepting and 1 for rejecting. mInviteAccepted records the choice
 	/// for SetPacket, which requests the request list again either way.
 	/// </summary>
 	private void InviteAnswer(bool ans)
 	{
 		if (ans)
 		{
-			temp = true;
+			mInviteAccepted = true;
 			Net.PacketFreindsREQAcceptReq packetFreindsREQAcceptReq = new Net.PacketFreindsREQAcceptReq();
 			packetFreindsREQAcceptReq.FIDX = mInviteList[mInviteIndex].miAIdx;
 			packetFreindsREQAcceptReq.Accept = 0;
@@ -546,7 +546,7 @@ internal class MessengerUI : GamePopupUI
 		}
 		else
 		{
-			temp = false;
+			mInviteAccepted = false;
 			Net.PacketFreindsREQAcceptReq packetFreindsREQAcceptReq = new Net.PacketFreindsREQAcceptReq();
 			packetFreindsREQAcceptReq.FIDX = mInviteList[mInviteIndex].miAIdx;
 			packetFreindsREQAcceptReq.Accept = 1;
