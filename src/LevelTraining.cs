@@ -42,10 +42,10 @@ internal class LevelTraining : GamePopupUI
     /// </summary>
     public override void Close()
     {
-        int[] array = Enumerable.ToArray<int>(gamemanager.Instance.itemlist.Keys);
-        for (int i = 0; i < array.Length; i++)
+        int[] itemKeys = Enumerable.ToArray<int>(gamemanager.Instance.itemlist.Keys);
+        for (int i = 0; i < itemKeys.Length; i++)
         {
-            gamemanager.Instance.itemlist[array[i]].isSelected = false;
+            gamemanager.Instance.itemlist[itemKeys[i]].isSelected = false;
         }
 
         BiSingleton<UIMgr>.Instance.SendEvent("GAME_ResetPartnerList", null, null);
@@ -84,10 +84,10 @@ internal class LevelTraining : GamePopupUI
 
         if (!NetDataManager.Instance.item.ContainsKey(3))
         {
-            Net.PacketInventoryItemListReq packet2 = new Net.PacketInventoryItemListReq();
-            packet2.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            packet2.type = 3;
-            Networker.Instance.mIOCPClient.send(packet2, false);
+            Net.PacketInventoryItemListReq itemListReq = new Net.PacketInventoryItemListReq();
+            itemListReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
+            itemListReq.type = 3;
+            Networker.Instance.mIOCPClient.send(itemListReq, false);
             return false;
         }
 
@@ -149,14 +149,14 @@ internal class LevelTraining : GamePopupUI
         }
 
         ClanLevel data = DataLoader.m_ClanLevelList.GetData(NetDataManager.Instance.userData.ClanLV);
-        int num = 0;
+        int targetLevel = 0;
         if (isHero)
         {
             for (int i = 0; i < NetDataManager.Instance.characterList.Count; i++)
             {
                 if (NetDataManager.Instance.characterList[i].CharacterIDX == IDX)
                 {
-                    num = NetDataManager.Instance.characterList[i].LV;
+                    targetLevel = NetDataManager.Instance.characterList[i].LV;
                 }
             }
         }
@@ -168,14 +168,14 @@ internal class LevelTraining : GamePopupUI
                 {
                     if (NetDataManager.Instance.myTotalPartner[j].IDX == IDX)
                     {
-                        num = NetDataManager.Instance.myTotalPartner[j].AbilityLV;
+                        targetLevel = NetDataManager.Instance.myTotalPartner[j].AbilityLV;
                     }
                 }
             }
 
             // If the partner is not found in myTotalPartner, or has level 0, this falls back to
             // PartnerData.
-            if (num <= 0)
+            if (targetLevel <= 0)
             {
                 for (int k = 0; k < NetDataManager.Instance.PartnerData.Length; k++)
                 {
@@ -183,7 +183,7 @@ internal class LevelTraining : GamePopupUI
                     {
                         if (NetDataManager.Instance.PartnerData[k].IDX == IDX)
                         {
-                            num = NetDataManager.Instance.PartnerData[k].AbilityLV;
+                            targetLevel = NetDataManager.Instance.PartnerData[k].AbilityLV;
                         }
                     }
                 }
@@ -191,7 +191,7 @@ internal class LevelTraining : GamePopupUI
         }
 
         // The level cap comes from the clan level, not from the character's own table.
-        if ((int)data.MaxCharLv <= num)
+        if ((int)data.MaxCharLv <= targetLevel)
         {
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(0x188CF), null);
             return false;
