@@ -210,12 +210,12 @@ class LoginEventUI : GamePopupUI
 	
 	void SetPosDesc(GameObject targetDay)
 	{
-		int num				= targetDay.GetComponent<UIEventListenerSM>().Count;
+		int dayIndex		= targetDay.GetComponent<UIEventListenerSM>().Count;
 		int eventIndex		= NetDataManager.Instance.userData.LoginType;
 
 		// The id here must be built the same way as in SetLoginEvent. Otherwise the description
 		// would refer to a different day than the icon.
-		int id				= num + 1;
+		int id				= dayIndex + 1;
 
 		if(eventIndex == 2)
 		{
