@@ -1068,7 +1068,7 @@ internal class LoginUI : UIContainer
         string userId = KakaoLocalUser.Instance.userId;
         string profileImageUrl = KakaoLocalUser.Instance.profileImageUrl;
         string cuntryCode = KakaoLocalUser.Instance.countryIso;
-        bool flag = KakaoLocalUser.Instance.messageBlocked;
+        bool messageBlocked = KakaoLocalUser.Instance.messageBlocked;
 
         if (Networker.Instance.mIOCPClient != null)
         {
