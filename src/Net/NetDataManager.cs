@@ -681,13 +681,13 @@ namespace Net
 		public override void deserialize(byte[] buff)
 		{
 			PacketReader r = new PacketReader(buff);
-			short num;
+			short count;
 			// A count of 0 yields an empty array, not null.
-			r.Read(out num);
+			r.Read(out count);
 
-			chargecosts = new ChargeCost[num];
+			chargecosts = new ChargeCost[count];
 
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < count; i++)
 			{
 				chargecosts[i] = new ChargeCost(r);
 			}
