@@ -5,8 +5,8 @@ public class P_KunAi : PetAI2
 {
     public override int getskill()
     {
-        Actor component = gameObject.GetComponent<Actor>();
-        if (component.IsBuff(E_BUFF_TYPE.Silence))
+        Actor actor = gameObject.GetComponent<Actor>();
+        if (actor.IsBuff(E_BUFF_TYPE.Silence))
         {
             return -1;
         }
@@ -14,7 +14,7 @@ public class P_KunAi : PetAI2
         {
             return -1;
         }
-        List<int> list = new List<int>();
+        List<int> readySkills = new List<int>();
         for (int i = 0; i < skillList.Count; i++)
         {
             if (skillList[i] != null && skillList[i].RunCondition <= skillList[i].curcooltime)
@@ -25,32 +25,32 @@ public class P_KunAi : PetAI2
                     // Skill 24412 summons; it is only offered while fewer than 3 summons exist.
                     if (p_Kun.GetSummonCnt() < 3)
                     {
-                        list.Add(i);
+                        readySkills.Add(i);
                     }
                 }
                 else if (skillList[i].id == 24413)
                 {
-                    P_Kun p_Kun2 = this.m_Pet as P_Kun;
+                    P_Kun p_Kun = this.m_Pet as P_Kun;
                     // Skill 24413 needs an existing boom summon to act on.
-                    if (p_Kun2.GetHaveBoomSummon() != null)
+                    if (p_Kun.GetHaveBoomSummon() != null)
                     {
-                        list.Add(i);
+                        readySkills.Add(i);
                     }
                 }
                 else
                 {
-                    list.Add(i);
+                    readySkills.Add(i);
                 }
             }
         }
         int result = -1;
-        if (list.Count == 0)
+        if (readySkills.Count == 0)
         {
             return result;
         }
-        result = Random.Range(0, list.Count);
+        result = Random.Range(0, readySkills.Count);
 
-        return list[result];
+        return readySkills[result];
     }
     
 }
