@@ -25,8 +25,8 @@ public class OneDayQuestUI : QuestUI
 
 	public override void SetBtn()
 	{
-		Transform transform = base.transform.FindChild("Reward/Btn2");
-		this.SetBtnOBJ(transform.gameObject, transform.name, 0);
+		Transform rewardBtn = base.transform.FindChild("Reward/Btn2");
+		this.SetBtnOBJ(rewardBtn.gameObject, rewardBtn.name, 0);
 		 base.SetBtn();
 	}
 
