@@ -261,11 +261,11 @@ internal class MessengerUI : GamePopupUI
 				// Cleared locally for the same reason, so the next pass moves on to the next
 				// friend.
 				mGameFriendList[i].bRecvRPoint = 0;
-				Net.PacketSendStaminaReq packetSendStaminaReq2 = new Net.PacketSendStaminaReq();
-				packetSendStaminaReq2.Type = (byte)type;
-				packetSendStaminaReq2.CharacterIDX = NetDataManager.Instance.userData.AccountIDX;
-				packetSendStaminaReq2.RecvAIDX = mGameFriendList[i].AccountIDX;
-				Networker.Instance.mIOCPClient.send(packetSendStaminaReq2, false);
+				Net.PacketSendStaminaReq packetSendStaminaReq = new Net.PacketSendStaminaReq();
+				packetSendStaminaReq.Type = (byte)type;
+				packetSendStaminaReq.CharacterIDX = NetDataManager.Instance.userData.AccountIDX;
+				packetSendStaminaReq.RecvAIDX = mGameFriendList[i].AccountIDX;
+				Networker.Instance.mIOCPClient.send(packetSendStaminaReq, false);
 				result = true;
 				return result;
 			}
@@ -465,8 +465,8 @@ internal class MessengerUI : GamePopupUI
 			// the refresh is left to the end of the chain in WaitSendStamina.
 			if (!AllAnsRP && !AllReqRP)
 			{
-				Net.PacketFriendListReq packetFriendListReq2 = new Net.PacketFriendListReq();
-				Networker.Instance.mIOCPClient.send(packetFriendListReq2, false);
+				Net.PacketFriendListReq packetFriendListReq = new Net.PacketFriendListReq();
+				Networker.Instance.mIOCPClient.send(packetFriendListReq, false);
 			}
 			if (AllAnsRP || AllReqRP)
 			{
