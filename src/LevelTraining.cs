@@ -386,8 +386,8 @@ internal class LevelTraining : GamePopupUI
             // The cast truncates, so the per-tick amount only rises when addCount crosses a whole
             // number. For example, addCount goes 1, 1.2, 1.44, 1.728, 2.07, which adds 1, 1, 1, 1,
             // 2.
-            short addCount2 = (short)addCount;
-            this.mUseCount += addCount2;
+            short addAmount = (short)addCount;
+            this.mUseCount += addAmount;
             // mSendTime starts at 0.5 and drops 0.1 per tick, so the waits are 0.4, 0.3, then a
             // 0.2 floor. Only after reaching the floor does the per-tick amount start growing.
             this.mSendTime -= 0.1f;
@@ -407,7 +407,7 @@ internal class LevelTraining : GamePopupUI
             }
 
             Item inItem = gamemanager.Instance.itemlist[this.mSelectExpItem.code];
-            this.GainEXP((int)(addCount2 * inItem.attak));
+            this.GainEXP((int)(addAmount * inItem.attak));
             // The displayed stack count is recomputed from the snapshot taken at hold start, not
             // decremented. CanUseExpPosition therefore sees zero once everything is spent.
             this.mSelectExpItem.Count = (short)(this.mMaxCount - this.mUseCount);
