@@ -37,8 +37,8 @@ class LoginEventUI : GamePopupUI
 
 		for(int i=0; i<mLstDayEventObj.Count; ++i)
 		{
-			Transform trsfs	= mLstDayEventObj[i].transform.FindChild("Success");
-			if(trsfs == null)
+			Transform trsSuccess	= mLstDayEventObj[i].transform.FindChild("Success");
+			if(trsSuccess == null)
 				continue;
 
 			string strLocalizePath = "Bg_Clear";
@@ -50,7 +50,7 @@ class LoginEventUI : GamePopupUI
 				strLocalizePath = strLocalizePath + "_DE";
 				break;
 			}
-			trsfs.gameObject.GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + strLocalizePath);
+			trsSuccess.gameObject.GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + strLocalizePath);
 		}
 	}
 
