@@ -137,20 +137,20 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void InitInventory()
 	{
-		Transform transform = base.transform.FindChild("Itembox2");
-		if (transform != null)
+		Transform inventoryBox = base.transform.FindChild("Itembox2");
+		if (inventoryBox != null)
 		{
-			mInventory[0] = transform.gameObject.AddComponent<ItemInventory>();
+			mInventory[0] = inventoryBox.gameObject.AddComponent<ItemInventory>();
 			((ItemInventory)mInventory[0]).AddItemType(E_INVEN_REG_TYPE.Inven);
 			((ItemInventory)mInventory[0]).job = NetDataManager.Instance.playCharacter.Job;
 			((ItemInventory)mInventory[0]).cullingLV = NetDataManager.Instance.playCharacter.LV;
 			((ItemInventory)mInventory[0]).onSelectedItem += OnSelectedItem;
 			mcurrentInventory = mInventory[0];
 		}
-		Transform transform2 = base.transform.FindChild("Itembox3");
-		if (transform2 != null)
+		Transform consumableBox = base.transform.FindChild("Itembox3");
+		if (consumableBox != null)
 		{
-			mInventory[1] = transform2.gameObject.AddComponent<ConsumableItemInventory>();
+			mInventory[1] = consumableBox.gameObject.AddComponent<ConsumableItemInventory>();
 			((ConsumableItemInventory)mInventory[1]).onSelectedItem += OnSelectedItem;
 		}
 	}
@@ -252,9 +252,9 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void ShowEqDetailUI(InventoryItem invenitem)
 	{
-		Transform transform = base.transform.FindChild("PopupPanel/Left");
+		Transform popupLeft = base.transform.FindChild("PopupPanel/Left");
 		mSelectEQItem = invenitem;
-		mEQItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", transform.position) as ItemDetailUI;
+		mEQItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", popupLeft.position) as ItemDetailUI;
 		if (mEQItemUI != null)
 		{
 			BiUtil.LayerChange(mEQItemUI.transform, "UIPopupPopup");
@@ -321,14 +321,14 @@ internal class HeroUI : GamePopupUI
 
 	/// <summary>
 	/// Opens the right-hand popup for an inventory item when nothing of the same part is equipped.
-	/// In tutorial step 2 (flag) every button except the first is disabled. The button set follows
+	/// In tutorial step 2 (buttonsLocked) every button except the first is disabled. The button set follows
 	/// the same socket and part rules as the equipped-item popup.
 	/// </summary>
 	private void ShowIvenDetailUI(InventoryItem invenitem)
 	{
-		Transform transform = base.transform.FindChild("PopupPanel/Right");
+		Transform popupRight = base.transform.FindChild("PopupPanel/Right");
 		mSelectItem = invenitem;
-		mSelectItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", transform.position) as ItemDetailUI;
+		mSelectItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", popupRight.position) as ItemDetailUI;
 		mSelectItemUI.mCullLev = NetDataManager.Instance.playCharacter.LV;
 		if (mEQItemUI != null)
 		{
@@ -338,7 +338,7 @@ internal class HeroUI : GamePopupUI
 		{
 			BiUtil.LayerChange(mSelectItemUI.transform, "UIPopupPopup");
 		}
-		bool flag = TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 2;
+		bool buttonsLocked = TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 2;
 		if (invenitem.Socket1 == -2 && invenitem.Socket2 == -2 && invenitem.Socket3 == -2)
 		{
 			Item value = null;
@@ -352,8 +352,8 @@ internal class HeroUI : GamePopupUI
 					mSelectItemUI.InitItem(((ItemInventory)mcurrentInventory).currentInvenItem.ToArray(), invenitem, new ItemDetailUI.ButtonInfo[3]
 					{
 						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100684), onItemDetailInInventory),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), onItemDetailInInventory, !flag),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !flag)
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), onItemDetailInInventory, !buttonsLocked),
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !buttonsLocked)
 					});
 				}
 				else
@@ -361,7 +361,7 @@ internal class HeroUI : GamePopupUI
 					mSelectItemUI.InitItem(((ItemInventory)mcurrentInventory).currentInvenItem.ToArray(), invenitem, new ItemDetailUI.ButtonInfo[2]
 					{
 						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100684), onItemDetailInInventory),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !flag)
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !buttonsLocked)
 					});
 				}
 			}
@@ -377,9 +377,9 @@ internal class HeroUI : GamePopupUI
 					mSelectItemUI.InitItem(((ItemInventory)mcurrentInventory).currentInvenItem.ToArray(), invenitem, new ItemDetailUI.ButtonInfo[4]
 					{
 						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100684), onItemDetailInInventory),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), onItemDetailInInventory, !flag),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), onItemDetailInInventory, !flag),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !flag)
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), onItemDetailInInventory, !buttonsLocked),
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), onItemDetailInInventory, !buttonsLocked),
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !buttonsLocked)
 					});
 				}
 				else
@@ -387,8 +387,8 @@ internal class HeroUI : GamePopupUI
 					mSelectItemUI.InitItem(((ItemInventory)mcurrentInventory).currentInvenItem.ToArray(), invenitem, new ItemDetailUI.ButtonInfo[3]
 					{
 						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100684), onItemDetailInInventory),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), onItemDetailInInventory, !flag),
-						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !flag)
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), onItemDetailInInventory, !buttonsLocked),
+						new ItemDetailUI.ButtonInfo(BiLocalization.Get(100240), onItemDetailInInventory, !buttonsLocked)
 					});
 				}
 			}
@@ -403,12 +403,12 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void ShowIvenDetailUI(InventoryItem invenitem, InventoryItem eqitem)
 	{
-		Transform transform = base.transform.FindChild("PopupPanel/Left");
-		Transform transform2 = base.transform.FindChild("PopupPanel/Right");
+		Transform popupLeft = base.transform.FindChild("PopupPanel/Left");
+		Transform popupRight = base.transform.FindChild("PopupPanel/Right");
 		mSelectEQItem = eqitem;
 		mSelectItem = invenitem;
-		mEQItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", transform.position) as ItemDetailUI;
-		mSelectItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", transform2.position) as ItemDetailUI;
+		mEQItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", popupLeft.position) as ItemDetailUI;
+		mSelectItemUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", popupRight.position) as ItemDetailUI;
 		if (mEQItemUI != null)
 		{
 			mEQItemUI.mIsEquip = true;
@@ -537,10 +537,10 @@ internal class HeroUI : GamePopupUI
 	private void SelectConsumableItem(InventoryItem item)
 	{
 		mSelectItem = item;
-		Transform transform = base.transform.FindChild("PopupPanel/Right");
-		ItemDetailUI itemDetailUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", transform.position) as ItemDetailUI;
-		Item item2 = gamemanager.Instance.itemlist[item.code];
-		if (item2 != null && item2.type == Item.ItemType.Pot)
+		Transform popupRight = base.transform.FindChild("PopupPanel/Right");
+		ItemDetailUI itemDetailUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", popupRight.position) as ItemDetailUI;
+		Item itemData = gamemanager.Instance.itemlist[item.code];
+		if (itemData != null && itemData.type == Item.ItemType.Pot)
 		{
 			itemDetailUI.InitItem(item, new ItemDetailUI.ButtonInfo[2]
 			{
@@ -601,59 +601,59 @@ internal class HeroUI : GamePopupUI
 		{
 			NetDataManager.Instance.myActiveSkillCode.Remove(gamemanager.Instance.localplayer.player);
 			NetDataManager.Instance.myActiveSkillLevel.Remove(gamemanager.Instance.localplayer.player);
-			List<int> list = new List<int>();
-			List<int> list2 = new List<int>();
+			List<int> skillCodes = new List<int>();
+			List<int> skillLevels = new List<int>();
 			if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_GUARDIAN)
 			{
-				list.Add(11011);
-				list.Add(0);
-				list.Add(0);
-				list.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, list);
-				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, list2);
+				skillCodes.Add(11011);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, skillCodes);
+				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, skillLevels);
 			}
 			else if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_MAGE)
 			{
-				list.Add(12011);
-				list.Add(0);
-				list.Add(0);
-				list.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, list);
-				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, list2);
+				skillCodes.Add(12011);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, skillCodes);
+				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, skillLevels);
 			}
 			else if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_BERSERKER)
 			{
-				list.Add(13021);
-				list.Add(0);
-				list.Add(0);
-				list.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, list);
-				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, list2);
+				skillCodes.Add(13021);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, skillCodes);
+				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, skillLevels);
 			}
 			else if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_HUNTER)
 			{
-				list.Add(14011);
-				list.Add(0);
-				list.Add(0);
-				list.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				list2.Add(0);
-				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, list);
-				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, list2);
+				skillCodes.Add(14011);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillCodes.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				skillLevels.Add(0);
+				NetDataManager.Instance.myActiveSkillCode.Add(gamemanager.Instance.localplayer.player, skillCodes);
+				NetDataManager.Instance.myActiveSkillLevel.Add(gamemanager.Instance.localplayer.player, skillLevels);
 			}
 			TutorialManager.Instance.SendFINISHED_thisState();
 		}
@@ -671,13 +671,13 @@ internal class HeroUI : GamePopupUI
 		{
 			if (i == (int)eType)
 			{
-				GameObject gameObject = mButton[i].transform.FindChild("CheckImage").gameObject;
-				gameObject.SetActive(true);
+				GameObject checkImage = mButton[i].transform.FindChild("CheckImage").gameObject;
+				checkImage.SetActive(true);
 			}
 			else
 			{
-				GameObject gameObject = mButton[i].transform.FindChild("CheckImage").gameObject;
-				gameObject.SetActive(false);
+				GameObject checkImage = mButton[i].transform.FindChild("CheckImage").gameObject;
+				checkImage.SetActive(false);
 			}
 		}
 		for (int j = 0; j < 2; j++)
@@ -706,36 +706,36 @@ internal class HeroUI : GamePopupUI
 		if (!(ChangeHeroDelayTime > 0f))
 		{
 			ChangeHeroDelayTime = 1f;
-			int num = 0;
+			int characterIndex = 0;
 			for (int i = 0; i < NetDataManager.Instance.characterList.Count; i++)
 			{
 				if (NetDataManager.Instance.characterList[i].Job == curJob)
 				{
-					num = i;
+					characterIndex = i;
 					break;
 				}
 			}
-			num--;
-			if (num < 0)
+			characterIndex--;
+			if (characterIndex < 0)
 			{
-				num = NetDataManager.Instance.characterList.Count - 1;
+				characterIndex = NetDataManager.Instance.characterList.Count - 1;
 			}
 			// bHeroChange and bLobbyInit are set around ChangeCharacter. The old preview model is
 			// deleted here. RequstItemList then either requests the new character's lists or, if
 			// they are cached, runs Reset right away.
 			gamemanager.Instance.bHeroChange = true;
-			NetDataManager.Instance.playCharacter = NetDataManager.Instance.characterList[num];
+			NetDataManager.Instance.playCharacter = NetDataManager.Instance.characterList[characterIndex];
 			PacketCharacterSelectReq packetCharacterSelectReq = new PacketCharacterSelectReq();
 			packetCharacterSelectReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
 			Networker.Instance.mIOCPClient.send(packetCharacterSelectReq);
 			if (gamemanager.Instance.IsVillage())
 			{
 				gamemanager.Instance.SavePlayerPos();
-				gamemanager.Instance.ChangeCharacter(num, false);
+				gamemanager.Instance.ChangeCharacter(characterIndex, false);
 			}
 			else if (gamemanager.Instance.IsLobby())
 			{
-				gamemanager.Instance.ChangeCharacter(num, true);
+				gamemanager.Instance.ChangeCharacter(characterIndex, true);
 			}
 			gamemanager.Instance.bLobbyInit = true;
 			UIModel.Delete(mUIModel);
@@ -756,33 +756,33 @@ internal class HeroUI : GamePopupUI
 		if (!(ChangeHeroDelayTime > 0f))
 		{
 			ChangeHeroDelayTime = 1f;
-			int num = 0;
+			int characterIndex = 0;
 			for (int i = 0; i < NetDataManager.Instance.characterList.Count; i++)
 			{
 				if (NetDataManager.Instance.characterList[i].Job == curJob)
 				{
-					num = i;
+					characterIndex = i;
 					break;
 				}
 			}
-			num++;
-			if (num > NetDataManager.Instance.characterList.Count - 1)
+			characterIndex++;
+			if (characterIndex > NetDataManager.Instance.characterList.Count - 1)
 			{
-				num = 0;
+				characterIndex = 0;
 			}
 			gamemanager.Instance.bHeroChange = true;
-			NetDataManager.Instance.playCharacter = NetDataManager.Instance.characterList[num];
+			NetDataManager.Instance.playCharacter = NetDataManager.Instance.characterList[characterIndex];
 			PacketCharacterSelectReq packetCharacterSelectReq = new PacketCharacterSelectReq();
 			packetCharacterSelectReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
 			Networker.Instance.mIOCPClient.send(packetCharacterSelectReq);
 			if (gamemanager.Instance.IsVillage())
 			{
 				gamemanager.Instance.SavePlayerPos();
-				gamemanager.Instance.ChangeCharacter(num, false);
+				gamemanager.Instance.ChangeCharacter(characterIndex, false);
 			}
 			else if (gamemanager.Instance.IsLobby())
 			{
-				gamemanager.Instance.ChangeCharacter(num, true);
+				gamemanager.Instance.ChangeCharacter(characterIndex, true);
 			}
 			gamemanager.Instance.bLobbyInit = true;
 			UIModel.Delete(mUIModel);
@@ -851,8 +851,8 @@ internal class HeroUI : GamePopupUI
 		InventoryItem inventoryItem = null;
 		for (int i = 0; i < items.Count; i++)
 		{
-			Item item3 = gamemanager.Instance.itemlist[items[i].code];
-			if (item2.partstype == item3.partstype)
+			Item equippedData = gamemanager.Instance.itemlist[items[i].code];
+			if (item2.partstype == equippedData.partstype)
 			{
 				inventoryItem = items[i];
 				break;
@@ -888,20 +888,20 @@ internal class HeroUI : GamePopupUI
 	{
 		PacketItemEQUIPReq packetItemEQUIPReq = new PacketItemEQUIPReq();
 		Item value = gamemanager.Instance.itemlist[mSelectItem.code];
-		byte b = 0;
+		byte slot = 0;
 		int ownerjob = 0;
 		Item.ItemType itemType = value.type;
 		if (itemType == Item.ItemType.Equi)
 		{
-			b = (byte)value.partstype;
+			slot = (byte)value.partstype;
 			ownerjob = (int)value.ownerjob;
 		}
 		mRequestAction = Action.Equip;
 		packetItemEQUIPReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
 		packetItemEQUIPReq.itemIDX = mSelectItem.id;
 		packetItemEQUIPReq.ItemCode = mSelectItem.code;
-		packetItemEQUIPReq.slotOnEquip = b;
-		mSelectItem.EqPos = b;
+		packetItemEQUIPReq.slotOnEquip = slot;
+		mSelectItem.EqPos = slot;
 		if (TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 2)
 		{
 			OnRecivePacket(PacketItemMoveAns.getid());
@@ -921,17 +921,17 @@ internal class HeroUI : GamePopupUI
 	{
 		if (mSelectEQItem != null)
 		{
-			byte b = 0;
+			byte slot = 0;
 			Item value = gamemanager.Instance.itemlist[mSelectEQItem.code];
 			Item.ItemType itemType = value.type;
 			if (itemType == Item.ItemType.Equi)
 			{
-				b = (byte)value.partstype;
+				slot = (byte)value.partstype;
 			}
 			mRequestAction = Action.UnEquip;
 			PacketItemEQUIPReq packetItemEQUIPReq = new PacketItemEQUIPReq();
 			packetItemEQUIPReq.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-			packetItemEQUIPReq.slotOnEquip = b;
+			packetItemEQUIPReq.slotOnEquip = slot;
 			Networker.Instance.mIOCPClient.send(packetItemEQUIPReq);
 		}
 	}
@@ -947,18 +947,18 @@ internal class HeroUI : GamePopupUI
 		Item value = gamemanager.Instance.itemlist[mSelectItem.code];
 		if (value.grade > 0 && value.grade < 4)
 		{
-			string text = new StringBuilder().AppendFormat(BiLocalization.Get(100243), value.name, value.price).ToString();
-			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(text, BiLocalization.Get(100240), BiLocalization.Get(201152), GradeSaleOkCancleButton);
+			string message = new StringBuilder().AppendFormat(BiLocalization.Get(100243), value.name, value.price).ToString();
+			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(message, BiLocalization.Get(100240), BiLocalization.Get(201152), GradeSaleOkCancleButton);
 		}
 		else if (value.grade == 0)
 		{
-			string text2 = new StringBuilder().AppendFormat(BiLocalization.Get(100243), value.name, value.price).ToString();
-			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(text2, BiLocalization.Get(100240), BiLocalization.Get(100068), SubmitTradeOkCanclePopup);
+			string message = new StringBuilder().AppendFormat(BiLocalization.Get(100243), value.name, value.price).ToString();
+			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(message, BiLocalization.Get(100240), BiLocalization.Get(100068), SubmitTradeOkCanclePopup);
 		}
 		else
 		{
-			string text3 = new StringBuilder().AppendFormat(BiLocalization.Get(100306), value.price).ToString();
-			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(text3, BiLocalization.Get(100240), BiLocalization.Get(100068), SubmitTradeOkCanclePopup);
+			string message = new StringBuilder().AppendFormat(BiLocalization.Get(100306), value.price).ToString();
+			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(message, BiLocalization.Get(100240), BiLocalization.Get(100068), SubmitTradeOkCanclePopup);
 		}
 	}
 
@@ -1218,33 +1218,33 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void EQItemOBJ(int index, Item item, int code)
 	{
-		UISprite component = mEquipItemObjList[index].transform.FindChild("Sprite").GetComponent<UISprite>();
-		UITexture component2 = mEquipItemObjList[index].transform.FindChild("Equip/Texture").GetComponent<UITexture>();
-		UILabel component3 = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Top/Level").GetComponent<UILabel>();
-		UILabel component4 = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Bottom/Bot2").GetComponent<UILabel>();
-		UILabel component5 = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>();
+		UISprite emptySprite = mEquipItemObjList[index].transform.FindChild("Sprite").GetComponent<UISprite>();
+		UITexture iconTexture = mEquipItemObjList[index].transform.FindChild("Equip/Texture").GetComponent<UITexture>();
+		UILabel levelLabel = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Top/Level").GetComponent<UILabel>();
+		UILabel limitLevelLabel = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Bottom/Bot2").GetComponent<UILabel>();
+		UILabel nameLabel = mEquipItemObjList[index].transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>();
 		List<InventoryItem> items = NetDataManager.Instance.item[2].items;
 		if (item == null)
 		{
-			component.gameObject.SetActive(true);
-			component2.mainTexture = LoadTexture("Icon/None");
-			component3.text = string.Empty;
-			component4.text = string.Empty;
-			component5.text = string.Empty;
-			UISprite component6 = mEquipItemObjList[index].transform.FindChild("Equip/Grade").GetComponent<UISprite>();
-			component6.gameObject.SetActive(false);
-			component6.spriteName = string.Empty;
+			emptySprite.gameObject.SetActive(true);
+			iconTexture.mainTexture = LoadTexture("Icon/None");
+			levelLabel.text = string.Empty;
+			limitLevelLabel.text = string.Empty;
+			nameLabel.text = string.Empty;
+			UISprite gradeSprite = mEquipItemObjList[index].transform.FindChild("Equip/Grade").GetComponent<UISprite>();
+			gradeSprite.gameObject.SetActive(false);
+			gradeSprite.spriteName = string.Empty;
 		}
 		else
 		{
-			component.gameObject.SetActive(false);
-			component5.text = item.name.ToString();
-			component4.text = item.limitlevel.ToString();
-			component4.color = Color.green;
-			UISprite component6 = mEquipItemObjList[index].transform.FindChild("Equip/Grade").GetComponent<UISprite>();
-			component6.gameObject.SetActive(true);
-			component6.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
-			component2.mainTexture = LoadTexture("Icon/" + item.iconfilename);
+			emptySprite.gameObject.SetActive(false);
+			nameLabel.text = item.name.ToString();
+			limitLevelLabel.text = item.limitlevel.ToString();
+			limitLevelLabel.color = Color.green;
+			UISprite gradeSprite = mEquipItemObjList[index].transform.FindChild("Equip/Grade").GetComponent<UISprite>();
+			gradeSprite.gameObject.SetActive(true);
+			gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
+			iconTexture.mainTexture = LoadTexture("Icon/" + item.iconfilename);
 			for (int i = 0; i < items.Count; i++)
 			{
 				if (code == items[i].code)
@@ -1253,16 +1253,16 @@ internal class HeroUI : GamePopupUI
 					{
 						if (item.maxLevel > items[i].ItemLV)
 						{
-							component3.text = "+" + items[i].ItemLV;
+							levelLabel.text = "+" + items[i].ItemLV;
 						}
 						else
 						{
-							component3.text = "+Max";
+							levelLabel.text = "+Max";
 						}
 					}
 					else
 					{
-						component3.text = string.Empty;
+						levelLabel.text = string.Empty;
 					}
 					break;
 				}
@@ -1327,31 +1327,31 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void BtnSet()
 	{
-		GameObject gameObject = base.transform.FindChild("Asset").gameObject;
-		SetChildBtn(gameObject);
-		GameObject gameObject2 = base.transform.FindChild("Asset/Gem/GemButton").gameObject;
-		UIEventListenerSM.Get(gameObject2).onClick = OnClick;
-		GameObject gameObject3 = base.transform.FindChild("Asset/Gold/GoldButton").gameObject;
-		UIEventListenerSM.Get(gameObject3).onClick = OnClick;
-		GameObject gameObject4 = base.transform.FindChild("Itembox1/Btn_ChangeLeft").gameObject;
-		UIEventListenerSM.Get(gameObject4).onClick = OnClick;
-		GameObject gameObject5 = base.transform.FindChild("Itembox1/Btn_ChangeRight").gameObject;
-		UIEventListenerSM.Get(gameObject5).onClick = OnClick;
-		GameObject gameObject6 = base.transform.FindChild("Itembox1/Model_Status/Btn_Detailinfo").gameObject;
-		UIEventListenerSM.Get(gameObject6).onClick = OnClick;
-		GameObject gameObject7 = base.transform.FindChild("Itembox1/Model_Status/Btn_Skillinfo").gameObject;
-		UIEventListenerSM.Get(gameObject7).onClick = OnClick;
+		GameObject assetPanel = base.transform.FindChild("Asset").gameObject;
+		SetChildBtn(assetPanel);
+		GameObject gemButton = base.transform.FindChild("Asset/Gem/GemButton").gameObject;
+		UIEventListenerSM.Get(gemButton).onClick = OnClick;
+		GameObject goldButton = base.transform.FindChild("Asset/Gold/GoldButton").gameObject;
+		UIEventListenerSM.Get(goldButton).onClick = OnClick;
+		GameObject prevButton = base.transform.FindChild("Itembox1/Btn_ChangeLeft").gameObject;
+		UIEventListenerSM.Get(prevButton).onClick = OnClick;
+		GameObject nextButton = base.transform.FindChild("Itembox1/Btn_ChangeRight").gameObject;
+		UIEventListenerSM.Get(nextButton).onClick = OnClick;
+		GameObject detailInfoButton = base.transform.FindChild("Itembox1/Model_Status/Btn_Detailinfo").gameObject;
+		UIEventListenerSM.Get(detailInfoButton).onClick = OnClick;
+		GameObject skillInfoButton = base.transform.FindChild("Itembox1/Model_Status/Btn_Skillinfo").gameObject;
+		UIEventListenerSM.Get(skillInfoButton).onClick = OnClick;
 		mEquipItemObjList.Clear();
-		GameObject gameObject8 = base.transform.FindChild("Itembox1").gameObject;
-		for (int i = 0; i < gameObject8.transform.childCount; i++)
+		GameObject itembox1 = base.transform.FindChild("Itembox1").gameObject;
+		for (int i = 0; i < itembox1.transform.childCount; i++)
 		{
-			if (gameObject8.transform.FindChild("Equip" + i) != null)
+			if (itembox1.transform.FindChild("Equip" + i) != null)
 			{
-				GameObject gameObject9 = gameObject8.transform.FindChild("Equip" + i).gameObject;
-				gameObject9.name = "Equip";
-				UIEventListenerSM.Get(gameObject9).onClick = OnClick;
-				UIEventListenerSM.Get(gameObject9).Count = i;
-				mEquipItemObjList.Add(gameObject9);
+				GameObject equipSlot = itembox1.transform.FindChild("Equip" + i).gameObject;
+				equipSlot.name = "Equip";
+				UIEventListenerSM.Get(equipSlot).onClick = OnClick;
+				UIEventListenerSM.Get(equipSlot).Count = i;
+				mEquipItemObjList.Add(equipSlot);
 			}
 		}
 		UIEventListenerSM.Get(mRotateParentOBJ).onDrag += OnDrag;
@@ -1404,11 +1404,11 @@ internal class HeroUI : GamePopupUI
 			{
 				// Levels of 10 or more are split into two digit sprites. For example, 47 shows 4
 				// and 7. A three-digit level would put two digits into the first sprite.
-				int num = NetDataManager.Instance.playCharacter.LV / 10;
-				int num2 = NetDataManager.Instance.playCharacter.LV % 10;
-				base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName(num);
+				int tensDigit = NetDataManager.Instance.playCharacter.LV / 10;
+				int onesDigit = NetDataManager.Instance.playCharacter.LV % 10;
+				base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName(tensDigit);
 				base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").gameObject.SetActive(true);
-				base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = SetNumSpriteName(num2);
+				base.transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = SetNumSpriteName(onesDigit);
 			}
 		}
 		else if (base.transform.FindChild("Itembox1/Model_Status/LV").GetComponent<UILabel>() != null)
@@ -1581,8 +1581,8 @@ internal class HeroUI : GamePopupUI
 				int code = NetDataManager.Instance.item[2].items[i].code;
 				if (code != 0)
 				{
-					Item item2 = gamemanager.Instance.itemlist[code];
-					Item item3 = item2;
+					Item itemData = gamemanager.Instance.itemlist[code];
+					Item item3 = itemData;
 					if ((int)item3.partstype == mSelectEQItem.EqPos)
 					{
 						item = NetDataManager.Instance.item[2].items[i];
