@@ -846,13 +846,12 @@ internal class HeroUI : GamePopupUI
 			return;
 		}
 		Item item = gamemanager.Instance.itemlist[invenItem.code];
-		Item item2 = gamemanager.Instance.itemlist[invenItem.code];
 		List<InventoryItem> items = NetDataManager.Instance.item[2].items;
 		InventoryItem inventoryItem = null;
 		for (int i = 0; i < items.Count; i++)
 		{
 			Item equippedData = gamemanager.Instance.itemlist[items[i].code];
-			if (item2.partstype == equippedData.partstype)
+			if (item.partstype == equippedData.partstype)
 			{
 				inventoryItem = items[i];
 				break;
@@ -1465,8 +1464,7 @@ internal class HeroUI : GamePopupUI
 				{
 					continue;
 				}
-				Item item2 = item;
-				if ((int)item2.partstype == mSelectItem.EqPos)
+				if ((int)item.partstype == mSelectItem.EqPos)
 				{
 					inventoryItem = NetDataManager.Instance.item[2].items[i];
 					// RemoveAt inside a forward loop skips the entry after the removed one. Only
@@ -1582,8 +1580,7 @@ internal class HeroUI : GamePopupUI
 				if (code != 0)
 				{
 					Item itemData = gamemanager.Instance.itemlist[code];
-					Item item3 = itemData;
-					if ((int)item3.partstype == mSelectEQItem.EqPos)
+					if ((int)itemData.partstype == mSelectEQItem.EqPos)
 					{
 						item = NetDataManager.Instance.item[2].items[i];
 						NetDataManager.Instance.item[2].items.RemoveAt(i);
