@@ -202,7 +202,7 @@ internal class HeroUI : GamePopupUI
 		for (int i = 0; i < items.Count; i++)
 		{
 			Item item = gamemanager.Instance.itemlist[items[i].code];
-			if (NetDataManager.Instance.playCharacter.Job != 1)
+			if (NetDataManager.Instance.playCharacter.Job != ClassType.Guardian)
 			{
 				if (item.partstype == Item.Parts.RIGHTHANDWEAPON || item.partstype == Item.Parts.LEFTHANDWEAPON)
 				{
@@ -1300,7 +1300,7 @@ internal class HeroUI : GamePopupUI
 				continue;
 			}
 			EQItemOBJ(i, value, itemEQCode);
-			if (NetDataManager.Instance.playCharacter.Job != 1 && (i == 6 || i == 7))
+			if (NetDataManager.Instance.playCharacter.Job != ClassType.Guardian && (i == 6 || i == 7))
 			{
 				// Picks the partner slot: 6 maps to 7 and 7 maps to 6.
 				int index = (i != 6) ? 6 : 7;
