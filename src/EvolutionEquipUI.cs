@@ -93,18 +93,18 @@ internal class EvolutionEquipUI : GamePopupUI
 
 	private void SetBtn()
 	{
-		Transform transform = base.transform.FindChild("Asset");
-		this.SetChildBtn(transform.gameObject);
-		Transform transform2 = base.transform.FindChild("Itembox1/Btn_Str");
-		UIEventListenerSM.Get(transform2.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		GameObject gameObject = base.transform.FindChild("Asset/Gem/GemButton").gameObject;
-		GameObject gameObject2 = base.transform.FindChild("Asset/Gold/GoldButton").gameObject;
-		UIEventListenerSM.Get(gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		UIEventListenerSM.Get(gameObject2).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		GameObject gameObject3 = base.transform.FindChild("Itembox1/Card/Card2").gameObject;
-		GameObject gameObject4 = base.transform.FindChild("Itembox1/Card/Card1").gameObject;
-		UIEventListenerSM.Get(gameObject3).onClick = new UIEventListener.VoidDelegate(this.OnClick);
-		UIEventListenerSM.Get(gameObject4).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		Transform assetPanel = base.transform.FindChild("Asset");
+		this.SetChildBtn(assetPanel.gameObject);
+		Transform startButton = base.transform.FindChild("Itembox1/Btn_Str");
+		UIEventListenerSM.Get(startButton.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		GameObject gemButton = base.transform.FindChild("Asset/Gem/GemButton").gameObject;
+		GameObject goldButton = base.transform.FindChild("Asset/Gold/GoldButton").gameObject;
+		UIEventListenerSM.Get(gemButton).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		UIEventListenerSM.Get(goldButton).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		GameObject evoCard = base.transform.FindChild("Itembox1/Card/Card2").gameObject;
+		GameObject targetCard = base.transform.FindChild("Itembox1/Card/Card1").gameObject;
+		UIEventListenerSM.Get(evoCard).onClick = new UIEventListener.VoidDelegate(this.OnClick);
+		UIEventListenerSM.Get(targetCard).onClick = new UIEventListener.VoidDelegate(this.OnClick);
 		this.mEvoItemPanel = base.transform.FindChild("Itembox1/Card/Card2/Item1").gameObject;
 		this.mTargetItemPanel = base.transform.FindChild("Itembox1/Card/Card1/Item1").gameObject;
 		this.mButton[0] = base.transform.FindChild("Asset/View/View1").gameObject;
@@ -170,9 +170,9 @@ internal class EvolutionEquipUI : GamePopupUI
 		{
 			return;
 		}
-		Item item2 = gamemanager.Instance.itemlist[item.code];
+		Item gemData = gamemanager.Instance.itemlist[item.code];
 		this.mSelectGem = item;
-		this.AttachSocket(this.mGemSlotOBJ, item2);
+		this.AttachSocket(this.mGemSlotOBJ, gemData);
 		if (TutorialManager.Instance.bTutorialMode)
 		{
 			int num = 0;
@@ -180,71 +180,71 @@ internal class EvolutionEquipUI : GamePopupUI
 		}
 		else
 		{
-			int num2 = 0;
+			int evoCost = 0;
 			// The displayed cost is fixed per gem code. Codes not listed show 0, and in tutorial
 			// mode the cost is always shown as 0. The value is only displayed and is never sent
 			// with the request.
 			if (this.mSelectGem.code == 300017)
 			{
-				num2 = 5000;
+				evoCost = 5000;
 			}
 			else if (this.mSelectGem.code == 300018)
 			{
-				num2 = 7500;
+				evoCost = 7500;
 			}
 			else if (this.mSelectGem.code == 300019)
 			{
-				num2 = 10000;
+				evoCost = 10000;
 			}
 			else if (this.mSelectGem.code == 300020)
 			{
-				num2 = 10000;
+				evoCost = 10000;
 			}
 			else if (this.mSelectGem.code == 300021)
 			{
-				num2 = 15000;
+				evoCost = 15000;
 			}
 			else if (this.mSelectGem.code == 300022)
 			{
-				num2 = 20000;
+				evoCost = 20000;
 			}
 			else if (this.mSelectGem.code == 300023)
 			{
-				num2 = 20000;
+				evoCost = 20000;
 			}
 			else if (this.mSelectGem.code == 300024)
 			{
-				num2 = 30000;
+				evoCost = 30000;
 			}
 			else if (this.mSelectGem.code == 300025)
 			{
-				num2 = 40000;
+				evoCost = 40000;
 			}
 			else if (this.mSelectGem.code == 300026)
 			{
-				num2 = 100000;
+				evoCost = 100000;
 			}
 			else if (this.mSelectGem.code == 300027)
 			{
-				num2 = 120000;
+				evoCost = 120000;
 			}
 			else if (this.mSelectGem.code == 300028)
 			{
-				num2 = 140000;
+				evoCost = 140000;
 			}
 			else if (this.mSelectGem.code == 300029)
 			{
-				num2 = 1000000;
+				evoCost = 1000000;
 			}
 			else if (this.mSelectGem.code == 300030)
 			{
-				num2 = 1200000;
+				evoCost = 1200000;
 			}
 			else if (this.mSelectGem.code == 300031)
 			{
-				num2 = 1500000;
+				evoCost = 1500000;
 			}
-			this.mLabelEvoCost.text = num2.ToString();
+			this.mLabelEvoCost.text = evoCost.ToString();
 		}
 		if (TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 10)
 		{
@@ -288,13 +288,13 @@ internal class EvolutionEquipUI : GamePopupUI
 		{
 			if (i == (int)eType)
 			{
-				GameObject gameObject = this.mButton[i].transform.FindChild("CheckImage").gameObject;
-				gameObject.SetActive(true);
+				GameObject checkImage = this.mButton[i].transform.FindChild("CheckImage").gameObject;
+				checkImage.SetActive(true);
 			}
 			else
 			{
-				GameObject gameObject2 = this.mButton[i].transform.FindChild("CheckImage").gameObject;
-				gameObject2.SetActive(false);
+				GameObject checkImage = this.mButton[i].transform.FindChild("CheckImage").gameObject;
+				checkImage.SetActive(false);
 			}
 		}
 		for (int j = 0; j < 2; j++)
@@ -433,8 +433,8 @@ internal class EvolutionEquipUI : GamePopupUI
 				gamemanager.Instance.itemlist.TryGetValue(this.mSelectEQ.code, out item);
 				if (item != null)
 				{
-					string text = new StringBuilder().AppendFormat(BiLocalization.Get(201136), item.name).ToString();
-					BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(text, new OkPopupUI.OkPopUpClickOn(this.OnClickEnchentStart));
+					string message = new StringBuilder().AppendFormat(BiLocalization.Get(201136), item.name).ToString();
+					BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(message, new OkPopupUI.OkPopUpClickOn(this.OnClickEnchentStart));
 				}
 			}
 			break;
@@ -453,15 +453,15 @@ internal class EvolutionEquipUI : GamePopupUI
 
 	private void AttachSocket(GameObject socket, Item item, Net.InventoryItem invenitem)
 	{
-		UISprite component = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
-		UITexture component2 = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
-		UILabel component3 = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
-		UILabel component4 = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
+		UISprite gradeSprite = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
+		UITexture iconTexture = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
+		UILabel nameLabel = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
+		UILabel levelLabel = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
 		if (item != null)
 		{
-			component.gameObject.SetActive(true);
-			component.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
-			component2.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
+			gradeSprite.gameObject.SetActive(true);
+			gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
+			iconTexture.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
 			string str = string.Empty;
 			str = item.name;
 			// Names longer than 6 characters are cut to 6 characters plus "..". For example,
@@ -469,67 +469,67 @@ internal class EvolutionEquipUI : GamePopupUI
 			if (str.Length > 6)
 			{
 				string str2 = str.Substring(0, 6) + "..";
-				component3.text = str2;
+				nameLabel.text = str2;
 			}
 			else
 			{
-				component3.text = str;
+				nameLabel.text = str;
 			}
-			component4.text = string.Empty;
+			levelLabel.text = string.Empty;
 			if (item.maxLevel > invenitem.ItemLV)
 			{
-				component4.text = invenitem.ItemLV.ToString();
+				levelLabel.text = invenitem.ItemLV.ToString();
 			}
 			else if (item.maxLevel == invenitem.ItemLV)
 			{
-				component4.text = "+Max";
+				levelLabel.text = "+Max";
 			}
 			else
 			{
 				// Levels above the maximum are shown as an overflow. For example, maxLevel 20 with
 				// ItemLV 23 shows "+Max3".
-				int num = invenitem.ItemLV - item.maxLevel;
-				component4.text = new StringBuilder().AppendFormat("+Max{0}", num).ToString();
+				int overLevel = invenitem.ItemLV - item.maxLevel;
+				levelLabel.text = new StringBuilder().AppendFormat("+Max{0}", overLevel).ToString();
 			}
 		}
 	}
 
 	private void AttachSocket(GameObject socket, Item item)
 	{
-		UISprite component = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
-		UITexture component2 = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
-		UILabel component3 = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
-		UILabel component4 = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
+		UISprite gradeSprite = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
+		UITexture iconTexture = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
+		UILabel nameLabel = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
+		UILabel levelLabel = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
 		if (item != null)
 		{
-			component.gameObject.SetActive(true);
-			component.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
-			component2.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
+			gradeSprite.gameObject.SetActive(true);
+			gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
+			iconTexture.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
 			string str = string.Empty;
 			str = item.name;
 			if (str.Length > 6)
 			{
 				string str2 = str.Substring(0, 6) + "..";
-				component3.text = str2;
+				nameLabel.text = str2;
 			}
 			else
 			{
-				component3.text = str;
+				nameLabel.text = str;
 			}
-			component4.text = string.Empty;
+			levelLabel.text = string.Empty;
 		}
 	}
 
 	private void DetachSocket(GameObject socket)
 	{
-		UISprite component = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
-		UITexture component2 = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
-		UILabel component3 = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
-		UILabel component4 = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
-		component.gameObject.SetActive(false);
-		component2.mainTexture = null;
-		component3.text = string.Empty;
-		component4.text = string.Empty;
+		UISprite gradeSprite = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
+		UITexture iconTexture = socket.transform.FindChild("Item1/Texture").GetComponent<UITexture>();
+		UILabel nameLabel = socket.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
+		UILabel levelLabel = socket.transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
+		gradeSprite.gameObject.SetActive(false);
+		iconTexture.mainTexture = null;
+		nameLabel.text = string.Empty;
+		levelLabel.text = string.Empty;
 		// Clearing the cost label relies on mSelectGem being nulled before DetachSocket is called.
 		// Detaching the equipment or result slot while a gem is still selected keeps the cost
 		// shown.
