@@ -175,8 +175,7 @@ internal class EvolutionEquipUI : GamePopupUI
 		this.AttachSocket(this.mGemSlotOBJ, gemData);
 		if (TutorialManager.Instance.bTutorialMode)
 		{
-			int num = 0;
-			this.mLabelEvoCost.text = num.ToString();
+			this.mLabelEvoCost.text = 0.ToString();
 		}
 		else
 		{
@@ -468,8 +467,7 @@ internal class EvolutionEquipUI : GamePopupUI
 			// "Dragonsword" becomes "Dragon..".
 			if (str.Length > 6)
 			{
-				string str2 = str.Substring(0, 6) + "..";
-				nameLabel.text = str2;
+				nameLabel.text = str.Substring(0, 6) + "..";
 			}
 			else
 			{
@@ -509,8 +507,7 @@ internal class EvolutionEquipUI : GamePopupUI
 			str = item.name;
 			if (str.Length > 6)
 			{
-				string str2 = str.Substring(0, 6) + "..";
-				nameLabel.text = str2;
+				nameLabel.text = str.Substring(0, 6) + "..";
 			}
 			else
 			{
