@@ -284,23 +284,23 @@ public class EnemyAi : MonoBehaviour
 		{
 			return null;
 		}
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		List<int> candidates = new List<int>();
+		List<int> sureCandidates = new List<int>();
 		for (int i = 0; i < m_Enemy.m_skills.skilldatas.Count; i++)
 		{
 			if (m_Enemy.m_skills.skilldatas[i].mobskilldata.runtype != 0)
 			{
 				continue;
 			}
-			float num = m_Enemy.m_skills.skilldatas[i].mobskilldata.runchance;
+			float runChance = m_Enemy.m_skills.skilldatas[i].mobskilldata.runchance;
 			// A positive test override replaces every skill's chance.
 			if (TestManager.Instance.MobSkillChance > 0)
 			{
-				num = TestManager.Instance.MobSkillChance;
+				runChance = TestManager.Instance.MobSkillChance;
 			}
 			// Range(0, 101) yields 0..100, so a chance of 100 always passes and 0 passes only on a
 			// roll of 0.
-			if (m_Enemy.m_skills.skilldatas[i].currenttime <= m_Enemy.m_skills.skilldatas[i].mobskilldata.runvalue || UnityEngine.Random.Range(0, 101) > num)
+			if (m_Enemy.m_skills.skilldatas[i].currenttime <= m_Enemy.m_skills.skilldatas[i].mobskilldata.runvalue || UnityEngine.Random.Range(0, 101) > runChance)
 			{
 				if (m_Enemy.m_skills.skilldatas[i].currenttime > m_Enemy.m_skills.skilldatas[i].mobskilldata.runvalue)
 				{
@@ -315,21 +315,21 @@ public class EnemyAi : MonoBehaviour
 				{
 					if (m_Enemy.m_skills.skilldatas[i].mobskilldata.runmaxcount > m_Enemy.m_skills.skilldatas[i].RunCount)
 					{
-						list.Add(i);
+						candidates.Add(i);
 						// Skills with a certain chance go into a separate pool that is preferred
 						// when choosing.
-						if (num == 100f)
+						if (runChance == 100f)
 						{
-							list2.Add(i);
+							sureCandidates.Add(i);
 						}
 					}
 				}
 				else
 				{
-					list.Add(i);
-					if (num == 100f)
+					candidates.Add(i);
+					if (runChance == 100f)
 					{
-						list2.Add(i);
+						sureCandidates.Add(i);
 					}
 				}
 			}
@@ -356,20 +356,20 @@ public class EnemyAi : MonoBehaviour
 						}
 					}
 				}
-				foreach (Actor item2 in allActor)
+				foreach (Actor otherActor in allActor)
 				{
-					if (item2.gameObject == m_Enemy.gameObject)
+					if (otherActor.gameObject == m_Enemy.gameObject)
 					{
 						continue;
 					}
-					if (item2.m_eTeam == m_Enemy.m_eTeam)
+					if (otherActor.m_eTeam == m_Enemy.m_eTeam)
 					{
 						continue;
 					}
-					float x = item2.gameObject.transform.position.x - m_Enemy.gameObject.transform.position.x;
-					float z = item2.gameObject.transform.position.z - m_Enemy.gameObject.transform.position.z;
-					float num2 = Mathf.Sqrt(x * x + z * z);
-					if (!(num2 <= m_Enemy.m_skills.skilldatas[i].mobskilldata.SearchRange))
+					float x = otherActor.gameObject.transform.position.x - m_Enemy.gameObject.transform.position.x;
+					float z = otherActor.gameObject.transform.position.z - m_Enemy.gameObject.transform.position.z;
+					float groundDistance = Mathf.Sqrt(x * x + z * z);
+					if (!(groundDistance <= m_Enemy.m_skills.skilldatas[i].mobskilldata.SearchRange))
 					{
 						continue;
 					}
@@ -377,24 +377,24 @@ public class EnemyAi : MonoBehaviour
 					{
 						if (m_Enemy.m_skills.skilldatas[i].mobskilldata.runmaxcount > m_Enemy.m_skills.skilldatas[i].RunCount)
 						{
-							list.Add(i);
+							candidates.Add(i);
 						}
 					}
 					else
 					{
-						list.Add(i);
+						candidates.Add(i);
 					}
 				}
 			}
 		}
-		if (list.Count == 0)
+		if (candidates.Count == 0)
 		{
 			return null;
 		}
 		int index = 0;
 		// A random certain-chance skill wins if there is one; otherwise the last candidate added
 		// wins.
-		index = ((list2.Count != 0) ? list2[UnityEngine.Random.Range(0, list2.Count)] : list[list.Count - 1]);
+		index = ((sureCandidates.Count != 0) ? sureCandidates[UnityEngine.Random.Range(0, sureCandidates.Count)] : candidates[candidates.Count - 1]);
 		// Only limited skills count their uses.
 		if (m_Enemy.m_skills.skilldatas[index].mobskilldata.runmaxcount != 0f)
 		{
