@@ -659,16 +659,16 @@ public class Hawkeye : Hero
         var particles = obj.GetComponentsInChildren<ParticleSystem>();
         // 이팩트 붙이기
         Object.Destroy(shotobj.GetComponent<SplashEffect>());
-        SplashEffectRepeat item = shotobj.AddComponent<SplashEffectRepeat>();
-        item.cSkillDamageInfo = damageinfo;
-        item.repeattime = 0.5f;
+        SplashEffectRepeat splashRepeat = shotobj.AddComponent<SplashEffectRepeat>();
+        splashRepeat.cSkillDamageInfo = damageinfo;
+        splashRepeat.repeattime = 0.5f;
         // startdelaytime keeps damage off while the bolts are falling, as the comment says. Over
         // its 2 second life, ticks land every 0.5 seconds after that.
-        item.startdelaytime = 0.8f;	// 떨어지는 동안에는 데미지 주지 말기
-        item.lifetime = 2.0f;
+        splashRepeat.startdelaytime = 0.8f;	// 떨어지는 동안에는 데미지 주지 말기
+        splashRepeat.lifetime = 2.0f;
         if (skillType == 3)
         {
-            SplashEffectRepeat item2 = shotobj.AddComponent<SplashEffectRepeat>();
+            SplashEffectRepeat lingerSplash = shotobj.AddComponent<SplashEffectRepeat>();
             SkillDamageInfo damageinfo2 = new SkillDamageInfo();
             damageinfo2.Damage = damageinfo.Damage;
             damageinfo2.DamageType = damageinfo.DamageType;
@@ -678,20 +678,20 @@ public class Hawkeye : Hero
             damageinfo2.nEffectValue = damageinfo.nEffectValue;
             damageinfo2.TargetType = damageinfo.TargetType;
             damageinfo2.goShotter = damageinfo.goShotter;
-            item2.cSkillDamageInfo = damageinfo2;
-            // For skillType 3, item2 holds its own SkillDamageInfo copy, so this 0.3 multiplier
-            // lowers only item2's damage.
-            item2.cSkillDamageInfo.Damage = item2.cSkillDamageInfo.Damage * 0.3f;
-            item2.repeattime = 1f;
-            item2.startdelaytime =0.8f;
-            item2.lifetime = 3f;
+            lingerSplash.cSkillDamageInfo = damageinfo2;
+            // For skillType 3, lingerSplash holds its own SkillDamageInfo copy, so this 0.3 multiplier
+            // lowers only lingerSplash's damage.
+            lingerSplash.cSkillDamageInfo.Damage = lingerSplash.cSkillDamageInfo.Damage * 0.3f;
+            lingerSplash.repeattime = 1f;
+            lingerSplash.startdelaytime =0.8f;
+            lingerSplash.lifetime = 3f;
             for (int i = 0; i < particles.Length; ++i)
             {
                 if (particles[i].name == "Hawkeye_Skill02_Arrow_Bottom01" || particles[i].name == "Hawkeye_Skill02_Arrow_Bottom02" || particles[i].name == "Hawkeye_Skill02_Arrow_Bottom03")
                     particles[i].startLifetime += 1;
             }
             // For skillType 3 the bottom particles and the effect removal are extended to match
-            // the 3 second life of item2.
+            // the 3 second life of lingerSplash.
             obj.GetComponent<RemoveEffect>().removetime += 3f;
         }
         else
@@ -704,7 +704,7 @@ public class Hawkeye : Hero
                     break;
             }
             // For skillType 2 the splash radius grows by 2. Other types keep the default radius.
-            item.GetComponent<SphereCollider>().radius += addAttackRange;
+            splashRepeat.GetComponent<SphereCollider>().radius += addAttackRange;
         }
     }
     void BoltStrom(int effectType)
@@ -757,26 +757,26 @@ public class Hawkeye : Hero
         // than aiming at one enemy.
         m_target = null;
 
-        int num = 0;
+        int arrowCount = 0;
         switch (skillType)
         {
             case 0:
-                num = 5;
+                arrowCount = 5;
                 break;
             case 1:
-                num = 9;
+                arrowCount = 9;
                 break;
             case 2:
-                num = 5;
+                arrowCount = 5;
                 break;
             case 3:
-                num = 3;
+                arrowCount = 3;
                 break;
             case 4:
-                num = 5;
+                arrowCount = 5;
                 break;
         }
-        for (int j = 0; j < num; j++)
+        for (int j = 0; j < arrowCount; j++)
         {
             GameObject obj = OneDeamage(effectType, damage, true);
             obj.transform.localRotation = transform.rotation;
