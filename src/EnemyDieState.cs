@@ -378,14 +378,14 @@ public class EnemyDieState : FsmStateAction
     /// </summary>
     static int CompareMinDelayRegeonEnemy(Actor a, Actor b)
     {
-        Enemy retList = (Enemy)a;
-        Enemy list = (Enemy)b;
+        Enemy enemyA = (Enemy)a;
+        Enemy enemyB = (Enemy)b;
 
-        if (retList.CurDelayRegeon < list.CurDelayRegeon)
+        if (enemyA.CurDelayRegeon < enemyB.CurDelayRegeon)
         {
             return 1;
         }
-        else if (retList.CurDelayRegeon > list.CurDelayRegeon)
+        else if (enemyA.CurDelayRegeon > enemyB.CurDelayRegeon)
         {
             return -1;
         }

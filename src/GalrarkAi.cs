@@ -6,8 +6,8 @@ public class GalrarkAi : PetAI2
 {
     public override int getskill()
     {
-        Actor component = gameObject.GetComponent<Actor>();
-        if (component.IsBuff(E_BUFF_TYPE.Silence))
+        Actor selfActor = gameObject.GetComponent<Actor>();
+        if (selfActor.IsBuff(E_BUFF_TYPE.Silence))
         {
             return -1;
         }
@@ -17,7 +17,7 @@ public class GalrarkAi : PetAI2
         {
             return -1;
         }
-        List<int> list = new List<int>();
+        List<int> readySkills = new List<int>();
         for (int i = 0; i < skillList.Count; i++)
         {
             if (skillList[i] != null)
@@ -26,28 +26,28 @@ public class GalrarkAi : PetAI2
                 {
                     if (skillList[i].RunCondition <= skillList[i].curcooltime)
                     {
-                        list.Add(i);
+                        readySkills.Add(i);
                     }
                 }
                 else if (skillList[i].RunType == 3 && skillList[i].RunCondition <= skillList[i].curcooltime && skillList[i].id == 25113)
                 {
                     if (BiSingleton<ZoneMng>.Instance.GetDeathAllActor(m_Pet.m_eTeam).Count != 0)
                     {
-                        list.Add(i);
+                        readySkills.Add(i);
                     }
                 }
             }
         }
         int result = -1;
-        if (list.Count == 0)
+        if (readySkills.Count == 0)
         {
             return result;
         }
         // Picks at random among the ready skills; the return value is a skillList index, not a
         // skill id.
-        result = Random.Range(0, list.Count);
+        result = Random.Range(0, readySkills.Count);
 
-        return list[result];
+        return readySkills[result];
     }
 
     public override string getHealString(int num)

@@ -56,11 +56,11 @@ public class Goat : Enemy
 			{
 				// Damage is weapon damage times the skill rate plus buff rate, as a percent: 100
 				// weapon with 150 + 20 gives 170.
-				float num = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+				float damage = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 				bool bAvoidStrike = false;
-				skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(num, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+				skillDamageInfo.Damage = m_target.GetComponent<Actor>().GetDamageCalc(damage, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 				m_target.GetComponent<Actor>().OnSkillDameage(skillDamageInfo, true, true);
 			}
 		}
@@ -78,8 +78,8 @@ public class Goat : Enemy
 	/// </summary>
 	private void Onmovingflag(string param)
 	{
-		string[] array = param.Split(new char[1] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
-		if (int.Parse(array[0]) == 1)
+		string[] fields = param.Split(new char[1] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+		if (int.Parse(fields[0]) == 1)
 		{
 			attackmovingflag = true;
 			bossskill skillfromanimation = m_skills.getskillfromanimation("skill01");

@@ -47,8 +47,8 @@ public class GoblinShaman : Enemy
 
 	private void OnSkill_01()
 	{
-		int num = 0;
-		// Only effects[0] is used; num never changes.
+		int effectIndex = 0;
+		// Only effects[0] is used; effectIndex never changes.
 		Transform[] effectposition = GetComponent<EffectChild>().effectposition;
 		string[] effects = GetComponent<EffectChild>().effects;
 		bossskill skillfromanimation = m_skills.getskillfromanimation("skill01");
@@ -56,7 +56,7 @@ public class GoblinShaman : Enemy
 		{
 			// This damage is not used here; each spawned effect works out its own damage in its
 			// Start.
-			float num2 = m_fWeaponDamage * skillfromanimation.mobskilldata.damagerate * 0.01f;
+			float damage = m_fWeaponDamage * skillfromanimation.mobskilldata.damagerate * 0.01f;
 			List<Actor> allActor = BiSingleton<ZoneMng>.Instance.GetAllActor(false);
 			for (int i = 0; i < allActor.Count; i++)
 			{
@@ -68,12 +68,12 @@ public class GoblinShaman : Enemy
 				{
 					continue;
 				}
-				float num3 = Vector3.Distance(base.transform.position, allActor[i].transform.position);
+				float distance = Vector3.Distance(base.transform.position, allActor[i].transform.position);
 				// Every living opponent strictly inside SearchRange gets its own effect, spawned 6
 				// units above it.
-				if (num3 < skillfromanimation.mobskilldata.SearchRange)
+				if (distance < skillfromanimation.mobskilldata.SearchRange)
 				{
-					GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[num], true);
+					GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effects[effectIndex], true);
 					effect.GetComponent<GoblinShaman_Skill01>().m_GoShooter = base.gameObject;
 					effect.transform.position = new Vector3(allActor[i].transform.position.x, allActor[i].transform.position.y + 6f, allActor[i].transform.position.z);
 				}
@@ -88,9 +88,9 @@ public class GoblinShaman : Enemy
 		{
 			return;
 		}
-		Enemy component = canUseSummonObject.GetComponent<Enemy>();
-		InitSummonEnmey(component);
+		Enemy summonEnemy = canUseSummonObject.GetComponent<Enemy>();
+		InitSummonEnmey(summonEnemy);
 		// The summon is started after a delay in a coroutine instead of on the spot.
-		StartCoroutine(DelaySummonMobStart(component));
+		StartCoroutine(DelaySummonMobStart(summonEnemy));
 	}
 }

@@ -65,8 +65,8 @@ public class GoblinShaman_Skill01 : MonoBehaviour
 				{
 					continue;
 				}
-				float num = Vector3.Distance(new Vector3(base.transform.position.x, 0f, base.transform.position.z), new Vector3(allActor[i].transform.position.x, 0f, allActor[i].transform.position.z));
-				if (num < m_MobSkillData.mobskilldata.attackrage)
+				float distance = Vector3.Distance(new Vector3(base.transform.position.x, 0f, base.transform.position.z), new Vector3(allActor[i].transform.position.x, 0f, allActor[i].transform.position.z));
+				if (distance < m_MobSkillData.mobskilldata.attackrage)
 				{
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(m_MobSkillData, m_GoShooter, m_Enemy.m_eTeam, m_fDamage, m_GoShooter.transform.forward);

@@ -69,11 +69,11 @@ public class GoblinThief : Enemy
 			Actor minDistanceActor = BiSingleton<ZoneMng>.Instance.GetMinDistanceActor(this, skillfromanimation.mobskilldata.SearchRange);
 			if (minDistanceActor != null)
 			{
-				float num = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+				float damage = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 				bool bAvoidStrike = false;
-				skillDamageInfo.Damage = minDistanceActor.GetDamageCalc(num, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+				skillDamageInfo.Damage = minDistanceActor.GetDamageCalc(damage, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 				minDistanceActor.OnSkillDameage(skillDamageInfo, true, true);
 			}
 		}

@@ -45,7 +45,7 @@ public class Grafell : Enemy
 		bossskill skillfromanimation = m_skills.getskillfromanimation("skill02");
 		if (skillfromanimation != null && skillfromanimation.mobskilldata != null)
 		{
-			float num = m_fWeaponDamage * skillfromanimation.mobskilldata.damagerate * 0.01f;
+			float damage = m_fWeaponDamage * skillfromanimation.mobskilldata.damagerate * 0.01f;
 			List<Actor> allActor = BiSingleton<ZoneMng>.Instance.GetAllActor(false);
 			if (allActor != null)
 			{
@@ -63,17 +63,17 @@ public class Grafell : Enemy
 					float z = base.transform.position.z - allActor[i].transform.position.z;
 					// Halving the ground-plane distance doubles the reach: attackrage 4 hits up to
 					// 8 units away.
-					float num2 = Mathf.Sqrt(x * x + z * z) * 0.5f;
-					if (!(num2 <= skillfromanimation.mobskilldata.attackrage))
+					float halfDistance = Mathf.Sqrt(x * x + z * z) * 0.5f;
+					if (!(halfDistance <= skillfromanimation.mobskilldata.attackrage))
 					{
 						continue;
 					}
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-					skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+					skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 					if ((bool)allActor[i])
 					{
 						bool bAvoidStrike = false;
-						skillDamageInfo.Damage = allActor[i].GetDamageCalc(num, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+						skillDamageInfo.Damage = allActor[i].GetDamageCalc(damage, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 						// Turns each victim to face the caster before knockback so it is pushed
 						// away.
 						allActor[i].transform.LookAt(new Vector3(base.transform.position.x, allActor[i].transform.position.y, base.transform.position.z));
@@ -92,8 +92,8 @@ public class Grafell : Enemy
 		{
 			return;
 		}
-		Enemy component = canUseSummonObject.GetComponent<Enemy>();
-		InitSummonEnmey(component);
-		StartCoroutine(DelaySummonMobStart(component));
+		Enemy summonEnemy = canUseSummonObject.GetComponent<Enemy>();
+		InitSummonEnmey(summonEnemy);
+		StartCoroutine(DelaySummonMobStart(summonEnemy));
 	}
 }

@@ -27,8 +27,8 @@ public class Grafell_Skill01 : MonoBehaviour
 
 	private void Start()
 	{
-		EffectShooter component = GetComponent<EffectShooter>();
-		if (component != null)
+		EffectShooter effectShooter = GetComponent<EffectShooter>();
+		if (effectShooter != null)
 		{
 			m_GoShooter = GetComponent<EffectShooter>().goShotter;
 		}
@@ -47,7 +47,7 @@ public class Grafell_Skill01 : MonoBehaviour
 		}
 		m_SphereCollider = GetComponent<SphereCollider>();
 		List<Actor> allActor = BiSingleton<ZoneMng>.Instance.GetAllActor(false);
-		List<Transform> list = new List<Transform>();
+		List<Transform> targets = new List<Transform>();
 		for (int i = 0; i < allActor.Count; i++)
 		{
 			if (allActor[i].m_eTeam == m_Enemy.m_eTeam)
@@ -58,14 +58,14 @@ public class Grafell_Skill01 : MonoBehaviour
 			{
 				continue;
 			}
-			list.Add(allActor[i].gameObject.transform);
+			targets.Add(allActor[i].gameObject.transform);
 		}
-		if (list.Count > 0)
+		if (targets.Count > 0)
 		{
-			int index = Random.Range(0, list.Count);
+			int index = Random.Range(0, targets.Count);
 			// Raised 0.05 above the target's position; with no opponents it stays where it was
 			// spawned.
-			base.transform.position = list[index].position + new Vector3(0f, 0.05f, 0f);
+			base.transform.position = targets[index].position + new Vector3(0f, 0.05f, 0f);
 		}
 		Object.Destroy(base.gameObject, m_DestroyTime);
 	}

@@ -45,11 +45,11 @@ public class Heavy : Enemy
 			{
 				// Damage is the same for every victim, e.g. 100 weapon at 200 rate with no buff
 				// deals 200 before each target's own damage calculation.
-				float num = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+				float damage = m_fWeaponDamage * (skillfromanimation.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
-				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, num, base.gameObject.transform.forward);
+				skillDamageInfo.Set(skillfromanimation, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 				bool bAvoidStrike = false;
-				skillDamageInfo.Damage = allActor[i].GetDamageCalc(num, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
+				skillDamageInfo.Damage = allActor[i].GetDamageCalc(damage, ref bAvoidStrike, skillDamageInfo.DamageType, base.gameObject, skillDamageInfo.eEffectType, skillDamageInfo.nEffectLifeTime, skillDamageInfo.nEffectValue);
 				allActor[i].OnSkillDameage(skillDamageInfo, true, true);
 			}
 		}

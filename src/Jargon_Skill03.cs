@@ -44,14 +44,14 @@ public class Jargon_Skill03 : MonoBehaviour
 
 		if ( m_GoShooter != null)
 		{
-			Actor component = m_GoShooter.GetComponent<Actor>();
-			if ( component != null)
+			Actor shooterActor = m_GoShooter.GetComponent<Actor>();
+			if ( shooterActor != null)
 			{
 				if (m_MobSkillData != null && m_MobSkillData.mobskilldata != null)
 				{
 					// Damage is fixed at start with no buff rate: weapon 100 and rate 120 gives
 					// 120. It stays 0 if any link is missing.
-					m_fDamage = component.m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
+					m_fDamage = shooterActor.m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
 				}
 			}
 		}

@@ -41,13 +41,13 @@ public class Jargon_Skill04 : MonoBehaviour
         if ( m_GoShooter  != null)
         {
 
-            Actor component = m_GoShooter.GetComponent<Actor>();
+            Actor shooterActor = m_GoShooter.GetComponent<Actor>();
 
-            if (component != null && m_MobSkillData != null && m_MobSkillData.mobskilldata != null)
+            if (shooterActor != null && m_MobSkillData != null && m_MobSkillData.mobskilldata != null)
             {
                 // Fixed at start without buffs; stays 0 when the skill data is missing, so the
                 // blast then deals only what GetDamageCalc makes of zero.
-                m_fDamage = component.m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
+                m_fDamage = shooterActor.m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
             }
             else
             {
