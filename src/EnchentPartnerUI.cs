@@ -131,9 +131,9 @@ internal class EnchentPartnerUI : GamePopupUI
 	
 	void InitInventory()
 	{
-		Transform item = transform.FindChild("Itembox2");
+		Transform inventoryBox = transform.FindChild("Itembox2");
 		
-		mInventory = item.gameObject.AddComponent<PartnerInventory>();
+		mInventory = inventoryBox.gameObject.AddComponent<PartnerInventory>();
         mInventory.setLock(true);
 		mInventory.AddItemType(E_INVEN_REG_TYPE.Equip);
         mInventory.AddItemType(E_INVEN_REG_TYPE.Inven);
@@ -163,8 +163,8 @@ internal class EnchentPartnerUI : GamePopupUI
 			}
 			
             mTempSelectItem = partnerInfo;
-            PartnerDetailUI item = BiSingleton<UIMgr>.Instance.OpenPopupPopup("PartnerDetailUI") as PartnerDetailUI;
-            item.InitItem(partnerInfo,
+            PartnerDetailUI detailUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("PartnerDetailUI") as PartnerDetailUI;
+            detailUI.InitItem(partnerInfo,
                 new PartnerDetailUI.ButtonInfo[] {
                     null,
                     null,

@@ -10,13 +10,13 @@ public class GamePopupUI : UIContainer
 	public override void Init()
 	{
 		base.Init();
-		Transform transform = this.transform.FindChild("Asset/Dialbox/Label");
+		Transform labelTransform = this.transform.FindChild("Asset/Dialbox/Label");
 		// The label is optional; without it Init skips shrink-to-fit and localization.
-		if (transform != null)
+		if (labelTransform != null)
 		{
-			UILabel component = transform.GetComponent<UILabel>();
-			component.overflowMethod = UILabel.Overflow.ShrinkContent;
-			component.text = BiLocalization.Get(100889);
+			UILabel label = labelTransform.GetComponent<UILabel>();
+			label.overflowMethod = UILabel.Overflow.ShrinkContent;
+			label.text = BiLocalization.Get(100889);
 		}
 	}
 
