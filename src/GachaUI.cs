@@ -305,14 +305,14 @@ class GachaUI : GamePopupUI
 
 	void SetBtn()
 	{
-		Transform v1 = transform.FindChild("Asset");
-		SetChildBtn(v1.gameObject);
+		Transform assetPanel = transform.FindChild("Asset");
+		SetChildBtn(assetPanel.gameObject);
 
-		GameObject v2 = transform.FindChild("Asset/Gem/GemButton").gameObject;
-		GameObject v3 = transform.FindChild("Asset/Gold/GoldButton").gameObject;
+		GameObject gemButton = transform.FindChild("Asset/Gem/GemButton").gameObject;
+		GameObject goldButton = transform.FindChild("Asset/Gold/GoldButton").gameObject;
 		
-		UIEventListenerSM.Get(v2).onClick = OnClick;
-		UIEventListenerSM.Get(v3).onClick = OnClick;
+		UIEventListenerSM.Get(gemButton).onClick = OnClick;
+		UIEventListenerSM.Get(goldButton).onClick = OnClick;
 	}
 
 
