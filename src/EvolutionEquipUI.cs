@@ -78,10 +78,10 @@ internal class EvolutionEquipUI : GamePopupUI
 
 	private void InitSlotPanel()
 	{
-		Transform transform = base.transform.FindChild("Itembox1/Card");
-		this.mEquipSlotOBJ = transform.FindChild("Card1").gameObject;
-		this.mGemSlotOBJ = transform.FindChild("Card2").gameObject;
-		this.mResoultSlotOBJ = transform.FindChild("Card3").gameObject;
+		Transform cardPanel = base.transform.FindChild("Itembox1/Card");
+		this.mEquipSlotOBJ = cardPanel.FindChild("Card1").gameObject;
+		this.mGemSlotOBJ = cardPanel.FindChild("Card2").gameObject;
+		this.mResoultSlotOBJ = cardPanel.FindChild("Card3").gameObject;
 		this.mLabelEvoCost = base.transform.FindChild("Itembox1/Btn_Str/Label_Number").GetComponent<UILabel>();
 		this.mLabelEvoCost.text = string.Empty;
 		this.mSelectEQ = null;
@@ -132,11 +132,11 @@ internal class EvolutionEquipUI : GamePopupUI
 
 	private void InitInventory()
 	{
-		Transform transform = base.transform.FindChild("Itembox2");
-		Transform transform2 = base.transform.FindChild("Itembox3");
-		ItemInventory itemInventory = transform.gameObject.AddComponent<ItemInventory>();
+		Transform inventoryBox = base.transform.FindChild("Itembox2");
+		Transform gemBox = base.transform.FindChild("Itembox3");
+		ItemInventory itemInventory = inventoryBox.gameObject.AddComponent<ItemInventory>();
 		this.mInventory[0] = itemInventory;
-		JewelyItemInventory jewelyItemInventory = transform2.gameObject.AddComponent<JewelyItemInventory>();
+		JewelyItemInventory jewelyItemInventory = gemBox.gameObject.AddComponent<JewelyItemInventory>();
 		this.mInventory[1] = jewelyItemInventory;
 		itemInventory.cullingLV = NetDataManager.Instance.playCharacter.LV;
 		itemInventory.onSelectedItem = new ItemInventory.delegateOnSelectItem(this.SelectedItem);
@@ -307,15 +307,15 @@ internal class EvolutionEquipUI : GamePopupUI
 				this.mInventory[j].gameObject.SetActive(false);
 			}
 		}
-		Transform transform = base.transform.FindChild("Asset/P_MessageBox");
-		transform.gameObject.SetActive(false);
+		Transform messageBox = base.transform.FindChild("Asset/P_MessageBox");
+		messageBox.gameObject.SetActive(false);
 		this.mInventory[(int)eType].Reset();
 		// The gem tab shows a message box instead of the list when no equipment is chosen or the
 		// gem inventory is empty. Reset runs first so that itemCount reflects the current list.
 		if (eType == EvolutionEquipUI.E_TOGGLE.ET_GEM && (this.mSelectEQ == null || this.mInventory[(int)eType].itemCount == 0))
 		{
 			this.mInventory[(int)eType].gameObject.SetActive(false);
-			transform.gameObject.SetActive(true);
+			messageBox.gameObject.SetActive(true);
 		}
 		this.mToggle = eType;
 	}
@@ -664,15 +664,15 @@ internal class EvolutionEquipUI : GamePopupUI
 		// path. Any nonzero code counts as success, and the code is then looked up in itemlist for
 		// the result.
 		string effectName = (NetDataManager.Instance.rankUpItemCode == 0) ? "BG_common_UI_Evolution_ready_02" : "BG_common_UI_Evolution_ready_01";
-		Transform transform = base.transform.FindChild("EffectPanel/InChenEffectPos");
+		Transform effectPos = base.transform.FindChild("EffectPanel/InChenEffectPos");
 		GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect(effectName, false);
 		if (effect != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(effect) as GameObject;
-			gameObject.transform.parent = transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			BiUtil.LayerChange(gameObject.transform, "UIEffect");
+			GameObject effectObj = UnityEngine.Object.Instantiate(effect) as GameObject;
+			effectObj.transform.parent = effectPos;
+			effectObj.transform.localPosition = Vector3.zero;
+			effectObj.transform.localScale = Vector3.one;
+			BiUtil.LayerChange(effectObj.transform, "UIEffect");
 		}
 		// Set after the effect is spawned and cleared only inside OpenPopup or TutorialOpenPopup
 		// after 1.5 seconds. While it is true, clicks, item selection and closing are all ignored.

@@ -720,11 +720,11 @@ internal class EvolutionPartnerUI : GamePopupUI
         GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect(str, false);
         if ((UnityEngine.Object)obj != (UnityEngine.Object)null)
         {
-            GameObject gameObject = Object.Instantiate((Object)obj) as GameObject;
-            gameObject.transform.parent = parent;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localScale = Vector3.one;
-            BiUtil.LayerChange(gameObject.transform, "UIEffect");
+            GameObject effectObj = Object.Instantiate((Object)obj) as GameObject;
+            effectObj.transform.parent = parent;
+            effectObj.transform.localPosition = Vector3.zero;
+            effectObj.transform.localScale = Vector3.one;
+            BiUtil.LayerChange(effectObj.transform, "UIEffect");
         }
         // Input and closing are locked from here until the coroutine clears the flag.
         this.waitForEffect = true;
