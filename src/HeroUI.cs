@@ -564,23 +564,23 @@ internal class HeroUI : GamePopupUI
 	/// </summary>
 	private void OnCloseInvenItemDetailUI()
 	{
-		UIContainer uIContainer = mEQItemUI;
+		UIContainer otherPopup = mEQItemUI;
 		mSelectItemUI = null;
 		mEQItemUI = null;
-		if (uIContainer != null)
+		if (otherPopup != null)
 		{
-			BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(uIContainer);
+			BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(otherPopup);
 		}
 	}
 
 	private void OnCloseEqItemDetailUI()
 	{
-		UIContainer uIContainer = mSelectItemUI;
+		UIContainer otherPopup = mSelectItemUI;
 		mSelectItemUI = null;
 		mEQItemUI = null;
-		if (uIContainer != null)
+		if (otherPopup != null)
 		{
-			BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(uIContainer);
+			BiSingleton<UIMgr>.Instance.ClosePopUpPopUp(otherPopup);
 		}
 	}
 
