@@ -34,10 +34,10 @@ public class Facebookmanager : MonoBehaviour
 	public static void LoginCallback(FBResult result)
 	{
 		Debug.Log(">>>>> LoginCallback");
-		string empty = string.Empty;
+		string resultText = string.Empty;
 		if (result.Error != null)
 		{
-			empty = "Error Response:\n" + result.Error;
+			resultText = "Error Response:\n" + result.Error;
 			NetDataManager.Instance.m_ConnectServer = SERVER.NotConnect;
 			Networker.Instance.LivePacketStop();
 			Networker.Instance.m_CheckCompleteLogin = false;
@@ -52,7 +52,7 @@ public class Facebookmanager : MonoBehaviour
 		}
 		else if (!FB.IsLoggedIn)
 		{
-			empty = "Login cancelled by Player";
+			resultText = "Login cancelled by Player";
 			LoginUI loginUI = BiSingleton<UIMgr>.Instance.currentUI as LoginUI;
 			if (loginUI != null)
 			{
@@ -67,19 +67,19 @@ public class Facebookmanager : MonoBehaviour
 		}
 		else
 		{
-			empty = "Login was successful!";
+			resultText = "Login was successful!";
 			Dictionary<string, object> dictionary = (Dictionary<string, object>)Json.Deserialize(result.Text);
 			if (dictionary.ContainsKey("user_id"))
 			{
-				string changeValueType = (string)dictionary["user_id"];
-				string changeValueType2 = (string)dictionary["access_token"];
+				string userId = (string)dictionary["user_id"];
+				string accessToken = (string)dictionary["access_token"];
 				if (m_onLoginScucess != null)
 				{
 					m_onLoginScucess(true, 2, FB.UserId);
 				}
 			}
 		}
-		Debug.Log(empty);
+		Debug.Log(resultText);
 	}
 
 	public static void OnInitComplete()
