@@ -175,7 +175,7 @@ internal class EvolutionEquipUI : GamePopupUI
 		this.AttachSocket(this.mGemSlotOBJ, gemData);
 		if (TutorialManager.Instance.bTutorialMode)
 		{
-			this.mLabelEvoCost.text = 0.ToString();
+			this.mLabelEvoCost.text = "0";
 		}
 		else
 		{
