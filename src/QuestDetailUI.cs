@@ -135,8 +135,8 @@ public class QuestDetailUI : GamePopupUI
 		}
 		else
 		{
-			int num = NetDataManager.Instance.questCurrent + 1;
-			base.transform.FindChild("LabelPanel/Title").GetComponent<UILabel>().text = num + "랭크";
+			int rank = NetDataManager.Instance.questCurrent + 1;
+			base.transform.FindChild("LabelPanel/Title").GetComponent<UILabel>().text = rank + "랭크";
 		}
 		this.ResetAP();
 		QuestDetailUI.questStartRequst = false;
@@ -213,15 +213,15 @@ public class QuestDetailUI : GamePopupUI
 
 	private void BtnSet()
 	{
-		GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel").gameObject;
-		base.SetChildBtn(gameObject);
-		GameObject gameObject2 = base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/MainTab").gameObject;
-		this.mainTabOBJ = base.SetChildBtnList(gameObject2, "MainTab");
-		GameObject gameObject3 = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/BtnPanel").gameObject;
-		base.SetChildBtn(gameObject3);
-		GameObject gameObject4 = gameObject.transform.FindChild("ContinueEnable").gameObject;
-		Transform x = base.transform.FindChild("BtnPanel");
-		base.SetChildBtn(x.gameObject);
+		GameObject btnPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel").gameObject;
+		base.SetChildBtn(btnPanel);
+		GameObject mainTab = base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/MainTab").gameObject;
+		this.mainTabOBJ = base.SetChildBtnList(mainTab, "MainTab");
+		GameObject userSelectBtnPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/BtnPanel").gameObject;
+		base.SetChildBtn(userSelectBtnPanel);
+		GameObject continueEnable = btnPanel.transform.FindChild("ContinueEnable").gameObject;
+		Transform rootBtnPanel = base.transform.FindChild("BtnPanel");
+		base.SetChildBtn(rootBtnPanel.gameObject);
 		UIEventListenerSM.Get(this.modelpanel).onDrag += new UIEventListener.VectorDelegate(this.OnDrag);
 	}
 
@@ -511,10 +511,10 @@ public class QuestDetailUI : GamePopupUI
 		if (quest != null)
 		{
 			ChargeCostData chargeCost = ChargeCostTable.GetChargeCost(E_CHARGE_COST_TYPE.InitElite, (int)(quest.ChargeCnt + 1));
-			int num = 0;
+			int cubicCost = 0;
 			if (chargeCost != null)
 			{
-				num = chargeCost.Consume;
+				cubicCost = chargeCost.Consume;
 			}
 			if (quest.ChargeCnt >= 10)
 			{
@@ -525,7 +525,7 @@ public class QuestDetailUI : GamePopupUI
 			{
 				string text = string.Format("{0} 큐빅을 사용하여 도전기회를 {1} 구입합니다 \n ({2}회 사용)", new object[]
 				{
-					num,
+					cubicCost,
 					3,
 					quest.ChargeCnt
 				});
@@ -739,11 +739,11 @@ public class QuestDetailUI : GamePopupUI
 					}
 					else if (achieveInfo2.FacePartner == 3 && data.m_questID == 1615)
 					{
-						for (int num = 0; num < NetDataManager.Instance.AchieveRewardList.achieverewardlist.Length; num++)
+						for (int i = 0; i < NetDataManager.Instance.AchieveRewardList.achieverewardlist.Length; i++)
 						{
-							if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[num].Code == 2143)
+							if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[i].Code == 2143)
 							{
-								if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[num].AlreadyRecive >= 1uL)
+								if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[i].AlreadyRecive >= 1uL)
 								{
 									achieveInfo2.FacePartner = AchivementManager.Instance.CheckGroupComplete(149, achieveInfo2.FacePartner, 4);
 								}
@@ -753,11 +753,11 @@ public class QuestDetailUI : GamePopupUI
 					}
 					else if (achieveInfo2.FacePartner == 4 && data.m_questID == 1635)
 					{
-						for (int num2 = 0; num2 < NetDataManager.Instance.AchieveRewardList.achieverewardlist.Length; num2++)
+						for (int i = 0; i < NetDataManager.Instance.AchieveRewardList.achieverewardlist.Length; i++)
 						{
-							if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[num2].Code == 2144)
+							if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[i].Code == 2144)
 							{
-								if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[num2].AlreadyRecive >= 1uL)
+								if (NetDataManager.Instance.AchieveRewardList.achieverewardlist[i].AlreadyRecive >= 1uL)
 								{
 									achieveInfo2.FacePartner = AchivementManager.Instance.CheckGroupComplete(149, achieveInfo2.FacePartner, 5);
 								}
@@ -874,33 +874,33 @@ public class QuestDetailUI : GamePopupUI
 	/// </summary>
 	public void ScrollToCurrent()
 	{
-		int num = this.questSelectState;
-		bool flag = false;
+		int startIndex = this.questSelectState;
+		bool pinToBottom = false;
 		if (this.questList.Count > 6)
 		{
 			if (this.questSelectState > 6)
 			{
-				num = this.questSelectState - 6;
-				flag = true;
+				startIndex = this.questSelectState - 6;
+				pinToBottom = true;
 			}
 			else
 			{
-				flag = false;
+				pinToBottom = false;
 			}
 		}
 		else if (this.questSelectState > 0)
 		{
-			num = this.questSelectState - 6;
-			flag = true;
+			startIndex = this.questSelectState - 6;
+			pinToBottom = true;
 		}
 		else
 		{
-			flag = false;
+			pinToBottom = false;
 		}
 		base.transform.FindChild("PopupPanel/QuestDetailPanel/QuestClipingPanel").GetComponent<InfiniteListPopulator>().PextraBuffer = 3;
-		base.transform.FindChild("PopupPanel/QuestDetailPanel/QuestClipingPanel").GetComponent<InfiniteListPopulator>().SetStartIndex(num);
+		base.transform.FindChild("PopupPanel/QuestDetailPanel/QuestClipingPanel").GetComponent<InfiniteListPopulator>().SetStartIndex(startIndex);
 		base.transform.FindChild("PopupPanel/QuestDetailPanel/QuestClipingPanel").GetComponent<InfiniteListPopulator>().RefreshTableView();
-		if (flag)
+		if (pinToBottom)
 		{
 			base.StartCoroutine(this.scroll_lastone());
 		}
@@ -1059,39 +1059,39 @@ public class QuestDetailUI : GamePopupUI
 			{
 				obj.transform.FindChild("BGPanel/MobiusImage").gameObject.SetActive(true);
 			}
-			UISprite component2 = obj.transform.FindChild("BGPanel/IconImage").GetComponent<UISprite>();
-			component2.spriteName = "questListLv";
-			string text = string.Empty;
+			UISprite iconSprite = obj.transform.FindChild("BGPanel/IconImage").GetComponent<UISprite>();
+			iconSprite.spriteName = "questListLv";
+			string typeName = string.Empty;
 			switch (questData.questType)
 			{
 			case 0:
-				text = "바론 퀘스트";
+				typeName = "바론 퀘스트";
 				break;
 			case 1:
-				text = "일반 퀘스트";
+				typeName = "일반 퀘스트";
 				break;
 			case 2:
-				text = "수집 퀘스트";
+				typeName = "수집 퀘스트";
 				break;
 			case 3:
-				text = "방어 퀘스트";
+				typeName = "방어 퀘스트";
 				break;
 			case 4:
-				text = "보스 퀘스트";
+				typeName = "보스 퀘스트";
 				break;
 			case 5:
-				text = "도전 퀘스트";
+				typeName = "도전 퀘스트";
 				break;
 			case 6:
-				text = "엘리트 퀘스트";
+				typeName = "엘리트 퀘스트";
 				break;
 			}
-			obj.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = text;
+			obj.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = typeName;
 		}
 		else if (questData.questType == 4)
 		{
-			UISprite component3 = obj.transform.FindChild("BGPanel/IconImage").GetComponent<UISprite>();
-			component3.spriteName = "questListLv2";
+			UISprite iconSprite = obj.transform.FindChild("BGPanel/IconImage").GetComponent<UISprite>();
+			iconSprite.spriteName = "questListLv2";
 			obj.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = "보스 퀘스트";
 		}
 		if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.ELITE)
@@ -1125,8 +1125,8 @@ public class QuestDetailUI : GamePopupUI
 		{
 			return;
 		}
-		GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/TabPanel/DiscripClipingPanel").gameObject;
-		GameObject gameObject2 = base.transform.FindChild("PopupPanel/QuestDetailPanel/TabPanel/ResultCipingPanel").gameObject;
+		GameObject discripPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/TabPanel/DiscripClipingPanel").gameObject;
+		GameObject resultPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/TabPanel/ResultCipingPanel").gameObject;
 		QuestData data = DataLoader.m_QuestDataList.GetData(this.questList[this.questSelectState].QuestCode);
 		if (data == null)
 		{
@@ -1207,86 +1207,85 @@ public class QuestDetailUI : GamePopupUI
 		}
 		if (this.subTabState == 0)
 		{
-			gameObject.transform.FindChild("LabelPanel/Sprite/new").GetComponent<UISprite>().alpha = 0f;
+			discripPanel.transform.FindChild("LabelPanel/Sprite/new").GetComponent<UISprite>().alpha = 0f;
 			if (!this.isNextStage && this.questSelectState == 0)
 			{
 				// The "new" badge is shown only on the first row of the last rank, when its id is
 				// above the last successful quest id. That id defaults to 1000 when it has not
 				// been stored.
-				int @int = BiUtil.GetInt("LastSuccess_QuestID", 1000);
-				if (data.m_questID > @int)
+				int lastSuccessQuestId = BiUtil.GetInt("LastSuccess_QuestID", 1000);
+				if (data.m_questID > lastSuccessQuestId)
 				{
-					gameObject.transform.FindChild("LabelPanel/Sprite/new").GetComponent<UISprite>().alpha = 1f;
+					discripPanel.transform.FindChild("LabelPanel/Sprite/new").GetComponent<UISprite>().alpha = 1f;
 				}
 			}
-			gameObject.transform.FindChild("LabelPanel/Recommend").GetComponent<UILabel>().text = "등장몬스터 레벨 " + data.MobLevel;
-			gameObject.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>().text = data.m_name;
-			gameObject.transform.FindChild("LabelPanel/APValue").GetComponent<UILabel>().text = quest.APCost.ToString();
+			discripPanel.transform.FindChild("LabelPanel/Recommend").GetComponent<UILabel>().text = "등장몬스터 레벨 " + data.MobLevel;
+			discripPanel.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>().text = data.m_name;
+			discripPanel.transform.FindChild("LabelPanel/APValue").GetComponent<UILabel>().text = quest.APCost.ToString();
 			if (data.questType != 4)
 			{
-				UISprite component = gameObject.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
-				component.spriteName = "questListLv";
-				string text = string.Empty;
+				UISprite iconSprite = discripPanel.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
+				iconSprite.spriteName = "questListLv";
+				string typeName = string.Empty;
 				switch (data.questType)
 				{
 				case 0:
-					text = "바론 퀘스트";
+					typeName = "바론 퀘스트";
 					break;
 				case 1:
-					text = "일반 퀘스트";
+					typeName = "일반 퀘스트";
 					break;
 				case 2:
-					text = "수집 퀘스트";
+					typeName = "수집 퀘스트";
 					break;
 				case 3:
-					text = "방어 퀘스트";
+					typeName = "방어 퀘스트";
 					break;
 				case 4:
-					text = "보스 퀘스트";
+					typeName = "보스 퀘스트";
 					break;
 				case 5:
-					text = "도전 퀘스트";
+					typeName = "도전 퀘스트";
 					break;
 				}
-				gameObject.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = text;
+				discripPanel.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = typeName;
 			}
 			else if (data.questType == 4)
 			{
-				UISprite component2 = gameObject.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
-				component2.spriteName = "questListLv2";
-				gameObject.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = "보스 퀘스트";
+				UISprite iconSprite = discripPanel.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
+				iconSprite.spriteName = "questListLv2";
+				discripPanel.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = "보스 퀘스트";
 			}
-			string text2 = data.m_questintro + "\n";
+			string description = data.m_questintro + "\n";
 			// Appends the first two goal strings, at indices 0 and 1, each on its own line.
 			for (int i = 1; i < 3; i++)
 			{
-				string text3 = text2;
-				text2 = string.Concat(new string[]
+				description = string.Concat(new string[]
 				{
-					text3,
+					description,
 					"\n[ff7900]",
 					data.m_VillageQoal_string[i - 1],
 					"[-]"
 				});
 			}
-			gameObject.transform.FindChild("LabelPanel/Discrip").GetComponent<UILabel>().text = text2;
+			discripPanel.transform.FindChild("LabelPanel/Discrip").GetComponent<UILabel>().text = description;
 			if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.ELITE)
 			{
-				gameObject.transform.FindChild("LabelPanel/Count").gameObject.SetActive(true);
-				gameObject.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, (int)quest.ClearCnt));
+				discripPanel.transform.FindChild("LabelPanel/Count").gameObject.SetActive(true);
+				discripPanel.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, (int)quest.ClearCnt));
 			}
 			else
 			{
-				gameObject.transform.FindChild("LabelPanel/Count").gameObject.SetActive(false);
-				gameObject.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Empty;
+				discripPanel.transform.FindChild("LabelPanel/Count").gameObject.SetActive(false);
+				discripPanel.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Empty;
 			}
-			gameObject.SetActive(true);
-			gameObject2.SetActive(false);
-			gameObject.GetComponent<UIScrollView>().ResetPosition();
+			discripPanel.SetActive(true);
+			resultPanel.SetActive(false);
+			discripPanel.GetComponent<UIScrollView>().ResetPosition();
 		}
 		else if (this.subTabState == 1)
 		{
-			GameObject gameObject3 = gameObject2.transform.FindChild("ItemPanel").gameObject;
+			GameObject itemPanel = resultPanel.transform.FindChild("ItemPanel").gameObject;
 			for (int j = 0; j < 4; j++)
 			{
 				string name = "Item" + j;
@@ -1297,13 +1296,13 @@ public class QuestDetailUI : GamePopupUI
 				{
 					item = gamemanager.Instance.itemlist[data.m_reward[j]];
 				}
-				this.ResetRewartItem(gameObject3.transform.FindChild(name).gameObject, item);
+				this.ResetRewartItem(itemPanel.transform.FindChild(name).gameObject, item);
 			}
-			gameObject2.transform.FindChild("LabelPanel/Exp").GetComponent<UILabel>().text = data.m_rewardexp.ToString() + "EXP";
-			gameObject2.transform.FindChild("LabelPanel/Gold").GetComponent<UILabel>().text = data.m_rewardgold.ToString() + "GOLD";
-			gameObject.SetActive(false);
-			gameObject2.SetActive(true);
-			gameObject2.GetComponent<UIScrollView>().ResetPosition();
+			resultPanel.transform.FindChild("LabelPanel/Exp").GetComponent<UILabel>().text = data.m_rewardexp.ToString() + "EXP";
+			resultPanel.transform.FindChild("LabelPanel/Gold").GetComponent<UILabel>().text = data.m_rewardgold.ToString() + "GOLD";
+			discripPanel.SetActive(false);
+			resultPanel.SetActive(true);
+			resultPanel.GetComponent<UIScrollView>().ResetPosition();
 		}
 		// The selected id is stored last, and the raid, buy and refill handlers read it.
 		this.m_SelQuestID = quest.QuestCode;
@@ -1315,17 +1314,17 @@ public class QuestDetailUI : GamePopupUI
 		{
 			return;
 		}
-		UITexture component = obj.transform.FindChild("IconImage").GetComponent<UITexture>();
-		UILabel component2 = obj.transform.FindChild("Name").GetComponent<UILabel>();
+		UITexture iconTexture = obj.transform.FindChild("IconImage").GetComponent<UITexture>();
+		UILabel nameLabel = obj.transform.FindChild("Name").GetComponent<UILabel>();
 		string fileName = "NoneIcon";
-		string text = string.Empty;
+		string itemName = string.Empty;
 		if (item != null)
 		{
 			fileName = item.iconfilename;
-			text = item.name;
+			itemName = item.name;
 		}
-		component.mainTexture = this.LoadTexture("Icon/" + fileName);
-		component2.text = text;
+		iconTexture.mainTexture = this.LoadTexture("Icon/" + fileName);
+		nameLabel.text = itemName;
 	}
 
 	/// <summary>
@@ -1493,8 +1492,8 @@ public class QuestDetailUI : GamePopupUI
 		{
 			if (NetDataManager.Instance.frienddata.activeskills[i] != 0)
 			{
-				int num = NetDataManager.Instance.frienddata.activeskills[i];
-				skillinfo skillInfo = DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)NetDataManager.Instance.frienddata.job, num);
+				int skillCode = NetDataManager.Instance.frienddata.activeskills[i];
+				skillinfo skillInfo = DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)NetDataManager.Instance.frienddata.job, skillCode);
 				if (skillInfo != null)
 				{
 					base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/BGPanel/skill" + (i + 1)).GetComponent<UITexture>().mainTexture = this.LoadTexture("Icon/" + skillInfo.iconname);
@@ -1558,18 +1557,18 @@ public class QuestDetailUI : GamePopupUI
 	{
 		if (this.userListObj.Count < NetDataManager.Instance.questPeerUserList.Count)
 		{
-			GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ClipingPanel/ListPanel").gameObject;
+			GameObject userListPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ClipingPanel/ListPanel").gameObject;
 			for (int i = this.userListObj.Count; i < NetDataManager.Instance.questPeerUserList.Count; i++)
 			{
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainMenu/Quest/UserList"));
-				gameObject2.transform.parent = gameObject.transform;
-				gameObject2.transform.localPosition = new Vector3(0f, (float)(i * -66), 0f);
-				gameObject2.transform.localScale = Vector3.one;
-				BiUtil.LayerChange(gameObject2.transform, LayerMask.LayerToName(base.gameObject.layer));
-				gameObject2.name = "UserList";
-				UIEventListenerSM.Get(gameObject2).onClick += new UIEventListener.VoidDelegate(this.OnClick);
-				UIEventListenerSM.Get(gameObject2).Count = i;
-				this.userListObj.Add(gameObject2);
+				GameObject userRow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainMenu/Quest/UserList"));
+				userRow.transform.parent = userListPanel.transform;
+				userRow.transform.localPosition = new Vector3(0f, (float)(i * -66), 0f);
+				userRow.transform.localScale = Vector3.one;
+				BiUtil.LayerChange(userRow.transform, LayerMask.LayerToName(base.gameObject.layer));
+				userRow.name = "UserList";
+				UIEventListenerSM.Get(userRow).onClick += new UIEventListener.VoidDelegate(this.OnClick);
+				UIEventListenerSM.Get(userRow).Count = i;
+				this.userListObj.Add(userRow);
 			}
 		}
 		for (int j = 0; j < NetDataManager.Instance.questPeerUserList.Count; j++)
@@ -1592,24 +1591,24 @@ public class QuestDetailUI : GamePopupUI
 				break;
 			}
 			component.spriteName = spriteName;
-			string text = NetDataManager.Instance.questPeerUserList[j].NickName;
+			string nickName = NetDataManager.Instance.questPeerUserList[j].NickName;
 			// A fixed suffix is cut from the nickname. Names longer than 8 characters are
 			// shortened to 8 plus "..".
-			int num = text.IndexOf("@weldato");
-			if (num != -1)
+			int suffixIndex = nickName.IndexOf("@weldato");
+			if (suffixIndex != -1)
 			{
-				text = text.Remove(num);
+				nickName = nickName.Remove(suffixIndex);
 			}
-			string text2 = string.Empty;
-			text2 += text.ToString();
-			if (text2.Length > 8)
+			string shownName = string.Empty;
+			shownName += nickName.ToString();
+			if (shownName.Length > 8)
 			{
-				string text3 = text2.Substring(0, 8) + "..";
-				this.userListObj[j].transform.FindChild("LabelPanel/UserName").GetComponent<UILabel>().text = text3;
+				string shortName = shownName.Substring(0, 8) + "..";
+				this.userListObj[j].transform.FindChild("LabelPanel/UserName").GetComponent<UILabel>().text = shortName;
 			}
 			else
 			{
-				this.userListObj[j].transform.FindChild("LabelPanel/UserName").GetComponent<UILabel>().text = text2;
+				this.userListObj[j].transform.FindChild("LabelPanel/UserName").GetComponent<UILabel>().text = shownName;
 			}
 			this.userListObj[j].transform.FindChild("LabelPanel/UserLevel").GetComponent<UILabel>().text = "ClanLv " + NetDataManager.Instance.questPeerUserList[j].AccLV.ToString();
 			this.userListObj[j].transform.FindChild("LabelPanel/ChaLevel").GetComponent<UILabel>().text = "Lv " + NetDataManager.Instance.questPeerUserList[j].CharacterLV.ToString();
@@ -1624,9 +1623,9 @@ public class QuestDetailUI : GamePopupUI
 				{
 					// CoolTime is in seconds and is shown as minutes and seconds without zero
 					// padding. For example, 125 shows as "2:5".
-					int num2 = questPeerFriendList.CoolTime / 60;
-					int num3 = questPeerFriendList.CoolTime % 60;
-					this.userListObj[j].transform.FindChild("LabelPanel/Cooltime").GetComponent<UILabel>().text = "대기시간 " + num2.ToString() + ":" + num3.ToString();
+					int coolMinutes = questPeerFriendList.CoolTime / 60;
+					int coolSeconds = questPeerFriendList.CoolTime % 60;
+					this.userListObj[j].transform.FindChild("LabelPanel/Cooltime").GetComponent<UILabel>().text = "대기시간 " + coolMinutes.ToString() + ":" + coolSeconds.ToString();
 				}
 			}
 			else
@@ -1820,25 +1819,25 @@ public class QuestDetailUI : GamePopupUI
 		// Each auto-clear run needs two free equipment-bag slots, one free partner slot and the
 		// quest's stamina cost. For example, 10 runs at an APCost of 6 need 20 bag slots, 10
 		// partner slots and 60 stamina.
-		int num = raidCount * 2;
-		int num2 = raidCount * 1;
+		int needBagSlots = raidCount * 2;
+		int needPartnerSlots = raidCount * 1;
 		// The table's apCost is only a fallback. The server's per-quest APCost replaces it
 		// whenever that quest is known.
-		int num3 = raidCount * (int)data.apCost;
+		int needAp = raidCount * (int)data.apCost;
 		if (quest != null)
 		{
-			num3 = raidCount * (int)quest.APCost;
+			needAp = raidCount * (int)quest.APCost;
 		}
 		// Free bag space is the bag maximum minus the items held under inventory type 1, so that
 		// list must already be loaded.
-		int num4 = NetDataManager.Instance.userData.MaxInven - NetDataManager.Instance.item[1].items.Count;
-		int num5 = NetDataManager.Instance.userData.MaxPartner - NetDataManager.Instance.PartnerData.Length;
+		int freeBagSlots = NetDataManager.Instance.userData.MaxInven - NetDataManager.Instance.item[1].items.Count;
+		int freePartnerSlots = NetDataManager.Instance.userData.MaxPartner - NetDataManager.Instance.PartnerData.Length;
 		int ap = NetDataManager.Instance.userData.ap;
 		// The checks run in a fixed order (bag, then partners, then stamina), and only the first
 		// one that fails is shown. Each failure offers to open the shop that fixes it.
-		if (num4 < num)
+		if (freeBagSlots < needBagSlots)
 		{
-			StringBuilder stringBuilder = new StringBuilder().AppendFormat("장비 가방의 여유공간이 부족하여\n레이드를 실행할 수 없습니다.\n 최소 {0}칸의 여유공간이 필요합니다.\n확인버튼을 누르면 장비상점으로 연결합니다", num);
+			StringBuilder stringBuilder = new StringBuilder().AppendFormat("장비 가방의 여유공간이 부족하여\n레이드를 실행할 수 없습니다.\n 최소 {0}칸의 여유공간이 필요합니다.\n확인버튼을 누르면 장비상점으로 연결합니다", needBagSlots);
 			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(stringBuilder.ToString(), delegate(OkPopupUI.Button button)
 			{
 				if (button == OkPopupUI.Button.OK)
@@ -1848,9 +1847,9 @@ public class QuestDetailUI : GamePopupUI
 			});
 			return false;
 		}
-		if (num5 < num2)
+		if (freePartnerSlots < needPartnerSlots)
 		{
-			StringBuilder stringBuilder2 = new StringBuilder().AppendFormat("심복 가방의 여유공간이 부족하여\n레이드를 실행할 수 없습니다.\n 최소 {0}칸의 여유공간이 필요합니다.\n확인버튼을 누르면 심복상점으로 연결합니다", num2);
+			StringBuilder stringBuilder2 = new StringBuilder().AppendFormat("심복 가방의 여유공간이 부족하여\n레이드를 실행할 수 없습니다.\n 최소 {0}칸의 여유공간이 필요합니다.\n확인버튼을 누르면 심복상점으로 연결합니다", needPartnerSlots);
 			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(stringBuilder2.ToString(), delegate(OkPopupUI.Button button)
 			{
 				if (button == OkPopupUI.Button.OK)
@@ -1860,9 +1859,9 @@ public class QuestDetailUI : GamePopupUI
 			});
 			return false;
 		}
-		if (ap < num3)
+		if (ap < needAp)
 		{
-			StringBuilder stringBuilder3 = new StringBuilder().AppendFormat("스테미너가 부족하여 레이드를 할수없습니다.\n{0}의 스테미너가 필요합니다.\n확인버튼을 누르면 캐쉬상점으로 연결합니다", num3);
+			StringBuilder stringBuilder3 = new StringBuilder().AppendFormat("스테미너가 부족하여 레이드를 할수없습니다.\n{0}의 스테미너가 필요합니다.\n확인버튼을 누르면 캐쉬상점으로 연결합니다", needAp);
 			BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(stringBuilder3.ToString(), delegate(OkPopupUI.Button button)
 			{
 				if (button == OkPopupUI.Button.OK)
