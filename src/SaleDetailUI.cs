@@ -178,8 +178,8 @@ public class SaleDetailUI : UIContainer
 			// For BuyType 3 the "balance" is how many SoulItemCode items are held in inventory
 			// slot 3, e.g. Price 10 with 7 held fails.
 			InventoryItemList inventoryItemList = NetDataManager.Instance.item[3];
-			int num = inventoryItemList.IsCount(mSaleItem.SoulItemCode);
-			if (mSaleItem.Price <= num)
+			int soulCount = inventoryItemList.IsCount(mSaleItem.SoulItemCode);
+			if (mSaleItem.Price <= soulCount)
 			{
 				return true;
 			}
@@ -223,11 +223,11 @@ public class SaleDetailUI : UIContainer
 		int optionCap;
 		int socketAbleCount;
 		int job;
-		int num = 0;
+		int limitLevel = 0;
 		string iconfilename = string.Empty;
 		string name = string.Empty;
-		string text = string.Empty;
-		string empty = string.Empty;
+		string introText = string.Empty;
+		string countText = string.Empty;
 		if (item != null)
 		{
 			grade = item.grade;
@@ -235,20 +235,20 @@ public class SaleDetailUI : UIContainer
 			optionCap = item.OptionCap;
 			socketAbleCount = item.OptionWithSocket;
 			job = (int)item.ownerjob;
-			num = item.limitlevel;
+			limitLevel = item.limitlevel;
 			iconfilename = item.iconfilename;
 			name = item.name;
-			text = item.introduce;
+			introText = item.introduce;
 			// Only non-zero item types show a count; an ItemEA of 1 or less shows "x1".
 			if (item.type != 0)
 			{
 				if (saleItem.ItemEA > 1)
 				{
-					empty = "x" + saleItem.ItemEA.ToString();
+					countText = "x" + saleItem.ItemEA.ToString();
 				}
 				else
 				{
-					empty = "x1";
+					countText = "x1";
 				}
 			}
 		}
@@ -260,11 +260,11 @@ public class SaleDetailUI : UIContainer
 			socketAbleCount = 0;
 			job = petData.jobType;
 			// Pets have no level limit, options or sockets, so the limit label is hidden below.
-			num = 0;
+			limitLevel = 0;
 			iconfilename = petData.iconFileName;
 			name = petData.Name;
-			text = petData.RewardAppearText;
-			empty = string.Empty;
+			introText = petData.RewardAppearText;
+			countText = string.Empty;
 		}
 		base.transform.FindChild("Item/Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(grade);
 		base.transform.FindChild("Status/Price/Price").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByBuyType(saleItem.BuyType);
@@ -280,11 +280,11 @@ public class SaleDetailUI : UIContainer
 		{
 			component.spriteName = itemInfo;
 		}
-		if (num > 0)
+		if (limitLevel > 0)
 		{
 			// Green gradient when the current level meets the limit (limit 30, level 30 is green),
 			// red-orange when below.
-			if (num <= mCullLev)
+			if (limitLevel <= mCullLev)
 			{
                 base.transform.FindChild("Item/Lab_Limit").GetComponent<UILabel>().gradientTop = new Color(0.7647059f, 0.99215686f, 0.1254902f);
                 base.transform.FindChild("Item/Lab_Limit").GetComponent<UILabel>().gradientBottom = new Color(0.0627451f, 0.8392157f, 0f);
@@ -299,7 +299,7 @@ public class SaleDetailUI : UIContainer
 				base.transform.FindChild("Item/Lab_Level").GetComponent<UILabel>().gradientBottom = new Color(0.9529412f, 0.08235294f, 0.02745098f);
 			}
 			base.transform.FindChild("Item/Lab_Limit").gameObject.SetActive(true);
-			base.transform.FindChild("Item/Lab_Level").GetComponent<UILabel>().text = num.ToString();
+			base.transform.FindChild("Item/Lab_Level").GetComponent<UILabel>().text = limitLevel.ToString();
 		}
 		else
 		{
@@ -308,8 +308,8 @@ public class SaleDetailUI : UIContainer
 		}
 		base.transform.FindChild("Item/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + iconfilename);
 		base.transform.FindChild("Top/Name").GetComponent<UILabel>().text = name;
-		base.transform.FindChild("Status/Lab_Word0").GetComponent<UILabel>().text = text;
-		base.transform.FindChild("Status/Lab_Count").GetComponent<UILabel>().text = empty;
+		base.transform.FindChild("Status/Lab_Word0").GetComponent<UILabel>().text = introText;
+		base.transform.FindChild("Status/Lab_Count").GetComponent<UILabel>().text = countText;
 		// Soul prices show held/needed, e.g. "7" and "/10", instead of a plain price.
 		if (saleItem.BuyType == 3)
 		{
@@ -317,8 +317,8 @@ public class SaleDetailUI : UIContainer
 			base.transform.FindChild("Status/Price/Soul").gameObject.SetActive(true);
 			base.transform.FindChild("Status/Price/SoulTotal").gameObject.SetActive(true);
 			InventoryItemList inventoryItemList = NetDataManager.Instance.item[3];
-			int num2 = inventoryItemList.IsCount(saleItem.SoulItemCode);
-			base.transform.FindChild("Status/Price/Soul").GetComponent<UILabel>().text = num2.ToString();
+			int soulCount = inventoryItemList.IsCount(saleItem.SoulItemCode);
+			base.transform.FindChild("Status/Price/Soul").GetComponent<UILabel>().text = soulCount.ToString();
 			base.transform.FindChild("Status/Price/SoulTotal").GetComponent<UILabel>().text = "/" + saleItem.Price;
 		}
 		else
@@ -331,29 +331,29 @@ public class SaleDetailUI : UIContainer
 		if (item != null)
 		{
 			base.transform.FindChild("Status/Lab_Job").GetComponent<UILabel>().text = gamemanager.Instance.GetJobInfoByJob(job);
-			Transform transform = base.transform.FindChild("Status");
+			Transform statusPanel = base.transform.FindChild("Status");
 			// Only ARMOR items list stats; other item types clear the stat, socket and option
 			// labels.
 			if (item.type == Item.ItemType.Equi)
 			{
 				if (item.attak > 0f)
 				{
-					transform.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = BiLocalization.Get(100300);
-					transform.FindChild("Lab_Status0").GetComponent<UILabel>().text = item.attak.ToString();
+					statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = BiLocalization.Get(100300);
+					statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = item.attak.ToString();
 				}
 				else if (item.defence > 0f)
 				{
-					transform.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = BiLocalization.Get(100301);
-					transform.FindChild("Lab_Status0").GetComponent<UILabel>().text = item.defence.ToString();
+					statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = BiLocalization.Get(100301);
+					statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = item.defence.ToString();
 				}
 				else
 				{
-					transform.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
-					transform.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
+					statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
+					statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
 				}
 				// Names and values are matched by index, so both arrays must keep the same order
 				// and length.
-				string[] array = new string[15]
+				string[] statNames = new string[15]
 				{
 					BiLocalization.Get(100223),
 					BiLocalization.Get(100224),
@@ -371,7 +371,7 @@ public class SaleDetailUI : UIContainer
 					BiLocalization.Get(100323),
 					BiLocalization.Get(201247)
 				};
-				float[] array2 = new float[15]
+				float[] statValues = new float[15]
 				{
 					item.Str,
 					item.Dex,
@@ -389,58 +389,58 @@ public class SaleDetailUI : UIContainer
 					item.LifeArb,
 					item.AttackSpeed
 				};
-				int num3 = 0;
-				int num4 = 0;
-				for (; num3 < array2.Length; num3++)
+				int statIndex = 0;
+				int shownStatCount = 0;
+				for (; statIndex < statValues.Length; statIndex++)
 				{
-					if (array2[num3] > 0f)
+					if (statValues[statIndex] > 0f)
 					{
 						// The first positive stat fills the label only when neither attack nor
 						// defence already took the first line; every later one is appended on a
 						// new line.
-						if (num4 == 0 && item.attak <= 0f && item.defence <= 0f)
+						if (shownStatCount == 0 && item.attak <= 0f && item.defence <= 0f)
 						{
-							transform.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = array[num3];
-							transform.FindChild("Lab_Status0").GetComponent<UILabel>().text = array2[num3].ToString();
+							statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = statNames[statIndex];
+							statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = statValues[statIndex].ToString();
 						}
 						else
 						{
-							UILabel component2 = transform.FindChild("Lab_StatusName0").GetComponent<UILabel>();
-							component2.text = component2.text + "\n" + array[num3];
-							UILabel component3 = transform.FindChild("Lab_Status0").GetComponent<UILabel>();
-							component3.text = component3.text + "\n" + array2[num3].ToString();
+							UILabel nameLabel = statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>();
+							nameLabel.text = nameLabel.text + "\n" + statNames[statIndex];
+							UILabel valueLabel = statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>();
+							valueLabel.text = valueLabel.text + "\n" + statValues[statIndex].ToString();
 						}
-						num4++;
+						shownStatCount++;
 					}
 				}
-				Transform transform2 = base.transform.FindChild("Status/Lab_Socket");
-				transform2.GetComponent<UILabel>().text = GetDisplayItemInfo(2, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
-				Transform transform3 = base.transform.FindChild("Status/Lab_Option");
-				transform3.GetComponent<UILabel>().text = GetDisplayItemInfo(3, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
+				Transform socketLabel = base.transform.FindChild("Status/Lab_Socket");
+				socketLabel.GetComponent<UILabel>().text = GetDisplayItemInfo(2, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
+				Transform optionLabel = base.transform.FindChild("Status/Lab_Option");
+				optionLabel.GetComponent<UILabel>().text = GetDisplayItemInfo(3, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
 			}
 			else
 			{
-				transform.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
-				transform.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
-				Transform transform4 = base.transform.FindChild("Status/Lab_Socket");
-				transform4.GetComponent<UILabel>().text = string.Empty;
-				Transform transform5 = base.transform.FindChild("Status/Lab_Option");
-				transform5.GetComponent<UILabel>().text = string.Empty;
+				statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
+				statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
+				Transform socketLabel = base.transform.FindChild("Status/Lab_Socket");
+				socketLabel.GetComponent<UILabel>().text = string.Empty;
+				Transform optionLabel = base.transform.FindChild("Status/Lab_Option");
+				optionLabel.GetComponent<UILabel>().text = string.Empty;
 			}
 		}
 		else
 		{
 			base.transform.FindChild("Status/Lab_Job").GetComponent<UILabel>().text = string.Empty;
-			Transform transform6 = base.transform.FindChild("Status");
-			transform6.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
-			transform6.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
+			Transform statusPanel = base.transform.FindChild("Status");
+			statusPanel.FindChild("Lab_StatusName0").GetComponent<UILabel>().text = string.Empty;
+			statusPanel.FindChild("Lab_Status0").GetComponent<UILabel>().text = string.Empty;
 			// Row 1 labels are cleared only for pets; item paths leave them untouched.
-			transform6.FindChild("Lab_StatusName1").GetComponent<UILabel>().text = string.Empty;
-			transform6.FindChild("Lab_Status1").GetComponent<UILabel>().text = string.Empty;
-			Transform transform7 = base.transform.FindChild("Status/Lab_Socket");
-			transform7.GetComponent<UILabel>().text = string.Empty;
-			Transform transform8 = base.transform.FindChild("Status/Lab_Option");
-			transform8.GetComponent<UILabel>().text = string.Empty;
+			statusPanel.FindChild("Lab_StatusName1").GetComponent<UILabel>().text = string.Empty;
+			statusPanel.FindChild("Lab_Status1").GetComponent<UILabel>().text = string.Empty;
+			Transform socketLabel = base.transform.FindChild("Status/Lab_Socket");
+			socketLabel.GetComponent<UILabel>().text = string.Empty;
+			Transform optionLabel = base.transform.FindChild("Status/Lab_Option");
+			optionLabel.GetComponent<UILabel>().text = string.Empty;
 		}
 	}
 
@@ -450,38 +450,38 @@ public class SaleDetailUI : UIContainer
 	/// </summary>
 	private string GetDisplayItemInfo(byte type, int grade, int OptionCount, int OptionCap, int OptionWithSocket, int job)
 	{
-		string empty = string.Empty;
+		string result = string.Empty;
 		if (type == 1)
 		{
 			switch (grade)
 			{
 			case 0:
-				empty = string.Empty;
+				result = string.Empty;
 				break;
 			case 1:
-				empty = "Bg_ClassD";
+				result = "Bg_ClassD";
 				break;
 			case 2:
-				empty = "Bg_ClassC";
+				result = "Bg_ClassC";
 				break;
 			case 3:
-				empty = "Bg_ClassB";
+				result = "Bg_ClassB";
 				break;
 			case 4:
-				empty = "Bg_ClassA";
+				result = "Bg_ClassA";
 				break;
 			case 5:
-				empty = "Bg_ClassS";
+				result = "Bg_ClassS";
 				break;
 			case 6:
-				empty = "Bg_ClassSS";
+				result = "Bg_ClassSS";
 				break;
 			}
 		}
 		else if (type == 2 || type == 3)
 		{
-			int num = OptionCount;
-			if (num > 0)
+			int count = OptionCount;
+			if (count > 0)
 			{
 				// Socket text also requires OptionWithSocket to be exactly 1.
 				if (type == 2 && OptionWithSocket == 1)
@@ -490,12 +490,12 @@ public class SaleDetailUI : UIContainer
 					{
                         string str = BiLocalization.Get(201322);
 						// The localized format receives OptionCount as argument {0}.
-						empty = new System.Text.StringBuilder().AppendFormat(str, num).ToString();
+						result = new System.Text.StringBuilder().AppendFormat(str, count).ToString();
 					}
 					else if (OptionCap == 1)
 					{
                         string str = BiLocalization.Get(100909);
-                        empty = new System.Text.StringBuilder().AppendFormat(str, num).ToString();
+                        result = new System.Text.StringBuilder().AppendFormat(str, count).ToString();
 					}
 				}
 				else if (type == 3)
@@ -503,16 +503,16 @@ public class SaleDetailUI : UIContainer
 					if (OptionCap == 0)
 					{
                         string str = BiLocalization.Get(201321);
-                        empty = new System.Text.StringBuilder().AppendFormat(str, num).ToString();
+                        result = new System.Text.StringBuilder().AppendFormat(str, count).ToString();
 					}
 					else if (OptionCap == 1)
 					{
                         string str = BiLocalization.Get(100908);
-                        empty = new System.Text.StringBuilder().AppendFormat(str, num).ToString();
+                        result = new System.Text.StringBuilder().AppendFormat(str, count).ToString();
 					}
 				}
 			}
 		}
-		return empty;
+		return result;
 	}
 }
