@@ -269,7 +269,7 @@ public class SaleDetailUI : UIContainer
 		base.transform.FindChild("Item/Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(grade);
 		base.transform.FindChild("Status/Price/Price").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByBuyType(saleItem.BuyType);
 		UISprite component = base.transform.FindChild("Top/Grade").GetComponent<UISprite>();
-		itemInfo = GetDisplayItemInfo(1, grade, optionCount, optionCap, socketAbleCount, job);
+		itemInfo = GetDisplayItemInfo((byte)E_ITEM_INFO.gradeicon, grade, optionCount, optionCap, socketAbleCount, job);
 		// Grade 0 or a grade outside 1..6 gives no sprite and hides the top grade badge; it is
 		// never switched back on here.
 		if (itemInfo == string.Empty)
@@ -414,9 +414,9 @@ public class SaleDetailUI : UIContainer
 					}
 				}
 				Transform socketLabel = base.transform.FindChild("Status/Lab_Socket");
-				socketLabel.GetComponent<UILabel>().text = GetDisplayItemInfo(2, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
+				socketLabel.GetComponent<UILabel>().text = GetDisplayItemInfo((byte)E_ITEM_INFO.gradesocket, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
 				Transform optionLabel = base.transform.FindChild("Status/Lab_Option");
-				optionLabel.GetComponent<UILabel>().text = GetDisplayItemInfo(3, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
+				optionLabel.GetComponent<UILabel>().text = GetDisplayItemInfo((byte)E_ITEM_INFO.gradeoption, item.grade, item.OptionCount, item.OptionCap, item.OptionWithSocket, job);
 			}
 			else
 			{
@@ -451,7 +451,7 @@ public class SaleDetailUI : UIContainer
 	private string GetDisplayItemInfo(byte type, int grade, int OptionCount, int OptionCap, int OptionWithSocket, int job)
 	{
 		string result = string.Empty;
-		if (type == 1)
+		if (type == (byte)E_ITEM_INFO.gradeicon)
 		{
 			switch (grade)
 			{
@@ -478,13 +478,13 @@ public class SaleDetailUI : UIContainer
 				break;
 			}
 		}
-		else if (type == 2 || type == 3)
+		else if (type == (byte)E_ITEM_INFO.gradesocket || type == (byte)E_ITEM_INFO.gradeoption)
 		{
 			int count = OptionCount;
 			if (count > 0)
 			{
 				// Socket text also requires OptionWithSocket to be exactly 1.
-				if (type == 2 && OptionWithSocket == 1)
+				if (type == (byte)E_ITEM_INFO.gradesocket && OptionWithSocket == 1)
 				{
 					if (OptionCap == 0)
 					{
@@ -498,7 +498,7 @@ public class SaleDetailUI : UIContainer
                         result = new System.Text.StringBuilder().AppendFormat(str, count).ToString();
 					}
 				}
-				else if (type == 3)
+				else if (type == (byte)E_ITEM_INFO.gradeoption)
 				{
 					if (OptionCap == 0)
 					{
