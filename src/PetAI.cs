@@ -464,14 +464,14 @@ public class PetAI : MonoBehaviour {
 
             Quaternion adderrot = new Quaternion(0, 0, 0, 0);
             int idx = getrotindex();
-            // num centres the formation fan. With 5 pets num is 2, so slots spread from -72 to +72
+            // centreSlot is the middle slot of the formation fan. With 5 pets it is 2, so slots spread from -72 to +72
             // degrees around the parent's back.
-            int num = (getainums() - 1) / 2;
+            int centreSlot = (getainums() - 1) / 2;
 
             if (targets == this.parent) {
                 // Slots are 36 degrees apart behind the parent (plus 180). idx % 11 wraps larger
                 // groups back round the circle.
-                adderrot.eulerAngles = new Vector3(0, idx % 11 * 36 + 180 + this.parent.transform.localEulerAngles.y - num * 36, 0);
+                adderrot.eulerAngles = new Vector3(0, idx % 11 * 36 + 180 + this.parent.transform.localEulerAngles.y - centreSlot * 36, 0);
                 // Odd and even slots alternate 0.2 and 0.5 extra distance so neighbours do not
                 // overlap.
                 aligndistance = 0.2f + 0.3f * (idx % 2);
@@ -498,7 +498,7 @@ public class PetAI : MonoBehaviour {
                 // If the formation slot is unreachable, up to nine further slots rotated by 36
                 // degrees are tried, stopping at the first that yields a path.
                 for (int i = 1; i < 10; i++) {
-                    adderrot.eulerAngles = new Vector3(0, idx % 11 * 36 + 180 + this.parent.transform.localEulerAngles.y - num * 36 + 36 * i, 0);
+                    adderrot.eulerAngles = new Vector3(0, idx % 11 * 36 + 180 + this.parent.transform.localEulerAngles.y - centreSlot * 36 + 36 * i, 0);
                     this.aligndistance = 0.2f;
                     this.targetadder = new Vector3(0, 0, idx / 7 + 2 + aligndistance);
                     this.targetadder = adderrot * this.targetadder;
@@ -526,10 +526,10 @@ public class PetAI : MonoBehaviour {
         }
 
         if (this.m_status != PlayerAi.Status.BackToParent && this.m_status != PlayerAi.Status.MoveToAttackPosition && this.m_target != this.parent) {
-            Vector2 vector2 = new Vector2(this.m_target.transform.position.x - this.transform.position.x, this.m_target.transform.position.z - this.transform.position.z);
+            Vector2 toTarget = new Vector2(this.m_target.transform.position.x - this.transform.position.x, this.m_target.transform.position.z - this.transform.position.z);
             // Once the chasing pet is within the outer attack distance it stops and idles, leaving
             // the attack decision to Update.
-            if (Mathf.Sqrt(vector2.x * vector2.x + vector2.y * vector2.y) <= this.GetComponent<Pet>().m_attackrange[1]) {
+            if (Mathf.Sqrt(toTarget.x * toTarget.x + toTarget.y * toTarget.y) <= this.GetComponent<Pet>().m_attackrange[1]) {
                 myValue.SetAction(Actor.Action.Idle);
                 this.waittime = 0.0f;
                 return;
@@ -546,40 +546,39 @@ public class PetAI : MonoBehaviour {
             myValue.SetAction(Actor.Action.Idle);
         }
         else {
-            Vector3 vector3_1 = this._path.corners[this._pathcount + 1] - this.transform.position;
-            float num1 = Mathf.Sqrt(vector3_1.x * vector3_1.x + vector3_1.z * vector3_1.z);
-            vector3_1.Normalize();
-            Vector3 vector3_2 = vector3_1;
+            Vector3 move = this._path.corners[this._pathcount + 1] - this.transform.position;
+            float cornerDist = Mathf.Sqrt(move.x * move.x + move.z * move.z);
+            move.Normalize();
             Quaternion quaternion = new Quaternion(0, 0, 0, 0);
             float deltaTime = Time.deltaTime;
-            quaternion.eulerAngles = new Vector3(0, -Mathf.Atan2(vector3_1.z, vector3_1.x) * 57.29578f + 90, 0);
+            quaternion.eulerAngles = new Vector3(0, -Mathf.Atan2(move.z, move.x) * 57.29578f + 90, 0);
             if (this.m_target == this.parent) {
                 Quaternion quaternion1 = new Quaternion();
-                quaternion1.eulerAngles = new Vector3(0, -Mathf.Atan2(vector3_1.z, vector3_1.x) * 57.29578f + 90, 0);
+                quaternion1.eulerAngles = new Vector3(0, -Mathf.Atan2(move.z, move.x) * 57.29578f + 90, 0);
                 this.transform.localRotation = quaternion1;
             }
             else {
                 this.transform.localRotation = quaternion;
             }
-            vector3_1 = new Vector3(0, 0, 1);
-            vector3_1 = quaternion * vector3_1;
-            vector3_1 *= this.GetComponent<Pet>().m_speed;
-            vector3_1 *= deltaTime;
-            vector3_1 = new Vector3(vector3_1.x, 0, vector3_1.z);
-            float num2 = Mathf.Sqrt(vector3_1.x * vector3_1.x + vector3_1.z * vector3_1.z);
+            move = new Vector3(0, 0, 1);
+            move = quaternion * move;
+            move *= this.GetComponent<Pet>().m_speed;
+            move *= deltaTime;
+            move = new Vector3(move.x, 0, move.z);
+            float stepDist = Mathf.Sqrt(move.x * move.x + move.z * move.z);
             // The step is clamped to the waypoint so a large frame time never overshoots a corner.
-            if (num2 > num1) {
+            if (stepDist > cornerDist) {
                 this.transform.position = this._path.corners[this._pathcount + 1];
             }
             else {
-                this.transform.position += vector3_1;
+                this.transform.position += move;
             }
-            float num3 = this._path.corners[this._pathcount + 1].x - this.transform.position.x;
-            float num4 = this._path.corners[this._pathcount + 1].y - this.transform.position.y;
-            float num5 = this._path.corners[this._pathcount + 1].z - this.transform.position.z;
-            float num6 = Mathf.Sqrt(num3 * num3 + num4 * num4 + num5 * num5);
+            float dx = this._path.corners[this._pathcount + 1].x - this.transform.position.x;
+            float dy = this._path.corners[this._pathcount + 1].y - this.transform.position.y;
+            float dz = this._path.corners[this._pathcount + 1].z - this.transform.position.z;
+            float remainDist = Mathf.Sqrt(dx * dx + dy * dy + dz * dz);
             // A corner counts as reached within one frame's travel distance.
-            if (num6 < this.GetComponent<Pet>().m_speed * deltaTime) {
+            if (remainDist < this.GetComponent<Pet>().m_speed * deltaTime) {
                 ++this._pathcount;
                 // Arriving at the end of a reposition path triggers an attack straight away.
                 if (this.m_status == PlayerAi.Status.MoveToAttackPosition && this._pathcount >= this._path.corners.Length - 1) {
@@ -685,19 +684,19 @@ public class PetAI : MonoBehaviour {
                             else
                                 attacktype = 1;
 
-                            Vector2 vector2 = new Vector2(m_target.transform.position.x - transform.position.x, m_target.transform.position.z - transform.position.z);
+                            Vector2 toTarget = new Vector2(m_target.transform.position.x - transform.position.x, m_target.transform.position.z - transform.position.z);
                             // Closer than the inner distance means too close. The pet backs off to
                             // the midpoint of the attack ring on the far side from the target.
-                            if (Mathf.Sqrt(vector2.x * vector2.x + vector2.y * vector2.y) <= GetComponent<Pet>().m_attackrange[0] && 
+                            if (Mathf.Sqrt(toTarget.x * toTarget.x + toTarget.y * toTarget.y) <= GetComponent<Pet>().m_attackrange[0] && 
                                 GetComponent<Pet>().m_attackrange[0] > 0) {
                                 m_status = PlayerAi.Status.MoveToAttackPosition;
 
-                                Vector2 vector3 = new Vector2(vector2.x, vector2.y);
-                                vector3.Normalize();
-                                vector3 = -vector3 * (GetComponent<Pet>().m_attackrange[0] + GetComponent<Pet>().m_attackrange[1]) * 0.5f;
+                                Vector2 backOffset = new Vector2(toTarget.x, toTarget.y);
+                                backOffset.Normalize();
+                                backOffset = -backOffset * (GetComponent<Pet>().m_attackrange[0] + GetComponent<Pet>().m_attackrange[1]) * 0.5f;
 
                                 bool ret = NavMesh.CalculatePath(transform.position,
-                                    new Vector3(m_target.transform.position.x + vector3.x, m_target.transform.position.y, m_target.transform.position.z + vector3.y),
+                                    new Vector3(m_target.transform.position.x + backOffset.x, m_target.transform.position.y, m_target.transform.position.z + backOffset.y),
                                     255,
                                     _path);
                                 _pathcount = 0;
