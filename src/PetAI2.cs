@@ -1260,7 +1260,7 @@ public class PetAI2 : MonoBehaviour {
 	/// Counts live, active enemies within this pet's minimum attack range of pos.
 	/// </summary>
 	private int GetEnemyCountInArea(Vector3 pos) {
-		int num = 0;
+		int enemyCount = 0;
 		List<Actor> targets = BiSingleton<ZoneMng>.Instance.GetAllActor(false);
 		List<GameObject> enemys = new List<GameObject>();
 		foreach(Actor actor in targets) {
@@ -1280,10 +1280,10 @@ public class PetAI2 : MonoBehaviour {
 
 		for(int i = 0; i < enemys.Count; i++) {
 			if((enemys[i].transform.position - pos).magnitude < m_Pet.m_attackrange[0]) {
-				num++;
+				enemyCount++;
 			}
 		}
 
-		return num;
+		return enemyCount;
 	}
 }
