@@ -792,29 +792,29 @@ public class RaidBossMatch : MonoBehaviour
         CheckObj.SetActive(true);
     }
 
-    public void createplayerobject(byte job, int num, string parts)
+    public void createplayerobject(byte job, int cardNum, string parts)
     {
         // Any previous model in this slot is deleted before creating one, so each card holds at
         // most one model.
-        if (mUIModel[num] != null)
+        if (mUIModel[cardNum] != null)
         {
-            UIModel.Delete(mUIModel[num]);
+            UIModel.Delete(mUIModel[cardNum]);
         }
-        GameObject monmodel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card" + num + "/ModelPanel").gameObject;
-        mUIModel[num] = UIModel.Create();
-        mUIModel[num].Init(monmodel.GetComponent<UITexture>());
-        mUIModel[num].MakeUserChar(gamemanager.Instance.jobname[job] + "Dummy", "freecycle01", parts);
+        GameObject monmodel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card" + cardNum + "/ModelPanel").gameObject;
+        mUIModel[cardNum] = UIModel.Create();
+        mUIModel[cardNum].Init(monmodel.GetComponent<UITexture>());
+        mUIModel[cardNum].MakeUserChar(gamemanager.Instance.jobname[job] + "Dummy", "freecycle01", parts);
     }
 
-    private void createplayerobject(PlayerBinaryData _binary, int num)
+    private void createplayerobject(PlayerBinaryData _binary, int cardNum)
     {
-        if (mUIModel[num] != null)
+        if (mUIModel[cardNum] != null)
         {
-            UIModel.Delete(mUIModel[num]);
+            UIModel.Delete(mUIModel[cardNum]);
         }
-        GameObject monmodel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+num+"/ModelPanel").gameObject;
-        mUIModel[num] = UIModel.Create();
-        mUIModel[num].Init(monmodel.GetComponent<UITexture>());
-        mUIModel[num].MakeUserChar(gamemanager.Instance.jobname[_binary.job] + "Dummy", "freecycle01", _binary);
+        GameObject monmodel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+cardNum+"/ModelPanel").gameObject;
+        mUIModel[cardNum] = UIModel.Create();
+        mUIModel[cardNum].Init(monmodel.GetComponent<UITexture>());
+        mUIModel[cardNum].MakeUserChar(gamemanager.Instance.jobname[_binary.job] + "Dummy", "freecycle01", _binary);
     }
 }

@@ -276,32 +276,32 @@ public class RaidWiatUI : UIContainer
 		base.Close ();
 	}
 
-	public void createplayerobject(byte job, int num, string parts)
+	public void createplayerobject(byte job, int cardNum, string parts)
 	{
-		if(mUIModel[num] != null)
+		if(mUIModel[cardNum] != null)
 		{
-			UIModel.Delete(mUIModel[num]);
+			UIModel.Delete(mUIModel[cardNum]);
 		}
-		// The card path is built from num, so num must be 0 to 3 to match both mUIModel and the
+		// The card path is built from cardNum, so cardNum must be 0 to 3 to match both mUIModel and the
 		// Card0 to Card3 objects.
-		GameObject modelpanel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+ num+"/ModelPanel").gameObject;
+		GameObject modelpanel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+ cardNum+"/ModelPanel").gameObject;
 		
-		mUIModel[num] = UIModel.Create ();
-		mUIModel[num].Init(modelpanel.GetComponent<UITexture>());
-		mUIModel[num].MakeUserChar( gamemanager.Instance.jobname[job] + "Dummy","freecycle01", parts);
+		mUIModel[cardNum] = UIModel.Create ();
+		mUIModel[cardNum].Init(modelpanel.GetComponent<UITexture>());
+		mUIModel[cardNum].MakeUserChar( gamemanager.Instance.jobname[job] + "Dummy","freecycle01", parts);
 	}
-	void createplayerobject(PlayerBinaryData _binary, int num)
+	void createplayerobject(PlayerBinaryData _binary, int cardNum)
 	{
-		if(mUIModel[num] != null)
+		if(mUIModel[cardNum] != null)
 		{
-			UIModel.Delete(mUIModel[num]);
+			UIModel.Delete(mUIModel[cardNum]);
 		}
 		
-		GameObject modelpanel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+ num+"/ModelPanel").gameObject;
+		GameObject modelpanel = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card"+ cardNum+"/ModelPanel").gameObject;
 		
-		mUIModel[num] = UIModel.Create ();
-		mUIModel[num].Init(modelpanel.GetComponent<UITexture>());
-		mUIModel[num].MakeUserChar( gamemanager.Instance.jobname[_binary.job] + "Dummy", "freecycle01", _binary);
+		mUIModel[cardNum] = UIModel.Create ();
+		mUIModel[cardNum].Init(modelpanel.GetComponent<UITexture>());
+		mUIModel[cardNum].MakeUserChar( gamemanager.Instance.jobname[_binary.job] + "Dummy", "freecycle01", _binary);
 		// Moves the load chain on to the next card that still has no model.
 		RequestPacket ();
 	}
