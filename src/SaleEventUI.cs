@@ -29,16 +29,16 @@ internal class SaleEventUI : GamePopupUI
 		{
 			return false;
 		}
-		bool flag = false;
+		bool hasProduct = false;
 		for (int i = 0; i < NetDataManager.Instance.m_PackageProductList.Count; i++)
 		{
 			if (NetDataManager.Instance.m_PackageProductList[i] > 0)
 			{
-				flag = true;
+				hasProduct = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!hasProduct)
 		{
 			return false;
 		}
@@ -51,13 +51,13 @@ internal class SaleEventUI : GamePopupUI
 			return false;
 		}
 		// No stored time means the popup has never opened, so it may open now.
-		string @string = BiUtil.GetString("SaleEventTime", string.Empty);
-		if (@string.Length == 0)
+		string savedTime = BiUtil.GetString("SaleEventTime", string.Empty);
+		if (savedTime.Length == 0)
 		{
 			return true;
 		}
 		System.DateTime dateTime;
-		if (!System.DateTime.TryParse(@string, out dateTime))
+		if (!System.DateTime.TryParse(savedTime, out dateTime))
 		{
 			return false;
 		}
@@ -73,16 +73,15 @@ internal class SaleEventUI : GamePopupUI
 	{
 		// Opening pushes the next allowed time 1200 seconds (20 minutes) ahead and saves it
 		// immediately so it survives a restart.
-		int num = 1200;
-		string text = System.DateTime.Now.AddSeconds(num).ToString();
-		BiUtil.SetString("SaleEventTime", text);
+		string nextOpenTime = System.DateTime.Now.AddSeconds(1200).ToString();
+		BiUtil.SetString("SaleEventTime", nextOpenTime);
 		PlayerPrefs.Save();
-		Transform transform = base.transform.FindChild("AniPanel/Btn_Back");
-		UIEventListenerSM.Get(transform.gameObject).onClick = OnClick;
-		Transform transform2 = base.transform.FindChild("AniPanel/Close");
-		UIEventListenerSM.Get(transform2.gameObject).onClick = OnClick;
-		Transform transform3 = base.transform.FindChild("AniPanel/Buy");
-		UIEventListenerSM.Get(transform3.gameObject).onClick = OnClick;
+		Transform backButton = base.transform.FindChild("AniPanel/Btn_Back");
+		UIEventListenerSM.Get(backButton.gameObject).onClick = OnClick;
+		Transform closeButton = base.transform.FindChild("AniPanel/Close");
+		UIEventListenerSM.Get(closeButton.gameObject).onClick = OnClick;
+		Transform buyButton = base.transform.FindChild("AniPanel/Buy");
+		UIEventListenerSM.Get(buyButton.gameObject).onClick = OnClick;
 		base.Init();
 	}
 
