@@ -30,15 +30,15 @@ public class SearchPetUI : GamePopupUI
 
     void BtnSet()
     {
-        Transform obj3 = transform.FindChild("BtnPanel");
-        SetChildBtn(obj3.gameObject);
-        Transform obj1 = transform.FindChild("Itembox1");
+        Transform btnPanel = transform.FindChild("BtnPanel");
+        SetChildBtn(btnPanel.gameObject);
+        Transform itembox = transform.FindChild("Itembox1");
         // Model and Equip children of Itembox1 are registered as buttons so their clicks reach
         // OnClick by name.
-        SetChildBtnList2(obj1.gameObject, "Model");
+        SetChildBtnList2(itembox.gameObject, "Model");
 
-        Transform obj2 = transform.FindChild("Itembox1/ModelStatus/Btn_Detailinfo");
-        UIEventListenerSM.Get(obj2.gameObject).onClick = OnClick;
+        Transform detailInfoButton = transform.FindChild("Itembox1/ModelStatus/Btn_Detailinfo");
+        UIEventListenerSM.Get(detailInfoButton.gameObject).onClick = OnClick;
         
         Transform obj = transform.FindChild("Itembox1");
         SetChildBtnList2(obj.gameObject, "Equip"); 
