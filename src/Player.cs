@@ -312,11 +312,11 @@ public class Player : Actor
         }
         else
         {
-            // flag is computed here but never read afterwards.
-            bool flag = false;
+            // wasActing is computed here but never read afterwards.
+            bool wasActing = false;
             if (m_action != Action.Idle || !animControler.IsPlaying("idle01"))
             {
-                flag = true;
+                wasActing = true;
             }
             SetAction(Action.Idle);
             if (gameObject.layer == LayerMask.NameToLayer("InvenPlayer"))
@@ -2273,18 +2273,18 @@ public class Player : Actor
                 continue;
             }
 
-            int val1 = NetDataManager.Instance.frienddata.activeskills[i];
-            skillinfo info = DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)(int)NetDataManager.Instance.frienddata.job, val1);
+            int skillCode = NetDataManager.Instance.frienddata.activeskills[i];
+            skillinfo info = DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)(int)NetDataManager.Instance.frienddata.job, skillCode);
             if (info == null)
             {
                 continue;
             }
             gamemanager.Instance.InitFriendSkill(gamemanager.Instance.LocalFriendPlayer.gameObject, info.engname);
 
-            int val2 = NetDataManager.Instance.frienddata.activeskillsLevel[i];
+            int skillLevel = NetDataManager.Instance.frienddata.activeskillsLevel[i];
             gamemanager.Instance.LocalFriendPlayer.m_DicSkillSlotID.Add(info.engname, info.id);
             // Skill level 0 is treated as 1, and levels are capped at 10.
-            gamemanager.Instance.LocalFriendPlayer.m_DicSkillSlotLevel.Add(info.engname, Mathf.Min(val2 == 0 ? 1 : val2, 10));
+            gamemanager.Instance.LocalFriendPlayer.m_DicSkillSlotLevel.Add(info.engname, Mathf.Min(skillLevel == 0 ? 1 : skillLevel, 10));
         }
         for (int i = 0; i < NetDataManager.Instance.frienddata.passiveskills.Length; i++)
         {
