@@ -522,33 +522,33 @@ internal class PartnerEquipUI : GamePopupUI
 		{
 			int partType = 0;
 
-			int temp1 = 0;
-			int temp2 = 0;
+			int slotPart = 0;
+			int slotPartAlt = 0;
 
 			switch (index)
 			{
 				case 0: 
 					{
-						temp1 = 5;
-						temp2 = 5;
+						slotPart = 5;
+						slotPartAlt = 5;
 					}
 					break;
 				case 1:
 					{
-						temp1 = 6;
-						temp2 = 7;
+						slotPart = 6;
+						slotPartAlt = 7;
 					}
 					break;
 				case 2:
 					{
-						temp1 = 8;
-						temp2 = 8;
+						slotPart = 8;
+						slotPartAlt = 8;
 					}
 					break;
 				case 3:
 					{
-						temp1 = 9;
-						temp2 = 9;
+						slotPart = 9;
+						slotPartAlt = 9;
 					}
 					break;
 			}
@@ -560,23 +560,23 @@ internal class PartnerEquipUI : GamePopupUI
 
 				partType = (int)eqItem.partstype;
 
-				if (partType == temp1 || partType == temp2)
+				if (partType == slotPart || partType == slotPartAlt)
 				{
-					Net.InventoryItem eqfuck = new Net.InventoryItem();
-					eqfuck.AccrueSuccessRate = NetDataManager.Instance.partnerItemList[i].AccrueSuccessRate;
-					eqfuck.id = NetDataManager.Instance.partnerItemList[i].id;
-					eqfuck.code = NetDataManager.Instance.partnerItemList[i].code;
-					eqfuck.ItemLV = NetDataManager.Instance.partnerItemList[i].ItemLV;
-					eqfuck.Option1 = NetDataManager.Instance.partnerItemList[i].InSock1;
-					eqfuck.Option2 = NetDataManager.Instance.partnerItemList[i].InSock2;
-					eqfuck.Option3 = NetDataManager.Instance.partnerItemList[i].InSock3;
-					eqfuck.Option4 = NetDataManager.Instance.partnerItemList[i].InSock4;
-					eqfuck.Socket1 = NetDataManager.Instance.partnerItemList[i].Socket1;
-					eqfuck.Socket2 = NetDataManager.Instance.partnerItemList[i].Socket2;
-					eqfuck.Socket3 = NetDataManager.Instance.partnerItemList[i].Socket3;
+					Net.InventoryItem partnerEqItem = new Net.InventoryItem();
+					partnerEqItem.AccrueSuccessRate = NetDataManager.Instance.partnerItemList[i].AccrueSuccessRate;
+					partnerEqItem.id = NetDataManager.Instance.partnerItemList[i].id;
+					partnerEqItem.code = NetDataManager.Instance.partnerItemList[i].code;
+					partnerEqItem.ItemLV = NetDataManager.Instance.partnerItemList[i].ItemLV;
+					partnerEqItem.Option1 = NetDataManager.Instance.partnerItemList[i].InSock1;
+					partnerEqItem.Option2 = NetDataManager.Instance.partnerItemList[i].InSock2;
+					partnerEqItem.Option3 = NetDataManager.Instance.partnerItemList[i].InSock3;
+					partnerEqItem.Option4 = NetDataManager.Instance.partnerItemList[i].InSock4;
+					partnerEqItem.Socket1 = NetDataManager.Instance.partnerItemList[i].Socket1;
+					partnerEqItem.Socket2 = NetDataManager.Instance.partnerItemList[i].Socket2;
+					partnerEqItem.Socket3 = NetDataManager.Instance.partnerItemList[i].Socket3;
 
 					Transform detailPanel = transform.FindChild("PopupPanel/Left");
-					mEQItemUI = eqfuck;
+					mEQItemUI = partnerEqItem;
 					equipUI = BiSingleton<UIMgr>.Instance.OpenPopupPopup("ItemDetailUI", detailPanel.position) as ItemDetailUI;
 
 					
@@ -585,7 +585,7 @@ internal class PartnerEquipUI : GamePopupUI
 					if (itemUI != null)
 					{
 						itemUI.mIsCompare = true;
-						itemUI.mCompareInvenItem = eqfuck;
+						itemUI.mCompareInvenItem = partnerEqItem;
 
 						BiUtil.LayerChange(itemUI.transform, "UIPopupPopup");
 						Item item = gamemanager.Instance.itemlist[mTempSelectItem.code];
@@ -634,15 +634,15 @@ internal class PartnerEquipUI : GamePopupUI
 
 						// All three sockets at -2 drop the second button. Ring and neck parts also
 						// never offer the first one.
-						if (eqfuck.Socket1 == -2 && eqfuck.Socket2 == -2 && eqfuck.Socket3 == -2)
+						if (partnerEqItem.Socket1 == -2 && partnerEqItem.Socket2 == -2 && partnerEqItem.Socket3 == -2)
 						{
 							if (eqItem.partstype == Item.Parts.RING || eqItem.partstype == Item.Parts.NECK)
 							{
-								equipUI.InitItem(eqfuck, null, string.Empty);
+								equipUI.InitItem(partnerEqItem, null, string.Empty);
 							}
 							else
 							{
-								equipUI.InitItem(eqfuck, new ItemDetailUI.ButtonInfo[]{
+								equipUI.InitItem(partnerEqItem, new ItemDetailUI.ButtonInfo[]{
 																								new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), OnClickEQItemButton)
 																						}
 									, string.Empty);
@@ -652,14 +652,14 @@ internal class PartnerEquipUI : GamePopupUI
 						{
 							if (eqItem.partstype == Item.Parts.RING || eqItem.partstype == Item.Parts.NECK)
 							{
-								equipUI.InitItem(eqfuck, new ItemDetailUI.ButtonInfo[]{
+								equipUI.InitItem(partnerEqItem, new ItemDetailUI.ButtonInfo[]{
 																								new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), OnClickEQItemButton)
 																						}
 									, string.Empty);
 							}
 							else
 							{
-								equipUI.InitItem(eqfuck, new ItemDetailUI.ButtonInfo[]{
+								equipUI.InitItem(partnerEqItem, new ItemDetailUI.ButtonInfo[]{
 																								new ItemDetailUI.ButtonInfo(BiLocalization.Get(100374), OnClickEQItemButton),
 																								new ItemDetailUI.ButtonInfo(BiLocalization.Get(100384), OnClickEQItemButton)
 																						}
