@@ -529,26 +529,26 @@ internal class PartnerEquipUI : GamePopupUI
 			{
 				case 0: 
 					{
-						slotPart = 5;
-						slotPartAlt = 5;
+						slotPart = (int)Item.Parts.UPPER;
+						slotPartAlt = (int)Item.Parts.UPPER;
 					}
 					break;
 				case 1:
 					{
-						slotPart = 6;
-						slotPartAlt = 7;
+						slotPart = (int)Item.Parts.LEFTHANDWEAPON;
+						slotPartAlt = (int)Item.Parts.RIGHTHANDWEAPON;
 					}
 					break;
 				case 2:
 					{
-						slotPart = 8;
-						slotPartAlt = 8;
+						slotPart = (int)Item.Parts.NECK;
+						slotPartAlt = (int)Item.Parts.NECK;
 					}
 					break;
 				case 3:
 					{
-						slotPart = 9;
-						slotPartAlt = 9;
+						slotPart = (int)Item.Parts.RING;
+						slotPartAlt = (int)Item.Parts.RING;
 					}
 					break;
 			}
