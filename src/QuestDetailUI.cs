@@ -1053,9 +1053,9 @@ public class QuestDetailUI : GamePopupUI
 		obj.transform.FindChild("LabelPanel/Recommend").GetComponent<UILabel>().text = "등장몬스터 레벨 " + questData.MobLevel;
 		obj.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>().text = questData.m_name;
 		obj.transform.FindChild("LabelPanel/APValue").GetComponent<UILabel>().text = serverData.APCost.ToString();
-		if (questData.questType != 4)
+		if (questData.questType != (int)QuestType.Boss)
 		{
-			if (questData.questType == 0)
+			if (questData.questType == (int)QuestType.Path)
 			{
 				obj.transform.FindChild("BGPanel/MobiusImage").gameObject.SetActive(true);
 			}
@@ -1064,31 +1064,31 @@ public class QuestDetailUI : GamePopupUI
 			string typeName = string.Empty;
 			switch (questData.questType)
 			{
-			case 0:
+			case (int)QuestType.Path:
 				typeName = "바론 퀘스트";
 				break;
-			case 1:
+			case (int)QuestType.Normal:
 				typeName = "일반 퀘스트";
 				break;
-			case 2:
+			case (int)QuestType.Collect:
 				typeName = "수집 퀘스트";
 				break;
-			case 3:
+			case (int)QuestType.Defense:
 				typeName = "방어 퀘스트";
 				break;
-			case 4:
+			case (int)QuestType.Boss:
 				typeName = "보스 퀘스트";
 				break;
-			case 5:
+			case (int)QuestType.Challenge:
 				typeName = "도전 퀘스트";
 				break;
-			case 6:
+			case (int)QuestType.Elite:
 				typeName = "엘리트 퀘스트";
 				break;
 			}
 			obj.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = typeName;
 		}
-		else if (questData.questType == 4)
+		else if (questData.questType == (int)QuestType.Boss)
 		{
 			UISprite iconSprite = obj.transform.FindChild("BGPanel/IconImage").GetComponent<UISprite>();
 			iconSprite.spriteName = "questListLv2";
@@ -1222,35 +1222,35 @@ public class QuestDetailUI : GamePopupUI
 			discripPanel.transform.FindChild("LabelPanel/Recommend").GetComponent<UILabel>().text = "등장몬스터 레벨 " + data.MobLevel;
 			discripPanel.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>().text = data.m_name;
 			discripPanel.transform.FindChild("LabelPanel/APValue").GetComponent<UILabel>().text = quest.APCost.ToString();
-			if (data.questType != 4)
+			if (data.questType != (int)QuestType.Boss)
 			{
 				UISprite iconSprite = discripPanel.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
 				iconSprite.spriteName = "questListLv";
 				string typeName = string.Empty;
 				switch (data.questType)
 				{
-				case 0:
+				case (int)QuestType.Path:
 					typeName = "바론 퀘스트";
 					break;
-				case 1:
+				case (int)QuestType.Normal:
 					typeName = "일반 퀘스트";
 					break;
-				case 2:
+				case (int)QuestType.Collect:
 					typeName = "수집 퀘스트";
 					break;
-				case 3:
+				case (int)QuestType.Defense:
 					typeName = "방어 퀘스트";
 					break;
-				case 4:
+				case (int)QuestType.Boss:
 					typeName = "보스 퀘스트";
 					break;
-				case 5:
+				case (int)QuestType.Challenge:
 					typeName = "도전 퀘스트";
 					break;
 				}
 				discripPanel.transform.FindChild("LabelPanel/Type").GetComponent<UILabel>().text = typeName;
 			}
-			else if (data.questType == 4)
+			else if (data.questType == (int)QuestType.Boss)
 			{
 				UISprite iconSprite = discripPanel.transform.FindChild("LabelPanel/Sprite/IconImage").GetComponent<UISprite>();
 				iconSprite.spriteName = "questListLv2";
@@ -1353,9 +1353,9 @@ public class QuestDetailUI : GamePopupUI
 		this.SelectImage.transform.position = targetobj.transform.position;
 		QuestData data = DataLoader.m_QuestDataList.GetData(this.questList[this.questSelectState].QuestCode);
 		// Only type 0 quests show the extra image on the highlight.
-		bool active = (data.questType != 0) ? false : true;
+		bool active = (data.questType != (int)QuestType.Path) ? false : true;
 		this.SelectImage.transform.FindChild("MobiusImage").gameObject.SetActive(active);
-		if (data.questType == 4)
+		if (data.questType == (int)QuestType.Boss)
 		{
 			this.SelectImage.transform.FindChild("TypeBG").GetComponent<UISprite>().spriteName = "questListBtnDecoUp";
 			this.SelectImage.transform.FindChild("IconImage").GetComponent<UISprite>().spriteName = "questListLv2Up";
@@ -1388,9 +1388,9 @@ public class QuestDetailUI : GamePopupUI
 		}
 		this.SelectImage.transform.position = this.selecttargetObj.transform.position;
 		QuestData data = DataLoader.m_QuestDataList.GetData(this.questList[this.questSelectState].QuestCode);
-		bool active = (data.questType != 0) ? false : true;
+		bool active = (data.questType != (int)QuestType.Path) ? false : true;
 		this.SelectImage.transform.FindChild("MobiusImage").gameObject.SetActive(active);
-		if (data.questType == 4)
+		if (data.questType == (int)QuestType.Boss)
 		{
 			this.SelectImage.transform.FindChild("TypeBG").GetComponent<UISprite>().spriteName = "questListBtnDecoUp";
 			this.SelectImage.transform.FindChild("IconImage").GetComponent<UISprite>().spriteName = "questListLv2Up";

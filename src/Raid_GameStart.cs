@@ -324,9 +324,9 @@ public class Raid_GameStart : BaseController
         (obj.transform.FindChild("LabelPanel/APValue")).GetComponent<UILabel>().text = "2";
 		(obj.transform.FindChild("LabelPanel/Label")).GetComponent<UILabel>().text = "BP";
 
-        if(questData.questType != 4)
+        if(questData.questType != (int)QuestType.Boss)
         {
-            if (questData.questType == 0)
+            if (questData.questType == (int)QuestType.Path)
             {
                 (obj.transform.FindChild("BGPanel/MobiusImage")).gameObject.SetActive(true);
             }
@@ -345,7 +345,7 @@ public class Raid_GameStart : BaseController
 
             (obj.transform.FindChild("LabelPanel/Type")).GetComponent<UILabel>().text = str;
         }
-        else if (questData.questType == 4)
+        else if (questData.questType == (int)QuestType.Boss)
         {
             UISprite sprite = (obj.transform.FindChild("BGPanel/IconImage")).GetComponent<UISprite>();
             sprite.spriteName = "questListLv2";
@@ -488,7 +488,7 @@ public class Raid_GameStart : BaseController
         // other type uses the normal ones.
         bool isMobiusSticker = data.questType == (int)QuestType.Path;
         (SelectImage.transform.FindChild("MobiusImage")).gameObject.SetActive(isMobiusSticker);
-        if (data.questType == 4)
+        if (data.questType == (int)QuestType.Boss)
         {
             (SelectImage.transform.FindChild("TypeBG")).GetComponent<UISprite>().spriteName = "questListBtnDecoUp";
             (SelectImage.transform.FindChild("IconImage")).GetComponent<UISprite>().spriteName = "questListLv2Up";
@@ -529,7 +529,7 @@ public class Raid_GameStart : BaseController
         QuestData data = DataLoader.m_QuestDataList.GetData(questList[questSelectState].QuestCode);
         bool isMobiusSticker = data.questType == (int)QuestType.Path;
         (SelectImage.transform.FindChild("MobiusImage")).gameObject.SetActive(isMobiusSticker);
-        if (data.questType == 4)
+        if (data.questType == (int)QuestType.Boss)
         {
             (SelectImage.transform.FindChild("TypeBG")).GetComponent<UISprite>().spriteName = "questListBtnDecoUp";
             (SelectImage.transform.FindChild("IconImage")).GetComponent<UISprite>().spriteName = "questListLv2Up";
