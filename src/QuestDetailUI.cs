@@ -991,10 +991,10 @@ public class QuestDetailUI : GamePopupUI
 	/// </summary>
 	public void QuestOBJInfoSet(GameObject obj, QuestData questData, Net.Quest serverData)
 	{
-		UILabel component = obj.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
+		UILabel nameLabel = obj.transform.FindChild("LabelPanel/Name").GetComponent<UILabel>();
 		if (questData.questGrade == 99)
 		{
-			component.color = Color.white;
+			nameLabel.color = Color.white;
 		}
 		else if (gamemanager.Instance.m_IsDirectQuestPopup)
 		{
@@ -1011,20 +1011,20 @@ public class QuestDetailUI : GamePopupUI
 			switch (e_QUEST_LEVEL_DIFFICULTY)
 			{
 			case E_QUEST_LEVEL_DIFFICULTY.Normal:
-				component.color = Color.white;
-				component.applyGradient = false;
+				nameLabel.color = Color.white;
+				nameLabel.applyGradient = false;
 				break;
 			case E_QUEST_LEVEL_DIFFICULTY.Hard:
-				component.color = Color.white;
-				component.gradientTop = Color.white;
-				component.gradientBottom = new Color(0.6627451f, 0.46666667f, 0.28627452f);
-				component.applyGradient = true;
+				nameLabel.color = Color.white;
+				nameLabel.gradientTop = Color.white;
+				nameLabel.gradientBottom = new Color(0.6627451f, 0.46666667f, 0.28627452f);
+				nameLabel.applyGradient = true;
 				break;
 			case E_QUEST_LEVEL_DIFFICULTY.Hell:
-				component.color = Color.white;
-				component.gradientTop = new Color(1f, 0.6f, 0f);
-				component.gradientBottom = new Color(0.6392157f, 0.11764706f, 0.4509804f);
-				component.applyGradient = true;
+				nameLabel.color = Color.white;
+				nameLabel.gradientTop = new Color(1f, 0.6f, 0f);
+				nameLabel.gradientBottom = new Color(0.6392157f, 0.11764706f, 0.4509804f);
+				nameLabel.applyGradient = true;
 				break;
 			}
 		}
@@ -1033,20 +1033,20 @@ public class QuestDetailUI : GamePopupUI
 			switch (BiUtil.GetInt("QuestDifficulty"))
 			{
 			case 0:
-				component.color = Color.white;
-				component.applyGradient = false;
+				nameLabel.color = Color.white;
+				nameLabel.applyGradient = false;
 				break;
 			case 1:
-				component.color = Color.white;
-				component.gradientTop = Color.white;
-				component.gradientBottom = new Color(0.6627451f, 0.46666667f, 0.28627452f);
-				component.applyGradient = true;
+				nameLabel.color = Color.white;
+				nameLabel.gradientTop = Color.white;
+				nameLabel.gradientBottom = new Color(0.6627451f, 0.46666667f, 0.28627452f);
+				nameLabel.applyGradient = true;
 				break;
 			case 2:
-				component.color = Color.white;
-				component.gradientTop = new Color(1f, 0.6f, 0f);
-				component.gradientBottom = new Color(0.6392157f, 0.11764706f, 0.4509804f);
-				component.applyGradient = true;
+				nameLabel.color = Color.white;
+				nameLabel.gradientTop = new Color(1f, 0.6f, 0f);
+				nameLabel.gradientBottom = new Color(0.6392157f, 0.11764706f, 0.4509804f);
+				nameLabel.applyGradient = true;
 				break;
 			}
 		}
@@ -1423,14 +1423,14 @@ public class QuestDetailUI : GamePopupUI
 
 	private void UserSelect()
 	{
-		GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ClipingPanel/ListPanel/SelectImage").gameObject;
+		GameObject selectImage = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ClipingPanel/ListPanel/SelectImage").gameObject;
 		if (this.userSelectState == -1)
 		{
-			gameObject.SetActive(false);
+			selectImage.SetActive(false);
 			return;
 		}
-		gameObject.transform.position = this.userListObj[this.userSelectState].transform.position;
-		gameObject.SetActive(true);
+		selectImage.transform.position = this.userListObj[this.userSelectState].transform.position;
+		selectImage.SetActive(true);
 		this.ResetUserSeletInfo();
 	}
 
@@ -1441,15 +1441,15 @@ public class QuestDetailUI : GamePopupUI
 	/// </summary>
 	private void ResetUserSeletInfo()
 	{
-		GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/LabelPanel/ChaInfo").gameObject;
+		GameObject chaInfo = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/LabelPanel/ChaInfo").gameObject;
 		Net.QuestPeerUserList questPeerUserList = NetDataManager.Instance.questPeerUserList[this.userSelectState];
 		if (questPeerUserList.bFriend)
 		{
-			gameObject.transform.FindChild("FriendPoint").GetComponent<UILabel>().text = "+2";
+			chaInfo.transform.FindChild("FriendPoint").GetComponent<UILabel>().text = "+2";
 		}
 		else
 		{
-			gameObject.transform.FindChild("FriendPoint").GetComponent<UILabel>().text = "+1";
+			chaInfo.transform.FindChild("FriendPoint").GetComponent<UILabel>().text = "+1";
 		}
 		this.userSelectChaID = questPeerUserList.AccountIDX;
 		PlayerBinaryData playerBinaryData = new PlayerBinaryData();
@@ -1520,7 +1520,7 @@ public class QuestDetailUI : GamePopupUI
 		{
 			return;
 		}
-		GameObject gameObject = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ModelPanel").gameObject;
+		GameObject previewPanel = base.transform.FindChild("PopupPanel/QuestDetailPanel/UserSelectPopup/AniPanel/ModelPanel").gameObject;
 		if (QuestDetailUI.mUIModel != null)
 		{
 			UIModel.Delete(QuestDetailUI.mUIModel);
@@ -1535,7 +1535,7 @@ public class QuestDetailUI : GamePopupUI
 		characterListCharacterInfo.ShoulderItemCode = _PlayerBinaryInfo.custume[3];
 		characterListCharacterInfo.UpperItemCode = _PlayerBinaryInfo.custume[5];
 		QuestDetailUI.mUIModel = UIModel.Create();
-		QuestDetailUI.mUIModel.Init(gameObject.GetComponent<UITexture>());
+		QuestDetailUI.mUIModel.Init(previewPanel.GetComponent<UITexture>());
 		// The model prefab name is built from the job name plus "Dummy", so job must be a valid
 		// index into jobname.
 		QuestDetailUI.mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)_PlayerBinaryInfo.job] + "Dummy", "freecycle01", characterListCharacterInfo);
@@ -1573,7 +1573,7 @@ public class QuestDetailUI : GamePopupUI
 		}
 		for (int j = 0; j < NetDataManager.Instance.questPeerUserList.Count; j++)
 		{
-			UISprite component = this.userListObj[j].transform.FindChild("BGPanel/TypeImage").GetComponent<UISprite>();
+			UISprite jobIcon = this.userListObj[j].transform.FindChild("BGPanel/TypeImage").GetComponent<UISprite>();
 			string spriteName = string.Empty;
 			switch (NetDataManager.Instance.questPeerUserList[j].CharacterJob)
 			{
@@ -1590,7 +1590,7 @@ public class QuestDetailUI : GamePopupUI
 				spriteName = "select_iconCharacterIcon3";
 				break;
 			}
-			component.spriteName = spriteName;
+			jobIcon.spriteName = spriteName;
 			string nickName = NetDataManager.Instance.questPeerUserList[j].NickName;
 			// A fixed suffix is cut from the nickname. Names longer than 8 characters are
 			// shortened to 8 plus "..".

@@ -25,8 +25,8 @@ public class SaleDetailUI : UIContainer
 
 	public override void Init()
 	{
-		Transform transform = base.transform.FindChild("Btn_back");
-		UIEventListenerSM.Get(transform.gameObject).onClick = OnClick;
+		Transform backButton = base.transform.FindChild("Btn_back");
+		UIEventListenerSM.Get(backButton.gameObject).onClick = OnClick;
 		mBuyButton = base.transform.FindChild("Btn_Kind/Btn_0").gameObject;
 		UIEventListenerSM.Get(mBuyButton).onClick = OnClick;
 		base.Init();
@@ -268,17 +268,17 @@ public class SaleDetailUI : UIContainer
 		}
 		base.transform.FindChild("Item/Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(grade);
 		base.transform.FindChild("Status/Price/Price").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByBuyType(saleItem.BuyType);
-		UISprite component = base.transform.FindChild("Top/Grade").GetComponent<UISprite>();
+		UISprite topGradeSprite = base.transform.FindChild("Top/Grade").GetComponent<UISprite>();
 		itemInfo = GetDisplayItemInfo((byte)E_ITEM_INFO.gradeicon, grade, optionCount, optionCap, socketAbleCount, job);
 		// Grade 0 or a grade outside 1..6 gives no sprite and hides the top grade badge; it is
 		// never switched back on here.
 		if (itemInfo == string.Empty)
 		{
-			component.gameObject.SetActive(false);
+			topGradeSprite.gameObject.SetActive(false);
 		}
 		else
 		{
-			component.spriteName = itemInfo;
+			topGradeSprite.spriteName = itemInfo;
 		}
 		if (limitLevel > 0)
 		{
