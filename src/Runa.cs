@@ -78,16 +78,16 @@ public class Runa : Pet
         //해당 오브젝트의 y값을 0으로 셋팅
         Vector3 dir = transform.forward;
 
-        ShotObject hahaha = go_Res.GetComponent<ShotObject>();
+        ShotObject shotObject = go_Res.GetComponent<ShotObject>();
         // The ShotObject ships disabled and must be switched on here, or the fireball never moves.
-        hahaha.enabled = true;  //shotObject 스크립트를 사용 가능 하게 하기
-        hahaha.m_dir = new Vector3(dir.x, 0, dir.z);
-        hahaha.m_speed = 12;
-        hahaha.goShotter = this.gameObject;
+        shotObject.enabled = true;  //shotObject 스크립트를 사용 가능 하게 하기
+        shotObject.m_dir = new Vector3(dir.x, 0, dir.z);
+        shotObject.m_speed = 12;
+        shotObject.goShotter = this.gameObject;
         // Without m_Data the shot keeps whatever damage type the prefab already had.
         if (m_Data != null)
-            hahaha.m_damagetype = (E_DAMAGE_TYPE)m_Data.AtkAtt;
-        hahaha.m_dameage = m_fWeaponDamage + m_fWeaponDamage * (m_fAddBuffWeaponDamageRate * 0.01f);
+            shotObject.m_damagetype = (E_DAMAGE_TYPE)m_Data.AtkAtt;
+        shotObject.m_dameage = m_fWeaponDamage + m_fWeaponDamage * (m_fAddBuffWeaponDamageRate * 0.01f);
 
         Quaternion q = new Quaternion(0, 0, 0, 0);
         // This yaw has no 90 degree offset, unlike the Rose shot, so it is set up for a prefab
