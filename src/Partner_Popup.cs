@@ -855,26 +855,26 @@ public class Partner_Popup : BaseController {
         int viewLv = partnerInfo.AbilityLV;
         transform.FindChild("AniPanel/LabelPanel/AbllityLv").GetComponent<UILabel>().text = viewLv.ToString();
 
-        UISprite aa = transform.FindChild("AniPanel/BGPanel/grade").GetComponent<UISprite>();
+        UISprite gradeSprite = transform.FindChild("AniPanel/BGPanel/grade").GetComponent<UISprite>();
         switch (PD.Grade)
         {
             case 1:
-                aa.spriteName = "gradeD";
+                gradeSprite.spriteName = "gradeD";
                 break;
             case 2:
-                aa.spriteName = "gradeC";
+                gradeSprite.spriteName = "gradeC";
                 break;
             case 3:
-                aa.spriteName = "gradeB";
+                gradeSprite.spriteName = "gradeB";
                 break;
             case 4:
-                aa.spriteName = "gradeA";
+                gradeSprite.spriteName = "gradeA";
                 break;
             case 5:
-                aa.spriteName = "gradeS";
+                gradeSprite.spriteName = "gradeS";
                 break;
             case 6:
-                aa.spriteName = "gradeSSb";
+                gradeSprite.spriteName = "gradeSSb";
                 break;
         }
 
