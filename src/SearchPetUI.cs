@@ -149,8 +149,8 @@ public class SearchPetUI : GamePopupUI
 			// name "Wolf" gives "12. Wolf" and shows "12. Wo..".
 			if( strpetname.Length > 6 )
 				{
-					string aaa = strpetname.Substring(0,6) + "..";
-					name.text = aaa;
+					string shortName = strpetname.Substring(0,6) + "..";
+					name.text = shortName;
 				}
 			else
 			{
@@ -311,18 +311,18 @@ public class SearchPetUI : GamePopupUI
                         GameObject EquipItemOBJ = transform.FindChild("Itembox1/Equip0").gameObject;
                         EquipItemOBJ.transform.FindChild("Equip/Grade").GetComponent<UISprite>().spriteName = strgrade;
                         EquipItemOBJ.transform.FindChild("Equip/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + item.iconfilename);
-						string aaa = string.Empty; 
-						aaa += item.name;
+						string itemName = string.Empty; 
+						itemName += item.name;
 						// Names longer than six characters are cut to six plus "..", e.g. "Crimson
 						// Fang" becomes "Crimso..".
-						if( aaa.Length > 6 )
+						if( itemName.Length > 6 )
 						{
-							string name = aaa.Substring(0,6) + "..";
+							string name = itemName.Substring(0,6) + "..";
 							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = name;
 						}
 						else
 						{
-							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = aaa;
+							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = itemName;
 						}
 
 						if (petinfo.chuserpetinfo[index].chuserinfo[i].ItemLV != 0)
@@ -343,16 +343,16 @@ public class SearchPetUI : GamePopupUI
                         //UI SET
                         EquipItemOBJ.transform.FindChild("Equip/Grade").GetComponent<UISprite>().spriteName = strgrade;
                         EquipItemOBJ.transform.FindChild("Equip/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + item.iconfilename);
-						string aaa = string.Empty; 
-						aaa += item.name;
-						if( aaa.Length > 6 )
+						string itemName = string.Empty; 
+						itemName += item.name;
+						if( itemName.Length > 6 )
 						{
-							string name = aaa.Substring(0,6) + "..";
+							string name = itemName.Substring(0,6) + "..";
 							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = name;
 						}
 						else
 						{
-							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = aaa;
+							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = itemName;
 						}
                         if (petinfo.chuserpetinfo[index].chuserinfo[i].ItemLV != 0)
 						{
@@ -373,16 +373,16 @@ public class SearchPetUI : GamePopupUI
                         //UI SET
                         EquipItemOBJ.transform.FindChild("Equip/Grade").GetComponent<UISprite>().spriteName = strgrade;
                         EquipItemOBJ.transform.FindChild("Equip/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + item.iconfilename);
-						string aaa = string.Empty; 
-						aaa += item.name;
-						if( aaa.Length > 6 )
+						string itemName = string.Empty; 
+						itemName += item.name;
+						if( itemName.Length > 6 )
 						{
-							string name = aaa.Substring(0,6) + "..";
+							string name = itemName.Substring(0,6) + "..";
 							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = name;
 						}
 						else
 						{
-							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = aaa;
+							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = itemName;
 						}
                         if (petinfo.chuserpetinfo[index].chuserinfo[i].ItemLV != 0)
 						{
@@ -403,16 +403,16 @@ public class SearchPetUI : GamePopupUI
                         //UI SET
                         EquipItemOBJ.transform.FindChild("Equip/Grade").GetComponent<UISprite>().spriteName = strgrade;
                         EquipItemOBJ.transform.FindChild("Equip/Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + item.iconfilename);
-						string aaa = string.Empty; 
-						aaa += item.name;
-						if( aaa.Length > 6 )
+						string itemName = string.Empty; 
+						itemName += item.name;
+						if( itemName.Length > 6 )
 						{
-							string name = aaa.Substring(0,6) + "..";
+							string name = itemName.Substring(0,6) + "..";
 							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = name;
 						}
 						else
 						{
-							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = aaa;
+							EquipItemOBJ.transform.FindChild("Equip/Lab_Top/Name").GetComponent<UILabel>().text = itemName;
 						}
                         if (petinfo.chuserpetinfo[index].chuserinfo[i].ItemLV != 0)
 						{
