@@ -919,30 +919,30 @@ public class Player : Actor
         {
             if (goAttacker.GetComponent<Enemy>().IsPassive(E_MONSTER_PASSIVE.AddTargetFearCaseBaseAttack))
             {
-                MonsterPassiveSkillData rr = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetFearCaseBaseAttack);
-                m_feardamage += rr.BuffValue;
+                MonsterPassiveSkillData monsterPassive = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetFearCaseBaseAttack);
+                m_feardamage += monsterPassive.BuffValue;
             }
             if (goAttacker.GetComponent<Enemy>().IsPassive(E_MONSTER_PASSIVE.AddTargetPoisonCaseBaseAttack))
             {
-                MonsterPassiveSkillData rr = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetPoisonCaseBaseAttack);
-                m_Poisondamage += rr.BuffValue;
+                MonsterPassiveSkillData monsterPassive = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetPoisonCaseBaseAttack);
+                m_Poisondamage += monsterPassive.BuffValue;
             }
             if (goAttacker.GetComponent<Enemy>().IsPassive(E_MONSTER_PASSIVE.AddTargetStunCaseBaseAttack))
             {
-                MonsterPassiveSkillData rr = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetStunCaseBaseAttack);
-                m_stundameage += rr.BuffValue;
+                MonsterPassiveSkillData monsterPassive = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.AddTargetStunCaseBaseAttack);
+                m_stundameage += monsterPassive.BuffValue;
             }
             if (goAttacker.GetComponent<Enemy>().IsPassive(E_MONSTER_PASSIVE.DecTargetDefenceCaseBaseAttack))
             {
-                MonsterPassiveSkillData rr = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.DecTargetDefenceCaseBaseAttack);
+                MonsterPassiveSkillData monsterPassive = goAttacker.GetComponent<Enemy>().GetPassiveSkill(E_MONSTER_PASSIVE.DecTargetDefenceCaseBaseAttack);
                 BUFF_STATUS buff = new BUFF_STATUS();
-                buff.nSkillID = rr.id;
+                buff.nSkillID = monsterPassive.id;
                 buff.goAttacker = gameObject;
-                buff.fLifeTime = rr.BuffTime;
-                buff.fSkillVal = rr.BuffValue;
+                buff.fLifeTime = monsterPassive.BuffTime;
+                buff.fSkillVal = monsterPassive.BuffValue;
                 buff.fGapTime = 1f;
-                buff.fBaseLifeTime = rr.BuffTime;
-                buff.eDamageType = (E_DAMAGE_TYPE)rr.DamageType;
+                buff.fBaseLifeTime = monsterPassive.BuffTime;
+                buff.eDamageType = (E_DAMAGE_TYPE)monsterPassive.DamageType;
                 buff.eType = E_BUFF_TYPE.Defence;
                 SetBuffStatus(buff, null, E_BUFF_POS.None);
             }
