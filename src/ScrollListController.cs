@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Casts two rays along +Z from fixed world points. Whatever list item they hit gets test(50) at
-/// the top edge and test2(0) at the bottom edge.
+/// Casts two rays along +Z from fixed world points. Whatever list item they hit gets MoveBelowHighest(50) at
+/// the top edge and MoveAboveLowest(0) at the bottom edge.
 /// </summary>
 public class ScrollListController : MonoBehaviour {
 	private Vector3 topVec = new Vector3();
@@ -24,11 +24,11 @@ public class ScrollListController : MonoBehaviour {
 	void FixedUpdate () {
 		if(Physics.Raycast(topRay.origin, topRay.direction, out Rhit,10)){
 			// Any collider within 10 units must have a SetActiveGrid component, or this throws.
-			Rhit.collider.gameObject.transform.GetComponent<SetActiveGrid>().test(50);
+			Rhit.collider.gameObject.transform.GetComponent<SetActiveGrid>().MoveBelowHighest(50);
 			
 		}
 		if(Physics.Raycast(bottomRay.origin, bottomRay.direction, out Rhit,10)){
-			Rhit.collider.gameObject.transform.GetComponent<SetActiveGrid>().test2(0);
+			Rhit.collider.gameObject.transform.GetComponent<SetActiveGrid>().MoveAboveLowest(0);
 		}
 		
 		

@@ -37,13 +37,13 @@ public class SetActiveGrid : MonoBehaviour {
 		transform.FindChild ("LabelPanel/Name").GetComponent<UILabel> ().text = mCount.ToString();
 	}
 
-	public void test(int maximum)
+	public void MoveBelowHighest(int maximum)
 	{
 		SetReposition(0,1);
 		Reset ();
 	}
 
-	public void test2(int minimun)
+	public void MoveAboveLowest(int minimun)
 	{
 		SetReposition(listpanel.transform.childCount - 1, -1);
 		Reset ();
