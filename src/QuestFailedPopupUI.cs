@@ -225,10 +225,10 @@ class QuestFailedPopupUI : UIContainer
             // items keep their own index.
             if (ItemList[i] != null && ItemList[i].id != 0)
             {
-                UITexture temp = ItemListOBJ[i].transform.FindChild("Texture").GetComponent<UITexture>();
-                temp.mainTexture = LoadTexture("Icon/" + ItemList[i].iconfilename);
+                UITexture iconTexture = ItemListOBJ[i].transform.FindChild("Texture").GetComponent<UITexture>();
+                iconTexture.mainTexture = LoadTexture("Icon/" + ItemList[i].iconfilename);
 
-                UISprite temp2 = ItemListOBJ[i].transform.FindChild("Grade").GetComponent<UISprite>();
+                UISprite gradeSprite = ItemListOBJ[i].transform.FindChild("Grade").GetComponent<UISprite>();
                 string tempname = string.Empty;
                 tempname = ItemList[i].name;
                 // Names longer than six characters are cut short, for example "Longsword" becomes
@@ -243,7 +243,7 @@ class QuestFailedPopupUI : UIContainer
                     ItemListOBJ[i].transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = tempname;
                 }
 
-                temp2.spriteName = gamemanager.Instance.GetSpriteNameByGrade(ItemList[i].grade);
+                gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(ItemList[i].grade);
             }
         }
     }
