@@ -1637,12 +1637,12 @@ internal class PartnerEquipUI : GamePopupUI
 			// equip list and partner info are requested again for the selected partner.
 			int eqItemCode = 0;
 			eqItemCode = mSelectItem.code;
-			for (int i = 0; i < NetDataManager.Instance.item[1].items.Count; i++)
+			for (int i = 0; i < NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count; i++)
 			{
-				long idx = NetDataManager.Instance.item[1].items[i].id;
+				long idx = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items[i].id;
 				if (idx == mSelectItem.id)
 				{
-					NetDataManager.Instance.item[1].items.RemoveAt(i);
+					NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.RemoveAt(i);
 				}
 			}
 

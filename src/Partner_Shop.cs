@@ -141,7 +141,7 @@ public class Partner_Shop : BaseController
     {
         // Inventory type 3 holds the soul items spent as currency; the price is compared against
         // their count.
-        InventoryItemList soulList = NetDataManager.Instance.item[3];
+        InventoryItemList soulList = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.General];
         int currentCount = soulList.IsCount(mBuyPartner.SoulItemCode);
         if (currentCount >= mBuyPartner.Price)
         {

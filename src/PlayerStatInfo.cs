@@ -23,9 +23,9 @@ public class PlayerStatInfo
 		
 		// Without inventory bag 2 only class and level stats are filled.
 		InventoryItemList ininventory = null;
-		if ( NetDataManager.Instance.item.ContainsKey(2) == true )
+		if ( NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.Equip) == true )
 		{
-			ininventory = NetDataManager.Instance.item[2];
+			ininventory = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Equip];
 		}
 		
 		for ( int j = 0; ininventory != null && j < ininventory.items.Count; ++j )

@@ -272,7 +272,7 @@ public class QuestDetailUI : GamePopupUI
 			packet4.type = 1;
 			Networker.Instance.mIOCPClient.send(packet4, false);
 		}
-		else if (!NetDataManager.Instance.item.ContainsKey(2) && !BaseController.CheckNotHaveWeapon())
+		else if (!NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.Equip) && !BaseController.CheckNotHaveWeapon())
 		{
 			Net.PacketInventoryItemListReq packet5 = new Net.PacketInventoryItemListReq();
 			packet5.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
@@ -1830,7 +1830,7 @@ public class QuestDetailUI : GamePopupUI
 		}
 		// Free bag space is the bag maximum minus the items held under inventory type 1, so that
 		// list must already be loaded.
-		int freeBagSlots = NetDataManager.Instance.userData.MaxInven - NetDataManager.Instance.item[1].items.Count;
+		int freeBagSlots = NetDataManager.Instance.userData.MaxInven - NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count;
 		int freePartnerSlots = NetDataManager.Instance.userData.MaxPartner - NetDataManager.Instance.PartnerData.Length;
 		int ap = NetDataManager.Instance.userData.ap;
 		// The checks run in a fixed order (bag, then partners, then stamina), and only the first

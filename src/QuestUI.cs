@@ -323,7 +323,7 @@ public class QuestUI : GamePopupUI {
         }
         // The weapon list is not requested when BaseController.CheckNotHaveWeapon() returns true,
         // so item key 2 may stay absent for such characters.
-        if (!NetDataManager.Instance.item.ContainsKey(2) && !BaseController.CheckNotHaveWeapon()) {
+        if (!NetDataManager.Instance.item.ContainsKey((int)E_INVEN_REG_TYPE.Equip) && !BaseController.CheckNotHaveWeapon()) {
             PacketInventoryItemListReq packet = new PacketInventoryItemListReq();
             packet.CharacterIDX = character_IDX;
             packet.type = 2; // 무기
@@ -642,7 +642,7 @@ public class QuestUI : GamePopupUI {
         var totalInventoryMax = NetDataManager.Instance.userData.MaxInven;
         // Only armour (item key 1) counts toward inventory use, and it assumes RequstInfo has
         // already loaded it.
-        var currentInventory = NetDataManager.Instance.item[1].items.Count;
+        var currentInventory = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count;
         var currentInventory_over = totalInventoryMax - currentInventory;
 
         var totalPartnerMax = NetDataManager.Instance.userData.MaxPartner;

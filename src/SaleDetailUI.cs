@@ -177,7 +177,7 @@ public class SaleDetailUI : UIContainer
 		{
 			// For BuyType 3 the "balance" is how many SoulItemCode items are held in inventory
 			// slot 3, e.g. Price 10 with 7 held fails.
-			InventoryItemList inventoryItemList = NetDataManager.Instance.item[3];
+			InventoryItemList inventoryItemList = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.General];
 			int soulCount = inventoryItemList.IsCount(mSaleItem.SoulItemCode);
 			if (mSaleItem.Price <= soulCount)
 			{
@@ -316,7 +316,7 @@ public class SaleDetailUI : UIContainer
 			base.transform.FindChild("Status/Price/Price_Count").gameObject.SetActive(false);
 			base.transform.FindChild("Status/Price/Soul").gameObject.SetActive(true);
 			base.transform.FindChild("Status/Price/SoulTotal").gameObject.SetActive(true);
-			InventoryItemList inventoryItemList = NetDataManager.Instance.item[3];
+			InventoryItemList inventoryItemList = NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.General];
 			int soulCount = inventoryItemList.IsCount(saleItem.SoulItemCode);
 			base.transform.FindChild("Status/Price/Soul").GetComponent<UILabel>().text = soulCount.ToString();
 			base.transform.FindChild("Status/Price/SoulTotal").GetComponent<UILabel>().text = "/" + saleItem.Price;
