@@ -2574,8 +2574,7 @@ public class Player : Actor
             return 0f;
         }
         float d = Vector3.Distance(new Vector3(transform.position.x, 0f, transform.position.z), new Vector3(m_attackcollider.transform.position.x, 0f, m_attackcollider.transform.position.z));
-        float r = d + m_attackcollider.GetComponent<SphereCollider>().radius;
-        return r;
+        return d + m_attackcollider.GetComponent<SphereCollider>().radius;
     }
 
     public override void SimpleShadowSet(bool sflag)
