@@ -799,28 +799,28 @@ public class QuestDetailUI : GamePopupUI
 	private bool CheckNotHaveWeapon(PlayerBinaryData _binary)
 	{
 		bool result = true;
-		if (_binary.job == 1)
+		if (_binary.job == (int)gamemanager.Job_Type.IS_JOB_GUARDIAN)
 		{
 			if (_binary.custume[6] != 0 && _binary.custume[7] != 0)
 			{
 				result = false;
 			}
 		}
-		else if (_binary.job == 2)
+		else if (_binary.job == (int)gamemanager.Job_Type.IS_JOB_MAGE)
 		{
 			if (_binary.custume[6] != 0)
 			{
 				result = false;
 			}
 		}
-		else if (_binary.job == 3)
+		else if (_binary.job == (int)gamemanager.Job_Type.IS_JOB_BERSERKER)
 		{
 			if (_binary.custume[7] != 0)
 			{
 				result = false;
 			}
 		}
-		else if (_binary.job == 4 && _binary.custume[6] != 0)
+		else if (_binary.job == (int)gamemanager.Job_Type.IS_JOB_HUNTER && _binary.custume[6] != 0)
 		{
 			result = false;
 		}

@@ -1413,28 +1413,28 @@ class QuestSuccessPopupUI : UIContainer
 	{
 		bool bNoWeapon = true;
 		
-		if(_binary.job == 1)
+		if(_binary.job == (int)gamemanager.Job_Type.IS_JOB_GUARDIAN)
 		{
 			if(_binary.custume[6] != 0 && _binary.custume[7] != 0)
 			{
 				bNoWeapon = false;
 			}
 		}
-		else if(_binary.job == 2)
+		else if(_binary.job == (int)gamemanager.Job_Type.IS_JOB_MAGE)
 		{
 			if(_binary.custume[6] != 0)
 			{
 				bNoWeapon = false;
 			}
 		}
-		else if(_binary.job == 3)
+		else if(_binary.job == (int)gamemanager.Job_Type.IS_JOB_BERSERKER)
 		{
 			if(_binary.custume[7] != 0)
 			{
 				bNoWeapon = false;
 			}
 		}
-		else if(_binary.job == 4)
+		else if(_binary.job == (int)gamemanager.Job_Type.IS_JOB_HUNTER)
 		{
 			if(_binary.custume[6] != 0)
 			{
