@@ -239,8 +239,8 @@ public class SaleDetailUI : UIContainer
 			iconfilename = item.iconfilename;
 			name = item.name;
 			introText = item.introduce;
-			// Only non-zero item types show a count; an ItemEA of 1 or less shows "x1".
-			if (item.type != 0)
+			// Only items other than equipment (type 0) show a count; an ItemEA of 1 or less shows "x1".
+			if (item.type != Item.ItemType.Equi)
 			{
 				if (saleItem.ItemEA > 1)
 				{
