@@ -648,11 +648,11 @@ public class PetAI : MonoBehaviour {
                         // Screen coordinates are scaled to a 720-pixel-high UI root and shifted so
                         // the screen centre is the origin.
                         float rate = 720.0f / Screen.height;
-                        Vector3 vector = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(transform.position);
-                        vector = new Vector3(vector.x - Screen.width * 0.5f, vector.y - Screen.height * 0.5f, 10f) * rate;
+                        Vector3 popupPos = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(transform.position);
+                        popupPos = new Vector3(popupPos.x - Screen.width * 0.5f, popupPos.y - Screen.height * 0.5f, 10f) * rate;
                         obj.transform.parent = BiSingleton<UIMgr>.Instance.currentUI.transform;
                         obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-                        obj.transform.position = vector;
+                        obj.transform.position = popupPos;
 
                         // The skill name popup removes itself after 1.5 seconds.
                         Destroy(obj, 1.5f);

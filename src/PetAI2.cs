@@ -849,11 +849,11 @@ public class PetAI2 : MonoBehaviour {
 				damage.GetComponentInChildren<UISprite>().drawRegion = new Vector4(-skillname.Length * 16 * 0.5f, -20f, skillname.Length * 16, 40f);
 				// Scales screen pixels to a 720 pixel high UI, relative to the screen centre.
 				float _scaleX = 720.0F / Screen.height;
-				Vector3 temp = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(this.transform.position);
-				temp = new Vector3(temp.x - Screen.width * 0.5f, temp.y - Screen.height * 0.5f, 10f) * _scaleX;
+				Vector3 popupPos = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(this.transform.position);
+				popupPos = new Vector3(popupPos.x - Screen.width * 0.5f, popupPos.y - Screen.height * 0.5f, 10f) * _scaleX;
 				damage.transform.parent = BiSingleton<UIMgr>.Instance.currentUI.transform;
 				damage.transform.localScale = new Vector3(1, 1, 1);
-				damage.transform.position = temp;
+				damage.transform.position = popupPos;
 				Destroy(damage, 1.5f);
 
 				m_Pet.curskill = skillname;
