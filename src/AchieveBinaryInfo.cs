@@ -82,7 +82,7 @@ public class AchieveBinaryInfo
 		long checkLength = RECORD_SIZE - stream.Length;
 		for (int i = 0; i < checkLength; i++)
 		{
-			stream.WriteByte((byte)0);
+			stream.WriteByte(0);
 		}
 		byte[] Outputdata = stream.ToArray();
 

@@ -206,7 +206,7 @@ public abstract class Actor : MonoBehaviour
 
 		if (IsBuff(E_BUFF_TYPE.AttackSpeed))
 		{
-			up += up * ((BUFF_STATUS)GetBuff(E_BUFF_TYPE.AttackSpeed)).fSkillVal * 0.01f;
+			up += up * GetBuff(E_BUFF_TYPE.AttackSpeed).fSkillVal * 0.01f;
 			if (up < 0.4f)
 				up  = 0.4f;
 
@@ -428,7 +428,7 @@ public abstract class Actor : MonoBehaviour
 			float angle = -Mathf.Atan2(lookatpos.z, lookatpos.x) * 180.0f / Mathf.PI - 90.0f;
 			if(gamemanager.Instance.HitEffects.Length > 0)
 			{
-				GameObject effobj = (GameObject)Instantiate(gamemanager.Instance.HitEffects[(int)0], lookatpos,  Quaternion.identity);
+				GameObject effobj = (GameObject)Instantiate(gamemanager.Instance.HitEffects[0], lookatpos,  Quaternion.identity);
 				if(effobj != null)
 				{
 					effobj.transform.position = lookatpos;
@@ -674,7 +674,7 @@ public abstract class Actor : MonoBehaviour
 		{
 			// A slot counts as empty only when its type is 0 and its lifetime is zero or less. A
 			// type-0 effect with a positive lifetime still produces a buff.
-			if( (int)cSkillDamageInfo.eEffectType[i] == 0 && cSkillDamageInfo.nEffectLifeTime[i] <= 0)
+			if(cSkillDamageInfo.eEffectType[i] == 0 && cSkillDamageInfo.nEffectLifeTime[i] <= 0)
 			{
 				continue;
 			}
@@ -684,7 +684,7 @@ public abstract class Actor : MonoBehaviour
 			cBuffStatus.nSkillID		= cSkillDamageInfo.skillid;
 			cBuffStatus.goAttacker		= cSkillDamageInfo.goShotter;
 			cBuffStatus.fLifeTime 		= cSkillDamageInfo.nEffectLifeTime[i];
-			cBuffStatus.fSkillVal 		= (float)cSkillDamageInfo.nEffectValue[i];
+			cBuffStatus.fSkillVal 		= cSkillDamageInfo.nEffectValue[i];
 			cBuffStatus.eDamageType		= cSkillDamageInfo.DamageType;
 
 			// A tick gap of zero or less falls back to 1 second. Without this, the per-tick checks
@@ -1390,7 +1390,7 @@ public abstract class Actor : MonoBehaviour
 	}
 	public void ClearActorStateAll()
 	{
-		m_eActorState = (UInt32)0;
+		m_eActorState = 0;
 	}
 	
 	public void ClearActorState( E_ACTOR_STATE E_ACTOR_STATE )
@@ -1405,7 +1405,7 @@ public abstract class Actor : MonoBehaviour
 	
 	public bool IsActorState(E_ACTOR_STATE E_ACTOR_STATE)
 	{      
-		if((m_eActorState & ((uint)E_ACTOR_STATE)) != (uint)0)
+		if((m_eActorState & ((uint)E_ACTOR_STATE)) != 0)
 			return true;
 		return false;
 	}
@@ -1540,7 +1540,7 @@ public abstract class Actor : MonoBehaviour
 			
 			// This uses the same empty-slot test as the kill handler. Note that it is the reverse
 			// of the lifetime condition that CheckBuff uses.
-			if((int)eEffectType[i] == 0 && nEffectLifeTime[i] > 0)
+			if(eEffectType[i] == 0 && nEffectLifeTime[i] > 0)
 				continue;
 			
 			switch(eEffectType[i])
@@ -1606,7 +1606,7 @@ public abstract class Actor : MonoBehaviour
 			
 			// This skips an empty effect slot only when it has a positive lifetime. Empty slots
 			// with zero lifetime still go into the switch and match no case.
-			if((int)eEffectType[i] == 0 && nEffectLifeTime[i] > 0)
+			if(eEffectType[i] == 0 && nEffectLifeTime[i] > 0)
 				continue;
 			
 			switch(eEffectType[i])

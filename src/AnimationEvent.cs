@@ -125,7 +125,7 @@ public class AnimationEvent : BiXml
 
         // Effect slots are fixed at 100. The number after the last ':' in an onEffect param picks
         // the slot, so a value of 100 or more throws.
-        EffectChild effectchild = base.gameObject.AddComponent<EffectChild>() as EffectChild;
+        EffectChild effectchild = base.gameObject.AddComponent<EffectChild>();
 
         effectchild.effectposition = new Transform[100];
         effectchild.effects = new string[100];
@@ -353,7 +353,7 @@ public class AnimationEvent : BiXml
 			}
 
 
-			EffectShooter shooter = go.AddComponent<EffectShooter>() as EffectShooter;
+			EffectShooter shooter = go.AddComponent<EffectShooter>();
 			shooter.goShotter = base.gameObject;
 
 			// 던전에서 불릴때...

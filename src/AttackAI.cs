@@ -63,7 +63,7 @@ class AttackAI : BaseAI {
 				// area, delay_Time, cooldown, effect_life 는 임시임
 				mUserSkill.Add(pSkill.engname, new AiSkillInfo(pSkill.attackrange[0], pSkill.attackrange[1],
 																				0, 0,
-																				pSkill.Cooltime, (float)pSkill.ConsumeValue[0],
+																				pSkill.Cooltime, pSkill.ConsumeValue[0],
 																				pSkill.id, 0, pSkill.engname));
 			}
 		}

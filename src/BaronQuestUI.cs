@@ -360,7 +360,7 @@ public class BaronQuestUI : QuestUI
 	/// </summary>
 	private void RaidStart()
 	{
-		(NetDataManager.Instance as NetDataManager).selectPeerList = null;
+		NetDataManager.Instance.selectPeerList = null;
 		gamemanager.Instance.bSoloPlay = true;
 		
 		int questCode = gamemanager.Instance.raidBossInfo.questCode;

@@ -162,7 +162,7 @@ public class BaseController : TextureLoader
 	public void CharacterTownOut()
 	{
 		PacketTownInitReq req = new PacketTownInitReq();
-		req.TownZoneID = (byte)100;
+		req.TownZoneID = 100;
 		req.x = 0;
 		req.z = 0;
 		Networker.Instance.mIOCPClient.send(req);

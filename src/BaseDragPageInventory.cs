@@ -503,7 +503,7 @@ public class BaseDragPageInventory : BaseInventory
                         // curHp above maxHp shows full and maxHp zero never divides.
                         if(mCurrentItemList[index].curHp > 0 && mCurrentItemList[index].maxHp > 0)
                         {
-                            float Gauge = (float)((float)mCurrentItemList[index].curHp / (float)mCurrentItemList[index].maxHp);
+                            float Gauge = (float)(mCurrentItemList[index].curHp / (float)mCurrentItemList[index].maxHp);
                             hpSprite.fillAmount = ((Gauge >= 1.0f) ? 1.0f : Gauge);
                         }
                     }

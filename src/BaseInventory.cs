@@ -466,7 +466,7 @@ public class BaseInventory : TextureLoader
 					// 0.25.
 					if (itemList[index].curHp >= 0 && itemList[index].maxHp > 0 && itemList[index].maxLevel == false)
 					{
-						float value = (float)itemList[index].curHp / (float)itemList[index].maxHp;
+						float value = itemList[index].curHp / (float)itemList[index].maxHp;
 						slider.value = value;
 						slider.gameObject.SetActive(true);
 					}
@@ -550,7 +550,7 @@ public class BaseInventory : TextureLoader
 		InventoryItem item = null;
 		if(mCurrentShowList.TryGetValue(inventorySlot, out item))
 		{
-			return (int)item.index;
+			return item.index;
 		}
 		return -1;
 	}
@@ -561,7 +561,7 @@ public class BaseInventory : TextureLoader
 
 		if(mCurrentShowList.TryGetValue(inventorySlot, out item))
 		{
-			return (int)item.index;
+			return item.index;
 		}
 		
 		return -1;
@@ -573,7 +573,7 @@ public class BaseInventory : TextureLoader
 		
 		if(mCurrentShowList.TryGetValue(inventorySlot, out item))
 		{
-			return (int)item.index;
+			return item.index;
 		}
 		return -1;
 	}
@@ -592,7 +592,7 @@ public class BaseInventory : TextureLoader
 				BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100062), null);
 				return;
 			}
-			NetDataManager.Instance.InvenType = (int)mExtendType;
+			NetDataManager.Instance.InvenType = mExtendType;
 			
 			Net.PacketExtendInvenReq packet = new Net.PacketExtendInvenReq();
 			packet.ExtendType =mExtendType;

@@ -107,7 +107,7 @@ internal class BattleGameUI : UIContainer
     {
         MobSkillData data = DataLoader.m_MonsterSkillDataList.GetData(skillid);
         if (data == null)
-	        return ((BUFF_STATUS)null);
+	        return null;
         else
         {
             BUFF_STATUS buff = new BUFF_STATUS();

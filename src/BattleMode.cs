@@ -132,7 +132,7 @@ class BattleMode : MonoBehaviour
                 if (skilldata == 0)
                     continue;
 
-                int skillid = (int)skilldata;
+                int skillid = skilldata;
 
                 skillinfo skill = DataLoader.m_CharacterSkill.GetSkillInfo(gamemanager.Instance.battlePlayer.player, skillid);
 
@@ -155,7 +155,7 @@ class BattleMode : MonoBehaviour
                 if (NetDataManager.Instance.battleData.user.passiveskills[i] == 0)
                     continue;
 
-                gamemanager.Instance.battlePlayer.m_PassiveSkill.Add((int)NetDataManager.Instance.battleData.user.passiveskills[i]);
+                gamemanager.Instance.battlePlayer.m_PassiveSkill.Add(NetDataManager.Instance.battleData.user.passiveskills[i]);
             }
 
 

@@ -275,7 +275,7 @@ internal class BattleUI : GamePopupUI
             // value is truncated: 2 wins in 3 gives 66.
             if (totalBattle != 0)
             {
-                int tPercent = (int)((float)NetDataManager.Instance.battleInfo.Win / (float)totalBattle * 100.0f);
+                int tPercent = (int)(NetDataManager.Instance.battleInfo.Win / (float)totalBattle * 100.0f);
 
                 winPersent.text = BiLocalization.Get(100494) + tPercent.ToString() + "%)";
             }
@@ -439,7 +439,7 @@ internal class BattleUI : GamePopupUI
             this.mUIModel.Init(this.transform.FindChild("Itembox1/Model").GetComponent<UITexture>());
         }
 
-        this.mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01", null);
+        this.mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01", null);
     }
 
     /// <summary>
@@ -800,7 +800,7 @@ internal class BattleUI : GamePopupUI
 
         // For this error the current popup-over-popup is taken to be open. The web views are
         // hidden and are shown again when it closes.
-        if (errorDetail == (short)(-2968))
+        if (errorDetail == -2968)
         {
             this.mWebViewRanking.SetVisible(false);
             this.mWebViewReward.SetVisible(false);

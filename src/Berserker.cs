@@ -1119,7 +1119,7 @@ public class Berserker : Hero
 		
 		if (m_SkillInfo != null)
 		{
-			turnaround.GetComponent<SphereCollider>().radius = (float) m_SkillInfo.AddEffectRange;
+			turnaround.GetComponent<SphereCollider>().radius = m_SkillInfo.AddEffectRange;
 			turnaround.GetComponent<SphereCollider>().isTrigger = true;
 			turnaround.GetComponent<TurnAroundBullet>().m_DamageTic = 0.2f;
 		}
@@ -1164,7 +1164,7 @@ public class Berserker : Hero
 		turnaround.GetComponent<StraightBullet>().m_LifeTime = m_SkillInfo.fLifeTime;
 		
 		turnaround.GetComponent<StraightBullet>().m_DamageTic = 0.2f;
-		turnaround.GetComponent<SphereCollider>().radius = (float) m_SkillInfo.AddEffectRange;
+		turnaround.GetComponent<SphereCollider>().radius = m_SkillInfo.AddEffectRange;
 		turnaround.GetComponent<SphereCollider>().isTrigger = true;
 		
 		turnaround.AddComponent<Rigidbody>();
@@ -1206,7 +1206,7 @@ public class Berserker : Hero
 		
 		turnaround.GetComponent<TurnAroundBullet>().m_DamageTic = 0.2f;
 
-		turnaround.GetComponent<SphereCollider>().radius = (float) m_SkillInfo.AddEffectRange;
+		turnaround.GetComponent<SphereCollider>().radius = m_SkillInfo.AddEffectRange;
 		turnaround.GetComponent<SphereCollider>().isTrigger = true;
 		
 		turnaround.AddComponent<Rigidbody>();
@@ -1248,7 +1248,7 @@ public class Berserker : Hero
 		
 		turnaround.GetComponent<TurnAroundBullet>().m_DamageTic = 0.2f;
 		
-		turnaround.GetComponent<SphereCollider>().radius = (float) m_SkillInfo.AddEffectRange;
+		turnaround.GetComponent<SphereCollider>().radius = m_SkillInfo.AddEffectRange;
 		turnaround.GetComponent<SphereCollider>().isTrigger = true;
 		
 		turnaround.AddComponent<Rigidbody>();
@@ -1291,7 +1291,7 @@ public class Berserker : Hero
 		
 		turnaround.GetComponent<TurnAroundBullet>().m_DamageTic = 0.2f;
 		
-		turnaround.GetComponent<SphereCollider>().radius = (float) m_SkillInfo.AddEffectRange;
+		turnaround.GetComponent<SphereCollider>().radius = m_SkillInfo.AddEffectRange;
 		turnaround.GetComponent<SphereCollider>().isTrigger = true;
 		
 		turnaround.AddComponent<Rigidbody>();

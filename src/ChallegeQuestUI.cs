@@ -145,7 +145,7 @@ public class ChallegeQuestUI : QuestUI
 	/// </summary>
 	void GameStartBtn ()
 	{
-		(NetDataManager.Instance as NetDataManager).selectPeerList = null;
+		NetDataManager.Instance.selectPeerList = null;
 		gamemanager.Instance.bSoloPlay = true;
 		gamemanager.Instance.m_fStartTime = Time.realtimeSinceStartup;
 		
@@ -229,20 +229,20 @@ public class ChallegeQuestUI : QuestUI
 	{
 		// Partner info must be cached before the quest accept goes out. Only the first missing
 		// partner is requested, and the method returns false, so no accept is sent on that call.
-		for(int i = 0; i < (NetDataManager.Instance as NetDataManager).myEQPartner.Length; ++ i)
+		for(int i = 0; i < NetDataManager.Instance.myEQPartner.Length; ++ i)
 		{
-			if((NetDataManager.Instance as NetDataManager).myEQPartner[i] == null) 
+			if(NetDataManager.Instance.myEQPartner[i] == null) 
 			{ 
 				continue;
 			}
 			
-			if((NetDataManager.Instance as NetDataManager).partnerInfo.ContainsKey ((NetDataManager.Instance as NetDataManager).myEQPartner[i].IDX) == false)
+			if(NetDataManager.Instance.partnerInfo.ContainsKey (NetDataManager.Instance.myEQPartner[i].IDX) == false)
 			{
-				(NetDataManager.Instance as NetDataManager).processPartnerInfoIDX = (NetDataManager.Instance as NetDataManager).myEQPartner[i].IDX;
+				NetDataManager.Instance.processPartnerInfoIDX = NetDataManager.Instance.myEQPartner[i].IDX;
 				
 				PacketPartnerInfoReq reqMsg 				= new PacketPartnerInfoReq();
-				reqMsg.CharacterIDX 						= (NetDataManager.Instance as NetDataManager).playCharacter.CharacterIDX;
-				reqMsg.PartnerIDX 							= (NetDataManager.Instance as NetDataManager).myEQPartner[i].IDX;
+				reqMsg.CharacterIDX 						= NetDataManager.Instance.playCharacter.CharacterIDX;
+				reqMsg.PartnerIDX 							= NetDataManager.Instance.myEQPartner[i].IDX;
 				
 				Networker.Instance.mIOCPClient.send(reqMsg, false);
 				return false;
@@ -279,19 +279,19 @@ public class ChallegeQuestUI : QuestUI
 		
 		if(gamemanager.Instance.IsTown() || TutorialManager.Instance.bTutorialMode)
 		{
-			if((NetDataManager.Instance as NetDataManager).selectPeerList != null)
+			if(NetDataManager.Instance.selectPeerList != null)
 			{
-				gamemanager.Instance.FriendName = (NetDataManager.Instance as NetDataManager).selectPeerList.NickName;
+				gamemanager.Instance.FriendName = NetDataManager.Instance.selectPeerList.NickName;
 			}
 
 			gamemanager.Instance.currentQuest = 	questdata;
 			
 			Networker.Instance.sendinitposition										= false;
 			
-			UserLevel tLevelData											= DataLoader.m_UserLevelList.GetData ((NetDataManager.Instance as NetDataManager).playCharacter.LV);
+			UserLevel tLevelData											= DataLoader.m_UserLevelList.GetData (NetDataManager.Instance.playCharacter.LV);
 			
-			DungeonPlayInfo.m_CharLevel										= (NetDataManager.Instance as NetDataManager).playCharacter.LV;
-			DungeonPlayInfo.m_BaseCharExp									= (NetDataManager.Instance as NetDataManager).playCharacter.EXP;
+			DungeonPlayInfo.m_CharLevel										= NetDataManager.Instance.playCharacter.LV;
+			DungeonPlayInfo.m_BaseCharExp									= NetDataManager.Instance.playCharacter.EXP;
 			DungeonPlayInfo.m_MaxCharExp									= tLevelData.need;
 			UIMgr.Instance.CloseAllPopup ();
 

@@ -353,6 +353,6 @@ internal class CharacterChangeUI : GamePopupUI {
 
         // The prefab name is the job-indexed entry of jobname followed by "Dummy", so jobname must
         // have an entry at each Job value.
-        mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.characterList[index].Job] + "Dummy", "freecycle01", NetDataManager.Instance.characterList[index]);
+        mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.characterList[index].Job] + "Dummy", "freecycle01", NetDataManager.Instance.characterList[index]);
     }
 }

@@ -73,7 +73,7 @@ internal class CharacterInfoUI : UIContainer
         int curruntEXP = NetDataManager.Instance.playCharacter.EXP;
         int needEXP = data.need;
         transform.FindChild("Label").GetComponent<UILabel>().text = curruntEXP + "/" + needEXP;
-        transform.FindChild("ProgressBar/Bar").GetComponent<UISlider>().value = (float) curruntEXP/ (float) needEXP;
+        transform.FindChild("ProgressBar/Bar").GetComponent<UISlider>().value = curruntEXP/ (float) needEXP;
 
         // 정보 리샛
         for ( int i = 0; i < mCharacterInfoPanel.transform.childCount; i++ ) {

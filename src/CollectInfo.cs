@@ -43,7 +43,7 @@ public class CollectBinaryInfo
         long remain = 400L - _stream.Length;
         for (int i = 0; i < remain; ++i)
         {
-            _stream.WriteByte((byte)0);
+            _stream.WriteByte(0);
         }
 
         byte[] bytes = _stream.ToArray();
@@ -68,7 +68,7 @@ public class CollectBinaryInfo
 		long remain = 400L - _stream.Length;
 		for (int i = 0; i < remain; ++i)
 		{
-			_stream.WriteByte((byte)0);
+			_stream.WriteByte(0);
 		}
 		
         System.Collections.BitArray _bitarray = new System.Collections.BitArray(_stream.ToArray());

@@ -365,7 +365,7 @@ class ConsumableMixUI : GamePopupUI
 
 		long mixItemIdx = 0;
 
-		if (firstMixItem != null && (int)firstMixItem.type == 0)
+		if (firstMixItem != null && firstMixItem.type == 0)
 		{
 			for (int i = 0; i < NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Inven].items.Count; ++i)
 			{

@@ -64,7 +64,7 @@ class CrusadeDungeonUI : DungeonUI
 						PacketPrisonResultReq packetsucess = new PacketPrisonResultReq();
 
 						packetsucess.Floor = (byte)NetDataManager.Instance.SelectDungeonFloor;
-						packetsucess.isClear = (byte)1;
+						packetsucess.isClear = 1;
 						packetsucess.Enemy1HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[0]);
 						packetsucess.Enemy2HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[1]);
 						packetsucess.Enemy3HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[2]);
@@ -87,7 +87,7 @@ class CrusadeDungeonUI : DungeonUI
 						PacketPrisonResultReq packetfild = new PacketPrisonResultReq();
 
 						packetfild.Floor = (byte)NetDataManager.Instance.SelectDungeonFloor;
-						packetfild.isClear = (byte)0;
+						packetfild.isClear = 0;
 						packetfild.Enemy1HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[0]);
 						packetfild.Enemy2HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[1]);
 						packetfild.Enemy3HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[2]);
@@ -111,7 +111,7 @@ class CrusadeDungeonUI : DungeonUI
 
 						packetgiveup.Floor = (byte)NetDataManager.Instance.SelectDungeonFloor;
 						// Giving up marks the floor not cleared, matching what OnResult sends.
-						packetgiveup.isClear = (byte)0;
+						packetgiveup.isClear = 0;
 						packetgiveup.Enemy1HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[0]);
 						packetgiveup.Enemy2HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[1]);
 						packetgiveup.Enemy3HP = (byte)Mathf.CeilToInt(gamemanager.Instance.m_CrusaderData.enemyHP[2]);

@@ -130,7 +130,7 @@ class DailyQuestSuccessPopupUI : QuestSuccessPopupUI
 				UserLevel UL = DataLoader.m_UserLevelList.GetData(PInfo.AbilityLV);
 				// Fill is current ability exp over the exp needed for this level, e.g. 30 / 120 =
 				// 0.25; unlike SetCharacterPanel, UL is not null-checked here.
-				transform.FindChild("AniPanel/Model/Model"+(i+1)+"/ExpBar").GetComponent<UISlider>().value = (float)PInfo.AbilityExp/(float)UL.need;
+				transform.FindChild("AniPanel/Model/Model"+(i+1)+"/ExpBar").GetComponent<UISlider>().value = PInfo.AbilityExp/(float)UL.need;
 			}
 			else
 			{
@@ -146,7 +146,7 @@ class DailyQuestSuccessPopupUI : QuestSuccessPopupUI
 		
 		// Leaves the character bar unchanged if the level has no table entry.
 		if( UL != null )
-			model.transform.FindChild("ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.playCharacter.EXP/(float)UL.need;
+			model.transform.FindChild("ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.playCharacter.EXP/(float)UL.need;
 		
 		model.transform.FindChild("Model").GetComponent<UITexture>().mainTexture = LoadTexture( "Icon/"+gamemanager.Instance.GetCharIcon2ByJob( NetDataManager.Instance.playCharacter.Job ) );
 		

@@ -44,7 +44,7 @@ public class DayBinaryInfo {
 		long checkLength = 100 - stream.Length;
 		for(int i =0;i<checkLength;i++)
 		{
-			stream.WriteByte(( byte )0);
+			stream.WriteByte(0);
 		}
 		byte[] Outputdata = stream.ToArray();
 

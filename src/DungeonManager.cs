@@ -832,7 +832,7 @@ public class DungeonManager
             float adju = 720f / Screen.height;
 
             Vector3 p = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(m_RewardParner.transform.position);
-            p = new Vector3(p.x - ((float)Screen.width * 0.5f), p.y - ((float)Screen.height * 0.5f), 0f) * adju;
+            p = new Vector3(p.x - (Screen.width * 0.5f), p.y - (Screen.height * 0.5f), 0f) * adju;
             nt.transform.parent = BiSingleton<UIMgr>.Instance.currentUI.transform;
             nt.transform.localScale = new Vector3(1, 1, 1);
             nt.transform.position = p;

@@ -350,7 +350,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		}
 		attackSprite.spriteName = jobSprite;
 		UITexture portrait = base.transform.FindChild("Top_Left/Ani_0/Model0/Model").GetComponent<UITexture>();
-		portrait.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.localplayer.player));
+		portrait.mainTexture = LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.localplayer.player));
 	}
 
 	private void LabelSet()
@@ -381,7 +381,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			// fails here.
 			Transform skillButton = gamemanager.Instance.mCoolTime[gamemanager.Instance.skillinfoList[i].engname].button.transform;
 			UITexture skillIcon = skillButton.FindChild("Skill").GetComponent<UITexture>();
-			skillIcon.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.skillinfoList[i].iconname);
+			skillIcon.mainTexture = LoadTexture("Icon/" + gamemanager.Instance.skillinfoList[i].iconname);
 			// Both branches add the same keys to m_DicSkillSlotID and m_DicSkillSlotLevel with
 			// Add. Those dictionaries must not hold the engname already, or Add throws. The only
 			// difference is that keystatus gets a NonPress entry the first time.
@@ -436,7 +436,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			// bar, level and grade.
 			if (gamemanager.Instance.localplayer.m_lstPet.Count <= i || gamemanager.Instance.localplayer.m_lstPet[i] == null)
 			{
-				partnerIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				partnerIcon.mainTexture = LoadTexture("Icon/NoneIcon");
 				partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 0f;
 				partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
 				partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
@@ -445,13 +445,13 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			PetData data = DataLoader.m_PetDataList.GetData(gamemanager.Instance.localplayer.m_lstPet[i].code);
 			if (data == null)
 			{
-				partnerIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				partnerIcon.mainTexture = LoadTexture("Icon/NoneIcon");
 				partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 0f;
 				partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = string.Empty;
 				partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
 				continue;
 			}
-			partnerIcon.mainTexture = (Texture)LoadTexture("Icon/" + data.iconFileName);
+			partnerIcon.mainTexture = LoadTexture("Icon/" + data.iconFileName);
 			partnerSlot.FindChild("HP").GetComponent<UISlider>().value = 1f;
 			partnerSlot.FindChild("Lab_Lev").GetComponent<UILabel>().text = gamemanager.Instance.localplayer.m_lstPet[i].Lv.ToString();
 			partnerSlot.FindChild("Grade").GetComponent<UISprite>().spriteName = gamemanager.Instance.GetSpriteNameByGrade(data.Grade);
@@ -559,7 +559,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 		mFriendLifeTime = friendPanel.transform.FindChild("LifeTime").GetComponent<UILabel>();
 		mFriendLifeTime.text = string.Empty;
 		UITexture friendIcon = friendPanel.transform.FindChild("Texture").GetComponent<UITexture>();
-		friendIcon.mainTexture = (Texture)LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.LocalFriendPlayer.player));
+		friendIcon.mainTexture = LoadTexture("Icon/" + gamemanager.Instance.GetCharIconByJob((int)gamemanager.Instance.LocalFriendPlayer.player));
 		friendPanel.transform.FindChild("Lab_ModelName").GetComponent<UILabel>().text = gamemanager.Instance.FriendName;
 		friendPanel.SetActive(true);
 		// Registering the portrait as the friend cooldown button ties the summon cooldown display
@@ -1331,7 +1331,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 			UITexture buffIcon = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + i).GetComponent<UITexture>();
 			if (buffIcon != null)
 			{
-				buffIcon.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+				buffIcon.mainTexture = LoadTexture("Icon/NoneIcon");
 			}
 		}
 	}
@@ -1359,7 +1359,7 @@ internal class DungeonUI : UIContainerSingleton<DungeonUI>
 				UITexture buffIcon = base.transform.FindChild("Top_Left/Ani_0/Buff/Buff" + buffSlot).GetComponent<UITexture>();
 				if (buffIcon != null)
 				{
-					buffIcon.mainTexture = (Texture)LoadTexture("Icon/" + skillInfo.iconname);
+					buffIcon.mainTexture = LoadTexture("Icon/" + skillInfo.iconname);
 					buffSlot++;
 				}
 			}

@@ -502,7 +502,7 @@ class EnchentEquipUI : GamePopupUI
 		// does not match it.
 		if(TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 6)
 		{
-			OnRecivePacket((int)PacketItemInChantReq.getid());
+			OnRecivePacket(PacketItemInChantReq.getid());
 		}
 		else
 		{

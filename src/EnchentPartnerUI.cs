@@ -568,7 +568,7 @@ internal class EnchentPartnerUI : GamePopupUI
 		{
 			if(TutorialManager.Instance.Step == 7)
 			{
-				OnRecivePacket((int)Net.PacketItemInChantAns.getid());
+				OnRecivePacket(Net.PacketItemInChantAns.getid());
 			}
 		}
 		else
@@ -754,7 +754,7 @@ internal class EnchentPartnerUI : GamePopupUI
 				// This is the bonus gained by this failure: the new accrued rate minus the old
 				// one, in display units. For example, 500 and 300 give 2. The old value must be
 				// read before line 704 overwrites it.
-				float addSuccessRate = (float)NetDataManager.Instance.ItemSuccessRate * 0.01f - (float)mEnchentItem.AccrueSuccessRate * 0.01f;
+				float addSuccessRate = NetDataManager.Instance.ItemSuccessRate * 0.01f - mEnchentItem.AccrueSuccessRate * 0.01f;
                 BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100303) + addSuccessRate + BiLocalization.Get(100304), null);
                 // The local copy is kept in step so the next failure measures its gain from this
                 // value.

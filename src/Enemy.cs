@@ -187,7 +187,7 @@ public class Enemy :	Actor
 
 		Vector3 vDir = gameObject.transform.forward;
 		
-		EnemyAi	ai = ((Component)m_ai).gameObject.GetComponent<EnemyAi>();
+		EnemyAi	ai = m_ai.gameObject.GetComponent<EnemyAi>();
 
 		if(Vector3.Distance(new Vector3(transform.position.x , 0, transform.position.z),
 			                                     new Vector3(m_target.gameObject.transform.position.x , 0, m_target.gameObject.transform.position.z)
@@ -1357,7 +1357,7 @@ public class Enemy :	Actor
 			_pathcount = 0;
 			if(_path.corners.Length < 1) //길을 못찾았네...
 			{
-				PlayMakerFSM ai = ((Component)m_ai).GetComponent<PlayMakerFSM>();
+				PlayMakerFSM ai = m_ai.GetComponent<PlayMakerFSM>();
 				//walking state에 턴을 넘긴다
 				ai.SendEvent("MISS_PLAYER");
 				
@@ -1399,7 +1399,7 @@ public class Enemy :	Actor
 				if(m_target == null)
 				{
 					//walking state에 턴을 넘긴다
-					PlayMakerFSM ai = ((Component)m_ai).GetComponent<PlayMakerFSM>();
+					PlayMakerFSM ai = m_ai.GetComponent<PlayMakerFSM>();
 					ai.SendEvent("MISS_PLAYER");
 				}
 				else
@@ -1409,7 +1409,7 @@ public class Enemy :	Actor
 					_pathcount = 0;
 					if(_path.corners.Length < 1) //길을 못찾았네...
 					{
-						PlayMakerFSM ai = ((Component)m_ai).GetComponent<PlayMakerFSM>();
+						PlayMakerFSM ai = m_ai.GetComponent<PlayMakerFSM>();
 						//walking state에 턴을 넘긴다
 						ai.SendEvent("MISS_PLAYER");
 					}
@@ -1988,7 +1988,7 @@ public class Enemy :	Actor
 			return;
 		}
 
-		string strAttackAniName = GetAnimationName(((Component)m_ai).GetComponent<EnemyAi>().attackanimationname);
+		string strAttackAniName = GetAnimationName(m_ai.GetComponent<EnemyAi>().attackanimationname);
 
 		if(strAttackAniName == null)
 			return;

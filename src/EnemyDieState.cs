@@ -40,7 +40,7 @@ public class EnemyDieState : FsmStateAction
         // from the parent.
         m_goParent = base.Fsm.GameObject.transform.parent.gameObject;
         m_PlayMakerFSM = base.Fsm.GameObject.GetComponent<PlayMakerFSM>();
-        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>() as Enemy;
+        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>();
 
         //HP 표시 비활성화
         if (m_Enemy.m_HpUI)

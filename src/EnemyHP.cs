@@ -19,10 +19,10 @@ public class EnemyHP : MonoBehaviour
 	{
 		// Scales screen pixels to a UI that is 720 units tall, e.g. on a 1080 pixel screen the
 		// factor is 2/3.
-		float uiScale = 720f / (float)Screen.height;
+		float uiScale = 720f / Screen.height;
 		Vector3 position = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(mHUD.position);
 		// Shifts the origin to screen centre, matching a UI root anchored at the centre.
-		position = new Vector3(position.x - (float)Screen.width * 0.5f, position.y - (float)Screen.height * 0.5f, 0f) * uiScale;
+		position = new Vector3(position.x - Screen.width * 0.5f, position.y - Screen.height * 0.5f, 0f) * uiScale;
 		base.transform.localPosition = position;
 	}
 

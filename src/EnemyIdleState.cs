@@ -25,9 +25,9 @@ public class EnemyIdleState : FsmStateAction
     {
         m_goParent = base.Fsm.GameObject.transform.parent.gameObject;
         m_PlayMakerFSM = base.Fsm.GameObject.GetComponent<PlayMakerFSM>();
-        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>() as Enemy;
+        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>();
 	
-        EnemyAi controll = base.Fsm.GameObject.GetComponent<EnemyAi>() as EnemyAi;
+        EnemyAi controll = base.Fsm.GameObject.GetComponent<EnemyAi>();
 		
         //보스 계열이 아닌경우는 등장이펙트 이후 히트, 피격 이펙트 재생
         if (m_Enemy.m_Data.eGrade != E_ENEMY_GRADE.Boss)

@@ -25,7 +25,7 @@ public class EnemyKnockBackState : FsmStateAction
     {
         m_goParent = base.Fsm.GameObject.transform.parent.gameObject;
         m_PlayMakerFSM = base.Fsm.GameObject.GetComponent<PlayMakerFSM>();
-        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>() as Enemy;
+        m_Enemy = base.Fsm.GameObject.transform.parent.GetComponent<Enemy>();
 		
         //적의 HP가 0일 경우 바로 다는 상태로 전이 후 종료
         if (m_Enemy.m_hp <= 0)

@@ -28,7 +28,7 @@ public class EnemySkillOnce : MonoBehaviour
     {
         // The shooter comes from an EffectShooter on this object; without it the team stays Blue
         // and range and damage stay 0.
-        EffectShooter cComponent = gameObject.transform.GetComponent<EffectShooter>() as EffectShooter;
+        EffectShooter cComponent = gameObject.transform.GetComponent<EffectShooter>();
         if (cComponent != null)
         {
             m_GoShooter = cComponent.goShotter;
@@ -40,7 +40,7 @@ public class EnemySkillOnce : MonoBehaviour
 
         if (m_GoShooter != null)
         {
-            Actor SkillActor = m_GoShooter.GetComponent<Actor>() as Actor;
+            Actor SkillActor = m_GoShooter.GetComponent<Actor>();
             if (SkillActor != null)
             {
                 m_eTeam = SkillActor.m_eTeam;
@@ -57,7 +57,7 @@ public class EnemySkillOnce : MonoBehaviour
 
         if (m_GoShooter != null)
         {
-            m_Enemy = m_GoShooter.GetComponent<Enemy>() as Enemy;
+            m_Enemy = m_GoShooter.GetComponent<Enemy>();
         }
         else
         {

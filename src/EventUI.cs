@@ -54,7 +54,7 @@ internal class EventUI : GamePopupUI
 
         // w is always sent as 0; L is the clan level and c the gateway index.
         string msg = "p=" + BiDefine.GetPlaformID()
-            + "&w=" + ((int)0).ToString()
+            + "&w=" + 0.ToString()
             + "&L=" + NetDataManager.Instance.userData.ClanLV.ToString()
             + "&c=" + NetDataManager.Instance.GateWayIDX
             + "&lang=" + ((int)PackageBuildMgr.sLocalizationLanguage).ToString()

@@ -460,7 +460,7 @@ internal class EvolutionEquipUI : GamePopupUI
 		{
 			gradeSprite.gameObject.SetActive(true);
 			gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
-			iconTexture.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
+			iconTexture.mainTexture = LoadTexture("Icon/" + item.iconfilename);
 			string str = string.Empty;
 			str = item.name;
 			// Names longer than 6 characters are cut to 6 characters plus "..". For example,
@@ -502,7 +502,7 @@ internal class EvolutionEquipUI : GamePopupUI
 		{
 			gradeSprite.gameObject.SetActive(true);
 			gradeSprite.spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
-			iconTexture.mainTexture = (Texture)LoadTexture("Icon/" + item.iconfilename);
+			iconTexture.mainTexture = LoadTexture("Icon/" + item.iconfilename);
 			string str = string.Empty;
 			str = item.name;
 			if (str.Length > 6)

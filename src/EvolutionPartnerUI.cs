@@ -161,22 +161,22 @@ internal class EvolutionPartnerUI : GamePopupUI
             PetData _materialPetData = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
             if (this.mSelectPartner.IDX == partnerInfo.IDX)
             {
-                BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100378), (OkPopupUI.OkPopUpClickOn)null);
+                BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100378), null);
                 return;
             }
             // A material is rejected unless its AbilityLV is at least 15, its LV has reached its
             // own maxLevel and its Grade equals the main card's Grade. The same-IDX check above
             // comes first, so picking the main card again shows a different message.
-            if (partnerInfo.AbilityLV < (short)15 || (int)partnerInfo.LV < _materialPetData.maxLevel || _mainPetData.Grade != _materialPetData.Grade)
+            if (partnerInfo.AbilityLV < 15 || partnerInfo.LV < _materialPetData.maxLevel || _mainPetData.Grade != _materialPetData.Grade)
             {
-                BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100380), (OkPopupUI.OkPopUpClickOn)null);
+                BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100380), null);
             }
             else
             {
                 this.mSelectGem = partnerInfo;
                 if (NetDataManager.Instance.rankUpItemCode != 0)
                 {
-                    this.AttachSocketPartner(this.mResoultSlotOBJ, (PetData)null, 0);
+                    this.AttachSocketPartner(this.mResoultSlotOBJ, null, 0);
                 }
                 if (TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 11)
                 {
@@ -195,7 +195,7 @@ internal class EvolutionPartnerUI : GamePopupUI
         // A card can only become the main card with AbilityLV at least 15, LV at its maxLevel and
         // Grade below 6. Grade 6 and above gets its own message, and every other failure shares
         // one message.
-        if (this.mTempPartner.AbilityLV >= (short)15 && this.mTempPartner.LV >= (short)_equipPetData.maxLevel && _equipPetData.Grade < (byte)6)
+        if (this.mTempPartner.AbilityLV >= 15 && this.mTempPartner.LV >= _equipPetData.maxLevel && _equipPetData.Grade < 6)
         {
             ((JewelyItemInventory)this.mInventory[1]).sortGrade = _equipPetData.Grade;
             this.mSelectPartner = this.mTempPartner;
@@ -203,7 +203,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             // a new main card is placed.
             if (NetDataManager.Instance.rankUpItemCode != 0)
             {
-                this.AttachSocketPartner(this.mResoultSlotOBJ, (PetData)null, 0);
+                this.AttachSocketPartner(this.mResoultSlotOBJ, null, 0);
             }
             this.AttachSocketPartner(this.mEquipSlotOBJ, _equipPetData, this.mSelectPartner);
 
@@ -246,11 +246,11 @@ internal class EvolutionPartnerUI : GamePopupUI
         }
         else if (_equipPetData.Grade >= 6)
         {
-            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100379), (OkPopupUI.OkPopUpClickOn)null);
+            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100379), null);
         }
         else
         {
-            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100381), (OkPopupUI.OkPopUpClickOn)null);
+            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100381), null);
         }
     }
 
@@ -261,7 +261,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             return;
         }
 
-        Item baseData = gamemanager.Instance.itemlist[(int)item.code];
+        Item baseData = gamemanager.Instance.itemlist[item.code];
     }
 
     public override void Reset()
@@ -303,7 +303,7 @@ internal class EvolutionPartnerUI : GamePopupUI
         {
             PacketPartnerGetListReq reqmsg = new PacketPartnerGetListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
             return false;
         }
         if (!NetDataManager.Instance.item.ContainsKey(3))
@@ -311,7 +311,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 3;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
             return false;
         }
         return true;
@@ -347,7 +347,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             reqmsg.MainIDX = mSelectPartner.IDX;
             reqmsg.Code = mSelectPartner.Code;
             reqmsg.evoGemIDX = mSelectGem.IDX;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
         }
         else
         {
@@ -356,7 +356,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             reqmsg.MainIDX = mSelectPartner.IDX;
             reqmsg.Code = mSelectPartner.Code;
             reqmsg.evoGemIDX = mSelectGem.IDX;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
         }
     }
 
@@ -450,7 +450,7 @@ internal class EvolutionPartnerUI : GamePopupUI
         if (item != null)
         {
             string spriteName = string.Empty;
-            spriteName = gamemanager.Instance.GetSpriteNameByGrade((int)item.Grade);
+            spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.Grade);
             grade.gameObject.SetActive(true);
             grade.spriteName = spriteName;
             icon.mainTexture = LoadTexture("Icon/" + item.iconFileName);
@@ -479,7 +479,7 @@ internal class EvolutionPartnerUI : GamePopupUI
 
         if (item != null)
         {
-            spriteName = gamemanager.Instance.GetSpriteNameByGrade((int)item.Grade);
+            spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.Grade);
             grade.gameObject.SetActive(true);
             grade.spriteName = spriteName;
             icon.mainTexture = LoadTexture("Icon/" + item.iconFileName);
@@ -559,7 +559,7 @@ internal class EvolutionPartnerUI : GamePopupUI
         if (item != null)
         {
             string spriteName = string.Empty;
-            spriteName = gamemanager.Instance.GetSpriteNameByGrade((int)item.grade);
+            spriteName = gamemanager.Instance.GetSpriteNameByGrade(item.grade);
             grade.gameObject.SetActive(true);
             grade.spriteName = spriteName;
             icon.mainTexture = LoadTexture("Icon/" + item.iconfilename);
@@ -616,11 +616,11 @@ internal class EvolutionPartnerUI : GamePopupUI
             }
             PacketPartnerGetListReq reqmsg = new PacketPartnerGetListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
             PacketInventoryItemListReq reqmsg2 = new PacketInventoryItemListReq();
             reqmsg2.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg2.type = 3;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg2, false);
+            Networker.Instance.mIOCPClient.send(reqmsg2, false);
         }
     }
 
@@ -659,11 +659,11 @@ internal class EvolutionPartnerUI : GamePopupUI
         // result are cleared and inventory type 3 is refreshed.
         if (code == 0)
         {
-            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100315), (OkPopupUI.OkPopUpClickOn)null);
+            BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100315), null);
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 3;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
 
             this.mSelectGem = null;
             this.DetachSocket(this.mGemSlotOBJ);
@@ -718,9 +718,9 @@ internal class EvolutionPartnerUI : GamePopupUI
         string str = NetDataManager.Instance.rankUpItemCode != 0 ? "BG_common_UI_Evolution_ready_01" : "BG_common_UI_Evolution_ready_02";
         Transform parent = this.transform.FindChild("EffectPanel/InChenEffectPos");
         GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect(str, false);
-        if ((UnityEngine.Object)obj != (UnityEngine.Object)null)
+        if (obj != null)
         {
-            GameObject effectObj = Object.Instantiate((Object)obj) as GameObject;
+            GameObject effectObj = Object.Instantiate(obj) as GameObject;
             effectObj.transform.parent = parent;
             effectObj.transform.localPosition = Vector3.zero;
             effectObj.transform.localScale = Vector3.one;
@@ -772,7 +772,7 @@ internal class EvolutionPartnerUI : GamePopupUI
             PacketInventoryItemListReq reqmsg = new PacketInventoryItemListReq();
             reqmsg.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;
             reqmsg.type = 1;
-            Networker.Instance.mIOCPClient.send((CProtocol)reqmsg, false);
+            Networker.Instance.mIOCPClient.send(reqmsg, false);
         }
         else if (PacketItemRankUpAns.getid() == packet || PacketItemOverRankUpAns.getid() == packet)
         {

@@ -887,7 +887,7 @@ class GameUI : UIContainer
         {
             // Float division gives the bar fill. For example, 150 exp toward a need of 600 gives
             // 0.25.
-            transform.FindChild("Top_Left/Ani_0/MyClan/Progress Bar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.userData.ClanExp / (float)clanLv.need;
+            transform.FindChild("Top_Left/Ani_0/MyClan/Progress Bar").GetComponent<UISlider>().value = NetDataManager.Instance.userData.ClanExp / (float)clanLv.need;
         }
         ////////////////////////////////////////////
 

@@ -47,7 +47,7 @@ public class Harkins : Pet
         float damage = m_fWeaponDamage + (m_fWeaponDamage * m_fAddBuffWeaponDamageRate * 0.01f);
         
         // 발싸함 했음..
-        GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false) as GameObject;
+        GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false);
         // The pooled effect serves as a prefab. A new instance is cloned for each shot and is not
         // taken from the pool.
         GameObject o=(GameObject)GameObject.Instantiate(obj);
@@ -146,13 +146,13 @@ public class Harkins : Pet
                 arrowshower=(int)data.BuffValue[i];
 
         if( arrowshower > 1 )
-            width=(data.AtkAngle*2.0f)/(float)(arrowshower-1);
+            width=(data.AtkAngle*2.0f)/(arrowshower-1);
         else
             range=0.0f;
      
         for( int i=0 ; i<arrowshower ; ++i ) {
         
-            GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false) as GameObject;
+            GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false);
             GameObject o=(GameObject)GameObject.Instantiate(obj);
         
             o.transform.position=m_ShotPos.position;    

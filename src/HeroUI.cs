@@ -1144,7 +1144,7 @@ internal class HeroUI : GamePopupUI
 			mUIModel = UIModel.Create();
 			mUIModel.Init(mRotateParentOBJ.GetComponent<UITexture>());
 		}
-		mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
+		mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
 		mUIModel.onComplete = UIModelLoadingComplete;
 		gamemanager.Instance.localplayerparts[0] = NetDataManager.Instance.playCharacter.GloveItemCode;
 		gamemanager.Instance.localplayerparts[1] = NetDataManager.Instance.playCharacter.HeadItemCode;

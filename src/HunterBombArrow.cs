@@ -31,7 +31,7 @@ public class HunterBombArrow : ShotObject
 
     void OnTriggerEnter(Collider col)
     {
-        Actor target = (Actor)col.gameObject.GetComponent<Actor>();
+        Actor target = col.gameObject.GetComponent<Actor>();
         if (target != null)
         {
             if (target.m_hp <= 0)

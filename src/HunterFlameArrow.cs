@@ -123,7 +123,7 @@ public class HunterFlameArrow : MonoBehaviour {
 
     void OnTriggerEnter(Collider col)
     {
-        Actor other = (Actor)col.gameObject.GetComponent<Actor>();
+        Actor other = col.gameObject.GetComponent<Actor>();
         if (other == null)
             return;
         if (other.m_hp <= 0)

@@ -38,7 +38,7 @@ public class HunterShotOBJ : MonoBehaviour
 
     void OnTriggerEnter(Collider col)
     {
-        Actor other = (Actor)col.gameObject.GetComponent<Actor>();
+        Actor other = col.gameObject.GetComponent<Actor>();
         if (other != null)
         {
             if (other.m_hp <= 0)

@@ -185,7 +185,7 @@ public class IOCPClient : MonoBehaviour
 		if(OnConnected() == false)
 		{
 			NetDataManager.Instance.m_ConnectServer = SERVER.NotConnect;
-			BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001), (OkPopupUI.OkPopUpClickOn)delegate(OkPopupUI.Button button)
+			BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100001), delegate(OkPopupUI.Button button)
 			{
 				UnityEngine.Application.Quit();
 			}
@@ -281,7 +281,7 @@ public class IOCPClient : MonoBehaviour
 
 		BiSingleton<UIMgr>.Instance.OnDisConnected();
 		//Open popup.
-		OkPopupUI popup = BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100060), (OkPopupUI.OkPopUpClickOn)OnReconnectPopup);
+		OkPopupUI popup = BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(100060), OnReconnectPopup);
 		//Close tutorial chat if open tutorial.
 		if (TutorialManager.Instance.bTutorialMode == true && TutorialManager.Instance.m_TutorialController != null)
 		{

@@ -47,7 +47,7 @@ public class Ikaile : Pet {
             // The bolt is prepared during the attack wind-up, and onAttack only makes it visible.
             // onAttack expects LightingObj to have been made by an earlier wind-up while
             // m_isLighting was set.
-            LightingObj = BiSingleton<EffectMgr>.Instance.GetEffect("Mage_LightingBolt",true) as GameObject;
+            LightingObj = BiSingleton<EffectMgr>.Instance.GetEffect("Mage_LightingBolt",true);
             lighting ltScript = LightingObj.GetComponent<lighting>();
             ltScript.cSkillDamageInfo = new SkillDamageInfo();
             ltScript.cSkillDamageInfo.Set( data, this.gameObject, this.m_eTeam, damage, this.gameObject.transform.forward );
@@ -85,7 +85,7 @@ public class Ikaile : Pet {
         {
             float damage = m_fWeaponDamage + (m_fWeaponDamage * m_fAddBuffWeaponDamageRate * 0.01f);
 
-            GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false) as GameObject;
+            GameObject obj = BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false);
             GameObject o = (GameObject)GameObject.Instantiate(obj);
             o.transform.position = m_ShotPos.transform.position;
             o.layer = LayerMask.NameToLayer("GoInDungeon");
@@ -132,7 +132,7 @@ public class Ikaile : Pet {
             float damage=(m_fWeaponDamage + (m_fWeaponDamage * m_fAddBuffWeaponDamageRate * 0.01f)) * data.Damage * 0.01f;
         
             {
-                GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false) as GameObject;
+                GameObject obj=BiSingleton<EffectMgr>.Instance.GetEffect("Arrow",false);
                 GameObject o=(GameObject)GameObject.Instantiate(obj);
 
                 o.transform.position=m_ShotPos.transform.position;    

@@ -7,20 +7,20 @@ public class Item
 		// Slots this game has no costume for (Player.LoadParts leaves them empty): past TOTALPARTS.
 		BACK, ARROW }
 	/// <summary>The inventory an item sits in (E_INVEN_REG_TYPE's spelling for the evolution shop).</summary>
-	public enum ItemTab { Warehouse = (int)E_INVEN_REG_TYPE.Inven }
+	public enum ItemTab { Warehouse = E_INVEN_REG_TYPE.Inven }
 	/// <summary>The item grade (the int Item.grade): 1 D .. 6 SS, as GetSpriteNameByGrade reads it.</summary>
 	public enum GradeType { None = 0, D, C, B, A, S, SS }
 
     public bool isCanMake = false;
 		
 
-	public string name = (string)null;
+	public string name = null;
 	public ItemType type;
 	public int id;
-	public string iconfilename = (string)null;
+	public string iconfilename = null;
 	
 	public Parts partstype;
-	public string meshfilename = (string)null;
+	public string meshfilename = null;
 
 	public gamemanager.Job_Type ownerjob;
 	

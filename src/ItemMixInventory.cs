@@ -237,7 +237,7 @@ public class ItemMixInventory : BaseInventory
             invItem.equip = string.Empty;
             invItem.backGround = string.Empty;
 
-            if ((int)item.type == (int)Item.ItemType.Equi)
+            if (item.type == (int)Item.ItemType.Equi)
             {
                 int lv = NetDataManager.Instance.playCharacter.LV;
                 // When the player level is 0, the level label stays empty. Otherwise a red level

@@ -190,7 +190,7 @@ internal class ItemMixUI : GamePopupUI
         Transform Youinventory = transform.FindChild("Itembox2");
         // The inventory component is added at runtime, so Init must run only once per popup
         // instance or a second component would be attached.
-        mInventory = ((GameObject)(Youinventory.gameObject)).AddComponent<ItemMixInventory>();
+        mInventory = Youinventory.gameObject.AddComponent<ItemMixInventory>();
 
         mInventory.AddItemType(Item.ItemType.Equi);
         mInventory.AddItemType(Item.ItemType.Gem);
@@ -308,7 +308,7 @@ internal class ItemMixUI : GamePopupUI
         }
         else
         {
-            OnClickMixSlot(null as GameObject);
+            OnClickMixSlot(null);
         }
         
     }

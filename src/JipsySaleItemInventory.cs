@@ -106,7 +106,7 @@ public class JipsySaleItemInventory : BaseInventory
             }
             else if (mShopType == 1)
             {
-                PetData petdata = DataLoader.m_PetDataList.GetData((int)mInventoryItem[i].ItemCode);
+                PetData petdata = DataLoader.m_PetDataList.GetData(mInventoryItem[i].ItemCode);
 
                 if (petdata != null)
                 {
@@ -389,7 +389,7 @@ public class JipsySaleItemInventory : BaseInventory
 
                     if (item != null)
                     {
-                        if ((int)item.type == (int)Item.ItemType.Equi)
+                        if (item.type == (int)Item.ItemType.Equi)
                         {
                             item_lvl.text = item.limitlevel.ToString();
 
@@ -660,7 +660,7 @@ public class JipsySaleItemInventory : BaseInventory
 			
 			if (itemGrade != null)
 			{
-                PetData petData = DataLoader.m_PetDataList.GetData((int)mInventoryItem[index].ItemCode);
+                PetData petData = DataLoader.m_PetDataList.GetData(mInventoryItem[index].ItemCode);
 
                 if (petData != null)
 				{

@@ -27,7 +27,7 @@ public class Kiris : EnemyPet
             }
             else if (_idx == 2)
             {
-                target = this.attackposition as Transform;
+                target = attackposition;
             }
             else
             {

@@ -92,10 +92,10 @@ public class Krig : EnemyPet
                     {
                         BUFF_STATUS buff = new BUFF_STATUS();
                         buff.goAttacker = this.gameObject;
-                        buff.fLifeTime = (float)cPatnerActiveSkillData.BuffTime[j];
-                        buff.fSkillVal = (float)cPatnerActiveSkillData.BuffValue[j];
+                        buff.fLifeTime = cPatnerActiveSkillData.BuffTime[j];
+                        buff.fSkillVal = cPatnerActiveSkillData.BuffValue[j];
                         buff.eDamageType = (E_DAMAGE_TYPE)cPatnerActiveSkillData.DamageType;
-                        buff.fGapTime = (float)cPatnerActiveSkillData.BuffTic[j];
+                        buff.fGapTime = cPatnerActiveSkillData.BuffTic[j];
                         buff.nSkillID = nSkillID;
                         buff.eType = (E_BUFF_TYPE)cPatnerActiveSkillData.Buff[j];
 

@@ -191,7 +191,7 @@ internal class LevelTraining : GamePopupUI
         }
 
         // The level cap comes from the clan level, not from the character's own table.
-        if ((int)data.MaxCharLv <= targetLevel)
+        if (data.MaxCharLv <= targetLevel)
         {
             BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(0x188CF), null);
             return false;
@@ -214,7 +214,7 @@ internal class LevelTraining : GamePopupUI
             return false;
         }
 
-        if ((int)this.mSelectExpItem.Count == 0)
+        if (mSelectExpItem.Count == 0)
         {
             return false;
         }
@@ -333,13 +333,13 @@ internal class LevelTraining : GamePopupUI
         {
             // Partner EXP uses the same UserLevel table as heroes, indexed by AbilityLV.
             Net.PartnerInfo partner = NetDataManager.Instance.FinePartner(this.mCharacterIDX);
-            UserLevel data = DataLoader.m_UserLevelList.GetData((int)partner.AbilityLV);
+            UserLevel data = DataLoader.m_UserLevelList.GetData(partner.AbilityLV);
             partner.AbilityExp += exp;
             while (partner.AbilityExp >= data.need)
             {
                 partner.AbilityExp -= data.need;
                 partner.AbilityLV++;
-                data = DataLoader.m_UserLevelList.GetData((int)partner.AbilityLV);
+                data = DataLoader.m_UserLevelList.GetData(partner.AbilityLV);
             }
 
             this.mTrainingPetInventory.Reset();

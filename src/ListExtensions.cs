@@ -46,7 +46,7 @@ public static class ListExtensions
 		List<T> list = new List<T>();
 		for (int i = 0; i < source.Count; i++)
 		{
-			T item = (T)((System.ICloneable)source[i]).Clone();
+			T item = (T)source[i].Clone();
 			list.Add(item);
 		}
 		return list;

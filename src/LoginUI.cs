@@ -755,7 +755,7 @@ internal class LoginUI : UIContainer
         else if (PacketCharacterListAns.getid() == packet)
         {
             PacketCashEventReq send = new PacketCashEventReq();
-            send.Type = (byte)1;
+            send.Type = 1;
             send.ItemID = 4001;
             Networker.Instance.mIOCPClient.send(send);
         }

@@ -233,7 +233,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);
@@ -250,7 +250,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);
@@ -265,7 +265,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);
@@ -280,7 +280,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);
@@ -295,7 +295,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);
@@ -310,7 +310,7 @@ public class Mage : Hero {
         Transform[] pos = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effects = gameObject.GetComponent<EffectChild>().effects;
 
-        obj = (GameObject)BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
+        obj = BiSingleton<EffectMgr>.Instance.GetEffect(effects[index], pos[index].position, pos[index].rotation);
         obj.GetComponent<SplashEffect>().cSkillDamageInfo = new SkillDamageInfo();
         float Damage = GetSkillWeaponDamage();
         obj.GetComponent<SplashEffect>().cSkillDamageInfo.Set(m_SkillInfo, this.gameObject, m_eTeam, Damage, gameObject.transform.forward);

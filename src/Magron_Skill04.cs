@@ -46,7 +46,7 @@ public class Magron_Skill04 : MonoBehaviour
 		{
 			// The rate is the skill percentage plus the shooter's buff rate. Example: 100 weapon
 			// with 120+30 gives 150. In this file only the trigger damage is used.
-			m_fDamage = m_GoShooter.GetComponent<Actor>().m_fWeaponDamage*((float)m_MobSkillData.mobskilldata.damagerate+m_GoShooter.GetComponent<Actor>().m_fAddBuffWeaponDamageRate)*0.01f;
+			m_fDamage = m_GoShooter.GetComponent<Actor>().m_fWeaponDamage*(m_MobSkillData.mobskilldata.damagerate+m_GoShooter.GetComponent<Actor>().m_fAddBuffWeaponDamageRate)*0.01f;
 		}
 		else
 		{

@@ -119,7 +119,7 @@ internal class MailUI : GamePopupUI
 
 				obj.transform.parent = listPanel.transform;
 				// Rows are 90 units apart going down, for example row 3 sits at y = -270.
-				obj.transform.localPosition = new Vector3(0, (float)(i * -90), 0);
+				obj.transform.localPosition = new Vector3(0, i * -90, 0);
 				obj.transform.localScale = Vector3.one;
 				// Rows take this popup's layer so the popup's camera draws them and gets their
 				// clicks.
@@ -778,7 +778,7 @@ internal class MailUI : GamePopupUI
 			// not in the table when the mail was opened.
 			if (NetDataManager.Instance.MailreadType == 1 && bYes && mMailItem != null)
 			{
-				if ((int)mMailItem.type == 0)
+				if (mMailItem.type == 0)
 				{
 					Net.PacketInventoryItemListReq _req = new Net.PacketInventoryItemListReq();
 					_req.CharacterIDX = NetDataManager.Instance.playCharacter.CharacterIDX;

@@ -156,7 +156,7 @@ public class MessangerList:InfinityItemBase {
 		transform.FindChild("Label/Lab_Id").GetComponent<UILabel>().text = messengerUI.mInviteList[num].mcaNickname;
 		transform.FindChild("Label/Lab_Count0").GetComponent<UILabel>().text = messengerUI.mInviteList[num].msAccLv.ToString();
 		transform.FindChild("Label/Lab_Count1").GetComponent<UILabel>().text = messengerUI.mInviteList[num].msCharacterLv.ToString();
-		transform.FindChild("Mark").GetComponent<UISprite>().spriteName = UIBehaviour.SetCharSpriteIcon((byte)messengerUI.mInviteList[num].msCharacterJob);
+		transform.FindChild("Mark").GetComponent<UISprite>().spriteName = UIBehaviour.SetCharSpriteIcon(messengerUI.mInviteList[num].msCharacterJob);
 		GameObject Obj_Acc = transform.FindChild("Accept").gameObject;
 		UIEventListenerSM.Get(Obj_Acc).Count = num;
 		GameObject Obj_Rej = transform.FindChild("Reject").gameObject;

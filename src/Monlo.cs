@@ -85,7 +85,7 @@ public class Monlo : Pet
 			
 			Actor actor = null;
 			
-				actor = BiSingleton<ZoneMng>.Instance.GetMinDistanceActor((Actor)this);
+				actor = BiSingleton<ZoneMng>.Instance.GetMinDistanceActor(this);
 			
 			if( actor != null ) 
 			{

@@ -9,7 +9,7 @@ public class NPC : MonoBehaviour
 		NameTag = gameObject.name;
 		gameObject.layer = LayerMask.NameToLayer("NPC");
 
-		CapsuleCollider cc = gameObject.AddComponent<CapsuleCollider>() as CapsuleCollider;
+		CapsuleCollider cc = gameObject.AddComponent<CapsuleCollider>();
 		cc.center = new Vector3(0,1,0);
 	}
 }

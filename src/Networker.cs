@@ -392,7 +392,7 @@ public class Networker : MonoBehaviour
                 BiUtil.DeleteKey("BattleStart");
 
                 // 2 overrides the 0 set above and marks a battle start rather than a reconnect.
-                reqmsg.BattleReConnect = (byte)2;
+                reqmsg.BattleReConnect = 2;
 
                 string gidx = "gidx=" + NetDataManager.Instance.GateWayIDX.ToString();
                 string gname = "gname=" + NetDataManager.Instance.userName;

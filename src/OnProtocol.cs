@@ -1237,17 +1237,17 @@ public class OnProtocol
 		pasiveSkillCode.Add(ansmsg.pasiveSkillCode4);
 
 		List<int> activeSkillLevel = new List<int>();
-		activeSkillLevel.Add((int)ansmsg.activeSkillLv0);
-		activeSkillLevel.Add((int)ansmsg.activeSkillLv1);
-		activeSkillLevel.Add((int)ansmsg.activeSkillLv2);
-		activeSkillLevel.Add((int)ansmsg.activeSkillLv3);
+		activeSkillLevel.Add(ansmsg.activeSkillLv0);
+		activeSkillLevel.Add(ansmsg.activeSkillLv1);
+		activeSkillLevel.Add(ansmsg.activeSkillLv2);
+		activeSkillLevel.Add(ansmsg.activeSkillLv3);
 
 		List<int> pasiveSkillLevel = new List<int>();
-		pasiveSkillLevel.Add((int)ansmsg.passiveSkillLv0);
-		pasiveSkillLevel.Add((int)ansmsg.passiveSkillLv1);
-		pasiveSkillLevel.Add((int)ansmsg.passiveSkillLv2);
-		pasiveSkillLevel.Add((int)ansmsg.passiveSkillLv3);
-		pasiveSkillLevel.Add((int)ansmsg.passiveSkillLv4);
+		pasiveSkillLevel.Add(ansmsg.passiveSkillLv0);
+		pasiveSkillLevel.Add(ansmsg.passiveSkillLv1);
+		pasiveSkillLevel.Add(ansmsg.passiveSkillLv2);
+		pasiveSkillLevel.Add(ansmsg.passiveSkillLv3);
+		pasiveSkillLevel.Add(ansmsg.passiveSkillLv4);
 
 		if (NetDataManager.Instance.myActiveSkillCode.ContainsKey(job))
 		{
@@ -1548,9 +1548,9 @@ public class OnProtocol
 		{
 			// Positions travel as hundredths of a unit in shorts, so x 1234 becomes 12.34; the
 			// height is fixed at 5 because the server sends none.
-			PositionInfo charM = new PositionInfo(ansmsg.chars[i].id, new Vector3((float)ansmsg.chars[i].x / 100.0f,
+			PositionInfo charM = new PositionInfo(ansmsg.chars[i].id, new Vector3(ansmsg.chars[i].x / 100.0f,
 				5.0f, 
-				(float)ansmsg.chars[i].z / 100.0f),
+				ansmsg.chars[i].z / 100.0f),
 				ansmsg.chars[i].angle, ansmsg.chars[i].action);
 
 			// Any unknown player sets a single flag, so at most one town init request is sent for
@@ -1892,8 +1892,8 @@ public class OnProtocol
 				otherPlayer.id = ansmsg.chars[i].characterId;
 				// Other players are placed at height 5.5 from hundredths-scaled positions; already
 				// known IDs are not replaced.
-				otherPlayer.position = new Vector3((float)ansmsg.chars[i].x / 100.0f, 5.5f, (float)ansmsg.chars[i].z / 100.0f);
-				otherPlayer.rot = (float)ansmsg.chars[i].angle;
+				otherPlayer.position = new Vector3(ansmsg.chars[i].x / 100.0f, 5.5f, ansmsg.chars[i].z / 100.0f);
+				otherPlayer.rot = ansmsg.chars[i].angle;
 
 				otherPlayer.custume[0] = ansmsg.chars[i].GloveItemCode;
 				otherPlayer.custume[1] = ansmsg.chars[i].HeadItemCode;
@@ -2327,7 +2327,7 @@ public class OnProtocol
 		tempData.BP = ansmsg.BP;
 
 		NetDataManager.Instance.userData.bp = ansmsg.BP;
-		NetDataManager.Instance.userData.BPTimeSec = (int)ansmsg.BPTime;
+		NetDataManager.Instance.userData.BPTimeSec = ansmsg.BPTime;
 		DateTime dt = DateTime.Now.AddSeconds(ansmsg.BPTime);
 		NetDataManager.Instance.BPRefreshTime = dt;
 
@@ -2361,7 +2361,7 @@ public class OnProtocol
         {
             if (NetDataManager.Instance.questPeerFriendList[i].CoolTime <= 0)
             {
-                NetDataManager.Instance.questPeerUserList.Add((Net.QuestPeerUserList)NetDataManager.Instance.questPeerFriendList[i]);
+                NetDataManager.Instance.questPeerUserList.Add(NetDataManager.Instance.questPeerFriendList[i]);
                 ++highFriendCount;
             }
         }
@@ -2411,7 +2411,7 @@ public class OnProtocol
         {
             if (NetDataManager.Instance.questPeerFriendList[i].CoolTime > 0)
             { 
-                NetDataManager.Instance.questPeerUserList.Add((Net.QuestPeerUserList)NetDataManager.Instance.questPeerFriendList[i]);
+                NetDataManager.Instance.questPeerUserList.Add(NetDataManager.Instance.questPeerFriendList[i]);
             }
         }
 
@@ -2542,7 +2542,7 @@ public class OnProtocol
 		ansmsg.deserialize(msg);
 
 		NetDataManager.Instance.userData.bp = ansmsg.BP;
-		NetDataManager.Instance.userData.BPTimeSec = (int)ansmsg.BPTimeSec;
+		NetDataManager.Instance.userData.BPTimeSec = ansmsg.BPTimeSec;
 		System.DateTime dt = System.DateTime.Now.AddSeconds(ansmsg.BPTimeSec);
 		NetDataManager.Instance.BPRefreshTime = dt;
 		if (NetDataManager.Instance.resetUserInfo != null)
@@ -2558,7 +2558,7 @@ public class OnProtocol
 		Net.PacketWorldBossResultAns ansmsg = new Net.PacketWorldBossResultAns();
 		ansmsg.deserialize(msg);
 
-		NetDataManager.Instance.addPPoint = (int)ansmsg.PPoint;
+		NetDataManager.Instance.addPPoint = ansmsg.PPoint;
 
 		AchieveInfo achieve = AchivementManager.Instance.LoadAchieveData();
 		achieve.WorldBossCnt = AchivementManager.Instance.CheckGroupComplete((int)eAchievment.eA_WorldBossCnt, achieve.WorldBossCnt, 0);
@@ -2596,7 +2596,7 @@ public class OnProtocol
         if(NetDataManager.Instance.curItemID == 4001)
         {
 			NetDataManager.Instance.iSaveNowDay = System.DateTime.Now.Day;
-			NetDataManager.Instance.iPastDay = (int)ansmsg.PastDay;
+			NetDataManager.Instance.iPastDay = ansmsg.PastDay;
 			NetDataManager.Instance.bDailyReward = ansmsg.DailyReward;
 			NetDataManager.Instance.bLastGetDay = ansmsg.LastGetDay;
 
@@ -2620,7 +2620,7 @@ public class OnProtocol
 
 
 			NetDataManager.Instance.iSaveMoreNowDay = System.DateTime.Now.Day;
-			NetDataManager.Instance.iPastMoreDay = (int)ansmsg.PastDay;
+			NetDataManager.Instance.iPastMoreDay = ansmsg.PastDay;
 			NetDataManager.Instance.bDailyMoreReward = ansmsg.DailyReward;
 			NetDataManager.Instance.bLastMoreGetDay = ansmsg.LastGetDay;
 
@@ -2643,7 +2643,7 @@ public class OnProtocol
 			NetDataManager.Instance.bLastMoreGetDay = 0;
 
 			NetDataManager.Instance.iSaveGoldNowDay = System.DateTime.Now.Day;
-			NetDataManager.Instance.iPastGoldDay = (int)ansmsg.PastDay;
+			NetDataManager.Instance.iPastGoldDay = ansmsg.PastDay;
 			NetDataManager.Instance.bDailyGoldReward = ansmsg.DailyReward;
 			NetDataManager.Instance.bLastGoldGetDay = ansmsg.LastGetDay;
 		}
@@ -3074,7 +3074,7 @@ public class OnProtocol
 		List<Net.Quest> dailyQuestList = new List<Net.Quest>();
 		for (int i = 0; i < ansmsg.dailyQuest.Length; i++)
         {
-			dailyQuestList.Add((Net.Quest)ansmsg.dailyQuest[i]);
+			dailyQuestList.Add(ansmsg.dailyQuest[i]);
 		}
 		// Key 5 is replaced with a new list, so clearing the old one first has no other effect.
 		NetDataManager.Instance.m_DicModeQuestList[modeIndex] = dailyQuestList;

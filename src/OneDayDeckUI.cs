@@ -78,7 +78,7 @@ public class OneDayDeckUI : GamePopupUI
 			this.mUIModel.Init(modelTransform.GetComponent<UITexture>());
 		}
 		// The hero model prefab name is the job name with "Dummy" added.
-		this.mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
+		this.mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
 		if (base.transform.FindChild("Itembox1/Model_Status/ModelName/Sprite") != null && base.transform.FindChild("Itembox1/Model_Status/ModelName/Sprite").GetComponent<UISprite>() != null)
 		{
 			base.transform.FindChild("Itembox1/Model_Status/ModelName/Sprite").GetComponent<UISprite>().spriteName = UIBehaviour.SetCharSpriteName(NetDataManager.Instance.playCharacter.Job);
@@ -276,7 +276,7 @@ public class OneDayDeckUI : GamePopupUI
 			UILabel levelLabel = slotObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>();
 			slotObject.transform.FindChild("Lab_Top/Name").GetComponent<UILabel>().text = string.Empty;
 			slotObject.transform.FindChild("Grade").GetComponent<UISprite>().spriteName = string.Empty;
-			iconTexture.mainTexture = (Texture)this.LoadTexture("Icon/NoneIcon");
+			iconTexture.mainTexture = this.LoadTexture("Icon/NoneIcon");
 			if (slotObject.transform.FindChild("ProgressBar/Bar") != null)
 			{
 				slotObject.transform.FindChild("ProgressBar/Bar").gameObject.SetActive(false);
@@ -314,7 +314,7 @@ public class OneDayDeckUI : GamePopupUI
 						{
 							slotObject.transform.FindChild("Lab_Top/Level").GetComponent<UILabel>().text = string.Empty;
 						}
-						iconTexture.mainTexture = (Texture)this.LoadTexture("Icon/" + data.iconFileName);
+						iconTexture.mainTexture = this.LoadTexture("Icon/" + data.iconFileName);
 
 					}
 				}
@@ -522,7 +522,7 @@ public class OneDayDeckUI : GamePopupUI
 		}
 		for (int j = 0; j < savedIdx.Length; j++)
 		{
-			Net.PartnerInfo partnerInfo = NetDataManager.Instance.FinePartner((long)savedIdx[j]);
+			Net.PartnerInfo partnerInfo = NetDataManager.Instance.FinePartner(savedIdx[j]);
 			if (partnerInfo != null)
 			{
 				PetData data = DataLoader.m_PetDataList.GetData(partnerInfo.Code);

@@ -31,9 +31,9 @@ public class P_Garda : EnemyPet
                         {
                             BUFF_STATUS buff = new BUFF_STATUS();
                             buff.goAttacker = this.gameObject;
-                            buff.fLifeTime = (float)cPatnerActiveSkillData.BuffTime[i];
-                            buff.fSkillVal = (float)cPatnerActiveSkillData.BuffValue[i];
-                            buff.fGapTime = (float)cPatnerActiveSkillData.BuffTic[i];
+                            buff.fLifeTime = cPatnerActiveSkillData.BuffTime[i];
+                            buff.fSkillVal = cPatnerActiveSkillData.BuffValue[i];
+                            buff.fGapTime = cPatnerActiveSkillData.BuffTic[i];
                             buff.nSkillID = gamemanager.Instance.GetPetSkill(this.gameObject, 1).id;
                             buff.eType = (E_BUFF_TYPE)cPatnerActiveSkillData.Buff[i];
 

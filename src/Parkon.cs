@@ -124,7 +124,7 @@ public class Parkon : Pet
 			
 			Actor actor = null;
 			
-				actor = BiSingleton<ZoneMng>.Instance.GetMinDistanceActor((Actor)this);
+				actor = BiSingleton<ZoneMng>.Instance.GetMinDistanceActor(this);
 			
 			if( actor != null ) 
 			{

@@ -242,7 +242,7 @@ public class PartnerDetailUI : UIContainer
                 UILabel _Level = _EQ.FindChild("Lab_Top/Level").GetComponent<UILabel>();
                 UILabel _Name = _EQ.FindChild("Lab_Top/Name").GetComponent<UILabel>();
 
-                _Texture.mainTexture = (Texture)LoadTexture("Icon/NoneIcon");
+                _Texture.mainTexture = LoadTexture("Icon/NoneIcon");
                 _Grade.spriteName = string.Empty;
                 _Level.text = string.Empty;
                 _Name.text = string.Empty;
@@ -280,7 +280,7 @@ public class PartnerDetailUI : UIContainer
 					gradeImg0.spriteName = grade;
 					
 					UITexture texture0 = equip0.transform.FindChild("Texture").GetComponent<UITexture>();
-					texture0.mainTexture = (Texture)LoadTexture("Icon/"+item.iconfilename);
+					texture0.mainTexture = LoadTexture("Icon/"+item.iconfilename);
 					
 					// Level text shows "+N" below the cap, "+Max" at the cap, and "+Max" followed
 					// by the excess above it; for example, maxLevel 10 with ItemLV 12 gives
@@ -320,7 +320,7 @@ public class PartnerDetailUI : UIContainer
 					gradeImg1.spriteName = grade;
 					
 					UITexture texture1 = equip1.transform.FindChild("Texture").GetComponent<UITexture>();
-					texture1.mainTexture = (Texture)LoadTexture("Icon/"+item.iconfilename);
+					texture1.mainTexture = LoadTexture("Icon/"+item.iconfilename);
 					
 					if(NetDataManager.Instance.partnerItemList[i].ItemLV != 0)
 					{
@@ -358,7 +358,7 @@ public class PartnerDetailUI : UIContainer
 					gradeImg.spriteName = grade;
 					
 					UITexture texture2 = equip2.transform.FindChild("Texture").GetComponent<UITexture>();
-					texture2.mainTexture = (Texture)LoadTexture("Icon/"+item.iconfilename);
+					texture2.mainTexture = LoadTexture("Icon/"+item.iconfilename);
 					
 					if(NetDataManager.Instance.partnerItemList[i].ItemLV != 0)
 					{
@@ -396,7 +396,7 @@ public class PartnerDetailUI : UIContainer
 					gradeImg.spriteName = grade;
 					
 					UITexture texture3 = equip3.transform.FindChild("Texture").GetComponent<UITexture>();
-					texture3.mainTexture = (Texture)LoadTexture("Icon/"+item.iconfilename);
+					texture3.mainTexture = LoadTexture("Icon/"+item.iconfilename);
 					
 					if(NetDataManager.Instance.partnerItemList[i].ItemLV != 0)
 					{
@@ -804,7 +804,7 @@ public class PartnerDetailUI : UIContainer
 			PatnerActiveSkillData _Data = DataLoader.m_PatnerActiveSkillDataList.GetData(mPetData.SkillID[i], lv);
 			if(_Data != null)
 			{
-				mSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>().mainTexture = (Texture)LoadTexture("Icon/" + _Data.IconName);
+				mSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + _Data.IconName);
 			}
 			else
 			{
@@ -989,7 +989,7 @@ public class PartnerDetailUI : UIContainer
 			PatnerActiveSkillData _Data = DataLoader.m_PatnerActiveSkillDataList.GetData(mPetData.SkillID[i], lv);
 			if(_Data != null)
 			{
-				mSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>().mainTexture = (Texture)LoadTexture("Icon/" + _Data.IconName);
+				mSkillOBJ[i].transform.FindChild("Skill").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + _Data.IconName);
 			}
 			else
 			{
@@ -1240,7 +1240,7 @@ public class PartnerDetailUI : UIContainer
 		}
 		else
 		{
-			OnRecivePacket((int)PacketPartnerEQListAns.getid());
+			OnRecivePacket(PacketPartnerEQListAns.getid());
 		}
 	}
 	
@@ -1291,7 +1291,7 @@ public class PartnerDetailUI : UIContainer
 				Networker.Instance.mIOCPClient.send(packets);
 			}
 		}
-		else if(packet == (int)PacketPartnerSkillLvUpAns.getid())
+		else if(packet == PacketPartnerSkillLvUpAns.getid())
 		{
 			// Takes the partner again from the shared data after a level-up answer. If its level
 			// still equals the one saved when sending, the cached value has not changed yet; in
@@ -1302,7 +1302,7 @@ public class PartnerDetailUI : UIContainer
 			if(mPartener.SkillLV[selectskill_idx] == mLocalSkillLevel)
 				{
 				short tempLV = (short)(mLocalSkillLevel+1);
-				mPartener.SkillLV[selectskill_idx] = (short)tempLV;
+				mPartener.SkillLV[selectskill_idx] = tempLV;
 			}
 
 			ResetInfoLabel();

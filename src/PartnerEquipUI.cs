@@ -809,12 +809,12 @@ internal class PartnerEquipUI : GamePopupUI
         gamemanager.Instance.itemlist.TryGetValue(invenItem.code, out itemData);
         if ((petData != null) && (itemData != null))
         {
-            if ((petData.Grade <= 4) && ((int)itemData.grade > 4))
+            if ((petData.Grade <= 4) && (itemData.grade > 4))
             {
                 BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(201124), null);
                 return;
             }
-            if ((petData.Grade <= 5) && ((int)itemData.grade > 5))
+            if ((petData.Grade <= 5) && (itemData.grade > 5))
             {
                 BiSingleton<UIMgr>.Instance.OpenOKPopup(BiLocalization.Get(201125), null);
                 return;
@@ -848,7 +848,7 @@ internal class PartnerEquipUI : GamePopupUI
 		}
 
 		int ownerJob = 0;
-		byte parts = (byte)UIBehaviour.maxInvenCount;
+		byte parts = maxInvenCount;
 		switch (selectItem.type)
 		{
 			case Item.ItemType.Equi:
@@ -1096,7 +1096,7 @@ internal class PartnerEquipUI : GamePopupUI
 		long needExp = DataLoader.m_UserLevelList.GetData(infoData.AbilityLV).need;
 		transform.FindChild("Itembox1/ProgressBar/Label").GetComponent<UILabel>().text = exp.ToString() + "/" + needExp.ToString();
 
-		float value = (float)exp / (float)needExp;
+		float value = exp / (float)needExp;
 
 		transform.FindChild("Itembox1/ProgressBar/Bar").GetComponent<UISlider>().value = value;
 

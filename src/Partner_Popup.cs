@@ -851,7 +851,7 @@ public class Partner_Popup : BaseController {
 
         PetData PD = DataLoader.m_PetDataList.GetData(partnerInfo.Code);
 
-        pet.Init(PD, (int)partnerInfo.AbilityLV, partnerInfo.IDX);
+        pet.Init(PD, partnerInfo.AbilityLV, partnerInfo.IDX);
         int viewLv = partnerInfo.AbilityLV;
         transform.FindChild("AniPanel/LabelPanel/AbllityLv").GetComponent<UILabel>().text = viewLv.ToString();
 

@@ -69,7 +69,7 @@ public class Pet : Player
         {
             // Defence becomes a percentage that falls as attacker level rises. Example: def 5000
             // against a level-10 attacker gives 5000/(5000+5000+5000)=0.333, which is 33.3%.
-            deffenceratio = m_fDefence / (500f * ((float)goAttacker.GetComponent<Actor>().m_Level) + m_fDefence + 5000f);
+            deffenceratio = m_fDefence / (500f * goAttacker.GetComponent<Actor>().m_Level + m_fDefence + 5000f);
             deffenceratio *= 100f;
             // Each level the attacker has above the pet removes 2 points of defence percentage.
             // The difference is capped at 20 levels, so at most 40 points. A lower-level attacker
@@ -134,7 +134,7 @@ public class Pet : Player
 
         // Crit chance loses 3 points for each level the attacker has above the pet, with no cap.
         // It is read from Actor without a null check, so goAttacker must carry an Actor here.
-        float crirate = (goAttacker.GetComponent<Actor>().m_CriticalChance - ((int)(goAttacker.GetComponent<Actor>().m_Level - m_Level) * 3));
+        float crirate = (goAttacker.GetComponent<Actor>().m_CriticalChance - ((goAttacker.GetComponent<Actor>().m_Level - m_Level) * 3));
         if (eEffectType != null)
         {
             for (int i = 0; i < SkillData.MAX_SKILL_EFFECT; ++i)
@@ -190,32 +190,32 @@ public class Pet : Player
                 // applied one after the other. Example: 40% defence and 50 resistance turn 100
                 // into 80, then 40.
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)colddef) * 0.01f;
+                damage -= damage * colddef * 0.01f;
                 break;
 
             case E_DAMAGE_TYPE.Fire:
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)firedef) * 0.01f;
+                damage -= damage * firedef * 0.01f;
                 break;
 
             case E_DAMAGE_TYPE.Thunder:
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)thunderdef) * 0.01f;
+                damage -= damage * thunderdef * 0.01f;
                 break;
 
             case E_DAMAGE_TYPE.Poison:
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)poisondef) * 0.01f;
+                damage -= damage * poisondef * 0.01f;
                 break;
 
             case E_DAMAGE_TYPE.Dark:
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)darkdef) * 0.01f;
+                damage -= damage * darkdef * 0.01f;
                 break;
 
             case E_DAMAGE_TYPE.Holy:
                 damage -= damage * (deffenceratio * 0.5f) * 0.01f;
-                damage -= damage * ((float)holydef) * 0.01f;
+                damage -= damage * holydef * 0.01f;
                 break;
         }
 
@@ -1523,7 +1523,7 @@ public class Pet : Player
         {
             if (gamemanager.Instance.m_ResLevelUp != null)
             {
-                LevelUpEffect = ((UnityEngine.Object)Instantiate(gamemanager.Instance.m_ResLevelUp)) as GameObject;
+                LevelUpEffect = Instantiate(gamemanager.Instance.m_ResLevelUp) as GameObject;
             }
 
             LevelUpEffect.layer = LayerMask.NameToLayer("GoInDungeon");

@@ -279,7 +279,7 @@ public class PetAI : MonoBehaviour {
         float distance = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
 
         for (int i = 1; i < m_targets_visible.Count; i++) {
-            tar = (Vector3)m_targets_visible[i].transform.position - pos;
+            tar = m_targets_visible[i].transform.position - pos;
             float dist = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
             if (dist < distance) {
                 minTargets = m_targets_visible[i];
@@ -314,14 +314,14 @@ public class PetAI : MonoBehaviour {
         GameObject minTargets = m_targets_visible[0];
 
         // Every candidate is measured from the parent when one exists, otherwise from the pet.
-        Vector3 tar = (Vector3)minTargets.transform.position - (parent != null ? parent.transform.position : transform.position);
+        Vector3 tar = minTargets.transform.position - (parent != null ? parent.transform.position : transform.position);
         float distance = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
 
         for (int i = 1; i < m_targets_visible.Count; i++) {
             if (parent != null)
-                tar = (Vector3)m_targets_visible[i].transform.position - parent.transform.position;
+                tar = m_targets_visible[i].transform.position - parent.transform.position;
             else
-                tar = (Vector3)m_targets_visible[i].transform.position - transform.position; ;
+                tar = m_targets_visible[i].transform.position - transform.position; ;
             float dist = Mathf.Sqrt(tar.x * tar.x + tar.y * tar.y + tar.z * tar.z);
             if (dist < distance) {
                 minTargets = m_targets_visible[i];
@@ -370,7 +370,7 @@ public class PetAI : MonoBehaviour {
         if (VisibleTargets.Count == 0) return null;
 
         for (int i = 0; i < VisibleTargets.Count; i++) {
-            Vector3 tar = (Vector3)VisibleTargets[i].transform.position - transform.position;
+            Vector3 tar = VisibleTargets[i].transform.position - transform.position;
             float distance = Mathf.Sqrt(tar.x * tar.x + tar.z * tar.z);
             // attackrange[0] and attackrange[1] bound a ring, so a skill fires only on a target
             // between the inner and outer distance. The pet turns to face the first such target.

@@ -130,7 +130,7 @@ public class PetAI2 : MonoBehaviour {
 			if(petCnt >= 4) {
 				int raim = petCnt / 4;
 				petCnt %= 4;
-				gap += 1.2f * (float)raim;
+				gap += 1.2f * raim;
 			}
 			Vector3 len = -m_target.transform.forward * gap;
 			Vector3 targetPos = m_target.transform.position + len;

@@ -673,7 +673,7 @@ public class Player : Actor
         _pathcount = 0;
         // 255 is the area mask passed to the path search. _path.corners is then followed corner by
         // corner in Update.
-        NavMesh.CalculatePath(transform.position, (Vector3)playermoveto, 255, _path);
+        NavMesh.CalculatePath(transform.position, playermoveto, 255, _path);
         _pathcount = 0;
     }
 
@@ -2171,7 +2171,7 @@ public class Player : Actor
         {
             // An effect slot is skipped only when both its type is 0 and its lifetime is not
             // positive.
-            if ((int)(cSkillInfo.eEffectType[i]) == 0 &&
+            if (cSkillInfo.eEffectType[i] == 0 &&
                 cSkillInfo.nEffectLifeTime[i] <= 0.0f)
             {
                 continue;
@@ -2223,18 +2223,18 @@ public class Player : Actor
         // Builds a status from the job table at the current level, in raw form rather than divided
         // by 100. CalcAbility later divides it by 100, so these table values are expected to use
         // the same scale as server values.
-        m_CharacterStatus.Str = (int)m_CharStatusData.Ability[0];
-        m_CharacterStatus.Str += (int)(m_CharStatusData.StrengthIncPerLevel * m_Level);
-        m_CharacterStatus.Dex = (int)m_CharStatusData.Ability[1];
-        m_CharacterStatus.Dex += (int)(m_CharStatusData.AgilityIncPerLevel * m_Level);
-        m_CharacterStatus.Vit = (int)m_CharStatusData.Ability[2];
-        m_CharacterStatus.Vit += (int)(m_CharStatusData.VitalityIncPerLevel * m_Level);
-        m_CharacterStatus.Int = (int)m_CharStatusData.Ability[3];
-        m_CharacterStatus.Int += (int)(m_CharStatusData.IntelligencIncPerLevel * m_Level);
+        m_CharacterStatus.Str = m_CharStatusData.Ability[0];
+        m_CharacterStatus.Str += m_CharStatusData.StrengthIncPerLevel * m_Level;
+        m_CharacterStatus.Dex = m_CharStatusData.Ability[1];
+        m_CharacterStatus.Dex += m_CharStatusData.AgilityIncPerLevel * m_Level;
+        m_CharacterStatus.Vit = m_CharStatusData.Ability[2];
+        m_CharacterStatus.Vit += m_CharStatusData.VitalityIncPerLevel * m_Level;
+        m_CharacterStatus.Int = m_CharStatusData.Ability[3];
+        m_CharacterStatus.Int += m_CharStatusData.IntelligencIncPerLevel * m_Level;
         m_CharacterStatus.MoveSpeed = 4;
-        m_CharacterStatus.KnockDist = (int)m_CharStatusData.Ability[4];
-        m_CharacterStatus.DownPW = (int)m_CharStatusData.Ability[5];
-        m_CharacterStatus.Wgt = (int)m_CharStatusData.Weight;
+        m_CharacterStatus.KnockDist = m_CharStatusData.Ability[4];
+        m_CharacterStatus.DownPW = m_CharStatusData.Ability[5];
+        m_CharacterStatus.Wgt = m_CharStatusData.Weight;
         m_CharacterStatus.Dodge = 0;
         m_CharacterStatus.BlowChance = m_CharStatusData.BlowChance;
         m_CharacterStatus.StunP = (short)m_CharStatusData.Ability[6];
@@ -2292,7 +2292,7 @@ public class Player : Actor
             {
                 continue;
             }
-            gamemanager.Instance.LocalFriendPlayer.m_PassiveSkill.Add((int)NetDataManager.Instance.frienddata.passiveskills[i]);
+            gamemanager.Instance.LocalFriendPlayer.m_PassiveSkill.Add(NetDataManager.Instance.frienddata.passiveskills[i]);
         }
         gamemanager.Instance.SortFriendSkill(gamemanager.Instance.LocalFriendPlayer.gameObject);
 

@@ -105,7 +105,7 @@ public class PlayerBinaryData
 
 		// The old format keeps atk, def and hp as fractions; ×100 into ushort, so 1.25 becomes
 		// 125.
-		userData = new CharacterBinaryData((int)data.job, (int)data.lv);
+		userData = new CharacterBinaryData(data.job, data.lv);
 		userData.Atk = (ushort)(data.atk * 100);
 		userData.Def = (ushort)(data.def * 100);
 		userData.HP = (ushort)(data.hp * 100);

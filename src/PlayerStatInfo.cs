@@ -90,27 +90,27 @@ public class PlayerStatInfo
 
 		// Str, Dex, Vit and Int are assigned here, replacing any gem amounts added above; level 1
 		// yields the base Ability value alone.
-		result.Str = (int)(cdata.Ability[0] * 100) + (int)(cdata.StrengthIncPerLevel * (level-1) * 100);
-		result.Dex = (int)(cdata.Ability[1] * 100) + (int)(cdata.AgilityIncPerLevel * (level-1) * 100);
-		result.Vit = (int)(cdata.Ability[2] * 100) + (int)(cdata.VitalityIncPerLevel * (level-1) * 100);
-		result.Int = (int)(cdata.Ability[3] * 100) + (int)(cdata.IntelligencIncPerLevel * (level-1) * 100);
+		result.Str = cdata.Ability[0] * 100 + cdata.StrengthIncPerLevel * (level-1) * 100;
+		result.Dex = cdata.Ability[1] * 100 + cdata.AgilityIncPerLevel * (level-1) * 100;
+		result.Vit = cdata.Ability[2] * 100 + cdata.VitalityIncPerLevel * (level-1) * 100;
+		result.Int = cdata.Ability[3] * 100 + cdata.IntelligencIncPerLevel * (level-1) * 100;
 		
 		
 		
-		result.Fre = (int)(cdata.Ability[10] * 100);
-		result.Ire = (int)(cdata.Ability[11] * 100);
-		result.Tre = (int)(cdata.Ability[12] * 100);
-		result.Pre = (int)(cdata.Ability[13] * 100);
-		result.Hre = (int)(cdata.Ability[14] * 100);
-		result.Dre = (int)(cdata.Ability[15] * 100);
-		result.KnockDist = (int)(cdata.Ability[4]*100);
-		result.DownPW = (int)(cdata.Ability[5]*100);
-		result.Wgt = (int)(cdata.Weight * 100);
+		result.Fre = cdata.Ability[10] * 100;
+		result.Ire = cdata.Ability[11] * 100;
+		result.Tre = cdata.Ability[12] * 100;
+		result.Pre = cdata.Ability[13] * 100;
+		result.Hre = cdata.Ability[14] * 100;
+		result.Dre = cdata.Ability[15] * 100;
+		result.KnockDist = cdata.Ability[4]*100;
+		result.DownPW = cdata.Ability[5]*100;
+		result.Wgt = cdata.Weight * 100;
 		result.BlowChance = cdata.BlowChance*100;
-		result.StunP = (int)(cdata.Ability[6]*100);
-		result.KnocP = (int)(cdata.Ability[7]*100);
-		result.PoisP = (int)(cdata.Ability[8]*100);
-		result.PearP = (int)(cdata.Ability[9]*100);
+		result.StunP = cdata.Ability[6]*100;
+		result.KnocP = cdata.Ability[7]*100;
+		result.PoisP = cdata.Ability[8]*100;
+		result.PearP = cdata.Ability[9]*100;
 		
 		// Atk and Def already hold item and gem amounts ×100.
 		result.HP *=100;

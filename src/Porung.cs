@@ -65,7 +65,7 @@ public class Porung : EnemyPet {
 			{                
 				
 				// Each passive skill found adds one more child effect named "passive".
-				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect( "Pet_Porung_skill03_ready_01", true) as GameObject;
+				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect( "Pet_Porung_skill03_ready_01", true);
 				effect.name = "passive";
 				effect.transform.parent = gameObject.transform;
 				effect.transform.localPosition = new Vector3(0, 0.2f, 0);

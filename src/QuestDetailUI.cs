@@ -429,7 +429,7 @@ public class QuestDetailUI : GamePopupUI
 			}
 			else
 			{
-				this.OnRecivePacket((int)Net.PacketQuestGetPeerListAns.getid());
+				this.OnRecivePacket(Net.PacketQuestGetPeerListAns.getid());
 			}
 		}
 		else if (name == "MainTab")
@@ -485,7 +485,7 @@ public class QuestDetailUI : GamePopupUI
 			if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.ELITE)
 			{
 				Net.Quest quest2 = NetDataManager.Instance.findquest(this.m_SelQuestID);
-				this.RaidStart((int)quest2.ClearCnt);
+				this.RaidStart(quest2.ClearCnt);
 			}
 			else if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.DUNGEON)
 			{
@@ -510,7 +510,7 @@ public class QuestDetailUI : GamePopupUI
 		Net.Quest quest = NetDataManager.Instance.findquest(this.m_SelQuestID);
 		if (quest != null)
 		{
-			ChargeCostData chargeCost = ChargeCostTable.GetChargeCost(E_CHARGE_COST_TYPE.InitElite, (int)(quest.ChargeCnt + 1));
+			ChargeCostData chargeCost = ChargeCostTable.GetChargeCost(E_CHARGE_COST_TYPE.InitElite, quest.ChargeCnt + 1);
 			int cubicCost = 0;
 			if (chargeCost != null)
 			{
@@ -1098,7 +1098,7 @@ public class QuestDetailUI : GamePopupUI
 		{
 			obj.transform.FindChild("LabelPanel/Count").gameObject.SetActive(true);
 			// Elite rows show the remaining attempts capped at 3.
-			obj.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, (int)serverData.ClearCnt));
+			obj.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, serverData.ClearCnt));
 		}
 		else
 		{
@@ -1203,7 +1203,7 @@ public class QuestDetailUI : GamePopupUI
 				base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/BuyRaidCost").gameObject.SetActive(true);
 				base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/QuestStartTogether").gameObject.SetActive(false);
 			}
-			base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/Raid1/Count").GetComponent<UILabel>().text = "X" + Mathf.Min(3, (int)quest.ClearCnt);
+			base.transform.FindChild("PopupPanel/QuestDetailPanel/BtnPanel/Raid1/Count").GetComponent<UILabel>().text = "X" + Mathf.Min(3, quest.ClearCnt);
 		}
 		if (this.subTabState == 0)
 		{
@@ -1272,7 +1272,7 @@ public class QuestDetailUI : GamePopupUI
 			if (gamemanager.Instance.m_eGameMode == E_GAME_MODE.ELITE)
 			{
 				discripPanel.transform.FindChild("LabelPanel/Count").gameObject.SetActive(true);
-				discripPanel.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, (int)quest.ClearCnt));
+				discripPanel.transform.FindChild("LabelPanel/Count").GetComponent<UILabel>().text = string.Format("남아있는 기회 {0} / 3", Mathf.Min(3, quest.ClearCnt));
 			}
 			else
 			{
@@ -1538,7 +1538,7 @@ public class QuestDetailUI : GamePopupUI
 		QuestDetailUI.mUIModel.Init(previewPanel.GetComponent<UITexture>());
 		// The model prefab name is built from the job name plus "Dummy", so job must be a valid
 		// index into jobname.
-		QuestDetailUI.mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)_PlayerBinaryInfo.job] + "Dummy", "freecycle01", characterListCharacterInfo);
+		QuestDetailUI.mUIModel.MakeUserChar(gamemanager.Instance.jobname[_PlayerBinaryInfo.job] + "Dummy", "freecycle01", characterListCharacterInfo);
 	}
 
 	/// <summary>
@@ -1562,7 +1562,7 @@ public class QuestDetailUI : GamePopupUI
 			{
 				GameObject userRow = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainMenu/Quest/UserList"));
 				userRow.transform.parent = userListPanel.transform;
-				userRow.transform.localPosition = new Vector3(0f, (float)(i * -66), 0f);
+				userRow.transform.localPosition = new Vector3(0f, i * -66, 0f);
 				userRow.transform.localScale = Vector3.one;
 				BiUtil.LayerChange(userRow.transform, LayerMask.LayerToName(base.gameObject.layer));
 				userRow.name = "UserList";
@@ -1738,9 +1738,9 @@ public class QuestDetailUI : GamePopupUI
 			}
 			gamemanager.Instance.currentQuest = data;
 			Networker.Instance.sendinitposition = false;
-			UserLevel data2 = DataLoader.m_UserLevelList.GetData((int)NetDataManager.Instance.playCharacter.LV);
-			DungeonPlayInfo.m_CharLevel = (int)NetDataManager.Instance.playCharacter.LV;
-			DungeonPlayInfo.m_BaseCharExp = (int)NetDataManager.Instance.playCharacter.EXP;
+			UserLevel data2 = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.playCharacter.LV);
+			DungeonPlayInfo.m_CharLevel = NetDataManager.Instance.playCharacter.LV;
+			DungeonPlayInfo.m_BaseCharExp = NetDataManager.Instance.playCharacter.EXP;
 			DungeonPlayInfo.m_MaxCharExp = data2.need;
 			if (this.currentLevel == 98)
 			{
@@ -1770,7 +1770,7 @@ public class QuestDetailUI : GamePopupUI
 			{
 				// The continue count is how many runs the current stamina covers. For example, 50
 				// stamina at an apCost of 6 gives 8.
-				gamemanager.Instance.continueCount = NetDataManager.Instance.userData.ap / (int)data.apCost;
+				gamemanager.Instance.continueCount = NetDataManager.Instance.userData.ap / data.apCost;
 			}
 			else
 			{
@@ -1823,10 +1823,10 @@ public class QuestDetailUI : GamePopupUI
 		int needPartnerSlots = raidCount * 1;
 		// The table's apCost is only a fallback. The server's per-quest APCost replaces it
 		// whenever that quest is known.
-		int needAp = raidCount * (int)data.apCost;
+		int needAp = raidCount * data.apCost;
 		if (quest != null)
 		{
-			needAp = raidCount * (int)quest.APCost;
+			needAp = raidCount * quest.APCost;
 		}
 		// Free bag space is the bag maximum minus the items held under inventory type 1, so that
 		// list must already be loaded.

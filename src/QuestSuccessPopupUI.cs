@@ -330,29 +330,29 @@ class QuestSuccessPopupUI : UIContainer
 			CharExp = temp.CharExp;
 
 			Item tempItem1 = null;
-			if(gamemanager.Instance.itemlist.ContainsKey((int)temp.RewardItem1))
+			if(gamemanager.Instance.itemlist.ContainsKey(temp.RewardItem1))
 			{
-				tempItem1 = gamemanager.Instance.itemlist[(int)temp.RewardItem1];
+				tempItem1 = gamemanager.Instance.itemlist[temp.RewardItem1];
 			}
 			Item tempItem2 = null;
-			if(gamemanager.Instance.itemlist.ContainsKey((int)temp.RewardItem2))
+			if(gamemanager.Instance.itemlist.ContainsKey(temp.RewardItem2))
 			{
-				tempItem2 = gamemanager.Instance.itemlist[(int)temp.RewardItem2];
+				tempItem2 = gamemanager.Instance.itemlist[temp.RewardItem2];
 			}
 			Item tempItem3 = null;
-			if(gamemanager.Instance.itemlist.ContainsKey((int)temp.RewardItem3))
+			if(gamemanager.Instance.itemlist.ContainsKey(temp.RewardItem3))
 			{
-				tempItem3 = gamemanager.Instance.itemlist[(int)temp.RewardItem3];
+				tempItem3 = gamemanager.Instance.itemlist[temp.RewardItem3];
 			}
 			Item tempItem4 = null;
-			if(gamemanager.Instance.itemlist.ContainsKey((int)temp.RewardItem4))
+			if(gamemanager.Instance.itemlist.ContainsKey(temp.RewardItem4))
 			{
-				tempItem4 = gamemanager.Instance.itemlist[(int)temp.RewardItem4];
+				tempItem4 = gamemanager.Instance.itemlist[temp.RewardItem4];
 			}
 			Item tempItem5 = null;
-			if(gamemanager.Instance.itemlist.ContainsKey((int)temp.RewardItem5))
+			if(gamemanager.Instance.itemlist.ContainsKey(temp.RewardItem5))
 			{
-				tempItem5 = gamemanager.Instance.itemlist[(int)temp.RewardItem5];
+				tempItem5 = gamemanager.Instance.itemlist[temp.RewardItem5];
 			}
 
 			if(tempItem1 != null)
@@ -713,8 +713,8 @@ class QuestSuccessPopupUI : UIContainer
 		{
 			if(NetDataManager.Instance.frienddata.activeskills[j] != 0)
 			{
-				int skillid = (int)NetDataManager.Instance.frienddata.activeskills[j];
-				skillinfo sinfo = (skillinfo)DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)NetDataManager.Instance.frienddata.job, skillid) as skillinfo;
+				int skillid = NetDataManager.Instance.frienddata.activeskills[j];
+				skillinfo sinfo = DataLoader.m_CharacterSkill.GetSkillInfo((gamemanager.Job_Type)NetDataManager.Instance.frienddata.job, skillid);
 				
 				if(sinfo == null)
 				{
@@ -757,7 +757,7 @@ class QuestSuccessPopupUI : UIContainer
 				GameObject obj = (GameObject)Instantiate(Resources.Load("UIRenewal/UserSelectList"));
 				
 				obj.transform.parent = UserObj.transform;
-				obj.transform.localPosition = new Vector3(0, (float)(i * -103), 0) ;
+				obj.transform.localPosition = new Vector3(0, i * -103, 0) ;
 				obj.transform.localScale = Vector3.one;
 				
 				BiUtil.LayerChange(obj.transform, LayerMask.LayerToName(gameObject.layer));
@@ -855,7 +855,7 @@ class QuestSuccessPopupUI : UIContainer
 				if(temp != null)
 				{
 					//캐릭터 경험치바
-					Char.transform.FindChild("ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.playCharacter.EXP / (float)temp.need;
+					Char.transform.FindChild("ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.playCharacter.EXP / (float)temp.need;
 
 					// Tutorial step 3 always shows character level 1.
 					if(TutorialManager.Instance.bTutorialMode && TutorialManager.Instance.Step == 3)
@@ -997,7 +997,7 @@ class QuestSuccessPopupUI : UIContainer
 						beforePetLv4 = temp2.AbilityLV;
 					}
 
-					transform.FindChild("AniPanel/Model/Model" + (i+1) + "/ExpBar").GetComponent<UISlider>().value = (float)temp2.AbilityExp / (float)maxExpupdata.need;
+					transform.FindChild("AniPanel/Model/Model" + (i+1) + "/ExpBar").GetComponent<UISlider>().value = temp2.AbilityExp / (float)maxExpupdata.need;
 
 				}
 				else
@@ -1017,7 +1017,7 @@ class QuestSuccessPopupUI : UIContainer
 		
 		if(maxExpupdata != null)
 		{
-			expbar.value = (float)NetDataManager.Instance.userData.ClanExp / (float)maxExpupdata.need;
+			expbar.value = NetDataManager.Instance.userData.ClanExp / (float)maxExpupdata.need;
 		}
 	}
 	
@@ -1027,7 +1027,7 @@ class QuestSuccessPopupUI : UIContainer
 		
 		if(maxExpupdata != null)
 		{
-			transform.FindChild("AniPanel/Model/Model0/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.playCharacter.EXP / (float)maxExpupdata.need;
+			transform.FindChild("AniPanel/Model/Model0/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.playCharacter.EXP / (float)maxExpupdata.need;
 		}
 	}
 
@@ -1041,25 +1041,25 @@ class QuestSuccessPopupUI : UIContainer
 		{
 			UserLevel maxExpupdata = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.packetRewardAns.PetAbilityLv_1);
 
-			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_1 / (float)maxExpupdata.need;
+			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_1 / (float)maxExpupdata.need;
 		}
 		else if(petNum == 2)
 		{
 			UserLevel maxExpupdata = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.packetRewardAns.PetAbilityLv_2);
 			
-			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_2 / (float)maxExpupdata.need;
+			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_2 / (float)maxExpupdata.need;
 		}
 		else if(petNum == 3)
 		{
 			UserLevel maxExpupdata = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.packetRewardAns.PetAbilityLv_3);
 			
-			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_3 / (float)maxExpupdata.need;
+			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_3 / (float)maxExpupdata.need;
 		}
 		else if(petNum == 4)
 		{
 			UserLevel maxExpupdata = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.packetRewardAns.PetAbilityLv_4);
 			
-			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_4 / (float)maxExpupdata.need;
+			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_4 / (float)maxExpupdata.need;
 		}
 	}
 
@@ -1518,7 +1518,7 @@ class QuestSuccessPopupUI : UIContainer
 			else
 			{
 				ClanLevel maxExpupdata = DataLoader.m_ClanLevelList.GetData(NetDataManager.Instance.userData.ClanLV);	
-				targetValue = (float)NetDataManager.Instance.userData.ClanExp / (float)maxExpupdata.need;
+				targetValue = NetDataManager.Instance.userData.ClanExp / (float)maxExpupdata.need;
 			}
 			
 			StartCoroutine(ClanExpMove());
@@ -1542,7 +1542,7 @@ class QuestSuccessPopupUI : UIContainer
 			else
 			{
 				UserLevel maxExpupdata = DataLoader.m_UserLevelList.GetData(NetDataManager.Instance.playCharacter.LV);	
-				ChartargetValue = (float)NetDataManager.Instance.playCharacter.EXP / (float)maxExpupdata.need;
+				ChartargetValue = NetDataManager.Instance.playCharacter.EXP / (float)maxExpupdata.need;
 			}
 			
 			StartCoroutine(CharExpMove());
@@ -1850,7 +1850,7 @@ class QuestSuccessPopupUI : UIContainer
 				}
 				else
 				{
-					targetValue = expbar.value = (float)NetDataManager.Instance.userData.ClanExp / (float)nextLevel.need;
+					targetValue = expbar.value = NetDataManager.Instance.userData.ClanExp / (float)nextLevel.need;
 				}
 
 				// The bar is reset to empty after the target is chosen, so each new level fills
@@ -1900,7 +1900,7 @@ class QuestSuccessPopupUI : UIContainer
 				}
 				else
 				{
-					ChartargetValue = transform.FindChild("AniPanel/Model/Model0/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.playCharacter.EXP / (float)nextLevel.need;
+					ChartargetValue = transform.FindChild("AniPanel/Model/Model0/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.playCharacter.EXP / (float)nextLevel.need;
 				}
 				
 				transform.FindChild("AniPanel/Model/Model0/ExpBar").GetComponent<UISlider>().value = 0.0f;
@@ -1954,7 +1954,7 @@ class QuestSuccessPopupUI : UIContainer
 			{
 				// The final partial ratio uses the need of the pet's level before it is written
 				// back, because temp.AbilityLV is not updated until the count reaches zero.
-				PettargetValue = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_1 / (float)maxExpupdata.need;
+				PettargetValue = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_1 / (float)maxExpupdata.need;
 			}
 			
 			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = 0.0f;
@@ -1995,7 +1995,7 @@ class QuestSuccessPopupUI : UIContainer
 			}
 			else
 			{
-				PettargetValue2 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_2 / (float)maxExpupdata.need;
+				PettargetValue2 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_2 / (float)maxExpupdata.need;
 			}
 			
 			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = 0.0f;
@@ -2036,7 +2036,7 @@ class QuestSuccessPopupUI : UIContainer
 			}
 			else
 			{
-				PettargetValue3 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_3 / (float)maxExpupdata.need;
+				PettargetValue3 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_3 / (float)maxExpupdata.need;
 			}
 			
 			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = 0.0f;
@@ -2077,7 +2077,7 @@ class QuestSuccessPopupUI : UIContainer
 			}
 			else
 			{
-				PettargetValue4 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.packetRewardAns.PetExp_4 / (float)maxExpupdata.need;
+				PettargetValue4 = transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = NetDataManager.Instance.packetRewardAns.PetExp_4 / (float)maxExpupdata.need;
 			}
 			
 			transform.FindChild("AniPanel/Model/Model" + petNum + "/ExpBar").GetComponent<UISlider>().value = 0.0f;

@@ -408,7 +408,7 @@ public class QuestUI : GamePopupUI {
                     strFile += "_DE";
                     break;
             }
-            clear.gameObject.GetComponent<UITexture>().mainTexture = (Texture)LoadTexture("Icon/" + strFile);
+            clear.gameObject.GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + strFile);
         }
 
         base.OnTranslation();
@@ -505,7 +505,7 @@ public class QuestUI : GamePopupUI {
                 childItem.gameObject.SetActive(true); // 아이템 보여주기.
                 UIEventListenerSM.Get(childItem.gameObject).onClick = OnClick;
                 Item _item = gamemanager.Instance.itemlist[QuestDataClient.m_reward[i]];
-                childItem.FindChild("Texture").GetComponent<UITexture>().mainTexture = (Texture)LoadTexture("Icon/" + _item.iconfilename);
+                childItem.FindChild("Texture").GetComponent<UITexture>().mainTexture = LoadTexture("Icon/" + _item.iconfilename);
             }
         }
 

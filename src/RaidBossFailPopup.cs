@@ -139,7 +139,7 @@ public class RaidBossFailPopup : UIContainer
 	{
 		// Integer hp is cast to float before dividing so the bar is fractional, e.g. 250 of 1000
 		// gives 0.25.
-		go.transform.FindChild("Status/Bar").GetComponent<UISlider>().value = (float)enemy.m_hp/enemy.m_fullhp;
+		go.transform.FindChild("Status/Bar").GetComponent<UISlider>().value = enemy.m_hp/enemy.m_fullhp;
 		go.transform.FindChild("Status/Lab_Boss").GetComponent<UILabel>().text = enemy.m_Data.name;
 	}
 	public void ResetDamageRateRank()
@@ -153,7 +153,7 @@ public class RaidBossFailPopup : UIContainer
 			go.transform.FindChild(score+"/Score").GetComponent<UILabel>().text = string.Empty;
 		}
 		
-		go.transform.FindChild("Status/Bar").GetComponent<UISlider>().value = (float)NetDataManager.Instance.m_PacketRaidBossGetDamageAns.BossHP/(float)gamemanager.Instance.raidbossMaxHp;
+		go.transform.FindChild("Status/Bar").GetComponent<UISlider>().value = NetDataManager.Instance.m_PacketRaidBossGetDamageAns.BossHP/(float)gamemanager.Instance.raidbossMaxHp;
 		// The answer array is expected to have at most four entries, one per Rank row; a fifth has
 		// no matching row.
 		for(int i = 0; i < NetDataManager.Instance.m_PacketRaidBossGetDamageAns.RBgetDamge.Length; i++)

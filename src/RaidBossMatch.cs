@@ -179,7 +179,7 @@ public class RaidBossMatch : MonoBehaviour
         UILabel Invitenm3 = transform.FindChild("InvitePanel/FriendSelectPanel/CardPanel/Card3/LabelPanel/Label").GetComponent<UILabel>();
         if (go.name == "Close")
         {
-            SendRePacket((byte)(byte)SendType.ACCEPT);
+            SendRePacket((byte)SendType.ACCEPT);
             AloneRaidCancle();
         }
         else if (go.name == "PopupClose")
@@ -188,7 +188,7 @@ public class RaidBossMatch : MonoBehaviour
         }
         else if (go.name == "Invite1" || go.name == "Invite2" || go.name == "Invite3")
         {
-            BiSingleton<UIMgr>.Instance.OpenOKPopup("바론퀘스트 친구초대는 업데이트 준비중입니다.", (OkPopupUI.OkPopUpClickOn)null);
+            BiSingleton<UIMgr>.Instance.OpenOKPopup("바론퀘스트 친구초대는 업데이트 준비중입니다.", null);
             return;
         }
         else if (go.name == "RaidInvite")
@@ -414,7 +414,7 @@ public class RaidBossMatch : MonoBehaviour
         // A friend below questGrade cannot be invited; e.g. grade 30 refuses a level-29 character.
         if (quest.questGrade > m_FriendList[count].CharacterLV)
         {
-            BiSingleton<UIMgr>.Instance.OpenOKPopup("선택하신 친구의 캐릭터 레벨이 바론퀘스트의 제한레벨 " + quest.questGrade + "보다 낮아 초대할 수 없습니다.", (OkPopupUI.OkPopUpClickOn)null);
+            BiSingleton<UIMgr>.Instance.OpenOKPopup("선택하신 친구의 캐릭터 레벨이 바론퀘스트의 제한레벨 " + quest.questGrade + "보다 낮아 초대할 수 없습니다.", null);
             return;
         }
         else

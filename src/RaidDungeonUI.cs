@@ -135,7 +135,7 @@ internal class RaidDungeonUI : DungeonUI
 
         // The ratio is taken as float; the caller returns early when max HP is 0, which avoids a
         // divide by zero.
-        float CurTime = (float)gamemanager.Instance.raidbossCurHp / (float)gamemanager.Instance.raidbossMaxHp;
+        float CurTime = gamemanager.Instance.raidbossCurHp / (float)gamemanager.Instance.raidbossMaxHp;
         UISlider HPBar = m_EnemyHpPanel.transform.FindChild("BGPanel/HPBar").GetComponent<UISlider>();
         HPBar.value = CurTime;
 

@@ -520,7 +520,7 @@ public class RaidSuccessPopupUI : UIContainer
 			transform.FindChild("AniPanel/Status/Lab_Count/Exp").GetComponent<UILabel>().text = NetDataManager.Instance.userData.ClanExp.ToString() + "/" + nowlevel.need.ToString();
 
 			// The bar shows ClanExp as a share of the level's need, so 30 of 120 gives 0.25.
-			transform.FindChild("AniPanel/Status/ExpBar").GetComponent<UISlider>().value      = (float)NetDataManager.Instance.userData.ClanExp / (float)nowlevel.need;
+			transform.FindChild("AniPanel/Status/ExpBar").GetComponent<UISlider>().value      = NetDataManager.Instance.userData.ClanExp / (float)nowlevel.need;
 		}
 
         yield return new WaitForSeconds(0.3f);

@@ -134,7 +134,7 @@ internal class RequestUI : GamePopupUI
             NetDataManager.Instance.questList.Clear();
             NetDataManager.Instance.questList.Add(data);
 
-            OnRecivePacket((int)PacketQuestListReq.getid());
+            OnRecivePacket(PacketQuestListReq.getid());
             return true;
         }
 

@@ -193,7 +193,7 @@ public class SearchUserUI : GamePopupUI
         mUIModel.Init(targetOBJ.GetComponent<UITexture>());
         // The model prefab name is the job name from jobname[Job] followed by "Dummy", so Job must
         // be a valid index into jobname.
-        mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.ch_UserInfo.Job] + "Dummy", "freecycle01", thisEquipCode);
+        mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.ch_UserInfo.Job] + "Dummy", "freecycle01", thisEquipCode);
     }
 
     /// <summary>

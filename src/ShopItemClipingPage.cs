@@ -23,7 +23,7 @@ public class ShopItemClipingPage : ItemClipingPage
 	
 	protected override void InitListPannel( )
 	{
-		mImageCliping = transform.FindChild ("BGPanel/ImageClipingPanel") as Transform;
+		mImageCliping = transform.FindChild ("BGPanel/ImageClipingPanel");
 	
 		UIPanel mPanel = mImageCliping.GetComponent<UIPanel>();
 		
@@ -32,7 +32,7 @@ public class ShopItemClipingPage : ItemClipingPage
 		
 		PanelSize = mPanel.GetViewSize().x;
 		
-		GameObject mPanelItem = (mImageCliping.transform.FindChild ("ListPanel") as Transform).gameObject;
+		GameObject mPanelItem = mImageCliping.transform.FindChild ("ListPanel").gameObject;
 
 		float posX = 0;
 		float posY = 0;
@@ -57,14 +57,14 @@ public class ShopItemClipingPage : ItemClipingPage
 		
 		if (transform.FindChild ("BtnPanel/NextBtn") != null) 
 		{
-				(transform.FindChild ("BtnPanel/NextBtn") as Transform).gameObject.SetActive (false);
+				transform.FindChild ("BtnPanel/NextBtn").gameObject.SetActive (false);
 			if( totalPage > 1 )
-				(transform.FindChild ("BtnPanel/NextBtn") as Transform).gameObject.SetActive (true);
+				transform.FindChild ("BtnPanel/NextBtn").gameObject.SetActive (true);
 		}
 		
 		if( transform.FindChild("BtnPanel/PreviousBtn") != null )
 		{
-				(transform.FindChild ("BtnPanel/PreviousBtn") as Transform).gameObject.SetActive ( false );			
+				transform.FindChild ("BtnPanel/PreviousBtn").gameObject.SetActive ( false );			
 		}
 		
 		UpdateSlot(  );
@@ -80,7 +80,7 @@ public class ShopItemClipingPage : ItemClipingPage
 				Transform itemObj 		= mItemPageOBJ[i].transform.FindChild("item"+ j);
 				if( itemObj == null ) continue;
 				
-				GameObject btnObj		= (itemObj.transform.FindChild("OBJPanel") as Transform).gameObject;
+				GameObject btnObj		= itemObj.transform.FindChild("OBJPanel").gameObject;
 
 				// Count holds the global item index, page times cells plus cell, so page 2 cell 1
 				// with 6 cells maps to 13; OnClick reads it back to find the item.
@@ -95,7 +95,7 @@ public class ShopItemClipingPage : ItemClipingPage
 				ResetItemData( i * eachPageCell + j, btnObj );
 			}
 		
-			GameObject obj = ( mItemPageOBJ[i].transform.FindChild("BGPanel") as Transform ).gameObject;
+			GameObject obj =  mItemPageOBJ[i].transform.FindChild("BGPanel") .gameObject;
 			UIEventListenerSM.Get(obj).onPress	= Press;
 			UIEventListenerSM.Get(obj).onDrag 	= Drag;	
 		}
@@ -123,32 +123,32 @@ public class ShopItemClipingPage : ItemClipingPage
 				// The DOUBLE case only turns DoubleTime on and leaves BG, BG1 and Event as they
 				// were; the default case is what resets all four.
 				case EVENT.DOUBLE :
-					(obj.transform.FindChild("DoubleTime") as Transform).gameObject.SetActive( true );
+					obj.transform.FindChild("DoubleTime").gameObject.SetActive( true );
 				break;
 				
 				case EVENT.FIRSTBUY : 
-					(obj.transform.FindChild("BG") as Transform).gameObject.SetActive( false );
-					(obj.transform.FindChild("BG1") as Transform).gameObject.SetActive( true );
-					(obj.transform.FindChild("Event") as Transform).gameObject.SetActive( true );
+					obj.transform.FindChild("BG").gameObject.SetActive( false );
+					obj.transform.FindChild("BG1").gameObject.SetActive( true );
+					obj.transform.FindChild("Event").gameObject.SetActive( true );
 				break;
 				
 				default :
-					(obj.transform.FindChild("BG") as Transform).gameObject.SetActive( true );
-					(obj.transform.FindChild("BG1") as Transform).gameObject.SetActive( false );
-					(obj.transform.FindChild("Event") as Transform).gameObject.SetActive( false );
-					(obj.transform.FindChild("DoubleTime") as Transform).gameObject.SetActive( false );
+					obj.transform.FindChild("BG").gameObject.SetActive( true );
+					obj.transform.FindChild("BG1").gameObject.SetActive( false );
+					obj.transform.FindChild("Event").gameObject.SetActive( false );
+					obj.transform.FindChild("DoubleTime").gameObject.SetActive( false );
 				break;
 				
 			} 
 			
-			(obj.transform.FindChild("Day") as Transform).GetComponent<UILabel>().text = mItemInfo[state].day;
-			(obj.transform.FindChild("Left") as Transform).GetComponent<UILabel>().text = mItemInfo[state].dayleft;
+			obj.transform.FindChild("Day").GetComponent<UILabel>().text = mItemInfo[state].day;
+			obj.transform.FindChild("Left").GetComponent<UILabel>().text = mItemInfo[state].dayleft;
 			
-			(obj.transform.FindChild("Text") as Transform).GetComponent<UILabel>().text = mItemInfo[state].name;
-			(obj.transform.FindChild("Price") as Transform).GetComponent<UILabel>().text = mItemInfo[state].cost;
+			obj.transform.FindChild("Text").GetComponent<UILabel>().text = mItemInfo[state].name;
+			obj.transform.FindChild("Price").GetComponent<UILabel>().text = mItemInfo[state].cost;
 			
-			UISprite iconSprite									= (obj.transform.FindChild("IconImage0")	as Transform  ).GetComponent<UISprite>();
-			UISprite imageSprite								= (obj.transform.FindChild("IconImage1")	as Transform  ).GetComponent<UISprite>();
+			UISprite iconSprite									= obj.transform.FindChild("IconImage0")  .GetComponent<UISprite>();
+			UISprite imageSprite								= obj.transform.FindChild("IconImage1")  .GetComponent<UISprite>();
 			
 			if( iconSprite != null )
 			{
@@ -174,9 +174,9 @@ public class ShopItemClipingPage : ItemClipingPage
 			}			
 			if( mShopType == 1 )
 			{
-				(obj.transform.FindChild("Icon") as Transform).gameObject.SetActive( true );
+				obj.transform.FindChild("Icon").gameObject.SetActive( true );
 				
-				UITexture mIcon = (obj.transform.FindChild("Icon") as Transform ).GetComponent<UITexture>();
+				UITexture mIcon = obj.transform.FindChild("Icon") .GetComponent<UITexture>();
 				if( mIcon != null )
 				{
 					mIcon.mainTexture = LoadTexture ( "Icon/" + mItemInfo[state].iconName );
@@ -185,9 +185,9 @@ public class ShopItemClipingPage : ItemClipingPage
 				// The count label only shows for stacks of more than one.
 				if( mItemInfo[state].itemEA > 1 )
 				{
-					(obj.transform.FindChild("Count") as Transform).gameObject.SetActive( true );
+					obj.transform.FindChild("Count").gameObject.SetActive( true );
 					
-					UILabel mCount = (obj.transform.FindChild("Count") as Transform ).GetComponent<UILabel>();
+					UILabel mCount = obj.transform.FindChild("Count") .GetComponent<UILabel>();
 					if( mCount != null )
 					{
 						mCount.text = mItemInfo[state].itemEA.ToString();
@@ -195,16 +195,16 @@ public class ShopItemClipingPage : ItemClipingPage
 				}
 				else
 				{
-					(obj.transform.FindChild("Count") as Transform).gameObject.SetActive( false );				
+					obj.transform.FindChild("Count").gameObject.SetActive( false );				
 				}
 				
 				if( mItemInfo[state].soldOut == 1 )
 				{
-					(obj.transform.FindChild("SoldOut") as Transform).gameObject.SetActive( true );
+					obj.transform.FindChild("SoldOut").gameObject.SetActive( true );
 				}
 				else
 				{
-					(obj.transform.FindChild("SoldOut") as Transform).gameObject.SetActive( false );
+					obj.transform.FindChild("SoldOut").gameObject.SetActive( false );
 				}
 			}
 
@@ -282,18 +282,18 @@ public class ShopItemClipingPage : ItemClipingPage
 		
 		if (transform.FindChild ("BtnPanel/NextBtn") != null) 
 		{
-				(transform.FindChild ("BtnPanel/NextBtn") as Transform).gameObject.SetActive (false);
+				transform.FindChild ("BtnPanel/NextBtn").gameObject.SetActive (false);
 
 			if( page < mItemPageOBJ.Count - 1 )
-				(transform.FindChild ("BtnPanel/NextBtn") as Transform).gameObject.SetActive (true);
+				transform.FindChild ("BtnPanel/NextBtn").gameObject.SetActive (true);
 		}
 		
 		if( transform.FindChild("BtnPanel/PreviousBtn") != null )
 		{
-				(transform.FindChild ("BtnPanel/PreviousBtn") as Transform).gameObject.SetActive ( false );			
+				transform.FindChild ("BtnPanel/PreviousBtn").gameObject.SetActive ( false );			
 			
 			if( page > 0 )
-				(transform.FindChild ("BtnPanel/PreviousBtn") as Transform).gameObject.SetActive ( true );			
+				transform.FindChild ("BtnPanel/PreviousBtn").gameObject.SetActive ( true );			
 		}
 	}
 	

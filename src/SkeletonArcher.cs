@@ -55,7 +55,7 @@ public class SkeletonArcher : Enemy
 	    {
 			// Damage is the weapon damage times the skill rate plus the buff rate, as a
 			// percentage. Example: 100 weapon with 80+20 gives 100.
-			fDamage = m_fWeaponDamage*((float)pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
+			fDamage = m_fWeaponDamage*(pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
 			SkillDamageInfo sskill = new SkillDamageInfo();
 			sskill.Set( pSkill, gameObject, m_eTeam, fDamage, gameObject.transform.forward );
 			pShotJect.cSkillDamageInfo = sskill;

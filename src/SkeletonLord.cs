@@ -65,7 +65,7 @@ public class SkeletonLord : Enemy
 			// where 3 means unscaled.
 			if( Vector3.Distance( m_Skill1Pos.position, pActor.transform.position ) <= 2.4f*(m_ScaleAttackRange/3) )
 			{	
-				float fDamage = m_fWeaponDamage*((float)pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
+				float fDamage = m_fWeaponDamage*(pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
 				SkillDamageInfo sskill = new SkillDamageInfo();
 				sskill.Set( pSkill, gameObject, m_eTeam, fDamage, gameObject.transform.forward );
 				bool isCri = false;

@@ -47,7 +47,7 @@ public class SkeletonWarrior : Enemy
 		// scale 3 reaches 3 units.
 		if( Vector3.Distance( transform.position, m_target.gameObject.transform.position ) <= m_attackregion[0]*m_ScaleAttackRange/3)
 		{
-			float fDamage = m_fWeaponDamage*((float)pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
+			float fDamage = m_fWeaponDamage*(pSkill.mobskilldata.damagerate+m_fAddBuffWeaponDamageRate)*0.01f;
 			SkillDamageInfo sskill = new SkillDamageInfo();
 			sskill.Set( pSkill, gameObject, m_eTeam, fDamage, gameObject.transform.forward );
 			bool isCri = false;

@@ -40,7 +40,7 @@ internal class StatusUI : GamePopupUI
         transform.FindChild("Itembox1/ProgressBar/Label").GetComponent<UILabel>().text = nClanExp.ToString() + "/" + clanleveldata.need.ToString();
         // Fill ratio for the clan experience bar, e.g. 300 of a need of 1200 gives 0.25. A need of
         // 0 would give a float division by zero (Infinity or NaN), not an exception.
-        float value = (float)nClanExp / (float)clanleveldata.need;
+        float value = nClanExp / (float)clanleveldata.need;
         transform.FindChild("Itembox1/ProgressBar/Bar").GetComponent<UISlider>().value = value;
         
         /// Skill Active
@@ -151,7 +151,7 @@ internal class StatusUI : GamePopupUI
         transform.FindChild("Itembox2/Label").GetComponent<UILabel>().text = nExp.ToString() + "/" + userlevel.need.ToString();
         // Same ratio for character experience. The level table row is looked up by the current
         // level.
-        float value = (float)nExp / (float)userlevel.need;
+        float value = nExp / (float)userlevel.need;
         transform.FindChild("Itembox2/ProgressBar/Bar").GetComponent<UISlider>().value = value;
 
         transform.FindChild("Itembox2/Lab_Name").GetComponent<UILabel>().text = UIBehaviour.SetCharName(NetDataManager.Instance.playCharacter.Job).ToString();
@@ -274,7 +274,7 @@ internal class StatusUI : GamePopupUI
 
         // The prefab name is the job name with "Dummy" appended, indexed by the play character's
         // Job value.
-        mUIModel.MakeUserChar((gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job]) + "Dummy", "freecycle01", (Net.CharacterListCharacterInfo)null);
+        mUIModel.MakeUserChar((gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job]) + "Dummy", "freecycle01", null);
     }
 
     /// <summary>

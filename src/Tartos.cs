@@ -57,7 +57,7 @@ public class Tartos : Enemy
 			}
 			// damagerate is a percentage, e.g. weapon damage 200 with damagerate 150 gives 200 *
 			// 150 * 0.01 = 300.
-			float damage = (float)m_fWeaponDamage * bossskill.mobskilldata.damagerate * 0.01f;
+			float damage = m_fWeaponDamage * bossskill.mobskilldata.damagerate * 0.01f;
 			if (m_damageTick < 0f)
 			{
 				// Each pulse hits every actor within 2 units of the boss, not only the chased
@@ -106,7 +106,7 @@ public class Tartos : Enemy
 		string[] effects = GetComponent<EffectChild>().effects;
 		if (skillAni != null && skillAni.mobskilldata != null)
 		{
-			float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+			float damage = m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
 			List<Actor> distanceActors = BiSingleton<ZoneMng>.Instance.GetDistanceActors(this, skillAni.mobskilldata.SearchRange);
 			for (int i = 0; i < distanceActors.Count; i++)
 			{

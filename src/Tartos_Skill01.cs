@@ -35,7 +35,7 @@ public class Tartos_Skill01 : MonoBehaviour
 		m_MobSkillData = m_Enemy.m_skills.getskillfromanimation("skill01");
 		if (m_MobSkillData != null && m_MobSkillData.mobskilldata != null)
 		{
-			m_fDamage = (float)m_GoShooter.GetComponent<Actor>().m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
+			m_fDamage = m_GoShooter.GetComponent<Actor>().m_fWeaponDamage * m_MobSkillData.mobskilldata.damagerate * 0.01f;
 		}
 		else
 		{

@@ -51,7 +51,7 @@ public class TestEnemySkillInfo : MonoBehaviour {
 		runmaxcount = data.runmaxcount;	
 		movespeedToAction = data.movespeedToAction;
 		// targettype is kept as a raw int rather than its enum.
-		targettype = (int)data.targettype;	
+		targettype = data.targettype;	
 		SearchRange = data.SearchRange;
 		damagerate = data.damagerate;	
 		damagetype = (E_DAMAGE_TYPE)data.damagetype;

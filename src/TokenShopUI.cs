@@ -39,9 +39,9 @@ class TokenShopUI : GamePopupUI
 	{
 		if (transform.FindChild ("Title/Label") != null) 
 		{
-				(transform.FindChild ("Title/Label") as Transform).GetComponent<UILabel> ().text = BiLocalization.Get (101069);
+				transform.FindChild ("Title/Label").GetComponent<UILabel> ().text = BiLocalization.Get (101069);
 		}	
-		(transform.FindChild("Asset/Dialbox/Label") as Transform).GetComponent<UILabel>().text = BiLocalization.Get (100889);
+		transform.FindChild("Asset/Dialbox/Label").GetComponent<UILabel>().text = BiLocalization.Get (100889);
 		gamemanager.Instance.LocalizeTextSet(transform, "Asset/Btn_Refresh/Lab_Refresh" , 100807 );
 	}
 	
@@ -68,26 +68,26 @@ class TokenShopUI : GamePopupUI
 		// The cached list for this shop type is dropped so RequestList below always asks the
 		// server again.
 		NetDataManager.Instance.jipsySaleList.Remove(mShopType);
-		UISprite mCoinIcon = (transform.FindChild ("Coin/Coin") as Transform).GetComponent<UISprite> ();
+		UISprite mCoinIcon = transform.FindChild ("Coin/Coin").GetComponent<UISprite> ();
 				
 		// Types 4 and 5 map to their own coin icon; any other type uses 6.
 		if( mShopType == 4 )
 		{
 			cost = 4;
-			(((transform.FindChild ("Bg/Bg0")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( false );
-			(((transform.FindChild ("Bg/Bg1")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( true );
+			transform.FindChild ("Bg/Bg0").GetComponent<UITexture>().gameObject.SetActive( false );
+			transform.FindChild ("Bg/Bg1").GetComponent<UITexture>().gameObject.SetActive( true );
 		}
 		else if( mShopType == 5 )
 		{
 			cost = 5;
-			(((transform.FindChild ("Bg/Bg0")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( true );
-			(((transform.FindChild ("Bg/Bg1")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( false );
+			transform.FindChild ("Bg/Bg0").GetComponent<UITexture>().gameObject.SetActive( true );
+			transform.FindChild ("Bg/Bg1").GetComponent<UITexture>().gameObject.SetActive( false );
 		}
 		else
 		{
 			cost = 6;
-			(((transform.FindChild ("Bg/Bg0")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( false );
-			(((transform.FindChild ("Bg/Bg1")	as Transform).GetComponent<UITexture>()) as UITexture).gameObject.SetActive( true );
+			transform.FindChild ("Bg/Bg0").GetComponent<UITexture>().gameObject.SetActive( false );
+			transform.FindChild ("Bg/Bg1").GetComponent<UITexture>().gameObject.SetActive( true );
 		}
 
 			
@@ -124,8 +124,8 @@ class TokenShopUI : GamePopupUI
 	/// </summary>
 	void Rebuild_Indicator( )
 	{
-		GameObject gobook 	= (transform.FindChild ("Asset/Indicator/Btn_Left")			as Transform).gameObject;
-		GameObject gonext 	= (transform.FindChild ("Asset/Indicator/Btn_Right")			as Transform).gameObject;
+		GameObject gobook 	= transform.FindChild ("Asset/Indicator/Btn_Left").gameObject;
+		GameObject gonext 	= transform.FindChild ("Asset/Indicator/Btn_Right").gameObject;
 
 		if( mCurrentPage <= 0 ) gobook.SetActive ( false );
 		else gobook.SetActive ( true );
@@ -188,7 +188,7 @@ class TokenShopUI : GamePopupUI
 				int refreshCount 	= NetDataManager.Instance.jipsyRefreshCount;
 				int refreshNeed		= gamemanager.Instance.GetRefreshNeedCubic();
 				string msg = string.Format(BiLocalization.Get( 100367 ), refreshNeed, refreshCount );
-				BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(msg, (OkPopupUI.OkPopUpClickOn)RefreshMsg);
+				BiSingleton<UIMgr>.Instance.OpenOKCancelPopup(msg, RefreshMsg);
 				// Returns before base.OnClick; the refresh is only sent from the confirm callback.
 				return;
 			case "Btn_Left":
@@ -228,7 +228,7 @@ class TokenShopUI : GamePopupUI
 			}
 			else
 			{
-				string msg = string.Format( BiLocalization.Get( 100368 ), (int)15 );
+				string msg = string.Format( BiLocalization.Get( 100368 ), 15 );
 				BiSingleton<UIMgr>.Instance.OpenOKPopup( msg , null );
 			}
 		}
@@ -383,21 +383,21 @@ class TokenShopUI : GamePopupUI
 			if( itemList.Count > n )
 			{
 				ItemOBJList[num].gameObject.SetActive ( true );
-				(ItemOBJList[num].transform.FindChild("Lab_Name") as Transform ).GetComponent<UILabel>().text = itemList[n].name;
-				(ItemOBJList[num].transform.FindChild("Texture") as Transform ).GetComponent<UITexture>().mainTexture = LoadTexture( "Icon/" + itemList[n].iconName );
+				ItemOBJList[num].transform.FindChild("Lab_Name") .GetComponent<UILabel>().text = itemList[n].name;
+				ItemOBJList[num].transform.FindChild("Texture") .GetComponent<UITexture>().mainTexture = LoadTexture( "Icon/" + itemList[n].iconName );
 				
 				
 				// Sold-out items hide the token sprite and show a sold-out label instead of the
 				// price.
 				if( itemList[n].soldOut == 1 )
 				{
-					( ItemOBJList[ num ].transform.FindChild( "Token" ) as Transform ).GetComponent<UISprite>().spriteName = string.Empty;
-					( ItemOBJList[ num ].transform.FindChild( "Lab_Num" ) as Transform ).GetComponent<UILabel>().text = BiLocalization.Get( 201248 );
+					 ItemOBJList[ num ].transform.FindChild( "Token" ) .GetComponent<UISprite>().spriteName = string.Empty;
+					 ItemOBJList[ num ].transform.FindChild( "Lab_Num" ) .GetComponent<UILabel>().text = BiLocalization.Get( 201248 );
 				}
 				else
 				{
-					( ItemOBJList[ num ].transform.FindChild( "Token" ) as Transform ).GetComponent<UISprite>().spriteName = itemList[ n ].imageName;
-					( ItemOBJList[ num ].transform.FindChild( "Lab_Num" ) as Transform ).GetComponent<UILabel>().text = itemList[n].cost;
+					 ItemOBJList[ num ].transform.FindChild( "Token" ) .GetComponent<UISprite>().spriteName = itemList[ n ].imageName;
+					 ItemOBJList[ num ].transform.FindChild( "Lab_Num" ) .GetComponent<UILabel>().text = itemList[n].cost;
 				}
 				
 				
@@ -411,7 +411,7 @@ class TokenShopUI : GamePopupUI
 	
 	public override void OnRecivePacket (int packet)
 	{
-		if( (int)Net.PacketJipsyMarketListAns.getid() == packet )
+		if(Net.PacketJipsyMarketListAns.getid() == packet )
 		{
 			if( RequestList() )
 			{
@@ -420,7 +420,7 @@ class TokenShopUI : GamePopupUI
 			}
 		}
 		//지불한 Token에 따라서 이벤트 응답 , 구매 Item에 따라서 반영하는 캐릭터 , Pet 이 다름 ( 응답은 Token으로 수당 ) 
-		else if( (int)Net.PacketJipsyMarketBuyItemAns.getid() == packet )
+		else if(Net.PacketJipsyMarketBuyItemAns.getid() == packet )
 		{
 			// mSelectedIndex must still point at the bought item. It is read against the cached
 			// list to choose which inventory to reload.
@@ -482,9 +482,9 @@ class TokenShopUI : GamePopupUI
 			tResultString 	= NetDataManager.Instance.userData.Ppoint.ToString();
 		}
 			
-		(transform.FindChild ("Coin/Lab_Num") as Transform).GetComponent<UILabel> ().text = tResultString;
+		transform.FindChild ("Coin/Lab_Num").GetComponent<UILabel> ().text = tResultString;
 
-		(transform.FindChild ("Coin/Coin") as Transform).GetComponent<UISprite> ().spriteName = mImageName;
+		transform.FindChild ("Coin/Coin").GetComponent<UISprite> ().spriteName = mImageName;
 		base.OnUserInfoReset();
 	}
 	

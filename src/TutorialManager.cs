@@ -540,11 +540,11 @@ public class TutorialManager : MonoBehaviour
                 NetDataManager.Instance.item.Add(2, null);
                 NetDataManager.Instance.item.Add(3, null);
                 Net.InventoryItem[] items = new Net.InventoryItem[0];
-                NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items);
+                NetDataManager.Instance.item[1] = new InventoryItemList(1, items);
                 items = new Net.InventoryItem[0];
-                NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items);
+                NetDataManager.Instance.item[2] = new InventoryItemList(2, items);
                 items = new Net.InventoryItem[0];
-                NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items);
+                NetDataManager.Instance.item[3] = new InventoryItemList(3, items);
                 NetDataManager.Instance.playCharacter.LeftWeaponItemCode = 0;
                 NetDataManager.Instance.playCharacter.RightWeaponCode = 0;
                 NetDataManager.Instance.skillActiveBuyList.Clear();
@@ -641,11 +641,11 @@ public class TutorialManager : MonoBehaviour
                 }
 
                 // Only bag 1 receives the job's demo gear. Bags 2 and 3 are reset to empty.
-                NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items2);
+                NetDataManager.Instance.item[1] = new InventoryItemList(1, items2);
                 items2 = new Net.InventoryItem[0];
-                NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items2);
+                NetDataManager.Instance.item[2] = new InventoryItemList(2, items2);
                 items2 = new Net.InventoryItem[0];
-                NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items2);
+                NetDataManager.Instance.item[3] = new InventoryItemList(3, items2);
                 NetDataManager.Instance.playCharacter.LeftWeaponItemCode = 0;
                 NetDataManager.Instance.playCharacter.RightWeaponCode = 0;
                 break;
@@ -744,7 +744,7 @@ public class TutorialManager : MonoBehaviour
                 partnerStatus.Cri = petData.CriticalChance * 100;
                 partnerStatus.CriAtk = 0;
                 // (int) applies to Dod alone, not to the product. A value of 0.5 yields 0.
-                partnerStatus.Dodge = (int)petData.Dod * 100;
+                partnerStatus.Dodge = petData.Dod * 100;
                 partnerStatus.AtkDelay = (int)petData.AtkDelay * 100;
                 partnerStatus.Fre = petData.Fre * 100;
                 partnerStatus.Ire = petData.Ire * 100;
@@ -813,11 +813,11 @@ public class TutorialManager : MonoBehaviour
                     NetDataManager.Instance.item.Add(2, null);
                     NetDataManager.Instance.item.Add(3, null);
                     Net.InventoryItem[] items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items3);
+                    NetDataManager.Instance.item[1] = new InventoryItemList(1, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items3);
+                    NetDataManager.Instance.item[2] = new InventoryItemList(2, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items3);
+                    NetDataManager.Instance.item[3] = new InventoryItemList(3, items3);
                     NetDataManager.Instance.item[1].items.Clear();
                     Net.InventoryItem item = new Net.InventoryItem();
                     item.id = 9999;
@@ -896,7 +896,7 @@ public class TutorialManager : MonoBehaviour
                 partnerStatus2.AllStat = 0;
                 partnerStatus2.Cri = petData1.CriticalChance * 100;
                 partnerStatus2.CriAtk = 0;
-                partnerStatus2.Dodge = (int)petData1.Dod * 100;
+                partnerStatus2.Dodge = petData1.Dod * 100;
                 partnerStatus2.AtkDelay = (int)petData1.AtkDelay * 100;
                 partnerStatus2.Fre = petData1.Fre * 100;
                 partnerStatus2.Ire = petData1.Ire * 100;
@@ -923,7 +923,7 @@ public class TutorialManager : MonoBehaviour
                 partnerStatus2.AllStat = 0;
                 partnerStatus2.Cri = petData1.CriticalChance * 100;
                 partnerStatus2.CriAtk = 0;
-                partnerStatus2.Dodge = (int)petData1.Dod * 100;
+                partnerStatus2.Dodge = petData1.Dod * 100;
                 partnerStatus2.AtkDelay = (int)petData1.AtkDelay * 100;
                 partnerStatus2.Fre = petData1.Fre * 100;
                 partnerStatus2.Ire = petData1.Ire * 100;
@@ -961,11 +961,11 @@ public class TutorialManager : MonoBehaviour
                     NetDataManager.Instance.item.Add(2, null);
                     NetDataManager.Instance.item.Add(3, null);
                     Net.InventoryItem[] items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items3);
+                    NetDataManager.Instance.item[1] = new InventoryItemList(1, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items3);
+                    NetDataManager.Instance.item[2] = new InventoryItemList(2, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items3);
+                    NetDataManager.Instance.item[3] = new InventoryItemList(3, items3);
                     NetDataManager.Instance.item[3].items.Clear();
                     MixItemData mitdata = DataLoader.m_MixItemDataListList.GetData(200105);
                     for (int i = 0; i < mitdata.metCode.Length; i++)
@@ -997,7 +997,7 @@ public class TutorialManager : MonoBehaviour
                     NetDataManager.Instance.item.Add(2, null);
                     NetDataManager.Instance.item.Add(3, null);
                     Net.InventoryItem[] items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items3);
+                    NetDataManager.Instance.item[1] = new InventoryItemList(1, items3);
                     NetDataManager.Instance.item[1].items.Clear();
                     Net.InventoryItem item = new Net.InventoryItem();
                     if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_GUARDIAN)
@@ -1049,9 +1049,9 @@ public class TutorialManager : MonoBehaviour
                         NetDataManager.Instance.item[1].items.Add(item);
                     }
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items3);
+                    NetDataManager.Instance.item[2] = new InventoryItemList(2, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items3);
+                    NetDataManager.Instance.item[3] = new InventoryItemList(3, items3);
                     NetDataManager.Instance.item[3].items.Clear();
                     item = new Net.InventoryItem();
                     item.id = 9999;
@@ -1070,7 +1070,7 @@ public class TutorialManager : MonoBehaviour
                     NetDataManager.Instance.item.Add(2, null);
                     NetDataManager.Instance.item.Add(3, null);
                     Net.InventoryItem[] items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[1] = new InventoryItemList((byte)1, items3);
+                    NetDataManager.Instance.item[1] = new InventoryItemList(1, items3);
                     NetDataManager.Instance.item[1].items.Clear();
                     Net.InventoryItem item = new Net.InventoryItem();
                     if (gamemanager.Instance.localplayer.player == gamemanager.Job_Type.IS_JOB_GUARDIAN)
@@ -1123,9 +1123,9 @@ public class TutorialManager : MonoBehaviour
                         NetDataManager.Instance.item[1].items.Add(item);
                     }
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[2] = new InventoryItemList((byte)2, items3);
+                    NetDataManager.Instance.item[2] = new InventoryItemList(2, items3);
                     items3 = new Net.InventoryItem[0];
-                    NetDataManager.Instance.item[3] = new InventoryItemList((byte)3, items3);
+                    NetDataManager.Instance.item[3] = new InventoryItemList(3, items3);
                     NetDataManager.Instance.item[3].items.Clear();
                     item = new Net.InventoryItem();
                     item.id = 9999;
@@ -1151,7 +1151,7 @@ public class TutorialManager : MonoBehaviour
                 partnerStatus3.AllStat = 0;
                 partnerStatus3.Cri = petData2.CriticalChance * 100;
                 partnerStatus3.CriAtk = 0;
-                partnerStatus3.Dodge = (int)petData2.Dod * 100;
+                partnerStatus3.Dodge = petData2.Dod * 100;
                 partnerStatus3.AtkDelay = (int)petData2.AtkDelay * 100;
                 partnerStatus3.Fre = petData2.Fre * 100;
                 partnerStatus3.Ire = petData2.Ire * 100;
@@ -1177,7 +1177,7 @@ public class TutorialManager : MonoBehaviour
                 partnerStatus3.AllStat = 0;
                 partnerStatus3.Cri = petData2.CriticalChance * 100;
                 partnerStatus3.CriAtk = 0;
-                partnerStatus3.Dodge = (int)petData2.Dod * 100;
+                partnerStatus3.Dodge = petData2.Dod * 100;
                 partnerStatus3.AtkDelay = (int)petData2.AtkDelay * 100;
                 partnerStatus3.Fre = petData2.Fre * 100;
                 partnerStatus3.Ire = petData2.Ire * 100;

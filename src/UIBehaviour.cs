@@ -99,10 +99,10 @@ public class UIBehaviour : MonoBehaviour
 
 		switch (type)
 		{
-			case E_PARTNERINFO.Str: return (int)data.Str + (int)(data.UpStr * steps);
-			case E_PARTNERINFO.Dex: return (int)data.Dex + (int)(data.UpDex * steps);
-			case E_PARTNERINFO.Vit: return (int)data.Vit + (int)(data.UpVit * steps);
-			case E_PARTNERINFO.Int: return (int)data.Int;
+			case E_PARTNERINFO.Str: return data.Str + (int)(data.UpStr * steps);
+			case E_PARTNERINFO.Dex: return data.Dex + (int)(data.UpDex * steps);
+			case E_PARTNERINFO.Vit: return data.Vit + (int)(data.UpVit * steps);
+			case E_PARTNERINFO.Int: return data.Int;
 			case E_PARTNERINFO.Atk: return (int)(data.Atk + data.UpAtk * steps);
 			case E_PARTNERINFO.Def: return (int)(data.Def + data.UpDef * steps);
 			case E_PARTNERINFO.Life:
@@ -110,15 +110,15 @@ public class UIBehaviour : MonoBehaviour
 					int vit = PartnerStatus(data, lv, E_PARTNERINFO.Vit);
 					return (int)(Mathf.Max(lv, 1) * MainStatLifeRate(data) + LIFE_PER_VIT * vit + data.Life);
 				}
-			case E_PARTNERINFO.Cri: return (int)data.CriticalChance;
+			case E_PARTNERINFO.Cri: return data.CriticalChance;
 			case E_PARTNERINFO.Dod:
-				return (int)data.Dod + PartnerStatus(data, lv, E_PARTNERINFO.Dex) / 22;
-			case E_PARTNERINFO.Fire: return (int)data.Fre;
-			case E_PARTNERINFO.Ice: return (int)data.Ire;
-			case E_PARTNERINFO.Thunder: return (int)data.Tre;
-			case E_PARTNERINFO.Nature: return (int)data.Pre;
-			case E_PARTNERINFO.Holy: return (int)data.Hre;
-			case E_PARTNERINFO.Dark: return (int)data.Dre;
+				return data.Dod + PartnerStatus(data, lv, E_PARTNERINFO.Dex) / 22;
+			case E_PARTNERINFO.Fire: return data.Fre;
+			case E_PARTNERINFO.Ice: return data.Ire;
+			case E_PARTNERINFO.Thunder: return data.Tre;
+			case E_PARTNERINFO.Nature: return data.Pre;
+			case E_PARTNERINFO.Holy: return data.Hre;
+			case E_PARTNERINFO.Dark: return data.Dre;
 		}
 		return 0;
 	}

@@ -26,7 +26,7 @@ private void Update() {
 /// </summary>
 public void UpdateScale() {
     float baseAspect = 1.7777778f;
-    float screenAspect = (float)Screen.width / (float)Screen.height;
+    float screenAspect = Screen.width / (float)Screen.height;
     float factor = screenAspect / baseAspect;
     float y = scaleHeight ? factor : 1f;
     base.transform.localScale = new Vector3(factor, y, factor);

@@ -68,7 +68,7 @@ public class UnderDgFormUI : GamePopupUI
         }
 
         // The model prefab name is the job name followed by "Dummy".
-        mUIModel.MakeUserChar(gamemanager.Instance.jobname[(int)NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
+        mUIModel.MakeUserChar(gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job] + "Dummy", "freecycle01");
         // Picks the dungeon entry with the same job as the current character. If none matches,
         // SelectUnderDungeonPlayerList stays null.
         gamemanager.Instance.SelectUnderDungeonPlayerList = null;
@@ -87,7 +87,7 @@ public class UnderDgFormUI : GamePopupUI
         // The layout may show the name either as a sprite or as a label, so both are handled.
         if (transform.FindChild("Itembox1/Model_Status/ModelName/Sprite") != null && transform.FindChild("Itembox1/Model_Status/ModelName/Sprite").GetComponent<UISprite>() != null)
         {
-            transform.FindChild("Itembox1/Model_Status/ModelName/Sprite").GetComponent<UISprite>().spriteName = SetCharSpriteName((int)NetDataManager.Instance.playCharacter.Job);
+            transform.FindChild("Itembox1/Model_Status/ModelName/Sprite").GetComponent<UISprite>().spriteName = SetCharSpriteName(NetDataManager.Instance.playCharacter.Job);
         }
         else if (transform.FindChild("Itembox1/Model_Status/ModelName").GetComponent<UILabel>() != null)
         {
@@ -101,7 +101,7 @@ public class UnderDgFormUI : GamePopupUI
             if (NetDataManager.Instance.playCharacter.LV < 10)
             {
                 if (transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1") != null)
-                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName((int)NetDataManager.Instance.playCharacter.LV);
+                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName(NetDataManager.Instance.playCharacter.LV);
                 if (transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2") != null)
                     transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").gameObject.SetActive(false);
             }
@@ -111,12 +111,12 @@ public class UnderDgFormUI : GamePopupUI
                 int downDigit = NetDataManager.Instance.playCharacter.LV % 10;
 
                 if (transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1") != null)
-                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName((int)upDigit);
+                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev1").GetComponent<UISprite>().spriteName = SetNumSpriteName(upDigit);
 
                 if (transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2") != null)
                 {
                     transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").gameObject.SetActive(true);
-                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = SetNumSpriteName((int)downDigit);
+                    transform.FindChild("Itembox1/Model_Status/LV/Number/Lev2").GetComponent<UISprite>().spriteName = SetNumSpriteName(downDigit);
                 }
             }
         }

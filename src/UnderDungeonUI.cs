@@ -308,7 +308,7 @@ public class UnderDungeonUI : GamePopupUI
 				// Each slot is blanked first, so slots past the team size or with an unknown pet
 				// show the empty icon and no name.
 				slot.transform.FindChild("Lab_Name").GetComponent<UILabel>().text = string.Empty;
-				enemyTexture.mainTexture = (Texture2D)LoadTexture("Icon/" + "NoneIcon");
+				enemyTexture.mainTexture = LoadTexture("Icon/" + "NoneIcon");
 				enemyTexture.color = Color.white;
 
 				if(teamData.petCode.Count <= i)
@@ -319,7 +319,7 @@ public class UnderDungeonUI : GamePopupUI
 					continue;
 				
 				slot.transform.FindChild("Lab_Name").GetComponent<UILabel>().text = BiSingleton<UIMgr>.Instance.PartnerName( query.Name);
-				enemyTexture.mainTexture = (Texture2D)LoadTexture("Icon/" + query.iconFileName);
+				enemyTexture.mainTexture = LoadTexture("Icon/" + query.iconFileName);
 		
 				// Enemy HP arrives as a percent. For example, 45 becomes 0.45 on the bar, and
 				// anything 100 or over is clamped to a full bar.

@@ -451,7 +451,7 @@ public class UserSelectPopupUI : UIContainer
             if( _binary.custume[7] != 0 ){
                 isNotCheck = false;
             }
-        } else if (_binary.job == (int)Net.ClassType.Mage)
+        } else if (_binary.job == Net.ClassType.Mage)
         {
             if (_binary.custume[6] != 0)
             {
@@ -488,7 +488,7 @@ public class UserSelectPopupUI : UIContainer
 
         mUIModel = UIModel.Create();
         mUIModel.Init(mPlayerObj.GetComponent<UITexture>());
-        mUIModel.MakeUserChar( gamemanager.Instance.jobname[(int)_PlayerBinaryInfo.job] + "Dummy", "freecycle01", peerList);
+        mUIModel.MakeUserChar( gamemanager.Instance.jobname[_PlayerBinaryInfo.job] + "Dummy", "freecycle01", peerList);
     }
 
     private int Sort(Net.QuestPeerFriendList lhs, Net.QuestPeerFriendList rhs)
@@ -533,7 +533,7 @@ public class UserSelectPopupUI : UIContainer
 		    DungeonPlayInfo.m_CharLevel = NetDataManager.Instance.playCharacter.LV;
 		    DungeonPlayInfo.m_BaseCharExp = NetDataManager.Instance.playCharacter.EXP;
 		    // mData is not null-checked; a level missing from the level table throws here.
-		    DungeonPlayInfo.m_MaxCharExp = (int)mData.need;
+		    DungeonPlayInfo.m_MaxCharExp = mData.need;
 
             BiSingleton<UIMgr>.Instance.CloseAllPopup();
 

@@ -57,7 +57,7 @@ public class Viper : Enemy
 			{
 				for (int i = 0; i < distanceActors.Count; i++)
 				{
-					float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+					float damage = m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 					bool isCri = false;
@@ -80,7 +80,7 @@ public class Viper : Enemy
 			{
 				for (int j = 0; j < distanceActors.Count; j++)
 				{
-					float damage = (float)m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
+					float damage = m_fWeaponDamage * skillAni.mobskilldata.damagerate * 0.01f;
 					SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 					skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 					bool isCri = false;

@@ -116,13 +116,13 @@ public void Init(string keyName) {
 /// </summary>
 private Rect GetViewRect() {
     Vector3[] localCorners = mUIPanel.localCorners;
-    float heightScale = (float)Screen.height / 720f;
-    float widthScale = (float)Screen.width / 1280f;
+    float heightScale = Screen.height / 720f;
+    float widthScale = Screen.width / 1280f;
     Vector3 position = base.transform.position;
     position = BiSingleton<UIMgr>.Instance.currentCamera.WorldToScreenPoint(position);
     // WorldToScreenPoint measures y from the bottom, while the web view margins use a top-left
     // origin, so y is flipped.
-    position.y = (float)Screen.height - position.y;
+    position.y = Screen.height - position.y;
     float x = Mathf.Abs(localCorners[2].x - localCorners[0].x) * widthScale;
     float y = Mathf.Abs(localCorners[2].y - localCorners[0].y) * heightScale;
     float x2 = position.x - x / 2f;
@@ -152,7 +152,7 @@ public void UpdatePos() {
     Rect viewRect = GetViewRect();
     // Margins are the distances from each screen edge to the rect, e.g. on a 1920x1080 screen a
     // rect at (480,270) sized 960x540 gives 480,270,480,270.
-    mWebView.SetMargins((int)viewRect.x, (int)viewRect.y, (int)((float)Screen.width - (viewRect.x + viewRect.width)), (int)((float)Screen.height - (viewRect.y + viewRect.height)));
+    mWebView.SetMargins((int)viewRect.x, (int)viewRect.y, (int)(Screen.width - (viewRect.x + viewRect.width)), (int)(Screen.height - (viewRect.y + viewRect.height)));
     switch (Application.platform) {
     case RuntimePlatform.OSXEditor:
     case RuntimePlatform.OSXPlayer:

@@ -155,7 +155,7 @@ public class Wiigoru : EnemyPet {
 			if (E_PET_SKILL_TYPE.Passive == skillType) 
 			{                
 
-				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect( "Pet_North_skill03_ready_01" , true) as GameObject;
+				GameObject effect = BiSingleton<EffectMgr>.Instance.GetEffect( "Pet_North_skill03_ready_01" , true);
 				effect.name = "passive";
 				effect.transform.parent = gameObject.transform;
 				effect.transform.localPosition = new Vector3(0, 0.2f, 0);

@@ -133,7 +133,7 @@ class WorkEquipUI : GamePopupUI
     /// </summary>
     void InitSlotPanel()
     {
-        for (int i = 0; i < (int)mSocket.Length; i++)
+        for (int i = 0; i < mSocket.Length; i++)
         {
             string socketName = "Itembox1/Card/Card" + i;
             Transform trBody = this.transform.FindChild(socketName);
@@ -270,7 +270,7 @@ class WorkEquipUI : GamePopupUI
 
         mIsPartner = false;
         mSelectItem = mTempItem;
-        Item orignItem = gamemanager.Instance.itemlist[(int)mTempItem.code];
+        Item orignItem = gamemanager.Instance.itemlist[mTempItem.code];
         ResetEquip();
     }
 
@@ -467,7 +467,7 @@ class WorkEquipUI : GamePopupUI
         socket.SetActive(true);// obj setting
         string iconName = "NoneIcon";
         socket.transform.FindChild("Value").gameObject.SetActive(true);
-        Item item = gamemanager.Instance.itemlist[(int)mSelectItem.code];
+        Item item = gamemanager.Instance.itemlist[mSelectItem.code];
         iconName = item.iconfilename;
 
         UISprite ItemGrade = socket.transform.FindChild("Item1/Grade").GetComponent<UISprite>();
@@ -703,18 +703,18 @@ class WorkEquipUI : GamePopupUI
         if (socketIdx < 0 || socketIdx > 2)
             return;
 
-        mSocket[(int)socketIdx].SetActive(true);
-        Collider socketBtn = mSocket[(int)socketIdx].transform.GetComponent<Collider>();
+        mSocket[socketIdx].SetActive(true);
+        Collider socketBtn = mSocket[socketIdx].transform.GetComponent<Collider>();
 
-        UISprite locked = mSocket[(int)socketIdx].transform.FindChild("Item1/Lock").GetComponent<UISprite>();
-        UILabel subName = mSocket[(int)socketIdx].transform.FindChild("Sub_Name").GetComponent<UILabel>();
-        UILabel name = mSocket[(int)socketIdx].transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
-        UILabel level = mSocket[(int)socketIdx].transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
-        UILabel ment = mSocket[(int)socketIdx].transform.FindChild("Lab_Touch").GetComponent<UILabel>();
-        UITexture icon = mSocket[(int)socketIdx].transform.FindChild("Item1/Texture").GetComponent<UITexture>();
-        UISprite frame = mSocket[(int)socketIdx].transform.FindChild("Item1/Box").GetComponent<UISprite>();
+        UISprite locked = mSocket[socketIdx].transform.FindChild("Item1/Lock").GetComponent<UISprite>();
+        UILabel subName = mSocket[socketIdx].transform.FindChild("Sub_Name").GetComponent<UILabel>();
+        UILabel name = mSocket[socketIdx].transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>();
+        UILabel level = mSocket[socketIdx].transform.FindChild("Item1/Lab_Top/Level").GetComponent<UILabel>();
+        UILabel ment = mSocket[socketIdx].transform.FindChild("Lab_Touch").GetComponent<UILabel>();
+        UITexture icon = mSocket[socketIdx].transform.FindChild("Item1/Texture").GetComponent<UITexture>();
+        UISprite frame = mSocket[socketIdx].transform.FindChild("Item1/Box").GetComponent<UISprite>();
 
-        UISprite subframe = mSocket[(int)socketIdx].transform.FindChild("Sub_Box").GetComponent<UISprite>();
+        UISprite subframe = mSocket[socketIdx].transform.FindChild("Sub_Box").GetComponent<UISprite>();
 
         locked.gameObject.SetActive(false);
 
@@ -762,7 +762,7 @@ class WorkEquipUI : GamePopupUI
         else
         {
             // Any other value is a gem item code and is looked up in the item table.
-            Item item = gamemanager.Instance.itemlist[(int)id];
+            Item item = gamemanager.Instance.itemlist[id];
             subName.text = string.Empty;
             name.text = item.name;
             level.text = string.Empty;

@@ -664,15 +664,15 @@ internal class WorldBossUI : GamePopupUI
         }
         else
         {
-            string char_name = UIBehaviour.SetCharName(NetDataManager.Instance.characterList[(int)selectChar].Job);
-            string char_lv = NetDataManager.Instance.characterList[(int)selectChar].LV.ToString();
+            string char_name = UIBehaviour.SetCharName(NetDataManager.Instance.characterList[selectChar].Job);
+            string char_lv = NetDataManager.Instance.characterList[selectChar].LV.ToString();
 
             GameObject subCharBox = transform.FindChild("Itembox1/Item1").gameObject;
             subCharBox.transform.FindChild("Item1/Lab_Top/Hero").gameObject.SetActive(false);
             subCharBox.transform.FindChild("Item1/Lab_Top/Name").GetComponent<UILabel>().text = char_lv + ". " + char_name;
 
             string iconname = string.Empty;
-            switch (NetDataManager.Instance.characterList[(int)selectChar].Job)
+            switch (NetDataManager.Instance.characterList[selectChar].Job)
             {
                 case (int)gamemanager.Job_Type.IS_JOB_GUARDIAN: iconname = "iconGuardian"; break;
                 case (int)gamemanager.Job_Type.IS_JOB_MAGE: iconname = "iconMage"; break;

@@ -82,7 +82,7 @@ public class Wraith : Enemy
 		{
 			// Active buff rate adds percentage points, e.g. damagerate 120 plus 30 gives weapon
 			// damage * 1.5.
-			float damage = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+			float damage = m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 			SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 			skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 			bool isCri = false;

@@ -28,7 +28,7 @@ public class Zombie : Enemy
 			// event fires.
 			if (Vector3.Distance(base.transform.position, m_target.gameObject.transform.position) <= skillAni.mobskilldata.SearchRange)
 			{
-				float damage = (float)m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
+				float damage = m_fWeaponDamage * (skillAni.mobskilldata.damagerate + m_fAddBuffWeaponDamageRate) * 0.01f;
 				SkillDamageInfo skillDamageInfo = new SkillDamageInfo();
 				skillDamageInfo.Set(skillAni, base.gameObject, m_eTeam, damage, base.gameObject.transform.forward);
 				// Damage goes to the target without a GetDamageCalc pass, unlike the other

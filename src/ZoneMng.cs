@@ -253,7 +253,7 @@ public class ZoneMng : BiSingleton<ZoneMng>
 		{
 			// The crusader level is used for both the pet and all its skills, and the mob count
 			// doubles as this pet's index value.
-			script.Init(cdata, gamemanager.Instance.m_CrusaderData.enemyLV, (long)m_MapMobCount);
+			script.Init(cdata, gamemanager.Instance.m_CrusaderData.enemyLV, m_MapMobCount);
 			
 			for(int inx = 0 ; inx < cdata.SkillID.Length ; inx++)
 			{
@@ -412,7 +412,7 @@ public class ZoneMng : BiSingleton<ZoneMng>
 			ObjectData cObjectData = BiSingleton<DungeonMap>.Instance.m_cObjectList[inxObj];
 			// Fraction of objects handled so far, e.g. 30 of 120 gives 0.25. It reaches 1 only
 			// after the summon pools are built.
-			progress = (float)inxObj / (float)BiSingleton<DungeonMap>.Instance.m_cObjectList.Count;
+			progress = inxObj / (float)BiSingleton<DungeonMap>.Instance.m_cObjectList.Count;
 			
 			switch(cObjectData.m_ObjectType)
 			{
@@ -1557,7 +1557,7 @@ public class ZoneMng : BiSingleton<ZoneMng>
 		// returns the first GROUND hit, or pos if none is found.
 		for(int inx = 0 ; inx < 12 ; inx++)
 		{
-			Quaternion rotator = Quaternion.AngleAxis((float)(inx * 30), Vector3.up);
+			Quaternion rotator = Quaternion.AngleAxis(inx * 30, Vector3.up);
 			Vector3 foward = rotator * Vector3.forward;
 			Vector3 vTargetPos = pos + (foward * 1.5f);
 			vTargetPos.y += 200f;
@@ -1584,7 +1584,7 @@ public class ZoneMng : BiSingleton<ZoneMng>
 		// picked at random; with no hit, pos is returned.
 		for(int inx = 0 ; inx < 12 ; inx++)
 		{
-			Quaternion rotator = Quaternion.AngleAxis((float)(inx * 30), Vector3.up);
+			Quaternion rotator = Quaternion.AngleAxis(inx * 30, Vector3.up);
 			Vector3 foward = rotator * Vector3.forward;
 			Vector3 vTargetPos = pos + (foward * 1.5f);
 			vTargetPos.y += 200f;

@@ -46,16 +46,16 @@ class BattleClearCondition : MonoBehaviour
             buff.goAttacker = null;
 
             if (pet_data.effecttic[i] > 0.0f)
-                buff.fGapTime = (float)pet_data.effecttic[i];
+                buff.fGapTime = pet_data.effecttic[i];
             else
                 buff.fGapTime = 1.0f;
 
             buff.fBaseLifeTime = buff.fLifeTime;
 
             if (buff.nSkillID == (int)SKILL_ID.PLAYER_ARENA || buff.nSkillID == (int)SKILL_ID.PET_ARENA)
-                buff.eType = (E_BUFF_TYPE)((int)pet_data.effecttype[i]);
+                buff.eType = (E_BUFF_TYPE)pet_data.effecttype[i];
             else
-                buff.eType = (E_BUFF_TYPE)((int)pet_data.effecttype[i]);
+                buff.eType = (E_BUFF_TYPE)pet_data.effecttype[i];
 
             user.SetBuffStatus(buff.Clone());
         }

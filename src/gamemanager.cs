@@ -45,8 +45,8 @@ public class gamemanager : MonoBehaviour
 	}
 
 	/// <summary>StatusUI's spellings of the worn-items inventory (E_INVEN_REG_TYPE.Equip).</summary>
-	public enum E_ItemEquipSlot { EIES_WEAPON = (int)E_INVEN_REG_TYPE.Equip }
-	public enum E_INVENTORY_TYPE { EIT_EQUIP = (int)E_INVEN_REG_TYPE.Equip }
+	public enum E_ItemEquipSlot { EIES_WEAPON = E_INVEN_REG_TYPE.Equip }
+	public enum E_INVENTORY_TYPE { EIT_EQUIP = E_INVEN_REG_TYPE.Equip }
 
 	public enum keyStatus
 	{
@@ -1382,11 +1382,11 @@ public class gamemanager : MonoBehaviour
 		playerObject.GetComponent<Player>().NameObject.layer = LayerMask.NameToLayer("UI");
 		// Scales screen pixels to a 720-pixel-tall UI space. On a 1080-pixel-tall screen uiScale is
 		// 0.667, so a point 540 px above the centre is placed 360 units up.
-		float uiScale = 720f / (float)Screen.height;
+		float uiScale = 720f / Screen.height;
 		Vector3 namePosition = BiSingleton<CameraMgr>.Instance.WorldToScreenPoint(playerObject.transform.position);
 		// Screen points are measured from the bottom-left corner, while the name root is centred,
 		// so half the screen size is subtracted before scaling.
-		namePosition = new Vector3(namePosition.x - (float)Screen.width * 0.5f, namePosition.y - (float)Screen.height * 0.5f, 10f) * uiScale;
+		namePosition = new Vector3(namePosition.x - Screen.width * 0.5f, namePosition.y - Screen.height * 0.5f, 10f) * uiScale;
 		playerObject.GetComponent<Player>().NameObject.transform.parent = BiSingleton<UIMgr>.Instance.nameRoot;
 		playerObject.GetComponent<Player>().NameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 		playerObject.GetComponent<Player>().NameObject.transform.localPosition = namePosition;
@@ -1982,7 +1982,7 @@ public class gamemanager : MonoBehaviour
 			{
 				// A negative ConsumeValue[0] stands for an MP cost, so its absolute value is
 				// compared with the current MP.
-				if (skillinfo.ConsumeValue[0] < 0 && (float)Instance.localplayer.m_mp < (float)Math.Abs(skillinfo.ConsumeValue[0]))
+				if (skillinfo.ConsumeValue[0] < 0 && Instance.localplayer.m_mp < Math.Abs(skillinfo.ConsumeValue[0]))
 				{
 					color = new Color(1f, 0.23f, 0.23f);
 				}

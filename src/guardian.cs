@@ -139,7 +139,7 @@ public class Guardian : Hero
         Quaternion rotation = new Quaternion();
         rotation.eulerAngles = new Vector3(270, 0, 0);
 
-        int type = (int)(5);
+        int type = 5;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
 
@@ -162,7 +162,7 @@ public class Guardian : Hero
         Quaternion rotation = new Quaternion();
         rotation.eulerAngles = new Vector3(270, 0, 0);
 
-        int type = (int)(13);
+        int type = 13;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
 
@@ -200,7 +200,7 @@ public class Guardian : Hero
         Quaternion rotation = new Quaternion();
         rotation.eulerAngles = new Vector3(270, 0, 0);
 
-        int type = (int)(6);
+        int type = 6;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
 
@@ -341,7 +341,7 @@ public class Guardian : Hero
     {
         CheckSkillToApplyMe(m_SkillInfo);
 
-        int type = (int)(0);
+        int type = 0;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
         GameObject holylight = BiSingleton<EffectMgr>.Instance.GetEffect(effectname[type], posarray[type].position, posarray[type].rotation, true);        
@@ -434,7 +434,7 @@ public class Guardian : Hero
         if (lightrusheffect != null)
             return;
 
-        int type = (int)(3);
+        int type = 3;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
         lightrusheffect = BiSingleton<EffectMgr>.Instance.GetEffect(effectname[type], posarray[type].position, posarray[type].rotation, true);
@@ -459,7 +459,7 @@ public class Guardian : Hero
         rotation.eulerAngles = new Vector3(270, transform.eulerAngles.y + 180, 0);       
 
         float currentyangle = transform.eulerAngles.y;
-        int type = (int)(4);
+        int type = 4;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         GameObject go = BiSingleton<EffectMgr>.Instance.GetEffect(effectname[type], posarray[type].position, rotation, true);
@@ -516,7 +516,7 @@ public class Guardian : Hero
     #endregion
 
     #region HEAVENLY_HAMMER
-    private void OnHeavenly(int type = (int)2)
+    private void OnHeavenly(int type = 2)
     {
         Transform[] posarray = gameObject.GetComponent<EffectChild>().effectposition;
         string[] effectname = gameObject.GetComponent<EffectChild>().effects;
@@ -1322,7 +1322,7 @@ public class Guardian : Hero
             case "scnctuary4":
 
                 // Sanctuary finds its targets with effect slot 0, the same slot as holy light.
-                findrangetarget((int)0);
+                findrangetarget(0);
 
                 skillanimation = skillname;
                 action = Actor.Action.Scnctuary;

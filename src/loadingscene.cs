@@ -83,7 +83,7 @@ public class loadingscene : MonoBehaviour
         // because AddPlayer above already queued it.
         for (int i = 0; i < 4; i++)
         {
-            if (i + 1 == (int)gamemanager.Instance.m_selectedcharacter)
+            if (i + 1 == gamemanager.Instance.m_selectedcharacter)
             {
                 continue;
             }

@@ -96,7 +96,7 @@ public class NetDataManager
             {
                 if (BeforeCharLv == 1 && m_playCharacter.LV == 2)
                 {
-                    string JobName = gamemanager.Instance.jobname[(int)m_playCharacter.Job];
+                    string JobName = gamemanager.Instance.jobname[m_playCharacter.Job];
 
 					// Job 4 is reported under a fixed name instead of the jobname table entry;
 					// every other job uses the table.

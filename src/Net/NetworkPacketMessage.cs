@@ -265,7 +265,7 @@ public class PacketPaymentReq : CProtocol
 
 	public new static short getid()
 	{
-		return (short)3900;
+		return 3900;
 	}
 
 	public override byte[] serialize(out int length)
@@ -298,7 +298,7 @@ public class PacketPaymentAns : CProtocol
 
 	public new static short getid()
 	{
-		return (short)3900;
+		return 3900;
 	}
 
 	public override byte[] serialize(out int length)
