@@ -147,7 +147,7 @@ public class FirstRunTests
 			Assert.Equal(account.AP, net.userData.ap);
 			Assert.Equal(4, net.characterList.Count);
 			for (int job = 1; job <= 4; job++)
-				Assert.Equal(job, (int)net.characterList[job - 1].Job);
+				Assert.Equal(job, net.characterList[job - 1].Job);
 
 			// The lobby: four heroes on their pivots, and LobbyUI showing the account's values.
 			Assert.Equal("Lobby", gamemanager.Instance.currentscene);

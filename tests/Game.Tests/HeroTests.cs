@@ -155,13 +155,13 @@ public class HeroTests
 			Assert.True(RunUntil(() => { if (At("HeroUI") == null) Device.Execute("tap LobbyUI/Bot_Right/Ani_2/Btn_Hero"); Frames(20); return At("HeroUI/Itembox1/Btn_ChangeRight") != null; }, 15), "HeroUI did not open" + LogTail());
 			Frames(60);
 			// A tap while a request is out is ignored (UI lock): tap again until the hero changed, once.
-			Assert.True(RunUntil(() => { if ((int)NetDataManager.Instance.playCharacter.Job == 1) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeRight"); Frames(20); return (int)NetDataManager.Instance.playCharacter.Job == 2; }, 15), "the right button took no tap" + LogTail());
+			Assert.True(RunUntil(() => { if (NetDataManager.Instance.playCharacter.Job == 1) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeRight"); Frames(20); return NetDataManager.Instance.playCharacter.Job == 2; }, 15), "the right button took no tap" + LogTail());
 			Assert.True(RunUntil(() => Text("HeroUI/Itembox1/Model_Status/ModelName") == "Mage", 10), "no switch to the Mage" + LogTail());
-			Assert.Equal(2, (int)NetDataManager.Instance.playCharacter.Job);
+			Assert.Equal(2, NetDataManager.Instance.playCharacter.Job);
 			Assert.Equal(2, (int)gamemanager.Instance.localplayer.player);
 			Assert.Equal(NetDataManager.Instance.playCharacter.CharacterIDX, AccountOf("Switch1").SelectedHero);
 			Frames(60);
-			Assert.True(RunUntil(() => { if ((int)NetDataManager.Instance.playCharacter.Job == 2) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeLeft"); Frames(20); return (int)NetDataManager.Instance.playCharacter.Job == 1; }, 15), "the left button took no tap" + LogTail());
+			Assert.True(RunUntil(() => { if (NetDataManager.Instance.playCharacter.Job == 2) Device.Execute("tap HeroUI/Itembox1/Btn_ChangeLeft"); Frames(20); return NetDataManager.Instance.playCharacter.Job == 1; }, 15), "the left button took no tap" + LogTail());
 			Assert.True(RunUntil(() => Text("HeroUI/Itembox1/Model_Status/ModelName") == "Guardian", 10), "no switch back" + LogTail());
 			Assert.True(RunUntil(() => AccountOf("Switch1").SelectedHero == NetDataManager.Instance.characterList[0].CharacterIDX, 5), "the server did not hear the switch back");
 		}
@@ -224,7 +224,7 @@ public class HeroTests
 
 			// LobbyUI's RotatePanel drag turns LobbyRotation on Rotation_Pivot: CharacterSelectReq, and ChangeCharacter takes
 			// the Mage's lobby model. A drag while a request is out is ignored (UI lock): drag again until the hero changed, once.
-			Assert.True(RunUntil(() => { if ((int)nd.playCharacter.Job == 1) Device.Execute("drag LobbyUI/RotatePanel/GameObject 60 0"); Frames(20); return (int)nd.playCharacter.Job == 2; }, 15), "the drag turned nothing" + LogTail());
+			Assert.True(RunUntil(() => { if (nd.playCharacter.Job == 1) Device.Execute("drag LobbyUI/RotatePanel/GameObject 60 0"); Frames(20); return nd.playCharacter.Job == 2; }, 15), "the drag turned nothing" + LogTail());
 			Assert.Same(gamemanager.Instance.lobbyplayer[1], gamemanager.Instance.localplayer);
 			Assert.True(RunUntil(() => AccountOf("Turner1").SelectedHero == nd.playCharacter.CharacterIDX, 5), "the server did not hear the switch");
 			// The chain runs again for the Mage.

@@ -329,7 +329,7 @@ public class UiAccountTests
 		Assert.Equal(130007, data.custume[7]);
 		Assert.Equal(13001, data.activeskills[0]);
 		// Convert keeps the old fractions x100.
-		Assert.Equal(125, (int)data.userData.Atk);
+		Assert.Equal(125, data.userData.Atk);
 		Assert.Equal(350, (int)data.userData.HP);
 	}
 

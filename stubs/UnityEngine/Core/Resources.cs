@@ -70,7 +70,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var go = NewTemplate(LastPart(path));
-                o = type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
+                o = type == typeof(GameObject) ? go : go.AddComponent(type);
             }
             else if (type == typeof(TextAsset)) return null;
             else

@@ -110,7 +110,7 @@ namespace UnityEngine
                 {
                     File.WriteAllBytes(tmp, data);
                     GameObject root = ViewLoader.LoadPrefab(tmp, name);
-                    o = typeof(Component).IsAssignableFrom(type) ? (Object)root.GetComponent(type) : root;
+                    o = typeof(Component).IsAssignableFrom(type) ? root.GetComponent(type) : root;
                 }
                 finally { try { File.Delete(tmp); } catch (IOException) { } }
             }
