@@ -667,12 +667,12 @@ public class ItemInventory : BaseInventory
             // An item usable by every job is added under every job key, including key 0.
             if (tmpItem.ownerjob == gamemanager.Job_Type.IS_JOB_JOB_10)
             {
+                // Detail numbering adds to sortIndex every time it runs, so it runs once here and
+                // the same entry is then added under every key.
+                InventoryItemDetailSortNumbering(this.mInventoryItem[i], ref item);
                 for (int j = 0; j < mJobSort.Count; j++)
                 {
                     string type = mJobSort[j];
-                    // Detail numbering adds to sortIndex every time it runs. If InventoryItem is a
-                    // struct, each copy here carries one more increment than the last.
-                    InventoryItemDetailSortNumbering(this.mInventoryItem[i], ref item);
                     AddItem(type, item);
                 }
             }
