@@ -321,10 +321,11 @@ public class Shop_EvoMix : BaseController
 			{
 				// Warehouse stacks of the same code are merged into one entry by adding their
 				// counts, so the have/need display reads the total, for example two stacks of 3
-				// and 4 show 7. The first stack object is kept and its Count is changed in place.
+				// and 4 show 7. The entry is a copy of the first stack, so the warehouse's own counts
+				// stay as they are.
 				if(!netItemList.ContainsKey(netItemListL[i].code))
 				{
-					netItemList.Add(netItemListL[i].code, netItemListL[i]);
+					netItemList.Add(netItemListL[i].code, new Net.InventoryItem { id = netItemListL[i].id, code = netItemListL[i].code, Count = netItemListL[i].Count });
 				}
 				else
 				{
