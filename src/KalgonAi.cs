@@ -245,7 +245,7 @@ public class KalgonAi : MonoBehaviour {
             }
         }
         //보스몬스터 버프
-        if ( transform.parent.GetComponent<Enemy>().m_hp / transform.parent.GetComponent<Enemy>().m_hp <= 0.3f && !bufflag )
+        if ( transform.parent.GetComponent<Enemy>().m_hp / transform.parent.GetComponent<Enemy>().m_fullhp <= 0.3f && !bufflag )
         {
             // The buff skill is set without a clip lookup and replaces any skill chosen above.
             // bufflag limits it to one use.
