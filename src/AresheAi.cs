@@ -128,9 +128,13 @@ public class AresheAi : MonoBehaviour
 			}
 		}
 		
-		// The chosen skill is overwritten here, so every attack plays skill05 at normal speed.
-		animationname = "skill05";
-		bufflag = true;
+		// Below thirty percent hp the buff skill skill05 replaces the chosen skill once; bufflag then
+		// speeds up the later attacks.
+		if(transform.parent.GetComponent<Enemy>().m_hp / transform.parent.GetComponent<Enemy>().m_fullhp <= 0.3f && !bufflag)
+		{
+			animationname = "skill05";
+			bufflag = true;
+		}
 		if(animationname != null)
 		{
 			if(bufflag)
