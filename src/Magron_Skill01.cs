@@ -197,10 +197,10 @@ public class Magron_Skill01_1 : MonoBehaviour
 
 				Vector3 CurDist = aliveallactors[i].transform.position - this.transform.position;
 				float MinDist = Mathf.Sqrt(CurDist.x * CurDist.x + CurDist.z * CurDist.z);
-				// Writes 3.0 into the shared skill01 data, so every later reader of that skill's
-				// attackrage sees 3.0.
-				m_MobSkillData.mobskilldata.attackrage = 3.0f;
-				if (MinDist < m_MobSkillData.mobskilldata.attackrage)
+				// The burst reaches 3.0, whatever the shared skill01 data's attackrage; that data
+				// is left as it is.
+				float attackrage = 3.0f;
+				if (MinDist < attackrage)
 				{
 					float damage = aliveallactors[i].GetDamageCalc(m_fDamage, ref isCritical, E_DAMAGE_TYPE.Physical, m_GoShooter, null, null, null);
 					SkillDamageInfo dmginfo = new SkillDamageInfo();
@@ -330,8 +330,8 @@ public class Magron_Skill01_2 : MonoBehaviour
 			
 				Vector3 CurDist = aliveallactors[i].transform.position - this.transform.position;
 				float MinDist = Mathf.Sqrt(CurDist.x * CurDist.x + CurDist.z * CurDist.z);
-				m_MobSkillData.mobskilldata.attackrage = 3.0f;
-				if (MinDist < m_MobSkillData.mobskilldata.attackrage)
+				float attackrage = 3.0f;
+				if (MinDist < attackrage)
 				{
 					float damage = aliveallactors[i].GetDamageCalc(m_fDamage, ref isCritical, E_DAMAGE_TYPE.Physical, m_GoShooter, null, null, null);
 					SkillDamageInfo dmginfo = new SkillDamageInfo();

@@ -147,9 +147,9 @@ public class Magron_Skill03 : MonoBehaviour
 			
 			Vector3 CurDist = aliveallactors[i].transform.position - this.transform.position;
 			float MinDist = Mathf.Sqrt(CurDist.x * CurDist.x + CurDist.z * CurDist.z);
-			// Forces the landing radius to 4 on the shared skill03 data before the check.
-			m_MobSkillData.mobskilldata.attackrage = 4.0f;
-			if(MinDist < m_MobSkillData.mobskilldata.attackrage)
+			// The landing radius is 4, whatever the shared skill03 data's attackrage.
+			float attackrage = 4.0f;
+			if(MinDist < attackrage)
 				{
 					SkillDamageInfo dmginfo = new SkillDamageInfo();
 					dmginfo.Set(m_MobSkillData, m_GoShooter, m_Enemy.m_eTeam, m_fDamage, m_GoShooter.transform.forward);
