@@ -1598,8 +1598,8 @@ public class Pet : Player
         {
             Actor pm = null;
 
-            // Single-target skills find a target only in AI-test mode, through PetAI2 or PetAI.
-            // Otherwise pm stays null and nothing happens.
+            // Single-target skills take the pet AI's target: PetAI2 or PetAI in AI-test mode, PetAI
+            // otherwise. With no such AI pm stays null and nothing happens.
             if (TestManager.Instance.AITest == true)
             {
                 if (this.GetComponent<PetAI2>() != null)
@@ -1611,6 +1611,10 @@ public class Pet : Player
                 {
                     pm = this.GetComponent<PetAI>().m_target.GetComponent<Actor>();
                 }
+            }
+            else if (this.GetComponent<PetAI>() != null)
+            {
+                pm = this.GetComponent<PetAI>().m_target.GetComponent<Actor>();
             }
 
             if(pm != null)
