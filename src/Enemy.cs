@@ -468,9 +468,8 @@ public class Enemy :	Actor
 
 			if(m_bCheckRacast == true)
 			{
-				// NameToLayer returns layer indices, not bit masks, and they are OR-ed together
-				// here as they are.
-				LayerMask layermask =  LayerMask.NameToLayer("Player") | LayerMask.NameToLayer("Pet") ;
+				// The sight line is blocked by the layers that block a dash (ground, zone gates, walls, terrain).
+				LayerMask layermask =  1 << LayerMask.NameToLayer("GROUND") | 1 << LayerMask.NameToLayer("ZoneBlock") | 1 << LayerMask.NameToLayer("Default") | 1 << LayerMask.NameToLayer("Terrain");
 
 				if(EyeTm == null)
 					continue;

@@ -93,6 +93,22 @@ public class BossTests
 		Assert.True(Dungeon.RunUntil(() => goblins.Sum(g => g.m_hp) < before, 20f), "Krig lands damage on a goblin");
 	}
 
+	[Fact]
+	public void AGoblinDoesNotSeeTheHeroThroughTheClosedZoneGate()
+	{
+		// Enemy.findtarget's sight line (on by default) is blocked by what is not a player or a pet: with the hero (no
+		// partner) set behind zone 1's gate (ZoneBlock_Gate, 1 past its z), within the goblin's search region, the
+		// goblin must not take him as its target.
+		global::Player hero = Dungeon.Enter(1, 1001);
+		Dungeon.Walk(2f);
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 10f), "zone 1 starts");
+		GameObject gate = GameObject.Find("ZoneBlock_Gate");
+		Enemy goblin = Dungeon.Monsters(1).First();
+		hero.transform.position = new Vector3(goblin.transform.position.x, hero.transform.position.y, gate.transform.position.z + 1f);
+		Assert.True(Vector3.Distance(goblin.transform.position, hero.transform.position) < goblin.m_searchregion, "the hero is within the goblin's search region");
+		Assert.NotEqual(hero.gameObject, goblin.findtarget());
+	}
+
 	/// <summary>Quest 1001 with the partner in the deck: the hero walks into zone 1 and stands until it starts.</summary>
 	static Pet PartnerInZone1(int partner)
 	{
