@@ -36,6 +36,7 @@ namespace Net
             
             PacketReader p = new PacketReader (buff);
             
+            p.Read(out Type);
             // Each JipsySaleList reads its own fields from the same reader, in sequence.
             Int16 SaleItemLength;
                                   p.Read(out SaleItemLength);
@@ -48,7 +49,6 @@ namespace Net
                                   }
             
             p.Read(out RefreshCount);
-            p.Read(out Type);
         }
         
         

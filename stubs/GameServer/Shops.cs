@@ -166,17 +166,17 @@ namespace GameServer
             return h;
         }
 
-        // 3102 JipsyMarketListReq {byte Type} -> {short n, n x JipsySaleList {int ItemCode, int ItemEA, int Price,
-        //   byte BuyType, byte SoldOut, int SoulItemCode, string ItemName}, byte RefreshCount, byte Type}
+        // 3102 JipsyMarketListReq {byte Type} -> {byte Type, short n, n x JipsySaleList {int ItemCode, int ItemEA, int Price,
+        //   byte BuyType, byte SoldOut, int SoulItemCode, string ItemName}, byte RefreshCount}
         static Ans JipsyList(Session s, short id, byte[] body)
         {
             PacketJipsyMarketListReq q = Framing.Req<PacketJipsyMarketListReq>(body);
             List<Offer> l = JipsyGoods(q.Type);
             HashSet<string> sold = Sold(s.Acc);
-            Ans a = new Ans(id).S(l.Count);
+            Ans a = new Ans(id).B(q.Type).S(l.Count);
             foreach (Offer o in l)
                 a.I(o.Item).I(o.EA).I(o.Price).B(JipsyCurrency(q.Type)).B(sold.Contains(q.Type + ":" + o.Item) ? 1 : 0).I(0).Str(string.Empty);
-            return a.B(s.Acc.JipsyRefresh).B(q.Type);
+            return a.B(s.Acc.JipsyRefresh);
         }
 
         // 3103 JipsyMarketRefreshReq {byte Type, int CostCubic} -> {byte Type, int RemainCubic}: the sold-out marks are

@@ -126,4 +126,29 @@ public class NetRecordTests
 			new object[] { b.ItemLV, b.Option1, b.Option2, b.Option3, b.Option4, b.Socket1, b.Socket2, b.Socket3, b.AccrueSuccessRate });
 		Assert.Equal(type == 2 ? (short)6 : (short)0, b.EqPos);
 	}
+
+	// The shop list answer as its own serialize writes it (Type, the goods, RefreshCount), through the game's handler.
+	[Fact]
+	public void ShopListAnswerReadsBackTypeGoodsAndRefreshCount()
+	{
+		JipsySaleList good = new JipsySaleList();
+		good.ItemCode = 110001;
+		good.ItemEA = 1;
+		good.Price = 500;
+		good.BuyType = 1;
+		good.ItemName = "Sword";
+		PacketJipsyMarketListAns ans = new PacketJipsyMarketListAns();
+		ans.Type = 3;
+		ans.SaleItem = new[] { good, good };
+		ans.RefreshCount = 2;
+		int length;
+		short id;
+		OnProtocol.ResponseJipsyMarketList(Open(ans.serialize(out length), out id));
+
+		Assert.Equal(2, NetDataManager.Instance.jipsyRefreshCount);
+		JipsySaleItemList got = NetDataManager.Instance.jipsySaleList[3];
+		Assert.Equal(3, got.type);
+		Assert.Equal(2, got.items.Count);
+		Assert.Equal(new object[] { 110001, 500, "Sword" }, new object[] { got.items[1].ItemCode, got.items[1].Price, got.items[1].ItemName });
+	}
 }
