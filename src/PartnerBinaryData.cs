@@ -16,6 +16,10 @@ public class PartnerBinaryData
 
 	public PartnerBinaryData()
 	{
+		for (int i = 0; i < PET_CNT; ++i)
+		{
+			petData[i] = new PetBinaryData();
+		}
 	}
 
 	public	bool	IsDiff(PartnerBinaryData data)
@@ -42,7 +46,7 @@ public class PartnerBinaryData
 				return true;
 			}
 
-			// Throws if any petData slot is still null, as it is before deserialize.
+			// An empty slot holds empty pet data from the constructor on.
 			if ( petData[i].IsDiff(data.petData[i]) )
 			{
 				return	true;

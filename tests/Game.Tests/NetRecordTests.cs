@@ -151,4 +151,14 @@ public class NetRecordTests
 		Assert.Equal(2, got.items.Count);
 		Assert.Equal(new object[] { 110001, 500, "Sword" }, new object[] { got.items[1].ItemCode, got.items[1].Price, got.items[1].ItemName });
 	}
+
+	// A partner record whose slots were never filled (a fresh one, or one read with version 0) saves and reads back.
+	[Fact]
+	public void PartnerRecordWithUnfilledSlotsSavesAndReadsBack()
+	{
+		PartnerBinaryData fresh = new PartnerBinaryData();
+		PartnerBinaryData got = new PartnerBinaryData();
+		got.deserialize(fresh.serialize());
+		Assert.False(got.IsDiff(fresh));
+	}
 }
