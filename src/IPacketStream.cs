@@ -147,7 +147,7 @@ public class IPacketStream
 	public char ReadChar()
 	{
 		Char cValue = BitConverter.ToChar( mBaBuf, miPointer );
-		miPointer += 1;
+		miPointer += 2;
 		return cValue;
 	}
 

@@ -161,4 +161,17 @@ public class NetRecordTests
 		got.deserialize(fresh.serialize());
 		Assert.False(got.IsDiff(fresh));
 	}
+
+	// The chat stream: a two-byte character read with ReadChar leaves the next field where it was written.
+	[Fact]
+	public void ChatStreamReadsTheFieldAfterACharacter()
+	{
+		IPacketStream s = new IPacketStream();
+		s.TCPStartWriteStream();
+		s.WriteInt16((short)'K');
+		s.WriteInt32(1234);
+		s.StartReadStream();
+		Assert.Equal('K', s.ReadChar());
+		Assert.Equal(1234, s.ReadInt32());
+	}
 }
