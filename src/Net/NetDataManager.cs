@@ -773,6 +773,7 @@ namespace Net
 		public override void deserialize(byte[] buff)
 		{
 			PacketReader r = new PacketReader(buff);
+			r.Read(out QuestCode);
 		}
 	}
 
@@ -932,6 +933,8 @@ namespace Net
 		public override void deserialize(byte[] buff)
 		{
 			PacketReader r = new PacketReader(buff);
+			r.Read(out QuestCode);
+			r.Read(out byRunCnt);
 		}
 	}
     /// <summary>
@@ -1140,6 +1143,8 @@ namespace Net
         public override void deserialize(byte[] buff)
         {
             PacketReader r = new PacketReader(buff);
+            r.Read(out AccountType);
+            r.Read(out UserID);
         }
     }
     public class PacketAccountOpenSlotAns : CProtocol

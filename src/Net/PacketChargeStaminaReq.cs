@@ -29,6 +29,7 @@ namespace Net
             PacketReader r = new PacketReader(buff);
 
             r.Read(out ChargeType);
+            r.Read(out bRepeat);
         }
     }
 }

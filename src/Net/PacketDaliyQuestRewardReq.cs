@@ -24,6 +24,7 @@ namespace Net
         {
             PacketReader r = new PacketReader(buff);
 
+            r.Read(out QuestCode);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace Net
       public override void deserialize(byte[] buff)
       {
         PacketReader r = new PacketReader(buff);	
+        r.Read(out this.type);
       }
       #endregion
     }

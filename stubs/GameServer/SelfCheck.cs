@@ -69,17 +69,10 @@ namespace GameServer
         // the handler reads them itself, or does not need them.
         static readonly Dictionary<string, string> s_reviewed = new Dictionary<string, string>
         {
-            { "PackeQuestAutoClearReq", "Quests.AutoClear reads QuestCode itself" },
-            { "PacketAccountGuestChangeReq", "AccountHero.GuestChange reads both itself" },
             { "PacketPaymentReq", "never valid here: always the error answer" },
-            { "PackeEliteQuestRefillReq", "Quests.EliteRefill reads QuestCode itself" },
             { "PacketBattleGetResultReq", "not needed" },
-            { "PacketChargeStaminaReq", "AccountHero.ChargeStamina reads bRepeat itself" },
             { "PacketDailyCubicRewardReq", "not needed (nothing was bought)" },
-            { "PacketDaliyQuestAcceptReq", "not needed (the daily quest entry is disabled)" },
-            { "PacketDaliyQuestRewardReq", "not needed (the daily quest entry is disabled)" },
             { "PacketItemOverInchantReq", "Type is never sent by serialize either" },
-            { "PacketQuestListReq", "not needed (one list for every type)" },
             { "PacketWorldListReq", "not needed (one world)" },
         };
 

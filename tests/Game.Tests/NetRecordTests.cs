@@ -174,4 +174,18 @@ public class NetRecordTests
 		Assert.Equal('K', s.ReadChar());
 		Assert.Equal(1234, s.ReadInt32());
 	}
+
+	// The quest list request as the game sends it: the server reads back the list type it carries.
+	[Fact]
+	public void QuestListRequestCarriesItsType()
+	{
+		PacketQuestListReq req = new PacketQuestListReq();
+		req.type = 2;
+		int length;
+		short id;
+		PacketQuestListReq got = new PacketQuestListReq();
+		got.deserialize(Open(req.serialize(out length), out id));
+		Assert.Equal(PacketQuestListReq.getid(), id);
+		Assert.Equal(2, got.type);
+	}
 }
