@@ -807,9 +807,9 @@ public class BiUtil
             PlayerPrefs.DeleteKey("Hunter");
         }
 
-        if (EncryptedPlayerPrefs.HasKey("QuestDifficulty"))
+        if (PlayerPrefs.HasKey("QuestDifficulty"))
         {
-            EncryptedPlayerPrefs.SetInt(GetPrefabsKey("QuestDifficulty"), PlayerPrefs.GetInt("QuestDifficulty"));
+            PlayerPrefs.SetInt(GetPrefabsKey("QuestDifficulty"), PlayerPrefs.GetInt("QuestDifficulty"));
             PlayerPrefs.DeleteKey("QuestDifficulty");
         }
 
