@@ -7,8 +7,7 @@
 //   indices 154..173  secret achievements (Type 3), in SetSecreteBinary's order;
 //   indices 174..185  day missions (Type 4), in SetDayBinary's order.
 // ExChangeUI's Defines.E_COMPLETE_TYPE.ACHIEVE_TYPE_177_JACKPOT confirms it: 177 is the day
-// mission ReChargeGold. The secret list's first JomaClear slot is BossZombieClear: OnProtocol
-// checks the bosses in the list's order starting with BossZombieClear.
+// mission ReChargeGold.
 // Every spelling below is one of these indices.
 
 /// <summary>Hero (Type 2, lowest tier) and secret (Type 3) achievements.</summary>

@@ -874,7 +874,7 @@ public class AchieveUI : GamePopupUI
 
         SecreteBinaryInfo.Add(mAchieveinfo.AllCharLv);
         SecreteBinaryInfo.Add(mAchieveinfo.Login365);
-        SecreteBinaryInfo.Add(mAchieveinfo.JomaClear);
+        SecreteBinaryInfo.Add(mAchieveinfo.BossZombieClear);
         SecreteBinaryInfo.Add(mAchieveinfo.BakuClear);
         SecreteBinaryInfo.Add(mAchieveinfo.GrafellClear);
         SecreteBinaryInfo.Add(mAchieveinfo.AresheClear);

@@ -717,8 +717,7 @@ public class AchivementManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The order of these entries must match the data order of the secret achievements; JomaClear
-    /// appears twice, filling two slots.
+    /// The order of these entries must match the data order of the secret achievements.
     /// </summary>
     void SetSecreteBinary()
     {
@@ -726,7 +725,7 @@ public class AchivementManager : MonoBehaviour
 
         SecreteBinaryInfo.Add(mAchieveinfo.AllCharLv);
         SecreteBinaryInfo.Add(mAchieveinfo.Login365);
-        SecreteBinaryInfo.Add(mAchieveinfo.JomaClear);
+        SecreteBinaryInfo.Add(mAchieveinfo.BossZombieClear);
         SecreteBinaryInfo.Add(mAchieveinfo.BakuClear);
         SecreteBinaryInfo.Add(mAchieveinfo.GrafellClear);
         SecreteBinaryInfo.Add(mAchieveinfo.AresheClear);

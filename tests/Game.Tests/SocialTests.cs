@@ -200,6 +200,29 @@ public class SocialTests
 		Close("AchieveUI");
 	}
 
+	/// <summary>
+	/// The zombie lord's raid cleared (OnProtocol counts raid boss 98001 as BossZombieClear): the secret tab shows
+	/// "Secret: Boss Zombie Clear" and keeps "Secret: Joma Clear" hidden.
+	/// </summary>
+	[Fact]
+	public void TheBossZombieSecretShowsByItsOwnCounter()
+	{
+		Boot();
+		AchieveInfo ach = AchivementManager.Instance.LoadAchieveData();
+		ach.BossZombieClear = AchivementManager.Instance.CheckAchieveComplete((int)eAchievment.eA_BossZombieClear, ach.BossZombieClear, 0);
+		AchivementManager.Instance.SaveAchieveData(ach, true);
+		ForgeHarness.Pump();
+
+		Do("tap " + Menu + "/Left/Ani_0/Btn_Achieve");
+		Assert.Equal("AchieveUI", ForgeHarness.Top);
+		string list = Root + "/AchieveUI/Achievement3/ClipingPanel/ListPanel";
+		Row(list, "Label/Lab_Name", "Secret: Boss Zombie Clear");
+		UnityEngine.Transform l = Engine.FindPath(list).transform;
+		for (int i = 0; i < l.childCount; i++)
+			Assert.NotEqual("Secret: Joma Clear", l.GetChild(i).FindChild("Label/Lab_Name").GetComponent<UILabel>().text);
+		Close("AchieveUI");
+	}
+
 	[Fact]
 	public void GoogleServicesOfAGoogleAccountAnswerNotSignedIn()
 	{
