@@ -123,11 +123,11 @@ class GameUI : UIContainer
         {
             ServerEventForgeIcon = transform.FindChild("Bot_Right/Ani_2/Btn_Forge/Lab_Event");
         }
-        // 이벤트 갱신.
-        LiveEventInfo();
-        
         // 월드보스 정보.
         WorldbossIcon = transform.FindChild("Right/Ani_0/Btn_WorldBoss");
+
+        // 이벤트 갱신.
+        LiveEventInfo();
 
         mSmallObj = transform.FindChild("SmallPanel").gameObject;
         mChatLabel = mSmallObj.transform.FindChild("LabelPanel/Label").GetComponent<UILabel>();

@@ -274,6 +274,25 @@ public class ChallengeTests
 	}
 
 	/// <summary>
+	/// The world boss event is on (the event check's WorldBossChk) when the town screen opens: its world boss button
+	/// shows the event art (Label1, WorldBoss1) at once, not the plain one.
+	/// </summary>
+	[Fact]
+	public void TownScreenOpensWithTheWorldBossArtWhileItsEventIsOn()
+	{
+		Fresh();
+		SocialTests.Boot();
+		BiSingleton<UIMgr>.Instance.Open("CI");
+		ForgeHarness.Pump();
+		NetDataManager.Instance.EventChk = new Net.PacketEventCheckAns { WorldBossChk = 1, eventList = new Net.EventList[0] };
+		BiSingleton<UIMgr>.Instance.Open("GameUI");
+		string boss = "UIMgr/UI Root/GameUI/Right/Ani_0/Btn_WorldBoss";
+		Assert.True(Active(boss + "/WorldBoss1"));
+		Assert.False(Active(boss + "/WorldBoss0"));
+		ForgeHarness.Pump();
+	}
+
+	/// <summary>
 	/// The raid boss: locked below clan level 16 (Rhm2). At 40 the hub's RaidBossBossListReq gave the boss; BaronQuestUI
 	/// lists it (its quest: QuestData with that BossId), Btn2 sends MoncardSetMatchReq, Popup_Baron polls
 	/// RaidBossMatchInfoReq until the server's match, RAIDBOSS mode starts (RaidDungeonUI); every 10 s the game sends
