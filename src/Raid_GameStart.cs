@@ -292,9 +292,9 @@ public class Raid_GameStart : BaseController
 
     void QuestListReset()
     {
-        SubTabInfoReset();
-
         questSelectState = 0;
+
+        SubTabInfoReset();
         StartCoroutine(scroll_reset());
     }
 
