@@ -39,7 +39,7 @@ public class MonsterTest : MonoBehaviour
 
 	void Start() 
 	{ 
-
+		LoadTable();
 	}
 	
 	// Update is called once per frame
@@ -58,6 +58,11 @@ public class MonsterTest : MonoBehaviour
 		foreach (AnimationState state in m_goEnemy.animation)
 		{
 			m_lstAnimaitoin.Add( state.name );		
+		}
+		comboBoxListAnimation = new GUIContent[m_lstAnimaitoin.Count];
+		for( int i = 0; i < m_lstAnimaitoin.Count; i++ )
+		{
+			comboBoxListAnimation[i] = new GUIContent( m_lstAnimaitoin[i] );
 		}
 	}
 
@@ -109,9 +114,21 @@ public class MonsterTest : MonoBehaviour
 		{
 			Destroy( m_goEnemy );
 		}
+		m_goEnemy = BiSingleton<LoadingMgr>.Instance.LoadResourceDirectAB( "04.Models/", "Enemy/" + ResName + "_", true ) as GameObject;
+		ReLoadAnimationList();
 	}
 
 	private void LoadTable()
 	{
+		m_lstMonster.Clear();
+		foreach( KeyValuePair< int, MonsterData > data in DataLoader.m_MonsterDataList._monsterDataMap )
+		{
+			m_lstMonster.Add( data.Value.name );
+		}
+		comboBoxListMonster = new GUIContent[m_lstMonster.Count];
+		for( int i = 0; i < m_lstMonster.Count; i++ )
+		{
+			comboBoxListMonster[i] = new GUIContent( m_lstMonster[i] );
+		}
 	}	
 }
