@@ -181,7 +181,7 @@ public class Berserker : Hero
 			if(t.m_object.GetComponent<Actor>() != null)
 			{
 				isActor = true;
-				if(breaklimit && GetComponent<Enemy>() != null)
+				if(breaklimit && t.m_object.GetComponent<Enemy>() != null)
 				{
 					// The push is routed along a NavMesh path from the target to a point behind
 					// it. Snapping the target to the last path corner keeps it on walkable area

@@ -41,6 +41,35 @@ public class FightTests
 	}
 
 	[Fact]
+	public void TheBerserkersBlowPushesTheGoblinHeHits()
+	{
+		// His first swing's blow chance at 1 (the push table gives attack03 0.3): the goblin he hits is pushed back its
+		// distance (0.3) along a path from where it stands.
+		global::Player hero = Dungeon.Enter(3, 1001);
+		CharacterPushType push = gamemanager.Instance.getpushdata(gamemanager.Job_Type.IS_JOB_BERSERKER, "attack01");
+		float chance = push.BlowChance;
+		push.BlowChance = 1f;
+		try
+		{
+			Enemy goblin = EnterZone1().First();
+			goblin.m_hp = goblin.m_fullhp = 100000f;
+			Vector3 at = goblin.transform.position;
+			hero.transform.position = at + new Vector3(0f, 0f, -1.5f);
+			hero.transform.LookAt(new Vector3(at.x, hero.transform.position.y, at.z));
+			Vector3 before = at;
+			Dungeon.Do("press " + Dungeon.Attack);
+			bool hit = Dungeon.RunUntil(() => { if (goblin.m_hp < goblin.m_fullhp) return true; before = goblin.transform.position; return false; }, 3f);
+			Dungeon.Do("release " + Dungeon.Attack);
+			Assert.True(hit, "the axe hits the goblin");
+			Assert.InRange(Vector3.Distance(before, goblin.transform.position), 0.25f, 0.5f);
+		}
+		finally
+		{
+			push.BlowChance = chance;
+		}
+	}
+
+	[Fact]
 	public void TheMagesBoltCarriesHerWeaponDamageBuff()
 	{
 		// A weapon damage buff of 100% (m_fAddBuffWeaponDamageRate, as a WeaponDamageSec buff raises it), no criticals, a
