@@ -1478,16 +1478,17 @@ public abstract class Actor : MonoBehaviour
 		int i = 0;
 		while( i < m_LstBuff.Count )
 		{
-			// Every buff satisfies at least one of the first two tests, since no skill ID equals
-			// both values, so this loop removes every entry in the list. RemoveAt keeps the index
-			// unchanged so the next entry shifts into slot i and is tested in turn.
+			// Debuffs (a negative starting value, or Silence) are removed, except the battle boss
+			// buffs (skill IDs 9998 and 9999); each is ended as an expired buff is. RemoveAt keeps
+			// the index unchanged so the next entry shifts into slot i and is tested in turn.
 			if ( m_LstBuff[i].nSkillID != 9999
-				|| m_LstBuff[i].nSkillID != 9998
-				|| m_LstBuff[i].fSkillValBase < 0
-				|| m_LstBuff[i].eType == E_BUFF_TYPE.Silence
+				&& m_LstBuff[i].nSkillID != 9998
+				&& ( m_LstBuff[i].fSkillValBase < 0
+				|| m_LstBuff[i].eType == E_BUFF_TYPE.Silence )
 			)
 			{
 				m_LstBuff [i].Clear ();
+				ClearBuffStatus(i);
 				m_LstBuff.RemoveAt(i);
 			}else
 			{

@@ -92,6 +92,22 @@ public class FightTests
 	}
 
 	[Fact]
+	public void ClearingDebuffsKeepsTheBuffsAndGivesBackTheSpeed()
+	{
+		// A slow (move speed -50%) and a defence buff on the hero; a debuff cleanse (ClearDeBuf, as Angelica's second
+		// skill casts on her side) takes the slow away, gives him his speed back and leaves the buff.
+		global::Player hero = Dungeon.Enter(1, 1001);
+		float speed = hero.m_speed;
+		hero.SetBuffStatus(new BUFF_STATUS { eType = E_BUFF_TYPE.MoveSpeed, nSkillID = 1, fSkillVal = -50f, fLifeTime = 30f, fBaseLifeTime = 30f });
+		hero.SetBuffStatus(new BUFF_STATUS { eType = E_BUFF_TYPE.Defence, nSkillID = 2, fSkillVal = 10f, fLifeTime = 30f, fBaseLifeTime = 30f });
+		Assert.True(hero.m_speed < speed, "the slow takes hold");
+		hero.ClearDeBuf();
+		Assert.False(hero.IsBuff(E_BUFF_TYPE.MoveSpeed));
+		Assert.True(hero.IsBuff(E_BUFF_TYPE.Defence), "the defence buff stays");
+		Assert.Equal(speed, hero.m_speed, 3);
+	}
+
+	[Fact]
 	public void EnemyGraphGoesToKnockBackAndBackThenDies()
 	{
 		Dungeon.Enter(1, 1001);
