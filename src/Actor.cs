@@ -868,13 +868,14 @@ public abstract class Actor : MonoBehaviour
 	
 
 	/// <summary>
-	/// The speed in effect now is saved and restored later, so a second call while already rooted
-	/// saves 0 and the actor stays at speed 0. The restart of the coroutine keeps only the latest
+	/// The speed in effect now is saved and restored later; a second call while already rooted
+	/// keeps the speed saved before the first. The restart of the coroutine keeps only the latest
 	/// duration.
 	/// </summary>
 	public void DontMove(float dontmovetime, GameObject effect)
 	{
-		m_defaultspeed = m_speed;
+		if(m_speed != 0)
+			m_defaultspeed = m_speed;
 		m_speed = 0; 
 		
 		if(RootEffect != null)

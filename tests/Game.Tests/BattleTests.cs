@@ -151,6 +151,24 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ARootCastAgainStillGivesTheSpeedBack()
+	{
+		EnsureGameManager();
+		PlainActor actor = MakeActor<PlainActor>("rooted", 1);
+		actor.m_speed = 4f;
+		GameObject effect = new GameObject("P_Root3");
+
+		// Two roots in a row (Eorr's skill hits again before the first ends): the speed comes back when the last ends.
+		actor.DontMove(0.5f, effect);
+		UnityEngine.Player.Step(3);
+		actor.DontMove(0.5f, effect);
+		Assert.Equal(0f, actor.m_speed);
+		for (int i = 0; i < 300 && actor.m_speed == 0f; i++)
+			UnityEngine.Player.Step(1);
+		Assert.Equal(4f, actor.m_speed);
+	}
+
+	[Fact]
 	public void PassiveBuffNeverRunsOut()
 	{
 		EnsureGameManager();
