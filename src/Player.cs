@@ -1925,17 +1925,18 @@ public class Player : Actor
                 PassiveSkillInfo chck = goAttacker.GetComponent<Actor>().GetPassiveSkill(E_PASSIVE_SKILL.IgnorDefence);
                 fDamageDef -= fDamageDef * chck.addvalue * 0.01f;
             }
-            // There are two separate critical rolls; each multiplies damage. Only the second,
-            // which is adjusted by 3 points per level of difference, sets bCritical. The second
-            // roll also reads Actor from goAttacker without a null check.
+            // There are two separate critical rolls: the first with the attacker's kill bonus, the
+            // second adjusted by 3 points per level of difference. Either one makes the hit
+            // critical, and the critical damage is added once. The second roll also reads Actor
+            // from goAttacker without a null check.
             float fCriChance = goAttacker.GetComponent<Actor>().m_CriticalChance + goAttacker.GetComponent<Actor>().m_AddCriticalChange;
             if (fCriChance >= UnityEngine.Random.Range(0, 100))
             {
-                fDamage += (fDamage * goAttacker.GetComponent<Actor>().m_CriticalDamage * 0.01f);
+                bCritical = true;
             }
         }
         float fChicAc = goAttacker.GetComponent<Actor>().m_CriticalChance - ((goAttacker.GetComponent<Actor>().m_Level - this.m_Level) * 3);
-        if (fChicAc >= UnityEngine.Random.Range(0, 100))
+        if (bCritical || fChicAc >= UnityEngine.Random.Range(0, 100))
         {
             bCritical = true;
             fDamage += (fDamage * goAttacker.GetComponent<Actor>().m_CriticalDamage * 0.01f);

@@ -95,6 +95,30 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ACriticalHitIsMarkedAndAddsItsDamageOnce()
+	{
+		EnsureGameManager();
+		Player attacker = MakeHero("attacker", 10);
+		Player defender = MakeHero("defender", 10);
+		attacker.m_CriticalDamage = 100f;
+
+		// Both rolls certain: the critical damage (+100%) is added once.
+		attacker.m_CriticalChance = 1000f;
+		bool critical = false;
+		float both = defender.GetDamageCalc(1000f, ref critical, E_DAMAGE_TYPE.Physical, attacker.gameObject, null, null, null);
+		Assert.True(critical);
+		Assert.Equal(2000f, both, 2);
+
+		// Only the roll with the kill bonus (m_AddCriticalChange, as AddCriBuffer gives it) certain: still a critical hit.
+		attacker.m_CriticalChance = -50f;
+		attacker.m_AddCriticalChange = 1000f;
+		critical = false;
+		float first = defender.GetDamageCalc(1000f, ref critical, E_DAMAGE_TYPE.Physical, attacker.gameObject, null, null, null);
+		Assert.True(critical);
+		Assert.Equal(2000f, first, 2);
+	}
+
+	[Fact]
 	public void DefenceNeverCutsMoreThanSeventyPercent()
 	{
 		EnsureGameManager();
