@@ -79,9 +79,14 @@ public class TutorialTests
 			Touch();
 			Touch();
 			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Hero", () => Device.FindPath("HeroUI/Itembox2/Item#0") != null));
-			Device.Execute("press HeroUI/Itembox2/Item#0");
-			Device.Execute("release HeroUI/Itembox2/Item#0");
-			Assert.True(RunUntil(() => Device.FindPath("ItemDetailUI/Btn_Kind/Button#0") != null, 5));
+			// The hero screen's own request may still be out: press again until the item's detail opens.
+			Assert.True(RunUntil(() =>
+			{
+				Device.Execute("press HeroUI/Itembox2/Item#0");
+				Device.Execute("release HeroUI/Itembox2/Item#0");
+				RunUntil(() => false, 0.2);
+				return Device.FindPath("ItemDetailUI/Btn_Kind/Button#0") != null;
+			}, 10));
 			Assert.True(Tap("ItemDetailUI/Btn_Kind/Button#0"));
 			Assert.True(Tap("HeroUI/Asset/Btn_Back"));
 			Assert.True(Reward("180"));
@@ -115,7 +120,8 @@ public class TutorialTests
 			Guide(5);
 			Assert.True(Tap("LobbyUI/Bot_Right/Ani_2/Btn_Hero", () => Device.FindPath("HeroUI/Itembox1/Model_Status/Btn_Skillinfo") != null));
 			Assert.True(Tap("HeroUI/Itembox1/Model_Status/Btn_Skillinfo", () => Device.FindPath("SkillInfoUI/Itembox3/SkillBox/SkillList#0") != null));
-			Device.Execute("tap SkillInfoUI/Itembox3/SkillBox/SkillList#0");
+			// A tap taken moves the guide on to Learn; one made while the hero screen's request is out is ignored.
+			Assert.True(Tap("SkillInfoUI/Itembox3/SkillBox/SkillList#0", () => TutorialManager.Instance.m_PlayMakerFsm.ActiveStateName == "Learn"));
 			Assert.True(Tap("SkillInfoUI/Itembox3/Btn_Learn", () => Device.FindPath("OkCanclePopupUI/BtnPanel/OK") != null));
 			Assert.True(Tap("OkCanclePopupUI/BtnPanel/OK"));
 			Assert.Equal(6, TutorialManager.Instance.Step);
