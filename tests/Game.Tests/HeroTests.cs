@@ -59,8 +59,8 @@ public class HeroTests
 	{
 		Assert.True(RunUntil(() => At("OkPopupUI/LabelPanel/Text") != null, 10), "no popup" + LogTail());
 		string text = Text("OkPopupUI/LabelPanel/Text");
-		Do("tap OkPopupUI/BtnPanel/OK");
-		Assert.True(RunUntil(() => At("OkPopupUI") == null, 5), "the popup did not close" + LogTail());
+		// A tap made while a request is still out is ignored: tap again until the popup closes.
+		Assert.True(RunUntil(() => { if (At("OkPopupUI") != null) Do("tap OkPopupUI/BtnPanel/OK"); return At("OkPopupUI") == null; }, 5), "the popup did not close" + LogTail());
 		return text;
 	}
 
