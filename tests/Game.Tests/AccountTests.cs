@@ -207,11 +207,13 @@ public class AccountTests
 			// Enter with no channel chosen: the game's message.
 			RunUntil(() => { if (At("OkPopupUI") == null) Device.Execute("tap ChannelSelectUI/Btn_Entrance"); return At("OkPopupUI") != null; }, 10);
 			Assert.Equal(BiLocalization.Get(201312), Popup());
-			Do("tap UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1");
-			Do("tap ChannelSelectUI/Btn_Entrance");
+			// A tap made while a request is still out is ignored: choose channel 2 until its row lights, then enter until the
+			// switch begins (the new connection opened, the channel's name set).
+			string row = "UIMgr/UI Root/ChannelSelectUI/ChannelClipingPanel/ListPanel/ChannelList#1";
+			Assert.True(RunUntil(() => { Do("tap " + row); return At(row + "/BackgroundOn") != null; }, 5), "channel 2 not chosen" + LogTail());
+			Assert.True(RunUntil(() => { if (At("ChannelSelectUI/Btn_Entrance") != null) Do("tap ChannelSelectUI/Btn_Entrance"); return NetDataManager.Instance.selectChannelName == BiLocalization.Get(100634) + " 2"; }, 5), "no switch" + LogTail());
 			// WorldLogout, reconnect, WorldLogin, CharacterSelect, TownInit: back in the town.
 			Assert.True(RunUntil(() => !Networker.Instance.onReChannelConnect && AccountOf("Mover1").SelectedHero != 0 && System.Linq.Enumerable.Any(GameServer.Server.Others(null), o => o.InTown && o.Acc.Nick == "Mover1"), 15), "no reconnect" + LogTail());
-			Assert.Equal(BiLocalization.Get(100634) + " 2", NetDataManager.Instance.selectChannelName);
 		}, () => { GameServer.Gateway.Channels = 1; });
 	}
 
