@@ -501,15 +501,15 @@ public class Pet : Player
         }
 
         // Stun and knock-down thresholds end the hit early, so no damage effect or HUD number is
-        // shown for that hit.
-        if (m_stundameage >= m_stunP)
+        // shown for that hit. The != 0 guards stop an unset threshold of 0 from acting on every hit.
+        if (m_stundameage != 0 && m_stundameage >= m_stunP)
         {
             m_stundameage = 0;
             UpdateState(E_ADD_EFFECT.Stun, 0);
             return;
         }
 
-        if (m_Downdameage >= m_DownP)
+        if (m_Downdameage != 0 && m_Downdameage >= m_DownP)
         {
             m_Downdameage = 0;
             beginKnockDown();

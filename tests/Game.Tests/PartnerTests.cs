@@ -287,4 +287,26 @@ public class PartnerTests
 		for (int i = 0; i < 100 && PartnerBench.Acc.Collect[6] == 0; i++) System.Threading.Thread.Sleep(20);
 		Assert.Equal(new byte[] { 1, 0, 0, 0, 0, 0, 1 }, PartnerBench.Acc.Collect.Take(7).ToArray());
 	}
+
+	/// <summary>Krig in quest 1001's fight (the fight bench), from the deck's first slot.</summary>
+	static Pet KrigInAFight()
+	{
+		Dungeon.Enter(1, 1001, 1031001);
+		return UnityEngine.Object.FindObjectsOfType<Pet>().First(p => p.m_Data.ID == 1031001);
+	}
+
+	[Fact]
+	public void APlainHitOnAPartnerWithNoStunOrDownThresholdNeitherStunsNorFellsIt()
+	{
+		// A partner whose table gives StunP and DownP 0 (Player.OnDamage takes 0 as unset): a goblin's plain blow only hurts.
+		Pet krig = KrigInAFight();
+		krig.m_stunP = krig.m_DownP = 0;
+		float hp = krig.m_hp;
+		// Blows until one lands (at least 2 in 100 are dodged).
+		for (int i = 0; i < 20 && krig.m_hp == hp; i++)
+			krig.OnDamage(1f, false, 0, 0, UnityEngine.Vector3.zero, Dungeon.Monsters(1).First().gameObject);
+		Assert.True(krig.m_hp < hp);
+		Assert.NotEqual(Actor.Action.Stun, krig.m_action);
+		Assert.NotEqual(Actor.Action.knockDown, krig.m_action);
+	}
 }
