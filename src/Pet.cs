@@ -873,14 +873,13 @@ public class Pet : Player
         Int += (int)(Int * (cPartnerStateData.PerInt / 10000.0f));
         Vit += (int)(Vit * (cPartnerStateData.PerVit / 10000.0f));
 
-        // weaponDamage and defence are still 0 here, so these percentage terms always add 0.
-        weaponDamage += (int)(weaponDamage * (cPartnerStateData.PerAtk / 10000.0f));
-        defence += (int)(defence * (cPartnerStateData.PerDef / 10000.0f));
-
 
         weaponDamage += cPartnerStateData.Atk / 100.0f;
         hp += cPartnerStateData.HP / 100.0f;
         defence += cPartnerStateData.Def / 100.0f;
+
+        weaponDamage += (int)(weaponDamage * (cPartnerStateData.PerAtk / 10000.0f));
+        defence += (int)(defence * (cPartnerStateData.PerDef / 10000.0f));
 
         CriticalRate = cPartnerStateData.Cri / 100.0f;
         CriticalDamage = cPartnerStateData.CriAtk / 100.0f;

@@ -309,4 +309,19 @@ public class PartnerTests
 		Assert.NotEqual(Actor.Action.Stun, krig.m_action);
 		Assert.NotEqual(Actor.Action.knockDown, krig.m_action);
 	}
+
+	[Fact]
+	public void ThePartnerStatusPercentBonusesRaiseItsAttackAndDefence()
+	{
+		// PartnerInfoAns in hundredths (PerAtk/PerDef in 1/10000): attack 100 and defence 50, then each doubled by 100%.
+		Pet krig = KrigInAFight();
+		Net.PacketPartnerInfoAns s = krig.m_stateData;
+		s.Atk = 10000; s.Def = 5000; s.HP = 100000; s.PerAtk = s.PerDef = 0;
+		krig.CalcAbility();
+		float atk = krig.m_fWeaponDamage, def = krig.m_fDefence;
+		s.PerAtk = s.PerDef = 10000;
+		krig.CalcAbility();
+		Assert.True(krig.m_fWeaponDamage > atk, "attack " + atk + " -> " + krig.m_fWeaponDamage);
+		Assert.Equal(def + 50f, krig.m_fDefence);
+	}
 }
