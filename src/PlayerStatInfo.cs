@@ -74,8 +74,6 @@ public class PlayerStatInfo
                     result.Dodge += (int)(jem.Dod * 100);
                     result.Def += (int)(jem.defence * 100);
                     result.CriAtk += (int)(jem.CriAtk * 100);
-                    // Cri is added a second time for each gem.
-                    result.Cri += (int)(jem.Cri * 100);
                     result.BossAtk += (int)(jem.BossAtk * 100);
                     result.Atk += (int)(jem.attak * 100);
                     result.AtkSpeed += (int)(jem.AttackSpeed * 100);
