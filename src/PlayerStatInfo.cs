@@ -86,12 +86,12 @@ public class PlayerStatInfo
 
 		
 
-		// Str, Dex, Vit and Int are assigned here, replacing any gem amounts added above; level 1
-		// yields the base Ability value alone.
-		result.Str = cdata.Ability[0] * 100 + cdata.StrengthIncPerLevel * (level-1) * 100;
-		result.Dex = cdata.Ability[1] * 100 + cdata.AgilityIncPerLevel * (level-1) * 100;
-		result.Vit = cdata.Ability[2] * 100 + cdata.VitalityIncPerLevel * (level-1) * 100;
-		result.Int = cdata.Ability[3] * 100 + cdata.IntelligencIncPerLevel * (level-1) * 100;
+		// Str, Dex, Vit and Int are added to the gem amounts above; level 1 adds the base Ability
+		// value alone.
+		result.Str += cdata.Ability[0] * 100 + cdata.StrengthIncPerLevel * (level-1) * 100;
+		result.Dex += cdata.Ability[1] * 100 + cdata.AgilityIncPerLevel * (level-1) * 100;
+		result.Vit += cdata.Ability[2] * 100 + cdata.VitalityIncPerLevel * (level-1) * 100;
+		result.Int += cdata.Ability[3] * 100 + cdata.IntelligencIncPerLevel * (level-1) * 100;
 		
 		
 		

@@ -350,18 +350,22 @@ public class ForgeTests
 		Assert.Equal(200001, NetDataManager.Instance.item[1].items.Single(x => x.id == rare.Id).Socket1);
 	}
 
-	/// <summary>The hero's status as the battle screen builds it (PlayerStatInfo): a socketed gem's critical stat counts once.</summary>
+	/// <summary>The hero's status as the battle screen builds it (PlayerStatInfo): a socketed gem's stats count once, on
+	/// top of the hero's own.</summary>
 	[Fact]
-	public void ASocketedGemsCriticalStatCountsOnce()
+	public void ASocketedGemsStatsCountOnceOnTopOfTheHeros()
 	{
 		Boot();
-		// An item table row for a gem with critical chance 1.5, socketed into the worn weapon.
+		// An item table row for a gem with strength 2 and critical chance 1.5, socketed into the worn weapon.
 		Item gem = new Item();
-		gem.read("Onyx,Gem,200201,Item_200201,NONE,NONE,NONE,150,0,0,0,0,0,0,0,1.5,0,0,0,0,0,0,0,0,0,1,1,Onyx.,0,0,0");
+		gem.read("Onyx,Gem,200201,Item_200201,NONE,NONE,NONE,150,0,0,2,0,0,0,0,1.5,0,0,0,0,0,0,0,0,0,1,1,Onyx.,0,0,0");
 		gamemanager.Instance.itemlist[gem.id] = gem;
 		ForgeHarness.OpenPopUp("HeroUI");
+		Net.PacketCharacterStatusAns bare = PlayerStatInfo.GetCharacterStatus();
 		NetDataManager.Instance.item[(int)E_INVEN_REG_TYPE.Equip].items.Single(x => x.code == 117017).Socket1 = gem.id;
-		Assert.Equal(150, PlayerStatInfo.GetCharacterStatus().Cri);
+		Net.PacketCharacterStatusAns status = PlayerStatInfo.GetCharacterStatus();
+		Assert.Equal(150, status.Cri);
+		Assert.Equal(bare.Str + 200, status.Str);
 	}
 
 	/// <summary>Opened from the hero screen's Socket button with the item set, no slot is selected: a gem with no empty
