@@ -662,14 +662,14 @@ public class loadingscene : MonoBehaviour
         Networker.Instance.LivePacketStop();
         Networker.Instance.LivePacketStart();
 
+        // Time scale is put back to 1, because waits that use Time.deltaTime, including the intro
+        // timer's 11 seconds, would stall at scale 0.
+        gamemanager.Instance.OnTimeScale(1, false);
+
         if (!string.IsNullOrEmpty(gamemanager.Instance.introScene))
         {
             yield return StartCoroutine(LoadIntro());
         }
-
-        // Time scale is put back to 1, because waits that use Time.deltaTime, including the intro
-        // timer's 11 seconds, would stall at scale 0.
-        gamemanager.Instance.OnTimeScale(1, false);
 
         LoadingUI uiLoading = BiSingleton<UIMgr>.Instance.uiLoading as LoadingUI;
         m_LoadingUI.SetProgress(0.3f);

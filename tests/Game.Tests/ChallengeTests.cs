@@ -274,6 +274,30 @@ public class ChallengeTests
 	}
 
 	/// <summary>
+	/// The world boss's first attack plays its quest's intro scene (11 s) before the map loads; a load begun while the
+	/// game stands paused (time scale 0) puts the time scale back first, so the intro runs out and the fight starts.
+	/// </summary>
+	[Fact]
+	public void WorldBossIntroRunsOutWhenTheLoadStartsPaused()
+	{
+		OpenHub(40);
+		MapData();
+		QuestData quest = DataLoader.m_QuestDataList.GetData(99001);
+		try
+		{
+			quest.Intro = "WorldBoss01Intro";
+			ForgeHarness.Do("tap " + Hub + "/Btn_Rhm-Kind/Rhm3");
+			ForgeHarness.Do("tap " + World + "/Status/Btn_Start");
+			UnityEngine.Time.timeScale = 0f;
+			ForgeHarness.Do("tap UIMgr/UI Root/OkCanclePopupUI/BtnPanel/OK");
+			Frames(30, Fighting("WorldDungeonUI"));
+			Assert.True(Fighting("WorldDungeonUI")());
+			Assert.Equal(string.Empty, gamemanager.Instance.introScene);
+		}
+		finally { quest.Intro = string.Empty; UnityEngine.Time.timeScale = 1f; }
+	}
+
+	/// <summary>
 	/// The world boss event is on (the event check's WorldBossChk) when the town screen opens: its world boss button
 	/// shows the event art (Label1, WorldBoss1) at once, not the plain one.
 	/// </summary>
