@@ -613,10 +613,10 @@ public class Raid_GameStart : BaseController
 
         m_playerobject = Instantiate(plyaerprefab, roateObj.transform.position, roateObj.transform.localRotation) as GameObject;
 
-        // A scale of 125 makes the 3D model fit the UI's pixel-sized layout. The model is parented
-        // after it is placed, so it keeps its world position.
-        m_playerobject.transform.localScale = new Vector3(125f, 125f, 125f);
+        // The model keeps its world position when it is parented; the scale of 125 is then set
+        // against the UI parent, which makes the 3D model fit the UI's pixel-sized layout.
         m_playerobject.transform.parent = rotateParantOBJ.transform;
+        m_playerobject.transform.localScale = new Vector3(125f, 125f, 125f);
 
         // AlwaysAnimate keeps the idle animation playing even when the renderer is outside the
         // camera's normal culling.

@@ -317,6 +317,29 @@ public class ChallengeTests
 	}
 
 	/// <summary>
+	/// The raid start screen's user-select popup (Raid_GameStart.createplayerobject) shows the picked player's model in
+	/// its panel under the UI's small scale: the model's scale of 125 is the panel's own, not 125 in the world.
+	/// </summary>
+	[Fact]
+	public void RaidUserSelectModelIsScaledInItsPanel()
+	{
+		Fresh();
+		ForgeHarness.Boot();
+		UnityEngine.GameObject screen = new UnityEngine.GameObject("Raid_GameStart");
+		screen.SetActive(false);
+		UnityEngine.Transform parent = screen.transform;
+		foreach (string name in new[] { "UserSelectPopup", "AniPanel", "ModelPanel", "RotateParantOBJ" })
+		{
+			UnityEngine.Transform child = new UnityEngine.GameObject(name).transform;
+			child.parent = parent;
+			parent = child;
+		}
+		screen.transform.localScale = new UnityEngine.Vector3(0.0025f, 0.0025f, 0.0025f);   // the UI root's, 800 pixels high
+		screen.AddComponent<Raid_GameStart>().createplayerobject(new PlayerBinaryData { job = 1 });
+		Assert.Equal(new UnityEngine.Vector3(125f, 125f, 125f), parent.GetChild(0).localScale);
+	}
+
+	/// <summary>
 	/// The raid boss: locked below clan level 16 (Rhm2). At 40 the hub's RaidBossBossListReq gave the boss; BaronQuestUI
 	/// lists it (its quest: QuestData with that BossId), Btn2 sends MoncardSetMatchReq, Popup_Baron polls
 	/// RaidBossMatchInfoReq until the server's match, RAIDBOSS mode starts (RaidDungeonUI); every 10 s the game sends
