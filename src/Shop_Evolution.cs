@@ -151,8 +151,10 @@ public class Shop_Evolution : BaseController
 	void ItemSortDoing()
 	{
 		List<InventoryItem> returnItemList =  SortHelper(NetDataManager.Instance.item[1].items);
+		InvenList.Clear();
 		for(int i =0 ; i< returnItemList.Count; i++)
 		{
+			InvenList.Add(returnItemList[i]);
 		}
 	}
 	
@@ -393,6 +395,9 @@ public class Shop_Evolution : BaseController
 			return ;
 		}
 		PacketItemRankUpReq rep = new PacketItemRankUpReq();
+		rep.Type = 1;
+		rep.MainIDX = targetItem.id;
+		rep.Code = targetItem.code;
 		Networker.Instance.mIOCPClient.send(rep,false);
 	}
 	
