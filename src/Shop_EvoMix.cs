@@ -261,9 +261,8 @@ public class Shop_EvoMix : BaseController
 
 			transform.FindChild ("BGPanel/CheckMix").gameObject.SetActive (true);
 
-			// Uses the Count of TargetItem, which is never set in BtnSet, as an index into the
-			// recipe list.
-			Item targetItem = m_LstMixList[idx];
+			// The slot shows the selected recipe; it is only shown while a recipe is selected.
+			Item targetItem = m_LstMixList[selectItemIndex];
 			SetItemInfo (targetItem);
 			transform.FindChild("LabelPanel/ItemInfo").gameObject.SetActive(true);
 			
