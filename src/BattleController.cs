@@ -263,9 +263,9 @@ public class BattleController : BaseController {
         GameObject loadGameObject = BiSingleton<LoadingMgr>.Instance.LoadResourceDirectAB("04.Models/","Pc/" + gamemanager.Instance.jobname[NetDataManager.Instance.playCharacter.Job] + "Dummy",false,false) as GameObject;
 		m_playerobject = Instantiate(loadGameObject, CharacterOBJ.transform.position, CharacterOBJ.transform.localRotation) as GameObject;
 
-		m_playerobject.transform.localScale = new Vector3(140, 140, 140);
-		
 		m_playerobject.transform.parent = rotateParantOBJ.transform;
+		
+		m_playerobject.transform.localScale = new Vector3(140, 140, 140);
 		
 		// AlwaysAnimate keeps the idle animation running whatever its visibility.
 		m_playerobject.animation.cullingType = AnimationCullingType.AlwaysAnimate;
