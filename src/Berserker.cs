@@ -1635,10 +1635,6 @@ public class Berserker : Hero
 
 	private static int CompareDistance(Target a, Target b)
 	{
-		if (a.m_distance > b.m_distance)
-		{
-			return 0;
-		}
-		return 1;
+		return a.m_distance.CompareTo(b.m_distance);
 	}
 }

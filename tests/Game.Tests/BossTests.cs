@@ -524,6 +524,31 @@ public class BossTests
 	}
 
 	[Fact]
+	public void TheBerserkersNearestTargetComesFirst()
+	{
+		// Quest 1001 on auto, the goblins made to last: with two or more in his reach, checktarget sorts m_target nearest
+		// first (lookenemy faces m_target[0]).
+		global::Player hero = Dungeon.Enter(3, 1001);
+		hero.m_hp = hero.m_fullhp = 1e6f;
+		Dungeon.Do("tap " + Dungeon.Auto);
+		Assert.True(Dungeon.RunUntil(() => BiSingleton<ZoneMng>.Instance.CurZoneID == 1 && Dungeon.Monsters(1).All(e => e.m_IsStart), 20f), "zone 1 starts");
+		foreach (Enemy g in Dungeon.Monsters(1))
+			g.m_hp = g.m_fullhp = 1e7f;
+		System.Collections.Generic.List<Target> targets = ((Berserker)hero).m_target;
+		int seen = 0;
+		Dungeon.RunUntil(() =>
+		{
+			if (targets.Count >= 2)
+			{
+				seen++;
+				Assert.Equal(targets.Min(t => t.m_distance), targets[0].m_distance);
+			}
+			return seen >= 30;
+		}, 30f);
+		Assert.True(seen >= 30, "two or more goblins in his reach");
+	}
+
+	[Fact]
 	public void TheHolyGuardiansCloneFightsBesideTheHero()
 	{
 		// Holy guardian (10400) alone on auto: its clip's onHolyGuardian copies the hero under the friend AI (PlayerAI2, the
