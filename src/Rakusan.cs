@@ -14,6 +14,7 @@ public class Rakusan : Enemy
 	bool m_FlagReturnInvisible;
 	Actor m_ActorSkill03;
 	float fCurDuringTimeSkill02;
+	float fCurAttackTimeSkill02;
 	
 	public override void Init()
 	{
@@ -118,18 +119,22 @@ public class Rakusan : Enemy
 				dir.Normalize();
 				BiUtil.MoveTo( gameObject, dir*m_speed*Time.deltaTime );
 				
-				// Every actor within 3 units is hit on every frame of the spin, so the total
-				// damage depends on the frame rate.
-				List< Actor > pActorlist = BiSingleton<ZoneMng>.Instance.GetDistanceActors( this, 3f );
-				float fWDmg = m_fWeaponDamage*(m_skilldata2.mobskilldata.damagerate*0.01f);
-				for( int i=0; i<pActorlist.Count; ++i )
+				// Every actor within 3 units is hit once every half second of the spin.
+				fCurAttackTimeSkill02 +=Time.deltaTime;
+				if( fCurAttackTimeSkill02 > 0.5f )
 				{
-					SkillDamageInfo sskill = new SkillDamageInfo();
-					Vector3 atkdir = pActorlist[i].transform.position - transform.position;
-					sskill.Set( m_skilldata2, gameObject, m_eTeam, fWDmg, atkdir );
-					bool isCri = false;
-					sskill.Damage = pActorlist[i].GetDamageCalc( fWDmg, ref isCri, sskill.DamageType, gameObject, sskill.eEffectType, sskill.nEffectLifeTime, sskill.nEffectValue );
-					pActorlist[i].OnSkillDameage( sskill, true, true );
+					fCurAttackTimeSkill02 = 0;
+					List< Actor > pActorlist = BiSingleton<ZoneMng>.Instance.GetDistanceActors( this, 3f );
+					float fWDmg = m_fWeaponDamage*(m_skilldata2.mobskilldata.damagerate*0.01f);
+					for( int i=0; i<pActorlist.Count; ++i )
+					{
+						SkillDamageInfo sskill = new SkillDamageInfo();
+						Vector3 atkdir = pActorlist[i].transform.position - transform.position;
+						sskill.Set( m_skilldata2, gameObject, m_eTeam, fWDmg, atkdir );
+						bool isCri = false;
+						sskill.Damage = pActorlist[i].GetDamageCalc( fWDmg, ref isCri, sskill.DamageType, gameObject, sskill.eEffectType, sskill.nEffectLifeTime, sskill.nEffectValue );
+						pActorlist[i].OnSkillDameage( sskill, true, true );
+					}
 				}
 			}
 		
