@@ -1186,9 +1186,7 @@ public abstract class Actor : MonoBehaviour
 					m_mp = m_fullmp;
 				break;
 			case E_SKILL_EFFECT_TYPE.DecAllCoolTimeAtCompleteCondition:
-				m_mp += nEffectValue[i];
-				if(m_mp > m_fullmp)
-					m_mp = m_fullmp;
+				DecCoolDown(nEffectValue[i]);
 				break;
 			}
 		}

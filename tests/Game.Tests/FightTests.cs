@@ -182,6 +182,20 @@ public class FightTests
 	}
 
 	[Fact]
+	public void ASkillThatCutsAllCooldownsCutsTheHerosSkillCooldown()
+	{
+		// Holy shield used (its cooldown starts), then a skill whose effect cuts all cooldowns by 5 s reaches the hero
+		// (CheckRecoverySkill, as an ally's skill passes its effects on): his skill's cooldown is 5 s shorter.
+		global::Player hero = Dungeon.Enter(1, 1001, 0, 10201, true);
+		gamemanager.Instance.CoolTimeStart("holyshield1");
+		CoolTime cool = gamemanager.Instance.mCoolTime["holyshield1"];
+		float before = cool.currentCoolTime;
+		hero.CheckRecoverySkill(new[] { E_SKILL_EFFECT_TYPE.DecAllCoolTimeAtCompleteCondition, E_SKILL_EFFECT_TYPE.NONE, E_SKILL_EFFECT_TYPE.NONE },
+			new float[3], new[] { 5f, 0f, 0f });
+		Assert.Equal(before - 5f, cool.currentCoolTime, 3);
+	}
+
+	[Fact]
 	public void TheHeroDyingFailsTheDungeon()
 	{
 		global::Player hero = Dungeon.Enter(1, 1001);
