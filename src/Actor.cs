@@ -1234,6 +1234,8 @@ public abstract class Actor : MonoBehaviour
 				// The heal is scaled by the caster's weapon damage, not by this actor's max HP.
 				// For example, weapon damage 200 with fSkillVal 10 heals 20 per tick. The heal
 				// number is shown even when the actor is dead and no HP is restored.
+				if(Buf.goAttacker == null)
+					break;
 				float fWeaponDamage = Buf.goAttacker.GetComponent<Actor>().m_fWeaponDamage;
 
 				CreateHud( fWeaponDamage*Buf.fSkillVal*0.01f, putnum.PutnumType.HealType );
@@ -1252,6 +1254,8 @@ public abstract class Actor : MonoBehaviour
 			if(Buf.fGapTimeCheck > Buf.fGapTime)
 			{
 				Buf.fGapTimeCheck = 0;
+				if(Buf.goAttacker == null)
+					break;
 				
 				// fSkillValExt holds the attacker's weapon damage, captured in CheckBuff when the
 				// debuff was applied. For example, 300 weapon damage with fSkillVal 20 gives a

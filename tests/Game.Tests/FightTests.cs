@@ -107,6 +107,21 @@ public class FightTests
 		Assert.Equal(speed, hero.m_speed, 3);
 	}
 
+	[Theory]
+	[InlineData(E_BUFF_TYPE.WeapnDamagePercentPerSec)]  // a damage-over-time debuff
+	[InlineData(E_BUFF_TYPE.RecoveryHpPerSecond)]       // a heal-over-time buff
+	public void APerSecondBuffWhoseCasterIsGoneTicksNothingAndTheBuffUpdateGoesOn(E_BUFF_TYPE type)
+	{
+		// Its caster destroyed (a destroyed object reads as null) while the buff still ticks on the hero: the tick
+		// leaves his HP as it is and the buff update runs on.
+		global::Player hero = Dungeon.Enter(1, 1001);
+		hero.m_hp = hero.m_fullhp * 0.5f;
+		hero.SetBuffStatus(new BUFF_STATUS { eType = type, nSkillID = 1, goAttacker = null, fSkillVal = 10f, fSkillValExt = 100f,
+			fGapTime = 1f, fGapTimeCheck = 1f, fLifeTime = 5f, fBaseLifeTime = 5f });
+		hero.UpdateBuffStatus();
+		Assert.Equal(hero.m_fullhp * 0.5f, hero.m_hp);
+	}
+
 	[Fact]
 	public void EnemyGraphGoesToKnockBackAndBackThenDies()
 	{
