@@ -940,7 +940,7 @@ public abstract class Actor : MonoBehaviour
 
 	public virtual void CreateHud(float fValue, putnum.PutnumType ePutnumType)
 	{
-		if(BiSingleton<UIMgr>.Instance.currentCamera == null)
+		if(BiSingleton<UIMgr>.Instance.currentCamera == null || HudTextPivot == null)
 		{
             return;
 		}
@@ -1706,6 +1706,8 @@ public abstract class Actor : MonoBehaviour
 	
 	public void ShowMiss()
 	{
+		if(HudTextPivot == null)
+			return;
         GameObject Resource = Resources.Load("UIItem/MissOBJ") as GameObject;
 		GameObject obj = Instantiate(Resource) as GameObject;
         obj.transform.parent = BiSingleton<UIMgr>.Instance.currentCamera.transform;

@@ -211,6 +211,29 @@ public class FightTests
 	}
 
 	[Fact]
+	public void HealAndMissNumbersOnAnActorWithoutAHudPointLeaveNothingBehind()
+	{
+		// A view without a HUD child leaves HudTextPivot null: the heal lands, and no number is left under the HUD root;
+		// nor is a "Miss" when he dodges a goblin's blows (95%, the most checkDodge gives).
+		global::Player hero = Dungeon.Enter(1, 1001);
+		hero.HudTextPivot = null;
+		hero.m_hp = hero.m_fullhp * 0.5f;
+		Transform root = BiSingleton<UIMgr>.Instance.nameRoot;
+		int numbers = root.childCount;
+		hero.CheckRecoverySkill(new[] { E_SKILL_EFFECT_TYPE.RecoveryHp, E_SKILL_EFFECT_TYPE.NONE, E_SKILL_EFFECT_TYPE.NONE },
+			new float[3], new[] { 10f, 0f, 0f });
+		Assert.Equal(hero.m_fullhp * 0.6f, hero.m_hp, 1);
+		Assert.Equal(numbers, root.childCount);
+		Enemy goblin = EnterZone1().First();
+		hero.m_fdodgeRate = 1000f;
+		Transform misses = BiSingleton<UIMgr>.Instance.currentCamera.transform;
+		numbers = misses.childCount;
+		for (int i = 0; i < 10; i++)
+			hero.OnDamage(1f, false, 0f, 0f, Vector3.forward, goblin.gameObject);
+		Assert.Equal(numbers, misses.childCount);
+	}
+
+	[Fact]
 	public void TheHeroDyingFailsTheDungeon()
 	{
 		global::Player hero = Dungeon.Enter(1, 1001);
