@@ -860,6 +860,8 @@ public class Enemy :	Actor
 				if( buff.fGapTimeCheck > buff.fGapTime )
 				{
 					buff.fGapTimeCheck = 0f;
+					if(buff.goAttacker == null)
+						break;
 					
 					// fSkillValExt is the base the tick percentage applies to; the result then
 					// goes through this enemy's own damage calculation.

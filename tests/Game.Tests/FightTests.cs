@@ -123,6 +123,18 @@ public class FightTests
 	}
 
 	[Fact]
+	public void ADamageOverTimeDebuffWhoseCasterIsGoneTicksNothingOnAGoblin()
+	{
+		Dungeon.Enter(1, 1001);
+		Enemy goblin = EnterZone1().First();
+		float hp = goblin.m_hp;
+		goblin.SetBuffStatus(new BUFF_STATUS { eType = E_BUFF_TYPE.WeapnDamagePercentPerSec, nSkillID = 1, goAttacker = null, fSkillVal = 10f,
+			fSkillValExt = 100f, fGapTime = 1f, fGapTimeCheck = 1f, fLifeTime = 5f, fBaseLifeTime = 5f });
+		goblin.UpdateBuffStatus();
+		Assert.Equal(hp, goblin.m_hp);
+	}
+
+	[Fact]
 	public void EnemyGraphGoesToKnockBackAndBackThenDies()
 	{
 		Dungeon.Enter(1, 1001);
